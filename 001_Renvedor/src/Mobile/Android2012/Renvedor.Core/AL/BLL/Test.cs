@@ -1,0 +1,6 @@
+namespace Renvedor.Mobile
+{
+	class Test
+	{
+	}
+}

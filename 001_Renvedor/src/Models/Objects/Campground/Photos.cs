@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Renvedor.Mobile.Helpers;
+namespace Renvedor.Mobile.Models.Objects.Campground
+{
+    [System.Serializable()]
+    public class Photos : IModelCollection
+    {
+        public List<Photo> PhotoList;
+    }
+}

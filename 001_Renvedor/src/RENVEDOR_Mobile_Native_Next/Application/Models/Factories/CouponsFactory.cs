@@ -1,0 +1,35 @@
+using Renvedor.Mobile;
+using Renvedor.Mobile.Models;
+using Renvedor.ObveTiaServices;
+using System.Collections.Generic;
+
+namespace Renvedor.Mobile.Models.Factories
+{
+    public class CouponsFactory
+    {
+        public CouponsFactory()
+        {
+        }
+
+        public static Coupons Construct(ObveTiaServices.Coupons sasCoupons, bool bGetDistance, double? dLatitude, double? dLongitude)
+        {
+            Coupons cppns = new Coupons();
+            cppns.TotalCount = sasCoupons.TotalCount;
+            cppns.ErrorMessage = sasCoupons.ErrorMessage;
+
+            List<Coupon> coupons = new List<Coupon>();
+
+            foreach(ObveTiaServices.Coupon c in sasCoupons.CouponList)
+            {
+                Coupon coupon = new Coupon();
+                coupon = CouponFactory.Construct(c, bGetDistance, dLatitude, dLongitude);
+
+                coupons.Add(coupon);
+            }
+
+            cppns.CouponList = coupons;
+
+            return cppns;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using Android.App;
+using Android.Content;
+
+namespace Renvedor.Mobile.Helpers
+{
+    public class AppSettings
+    {
+        public static string ApiKey {
+            get
+            {
+                return "YOUR_API_KEY";
+            }
+        }
+        public static string ObveTiaApiKey
+        {
+            get
+            {
+                return "YOUR_OBVETIA_API_KEY";
+            }
+        }
+
+        public static int WebServiceContentTimeout
+        {
+            get
+            {
+                return 900000; // 15 minutes
+
+            }
+        }
+
+        public static int WebServiceTimeout
+        {
+            get
+            {
+                return 120000; // 2 minutes
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Renvedor.Mobile.Models
+{
+    [Serializable]
+    public class ReviewSummary
+    {
+        public string CampgroundID { get; set; }
+        public int RatingsCount { get; set; }
+        public decimal AverageRating { get; set; }
+        public decimal RvRating { get; set; }
+        public int RvCount { get; set; }
+        public decimal CabinRating { get; set; }
+        public int CabinCount { get; set; }
+        public decimal TentRating { get; set; }
+        public int TentCount { get; set; }
+        public decimal SpecialRating { get; set; }
+        public int SpecialCount { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Renvedor.Mobile.Models
+{
+    public interface IContentProfileFactory
+    {
+        ContentProfile Construct();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Renvedor.Mobile.Helpers
+{
+    public enum DistanceType
+    {
+        Miles,
+        Kilometers
+    }
+}

@@ -1,0 +1,9 @@
+namespace Renvedor.Mobile.Helpers
+{
+    public enum OfferTypeEnum
+    {
+        All,
+        Mobile,
+        Printable
+    }
+}

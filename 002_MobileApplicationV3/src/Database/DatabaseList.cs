@@ -1,0 +1,9 @@
+namespace Renvedor.MobileApplicationV3.Models
+{
+    public class DatabaseList
+    {
+        public int seq { get; set; }
+        public string name { get; set; }
+        public string file { get; set; }
+    }
+}

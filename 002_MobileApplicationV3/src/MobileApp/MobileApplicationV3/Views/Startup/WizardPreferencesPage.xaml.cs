@@ -1,0 +1,34 @@
+using System;
+using Renvedor.MobileApplicationV3.Helpers;
+using Renvedor.MobileApplicationV3.ViewModels;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.Xaml;
+
+namespace Renvedor.MobileApplicationV3.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class WizardPreferencesPage : ContentPage
+    {
+        private PreferencesViewModel _preferencesViewModel;
+
+        public WizardPreferencesPage()
+        {
+            _preferencesViewModel = new PreferencesViewModel();
+            BindingContext = _preferencesViewModel;
+
+            InitializeComponent();
+        }
+
+        protected override async void OnAppearing()
+        {
+            _preferencesViewModel._firstAppear = false;
+
+            var page = "startup_" + GetType().Name;
+            var userId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false) ?? "";
+            AnalyticsHelper.AddPageLoadEvent(page, null, userId);
+        }
+
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Renvedor.MobileApplicationV3.Models
+{
+    [Serializable]
+    public class Award
+    {
+        public string AwardID { get; set; }
+        public string Title { get; set; }
+        public string Type { get; set; }
+        public string AwardUrl { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Renvedor.MobileApplicationV3.Models.Rest
+{
+    public class AddFavoriteCampgroundResponse :BaseResponse
+    {
+        public ProfileFavoriteCampground ProfileFavoriteCampground { get; set; }
+    }
+}

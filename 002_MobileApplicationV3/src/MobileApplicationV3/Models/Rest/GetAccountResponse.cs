@@ -1,0 +1,7 @@
+namespace Renvedor.MobileApplicationV3.Models.Rest
+{
+    public class GetRewardsInformationResponse : BaseResponse
+    {
+        public VkrAccount VkrMemberInfo { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Renvedor.MobileApplicationV3.Models.Rest
+{
+    public class RemoveFavoriteCampgroundResponse: BaseResponse
+    {
+        public bool RemoveSuccess { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Renvedor.MobileApplicationV3.Models.Rest
+{
+    public class UpdateProfilePhotoResponse : BaseResponse
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Renvedor.MobileApplicationV3.Models.Rest
+{
+    public class UserInfoResponse : BaseResponse
+    {
+        public string UserID { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Renvedor.MobileApplicationV3.Models
+{
+    public class CampgroundHotDeal
+    {
+        public int CampgroundID { get; set; }
+        public string Name { get; set; }
+        public string Alias { get; set; }
+        public HotDeal HotDeal = new HotDeal();
+    }
+}

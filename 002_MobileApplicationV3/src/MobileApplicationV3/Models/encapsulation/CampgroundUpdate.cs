@@ -1,0 +1,14 @@
+using System;
+namespace Renvedor.MobileApplicationV3.Models
+{
+    [Serializable]
+    public class CampgroundUpdate
+    {
+        public int CampgroundID { get; set; }
+        public bool EventsUpdated { get; set; }
+        public bool AttractionsUpdated { get; set; }
+        public bool AmenitiesUpdated { get; set; }
+        public bool ActivitiesUpdated { get; set; }
+        public bool HotDealsUpdated { get; set; }
+    }
+}

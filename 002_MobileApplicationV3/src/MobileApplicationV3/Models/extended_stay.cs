@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Renvedor.MobileApplicationV3.Models
+{
+    [Serializable]
+    public class ExtendedStay
+    {
+        public string ExtendedStayID { get; set; }
+        public string SalesPitch { get; set; }
+        public string ActivitiesSalesPitch { get; set; }
+        public List<Photo> Photos { get; set; }
+        public List<ExtendedStaySpecial> ExtendedStaySpecials { get; set; }
+    }
+}

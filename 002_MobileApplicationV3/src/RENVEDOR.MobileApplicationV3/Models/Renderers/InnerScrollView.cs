@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Renvedor.MobileApplicationV3.Models.Controls
+{
+    public class InnerScrollView : ScrollView
+	{
+		public InnerScrollView ()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using System.Collections.ObjectModel;
+
+namespace Renvedor.MobileApplicationV3.Models.ViewModels.Rewards
+{
+    public class ReservationsViewModel
+    {
+        public string ErrorMessage { get; set; }
+        public ObservableCollection<ReservationDetailsViewModel> Reservations { get; set; }
+    }
+}

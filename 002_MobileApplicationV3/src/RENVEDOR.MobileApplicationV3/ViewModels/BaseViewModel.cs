@@ -1,0 +1,21 @@
+using System.ComponentModel;
+using Xamarin.Forms;
+
+namespace Renvedor.MobileApplicationV3.ViewModels
+{
+    public class BaseViewModel : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+        public Models.IEventTracker _eventTracker;
+
+        public BaseViewModel()
+        {
+            _eventTracker = DependencyService.Get<Models.IEventTracker>();
+        }
+
+        public void OnPropertyChanged(string propertyName)
+        {
+            this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Renvedor.MobileApplicationV3.ViewModels;
+
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Renvedor.MobileApplicationV3.Views.Default
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HomePage : ContentPage
+    {
+    }
+}
