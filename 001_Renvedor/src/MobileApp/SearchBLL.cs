@@ -4,6 +4,7 @@ using Renvedor.Mobile.Helpers;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System;
+using Renvedor.Mobile.Business;
 
 namespace Renvedor.Mobile.Models
 {

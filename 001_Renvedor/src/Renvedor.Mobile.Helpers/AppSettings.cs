@@ -19,6 +19,14 @@ namespace Renvedor.Mobile.Helpers
             }
         }
 
+        public static string ServicesBaseUrl
+        {
+            get
+            {
+                return "http://127.0.0.1:5080/";
+            }
+        }
+
         public static int WebServiceContentTimeout
         {
             get

@@ -17,15 +17,9 @@ using Android.App;
 using Android.Views;
 using Android.Views.InputMethods;
 
-using Renvedor.Infrastructure;
 using Renvedor.Mobile.Models;
-using Renvedor.Infrastructure.Logging;
 using Renvedor.AndroidApp;
-using Renvedor.Mobile.AndroidApp;
-using Renvedor.Mobile.Ssf;
 using Renvedor.Mobile.Helpers;
-using Renvedor.Mobile.AndroidApp.Models;
-using Renvedor.Mobile.AL.Friendships;
 using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.AL.Campground;
 using Renvedor.Mobile.AL.Helpers;

@@ -1,4 +1,5 @@
 using Renvedor.MobileApplicationV3.Models.Objects.Campgrounds;
+using Renvedor.MobileApplicationV3.Models.Objects.Reservations;
 using Renvedor.MobileApplicationV3.Models.Objects.Rest.Response.Reservations;
 
 namespace Renvedor.MobileApplicationV3.Models.Factories

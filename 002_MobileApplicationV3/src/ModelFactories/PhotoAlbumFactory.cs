@@ -1,7 +1,6 @@
 using System.Linq;
 using Renvedor.MobileApplicationV3.Models.Objects.Campgrounds;
 using System.Collections.Generic;
-using Renvedor.MobileApplicationV3.Models.BusinessLogicLayer;
 using System.Xml.Linq;
 
 namespace Renvedor.MobileApplicationV3.Models.Factories

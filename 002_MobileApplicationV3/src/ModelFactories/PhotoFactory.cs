@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Renvedor.MobileApplicationV3.Models.BusinessLogicLayer;
 using Renvedor.MobileApplicationV3.Models.Objects.Campgrounds;
 using Renvedor.MobileApplicationV3.ViewModels;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.Resx;
 using Renvedor.MobileApplicationV3.Views.Default;
-using Renvedor.MobileApplicationV3.Views.MyStuff;
 using System;
 using System.Text;
 using System.Threading.Tasks;

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FilterPage : ContentPage
     {
-        public FilterPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateAmenityFilterTemplate()
         {
             return new DataTemplate(() =>

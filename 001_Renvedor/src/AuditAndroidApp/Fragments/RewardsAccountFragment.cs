@@ -10,7 +10,6 @@ using Android.Widget;
 using Renvedor.Mobile.AL;
 using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.AL.Rewards;
-using Renvedor.Mobile.AL.Extensions;
 using Renvedor.Mobile.Models;
 using Renvedor.RewardServices;
 using Button = Android.Widget.Button;

@@ -6,7 +6,6 @@ namespace Renvedor.MobileApplicationV3.Droid {
 	/// <summary>
 	/// Class containing all references to resources in assembly resource stream.
 	/// </summary>
-	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource {
 		public partial class Style
 		{

@@ -134,7 +134,7 @@ namespace Renvedor.Mobile.AL.Notifications
 
 				if (btnContinue != null)
 				{
-                    if(_nItem.CampgroundID == 0 || _nItem.UpdateType == Notification.UpdateTypes.None)
+                    if(_nItem.CampgroundID == 0 || _nItem.UpdateType == Notification.UpdateTypes.Push)
                          btnContinue.Visibility = ViewStates.Gone;
                     else
                     {

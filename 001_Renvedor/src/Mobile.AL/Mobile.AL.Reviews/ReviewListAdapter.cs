@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 
-using Renvedor.ReviewServices;
+using Renvedor.Mobile.Models;
 using System;
 
 

@@ -14,6 +14,7 @@ using Renvedor.Mobile.Models;
 using Renvedor.Mobile.AL.Campground;
 using Firebase.Messaging;
 using Renvedor.Mobile.AL.Factories;
+using Activity = Android.App.Activity;
 
 namespace Renvedor.Mobile.AL.Rewards
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SQLite;
+using Renvedor.MobileApplicationV3.Models;
 
 namespace Renvedor.Mobile.Models
 {

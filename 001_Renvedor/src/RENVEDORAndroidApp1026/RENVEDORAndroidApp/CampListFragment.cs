@@ -14,7 +14,7 @@ using Android.App;
 using Android.Support.V4.App;
 using Android.Text;
 using Android.Views.InputMethods;
-using Android.Gms.Analytics.HitBuilders;
+using static Android.Gms.Analytics.HitBuilders;
 
 using Renvedor.Mobile.Models;
 using Renvedor.Mobile.AL.Campground;
@@ -23,9 +23,11 @@ using Renvedor.Mobile.Helpers;
 using Renvedor.Mobile.AL;
 using Renvedor.Mobile.AL.Factories;
 using Android.Gms.Analytics;
+using Renvedor.Mobile.Business;
 
 using Fragment = Android.Support.V4.App.Fragment;
 using FragmentTransaction = Android.Support.V4.App.FragmentTransaction;
+using Activity = Android.App.Activity;
 
 namespace Renvedor.AndroidApp
 {

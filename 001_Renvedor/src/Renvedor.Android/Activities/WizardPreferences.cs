@@ -5,7 +5,7 @@ using Android.Views;
 using Android.Content;
 using System;
 using Renvedor.Mobile.Models;
-using Renvedor.Mobile.Models.PreferencesBLL;
+using static Renvedor.Mobile.Models.PreferencesBLL;
 using Renvedor.Mobile.AL.Factories;
 using Firebase.Messaging;
 using System.Linq;

@@ -12,8 +12,6 @@ using Renvedor.AndroidApp;
 using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.Helpers;
 using Renvedor.Mobile.Models;
-using Renvedor.Mobile.Services;
-using Renvedor.Mobile.Services.APIs;
 using UrlImageViewHelper;
 using Uri = Android.Net.Uri;
 

@@ -14,8 +14,6 @@ using Android.Support.V4.Widget;
 
 using Renvedor.Mobile.Helpers;
 using Renvedor.Mobile.Models;
-using Renvedor.Mobile.Services;
-using Renvedor.Mobile.Services.APIs;
 
 using Java.Lang;
 using System.Threading;

@@ -9,6 +9,7 @@ using Renvedor.Mobile.AL.Campground;
 using Android.Util;
 using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.AL.Services;
+using Activity = Android.App.Activity;
 
 namespace Renvedor.Mobile.AL.Data
 {

@@ -9,7 +9,6 @@ using Renvedor.Mobile.Models;
 using Android.Content;
 using Android.Views.InputMethods;
 using Renvedor.AndroidApp;
-using Renvedor.AndroidApp.Activities;
 
 namespace Renvedor.Mobile.AL.Campground
 {

@@ -5,7 +5,6 @@ using Android.Widget;
 using Android.OS;
 
 using Renvedor.Mobile.Models;
-using Renvedor.Mobile.Models.Global;
 using Android.Graphics.Drawables;
 using UrlImageViewHelper;
 using Renvedor.Mobile.AL.Factories;

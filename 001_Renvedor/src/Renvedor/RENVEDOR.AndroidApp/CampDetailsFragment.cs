@@ -7,7 +7,7 @@ using System.Linq;
 using Android.App;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Gms.Analytics.HitBuilders;
+using static Android.Gms.Analytics.HitBuilders;
 using Android.OS;
 using Android.Text;
 using Android.Util;
@@ -87,7 +87,7 @@ namespace Renvedor.AndroidApp
             
             UserPreference preference = new UserPreference();
 
-            IFactory<ContentProfile> profileFactory = new ContentProfileFactory();
+            IContentProfileFactory profileFactory = new ContentProfileFactory();
             ContentProfile cProfile = profileFactory.Construct();
 
             // Update Content Profile
@@ -113,7 +113,7 @@ namespace Renvedor.AndroidApp
                 {
                     #region RENVEDOR Segmentation
 
-                    if (_cCampground.Segmentation == Campground.SegmentationTypes.Kampground)
+                    if (_cCampground.Segmentation == Campground.SegmentationTypes.Standard)
                         imgSegmentation.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.renvedor_logo));
                     else if (_cCampground.Segmentation == Campground.SegmentationTypes.Holiday)
                         imgSegmentation.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.renvedor_holiday_logo));
@@ -343,7 +343,7 @@ namespace Renvedor.AndroidApp
                             throw;
                         }
 
-                        IFactory<DeviceProfile> factory = new DeviceProfileFactory();
+                        IDeviceProfileFactory factory = new DeviceProfileFactory();
                         DeviceProfile dProfile = factory.Construct();
 
                         if (dProfile.HasConnection == false)
@@ -398,7 +398,7 @@ namespace Renvedor.AndroidApp
                                 throw;
                             }
 
-                            IFactory<DeviceProfile> factory = new DeviceProfileFactory();
+                            IDeviceProfileFactory factory = new DeviceProfileFactory();
                             DeviceProfile dProfile = factory.Construct();
                             if (dProfile.HasConnection == false)
                             {

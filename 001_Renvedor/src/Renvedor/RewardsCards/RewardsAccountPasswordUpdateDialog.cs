@@ -17,7 +17,6 @@ using Java.Text;
 using Renvedor.AndroidApp;
 using Renvedor.Mobile.AL.Helpers;
 using Renvedor.Mobile.Models;
-using Macaw.UIComponents.Util;
 using Android.Support.V4.App;
 using Renvedor.RewardServices;
 using Renvedor.Mobile.AL.Rewards;

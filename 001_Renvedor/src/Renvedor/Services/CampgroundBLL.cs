@@ -7,6 +7,7 @@ using System.Globalization;
 
 using Renvedor.Mobile.Models.Factories;
 using Renvedor.Mobile.Helpers;
+using Renvedor.Mobile.Business;
 
 namespace Renvedor.Mobile.Models
 {

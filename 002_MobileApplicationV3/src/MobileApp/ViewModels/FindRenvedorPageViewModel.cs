@@ -1,6 +1,5 @@
 using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.Models;
-using Renvedor.MobileApplicationV3.Models.Extensions;
 using Renvedor.MobileApplicationV3.Models.Factories;
 using Renvedor.MobileApplicationV3.Models.Objects.Preferences;
 using Renvedor.MobileApplicationV3.Models.Objects.SearchAvailability;
@@ -8,9 +7,7 @@ using Renvedor.MobileApplicationV3.Resx;
 using Renvedor.MobileApplicationV3.Views;
 using Renvedor.MobileApplicationV3.Views.Campground;
 using Renvedor.MobileApplicationV3.Views.Default;
-using Renvedor.MobileApplicationV3.Views.Extensions;
 using Renvedor.MobileApplicationV3.Views.FindRenvedor;
-using Renvedor.MobileApplicationV3.Views.Navigation;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

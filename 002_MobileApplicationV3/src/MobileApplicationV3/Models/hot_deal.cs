@@ -1,5 +1,4 @@
 using System;
-using Renvedor.MobileApplicationV3.BLL;
 
 namespace Renvedor.MobileApplicationV3.Models
 {

@@ -1,5 +1,5 @@
 using Renvedor.MobileApplicationV3.Models;
-using Renvedor.MobileApplicationV3.Models.Event;
+using static Renvedor.MobileApplicationV3.Models.Event;
 using System;
 using System.Collections.Generic;
 

@@ -2,9 +2,9 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
 {
     public class RewardsViewModelFactory
     {
-        public ViewModels.RewardsViewModel Construct(User user)
+        public Renvedor.MobileApplicationV3.ViewModels.RewardsViewModel Construct(User user)
         {
-            return new ViewModels.RewardsViewModel
+            return new Renvedor.MobileApplicationV3.ViewModels.RewardsViewModel
             {
                 CurrentRewardsAccount = user.CurrentRewardsAccount,
                 RewardAccounts = user.RewardsAccounts,

@@ -13,7 +13,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
         public static SearchResponse Construct(XDocument xElement)
         {
             var searchResponse = new SearchResponse();
-            ConstructSearchResults(xElement.Element("SearchResponse")!.Element("SearchResult")!);
+            searchResponse.SearchResult = ConstructSearchResults(xElement.Element("SearchResponse")!.Element("SearchResult")!);
             return searchResponse;
         }
 
@@ -28,6 +28,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                     var searchLocation = new SearchLocation();
                     searchLocation.Location = Convert.ToString(xSearchLocation.Element("Location")?.Value);
                     searchLocation.Latitude = Convert.ToDouble(xSearchLocation.Element("Latitude")?.Value, CultureInfo.InvariantCulture);
+                    searchLocation.Longitude = Convert.ToDouble(xSearchLocation.Element("Longitude")?.Value, CultureInfo.InvariantCulture);
                     searchLocation.KeywordCount = Convert.ToInt32(xSearchLocation.Element("KeywordCount")?.Value);
                     var campgroundList = new List<Campground>();
 

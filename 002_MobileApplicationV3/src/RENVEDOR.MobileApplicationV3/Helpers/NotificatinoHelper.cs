@@ -2,11 +2,10 @@ using Xamarin.Essentials;
 
 namespace Renvedor.MobileApplicationV3.Helpers
 {
-    public static class NotificatinoHelper
+    public static class NotificationHelper
     {
-        public static string GetNationalNotificationTopic()
-        {
-            return $"all-{(DeviceInfo.Platform == DevicePlatform.iOS ? "ios" : "android")}";
-        }
+        public static string GetNationalNotificationTopic => $"all-{(DeviceInfo.Platform == DevicePlatform.iOS ? "ios" : "android")}";
+
+        public static string DevNotificationTopic => $"dev-{(DeviceInfo.Platform == DevicePlatform.iOS ? "ios" : "android")}";
     }
 }

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 
 namespace Renvedor.MobileApplicationV3.ViewModels
@@ -13,7 +14,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             _eventTracker = DependencyService.Get<Models.IEventTracker>();
         }
 
-        public void OnPropertyChanged(string propertyName)
+        public void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }

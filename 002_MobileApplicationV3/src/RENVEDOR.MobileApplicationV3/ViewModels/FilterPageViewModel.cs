@@ -1,6 +1,6 @@
 using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.Models;
-using Renvedor.MobileApplicationV3.Models.Campground;
+using static Renvedor.MobileApplicationV3.Models.Campground;
 using Renvedor.MobileApplicationV3.Views.ContentViews;
 using Rg.Plugins.Popup.Extensions;
 using System;
@@ -575,7 +575,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             {
                 foreach (var accommodation in accommodations)
                 {
-                    AccommodationFilters.Add(new AccommodationFilter(accommodation));
+                    AccommodationFilters.Add(new AccommodationFilter(accommodation, false));
                 }
             }
         }
@@ -596,7 +596,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             {
                 foreach (var amenity in amenities)
                 {
-                    AmenityFilters.Add(new AmenityFilter(amenity));
+                    AmenityFilters.Add(new AmenityFilter(amenity, false));
                 }
             }
         }
@@ -609,7 +609,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             {
                 foreach (var segmentation in segmentations)
                 {
-                    if (segmentation != SegmentationTypes.None)
+                    if (segmentation != SegmentationTypes.Standard)
                     {
                         var selected = cFilter.Segmentations.Contains(segmentation);
                         SegementationFilters.Add(new SegmentationFilter(segmentation, selected));
@@ -620,9 +620,9 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             {
                 foreach (var segmentation in segmentations)
                 {
-                    if (segmentation != SegmentationTypes.None)
+                    if (segmentation != SegmentationTypes.Standard)
                     {
-                        SegementationFilters.Add(new SegmentationFilter(segmentation));
+                        SegementationFilters.Add(new SegmentationFilter(segmentation, false));
                     }
                 }
             }

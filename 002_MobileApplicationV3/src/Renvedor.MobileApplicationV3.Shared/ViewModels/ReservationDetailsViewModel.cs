@@ -7,7 +7,6 @@ using System.Net;
 using System.Text;
 using System.Windows.Input;
 using Renvedor.MobileApplicationV3.Models;
-using Renvedor.MobileApplicationV3.Models.Extensions;
 using Renvedor.MobileApplicationV3.Models.Factories;
 using Renvedor.MobileApplicationV3.Models.Objects.Reservations;
 using Renvedor.MobileApplicationV3.Resx;

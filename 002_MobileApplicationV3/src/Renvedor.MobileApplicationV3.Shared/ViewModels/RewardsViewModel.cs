@@ -9,7 +9,6 @@ using Rg.Plugins.Popup.Extensions;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static Renvedor.MobileApplicationV3.Controls.RenvedorToolTip;
 
 namespace Renvedor.MobileApplicationV3.ViewModels
 {

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views.Campground
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FoodServiceDetailPage : ContentPage
     {
         private View CreateMenuView()

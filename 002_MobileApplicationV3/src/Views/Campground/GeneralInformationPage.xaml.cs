@@ -1,13 +1,13 @@
 using Renvedor.MobileApplicationV3.Converters;
 using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.Models;
-using Renvedor.MobileApplicationV3.ServiceProxies;
 using Renvedor.MobileApplicationV3.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views.Campground
 {

@@ -15,6 +15,16 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
 				? Device.GetNamedSize(NamedSize.Small, typeof(Label))
 				: Device.GetNamedSize(NamedSize.Default, typeof(Label));
 
+		private double GetIconFontSize() =>
+			AccessibilityHelper.IsSmallDeviceWithAccessibleFontSizes
+				? Device.GetNamedSize(NamedSize.Medium, typeof(Label))
+				: Device.GetNamedSize(NamedSize.Large, typeof(Label));
+
+		private double GetTextFontSize() =>
+			AccessibilityHelper.IsSmallDeviceWithAccessibleFontSizes
+				? Device.GetNamedSize(NamedSize.Micro, typeof(Label))
+				: Device.GetNamedSize(NamedSize.Small, typeof(Label));
+
 		private DataTemplate CreateMenuItemTemplate()
 		{
 			return new DataTemplate(() =>

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using Microsoft.Extensions.Caching.Memory;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Renvedor.MobileApplicationV3.Models;
-using Renvedor.MobileApplicationV3.DeviceServices;
 using Renvedor.MobileApplicationV3.ViewModels;
 using Renvedor.MobileApplicationV3.Services;
 

@@ -7,7 +7,6 @@ using Switch = Xamarin.Forms.Switch;
 
 namespace Renvedor.MobileApplicationV3.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FilterPage : ContentPage
     {
         private DataTemplate CreateAccommodationTemplate()

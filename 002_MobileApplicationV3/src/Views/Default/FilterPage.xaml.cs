@@ -1,4 +1,3 @@
-using Renvedor.MobileApplicationV3.Framework.BaseViewModels;
 using Renvedor.MobileApplicationV3.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -6,7 +5,6 @@ using static System.Net.Mime.MediaTypeNames;
 
 namespace Renvedor.MobileApplicationV3.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FilterPage : ContentPage
     {
         private void ApplyBindings()

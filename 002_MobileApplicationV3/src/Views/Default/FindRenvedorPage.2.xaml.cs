@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FFImageLoading.Forms;
 using Renvedor.MobileApplicationV3.Converters;
-using Renvedor.MobileApplicationV3.Models.Application.Extensions;
+using IntToBoolConverter = Renvedor.MobileApplicationV3.Converters.IntToBoolConverter;
 using Renvedor.MobileApplicationV3.Models.Interfaces;
 using Renvedor.MobileApplicationV3.Models.Objects.UI;
 using Renvedor.MobileApplicationV3.Resx;
@@ -16,7 +16,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views.Default
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FindRenvedorPage : ContentPage, IHasCollectionView
     {
         private ToolbarItem MapToolbarItem;
@@ -25,21 +24,6 @@ namespace Renvedor.MobileApplicationV3.Views.Default
         private Frame FindARenvedorContentGrid;
         private Label RecentSearchesLabel;
         private CollectionView CampgroundResultsCollectionView;
-
-        public FindRenvedorPage()
-        {
-            InitializeComponent();
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            
-            if (BindingContext is FindRenvedorPageViewModel vm)
-            {
-                vm.OnAppearing.SafeExecute(this);
-            }
-        }
 
         private void InitializeComponent()
         {

@@ -12,11 +12,11 @@ using Renvedor.MobileApplicationV3.Models.Factories;
 using Renvedor.MobileApplicationV3.Models.Interfaces;
 using Renvedor.MobileApplicationV3.Models.Objects.SearchAvailability;
 using Renvedor.MobileApplicationV3.ViewModels;
+using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using Renvedor.MobileApplicationV3.Views.Campground;
 
 namespace Renvedor.MobileApplicationV3.Views.Default
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FindRenvedorPage : IHasCollectionView
     {
         private Position _searchPosition;
@@ -93,7 +93,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
             // Example: default_FindRenvedorPage
             var pageNameValue = $"{"default_"}{GetType().Name}";
             var userId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);
-            AnalyticsHelper.AddPageLoadEvent(pageNameValue, userId: userId ?? string.Empty);
+            AnalyticsHelper.AddPageLoadEvent(pageNameValue, null, userId ?? string.Empty);
         }
 
         protected override async void OnAppearing()
@@ -210,7 +210,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
                 return;
             }
 
-            if (_findARenvedorViewPageViewModel.SearchAvailabilityFilter.ValidSearchAvailabilityDates ?? false)
+            if (_findARenvedorViewPageViewModel.SearchAvailabilityFilter.ValidSearchAvailabilityDates)
             {
                 var lastVisibleItemIndex = e.LastVisibleItemIndex;
                 var zeroBasedSearchResultCount = _findARenvedorViewPageViewModel.CampgroundSearchResults.Count() - 1;

@@ -15,12 +15,8 @@ namespace Renvedor.MobileApplicationV3.Views.Default
     using Fontawesome;
 
     using Renvedor.MobileApplicationV3.Services;
-    using Renvedor.MobileApplicationV3.Services.Tasks;
-    using Renvedor.Services;
-    using Renvedor.Services.Continguency;
     using Renvedor.MobileApplicationV3.ViewModels;
     using Renvedor.MobileApplicationV3.Models.Objects.Weather;
-    using Renvedor.MobileApplicationV3.Views.Popups;
     using Renvedor.MobileApplicationV3.Views.Shared;
     using Newtonsoft.Json;
 
@@ -28,7 +24,6 @@ namespace Renvedor.MobileApplicationV3.Views.Default
     using User = Models.User;
     using Renvedor.MobileApplicationV3.Models;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         private DataTemplate CreateCampgroundCardTemplate()

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using Application = Xamarin.Forms.Application;
 using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views.Default
@@ -16,6 +17,17 @@ namespace Renvedor.MobileApplicationV3.Views.Default
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MapPage : ContentPage
     {
+        private ToolbarItem FilterToolbarItem;
+        private ContentView cvMap;
+        private CollectionView NearbyCampgroundsOverlay, cvCampgroundsList, cvCampgroundsPhoto, autoSuggestListView;
+        private StackLayout cvSearchBar, slLabels;
+        private SearchBarWhite CampgroundSearchBar;
+        private Label ResultsLabel, lMap, lPhoto, lList;
+        private BoxView MapHighlightBar, PhotoHighlightBar, ListHighlightBar;
+        private Frame cvMapTypesButton, cvMapTypes;
+        private Button btnStreet, btnSatellite, btnHybrid, btnTerrain;
+        private SKLottieView LoadingIndicator;
+
         private void InitializeComponent()
         {
             Title = AppResources._map;

@@ -2,6 +2,7 @@ using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.Models.Objects.Maps;
 using Renvedor.MobileApplicationV3.ViewModels;
+using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using SkiaSharp.Extended.UI.Controls;
 using System;
 using System.Collections.Generic;
@@ -15,7 +16,8 @@ using Position = Xamarin.Forms.GoogleMaps.Position;
 
 namespace Renvedor.MobileApplicationV3.Views.Default
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    using Campground = Renvedor.MobileApplicationV3.Models.Campground;
+
     public partial class MapPage : ContentPage
 	{
 		#region Globals
@@ -281,7 +283,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                await Navigation.PushAsync(new Default.FilterPage());
+                await Navigation.PushAsync(new FilterPage());
             });
         }
         private void MapTypes_Clicked(object sender, EventArgs e)

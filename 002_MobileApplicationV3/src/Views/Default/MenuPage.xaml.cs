@@ -5,13 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Renvedor.MobileApplicationV3.Services;
-using Renvedor.MobileApplicationV3.Views.Search;
-using Renvedor.MobileApplicationV3.Views.Reservation;
-using Renvedor.MobileApplicationV3.Views.Account;
-using Renvedor.MobileApplicationV3.Views.Stay;
-using Renvedor.MobileApplicationV3.Views.Reward;
-using Renvedor.MobileApplicationV3.Views.Preference;
-using Renvedor.MobileApplicationV3.Views.Map;
 using Renvedor.MobileApplicationV3.Resx;
 
 namespace Renvedor.MobileApplicationV3.Views.Default

@@ -8,7 +8,9 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class RewardsPage : ContentPage
 	{
-		public RewardsPage()
+		private Label lblCardHolderName, txtAccountNumberText, lblRewardsLevel;
+
+		private void InitializeComponent()
 		{
 			BuildLayout();
 		}
@@ -28,7 +30,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 			layout.Children.Add(CreateBoundLabel("CurrentRewardsAccount.PointsAvailable"));
 
 			// Rewards actions
-			layout.Children.Add(CreateRewardsButton("Redeem Points", "1"));
+			layout.Children.Add(CreateRewardsButton("Redeem Points", "redeem"));
 			layout.Children.Add(CreateRewardsButton("View Point History", "3"));
 			layout.Children.Add(CreateRewardsButton("Ways To Earn", "4"));
 			layout.Children.Add(CreateRewardsButton("What's New", "5"));

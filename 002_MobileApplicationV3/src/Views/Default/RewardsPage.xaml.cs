@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views.Default
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RewardsPage : ContentPage
     {
         //Variables

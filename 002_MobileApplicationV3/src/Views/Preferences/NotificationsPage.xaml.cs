@@ -8,15 +8,9 @@ using FFImageLoading.Forms;
 
 namespace Renvedor.MobileApplicationV3.Views.Preferences
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NotificationsPage : ContentPage
     {
         private StackLayout SubScribedCampgroundStack;
-
-        public NotificationsPage()
-        {
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {

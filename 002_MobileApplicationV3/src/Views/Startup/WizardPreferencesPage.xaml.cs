@@ -11,6 +11,9 @@ namespace Renvedor.MobileApplicationV3.Views
     {
         public WizardPreferencesPage()
         {
+            _preferencesViewModel = new PreferencesViewModel();
+            BindingContext = _preferencesViewModel;
+
             InitializeComponent();
 
             On<iOS>().SetUseSafeArea(true);

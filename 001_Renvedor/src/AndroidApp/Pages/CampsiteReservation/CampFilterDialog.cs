@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using Renvedor.Mobile.Models;
 using Renvedor.Mobile.AL.Factories;
+using Renvedor.Mobile.Business;
 
 namespace Renvedor.Mobile.AL.Campground
 {

@@ -7,7 +7,7 @@ using Android.Widget;
 
 namespace Renvedor.Mobile.AL.Campground
 {
-  class CampFilterMergeListAdapter : BaseAdapter
+  public class SeparatedListAdapter : BaseAdapter
   {
     public ArrayAdapter<string> _adHeaders; 
     public static int TYPE_SECTION_HEADER = 0; 
@@ -19,10 +19,11 @@ namespace Renvedor.Mobile.AL.Campground
     LayoutInflater _liInflater;
     public event EventHandler<CampFilterDeletedEventArgs> OnFilterDeleted = delegate { };
 
-    public CampFilterMergeListAdapter(Context cContext) 
+    public SeparatedListAdapter(Context cContext) 
     { 
       _cContext = cContext; 
       _liInflater = (LayoutInflater)cContext.GetSystemService(Context.LayoutInflaterService);
+      _adHeaders = new ArrayAdapter<string>(cContext, Android.Resource.Layout.SimpleListItem1);
     } 
 
     public void AddSection(string sSection, BaseAdapter baAdapter) 
@@ -48,14 +49,14 @@ namespace Renvedor.Mobile.AL.Campground
           oView = _adHeaders.GetView (iSection, vConvertView, vgParent); 
           return oView; 
         } 
-        else if (iPosition < iSize)
+        else if (iPosition <= iSize)
         { 
-          oView = oAdapter.GetView(iPosition, vConvertView, vgParent); 
+          oView = oAdapter.GetView(iPosition - 1, vConvertView, vgParent); 
           return oView; 
         } 
         else
         { 
-          iPosition = iPosition - iSize; 
+          iPosition = iPosition - iSize - 1; 
           iSection++; 
         }  
       } 
@@ -76,15 +77,17 @@ namespace Renvedor.Mobile.AL.Campground
         
         foreach (BaseAdapter baAdapter in _dAdapters.Values) 
         {
-          iTotal = iTotal + baAdapter.Count; 
+          iTotal = iTotal + baAdapter.Count + 1; 
         }  
         return iTotal; 
       }
     } 
 
-    public int ViewTypeCount() 
+    public override int ViewTypeCount 
     {
-      int iTotal = 0; 
+      get
+      {
+      int iTotal = 1; 
 
       foreach (BaseAdapter baAdapter in _dAdapters.Values) 
       { 
@@ -92,11 +95,12 @@ namespace Renvedor.Mobile.AL.Campground
       } 
 
       return iTotal; 
+      }
     } 
 
-    public int ItemViewType(int iPosition) 
+    public override int GetItemViewType(int iPosition) 
     { 
-      int iStart = 0; 
+      int iStart = 1; 
 
       foreach (string sSection in _dAdapters.Keys) 
       { 
@@ -108,28 +112,28 @@ namespace Renvedor.Mobile.AL.Campground
         { 
           return TYPE_SECTION_HEADER; 
         } 
-        else if (iPosition < iSize)
+        else if (iPosition <= iSize)
         {
-          return iStart + baAdapter.GetItemViewType(iPosition); 
+          return iStart + baAdapter.GetItemViewType(iPosition - 1); 
         } 
         else
         { 
-          iPosition = iPosition - iSize; 
+          iPosition = iPosition - iSize - 1; 
           iStart = iStart + baAdapter.ViewTypeCount; 
         } 
       } 
       return -1; 
     } 
 
-    public bool AreAllItemsSelectable()
+    public override bool AreAllItemsEnabled()
     {
       // Not selectable
       return false; 
     }
 
-    public bool isEnabled(int iPosition) 
+    public override bool IsEnabled(int iPosition) 
     { 
-      return (ItemViewType(iPosition) != TYPE_SECTION_HEADER); 
+      return (GetItemViewType(iPosition) != TYPE_SECTION_HEADER); 
     }
 
     public override Java.Lang.Object GetItem(int iPosition) 
@@ -144,13 +148,13 @@ namespace Renvedor.Mobile.AL.Campground
         {
           return sSection; 
         }  
-        else if (iPosition < iSize) 
+        else if (iPosition <= iSize) 
         {
-          return baAdapter.GetItem(iPosition); 
+          return baAdapter.GetItem(iPosition - 1); 
         } 
         else
         {
-          iPosition = iPosition - iSize; 
+          iPosition = iPosition - iSize - 1; 
         } 
       } 
       return null; 

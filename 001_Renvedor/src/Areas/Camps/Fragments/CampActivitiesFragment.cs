@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 
 using Renvedor.Mobile.AL;
-using Renvedor.Mobile.AL.Base;
 using Renvedor.Mobile.AL.Campground;
 using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.Models;

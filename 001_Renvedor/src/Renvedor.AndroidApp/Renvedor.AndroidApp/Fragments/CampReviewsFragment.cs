@@ -6,7 +6,6 @@ using Android.Support.V4.App;
 using Android.Widget;
 using Android.Views;
 using Android.Content;
-using Renvedor.ReviewServices;
 using Renvedor.Mobile.Models;
 using Renvedor.Mobile.AL.Campground;
 using Renvedor.Mobile.AL;

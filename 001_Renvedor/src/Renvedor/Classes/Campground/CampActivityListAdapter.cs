@@ -7,7 +7,6 @@ using Android.Widget;
 using Android.Graphics;
 
 using Renvedor.Mobile.Models;
-using Renvedor.Mobile.Models.Global;
 using Android.OS;
 using Android.Text;
 using UrlImageViewHelper;

@@ -7,7 +7,6 @@ using Android.Widget;
 using Android.Graphics;
 
 using Renvedor.Mobile.Models;
-using Renvedor.Mobile.Models.Global;
 using Android.OS;
 using Android.Graphics.Drawables;
 using Android.Net;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Renvedor.MobileApplicationV3.Models;
 
 namespace Renvedor.Mobile.Models
 {

@@ -8,6 +8,7 @@ using Android.Widget;
 
 using Renvedor.Mobile.AL;
 using Renvedor.Mobile.AL.Rewards;
+using Renvedor.Mobile.AL.Campground;
 using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.Models;
 using Android.Util;

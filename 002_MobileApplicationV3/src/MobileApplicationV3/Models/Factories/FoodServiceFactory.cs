@@ -1,4 +1,3 @@
-using Renvedor.MobileApplicationV3.Extensions;
 using Renvedor.MobileApplicationV3.Models.Objects.Campgrounds;
 using Renvedor.MobileApplicationV3.ViewModels;
 using System;

@@ -1,5 +1,3 @@
-using Renvedor.Services.Devices;
-using Renvedor.Services.Exceptions;
 using System.Net.Http;
 
 namespace Renvedor.MobileApplicationV3.Models.Rest

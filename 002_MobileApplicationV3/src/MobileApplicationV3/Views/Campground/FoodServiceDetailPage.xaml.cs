@@ -1,6 +1,5 @@
 using FFImageLoading.Forms;
 using Renvedor.MobileApplicationV3.Models.Objects.Campgrounds;
-using Renvedor.MobileApplicationV3.Views.Base;
 using LabelHtml.Forms.Plugin.Abstractions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -134,15 +133,6 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
                 Value = hasPrice
             });
             return trigger;
-        }
-
-        private object FindResource(string key)
-        {
-            if (this.Resources != null && this.Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-            return Application.Current.Resources[key];
         }
     }
 }

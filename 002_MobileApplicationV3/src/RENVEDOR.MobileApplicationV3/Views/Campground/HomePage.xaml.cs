@@ -13,9 +13,6 @@ using System.ComponentModel;
 using Renvedor.MobileApplicationV3.Resx;
 using Renvedor.MobileApplicationV3.ViewModels;
 using Renvedor.MobileApplicationV3.Models.Factories;
-using Renvedor.MobileApplicationV3.FCM.CloudDataStore;
-using Renvedor.MobileApplicationV3.Models.Services;
-using Renvedor.MobileApplicationV3.Models.Analytics;
 
 namespace Renvedor.MobileApplicationV3.Views.Campground
 {

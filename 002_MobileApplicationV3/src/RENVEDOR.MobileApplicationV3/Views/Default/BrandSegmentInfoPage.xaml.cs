@@ -1,13 +1,11 @@
 using FFImageLoading.Forms;
 using Renvedor.MobileApplicationV3.Resx;
-using Renvedor.MobileApplicationV3.Utility;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views.Default
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BrandSegmentInfoPage : ContentPage
     {
         private void InitializeComponent()

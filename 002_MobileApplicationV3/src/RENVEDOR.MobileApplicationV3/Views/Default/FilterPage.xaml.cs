@@ -1,4 +1,3 @@
-using Renvedor.MobileApplicationV3.Infrastructure;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.ViewModels;
 using Xamarin.Essentials;

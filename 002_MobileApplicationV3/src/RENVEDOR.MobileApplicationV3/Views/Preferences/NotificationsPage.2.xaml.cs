@@ -1,7 +1,5 @@
-using Renvedor.MobileApplicationV3.Data;
 using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.ViewModels;
-using Microsoft.Extensions.Caching.Memory;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -10,11 +8,6 @@ namespace Renvedor.MobileApplicationV3.Views.Preferences
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NotificationsPage : ContentPage
     {
-        public NotificationsPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateSubscribedCampgroundTemplate()
         {
             return new DataTemplate(() =>

@@ -131,7 +131,7 @@ namespace Renvedor.MobileApplicationV3.Models
                 var logMessage = "Updated missing campground XML files: Count - " + fileUpdatedCount.ToString();
                 var loggedInUserId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);
 
-                AnalyticsHelper.AddInfoEvent(logMessage, exceptionThatCausedEvent: null, loggedInUserId ?? "");
+                AnalyticsHelper.AddInfoEvent(logMessage, null, loggedInUserId ?? "");
             }
 
             return (fileUpdatedCount > 0);

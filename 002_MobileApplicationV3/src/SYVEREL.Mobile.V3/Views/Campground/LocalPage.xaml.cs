@@ -159,8 +159,8 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
                                 campground.Alias,
                                 photoContainerHeight,
                                 displayPhotoHeight,
-                                photoThumbWidth: 213,
-                                photoFullWidth: 427));
+                                photoContainerWidth: 213,
+                                photoWidth: 427));
                     }
 
                     PageViewModel.EventSummaryText = EventSummary;

@@ -54,7 +54,7 @@ namespace Renvedor.MobileApplicationV3.Models
 
                         updateResults.CampgroundsUpdated = DirectoryHelper.GetCampgroundUpdateList(Path.Combine(_contentProfile.XmlTempDataLocation, "CampgroundXml"));
 
-                        await DirectoryHelper.MergeDirectories(_contentProfile.XmlTempDataLocation, _contentProfile.XmlDataLocation);
+                        DirectoryHelper.MergeDirectories(_contentProfile.XmlTempDataLocation, _contentProfile.XmlDataLocation);
 
                         //Delete the content file
                         File.Delete(_contentProfile.TempZipFile);

@@ -22,7 +22,6 @@ using Rg.Plugins.Popup.Extensions;
 
 namespace Renvedor.MobileApplicationV3.Views.Campground
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         // campgroundId
@@ -87,7 +86,7 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
 
             var loggedInUserId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);
 
-            AnalyticsHelper.AddPageLoadEvent(pageId, args: null, loggedInUserId: loggedInUserId ?? "");
+            AnalyticsHelper.AddPageLoadEvent(pageId, null, loggedInUserId ?? "");
         }
 
         #region Construct and Bind Methods

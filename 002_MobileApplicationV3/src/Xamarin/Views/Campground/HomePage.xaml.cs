@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Renvedor.MobileApplicationV3.Services;
-using Renvedor.MobileApplicationV3.Services.ApiRequests;
 using Matcha.BackgroundService;
 using Xamarin.Essentials;
 using Xamarin.Forms;

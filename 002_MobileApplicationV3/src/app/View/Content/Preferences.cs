@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Renvedor.Mobile.Helpers;
 using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.Models.Factories;
 using Renvedor.MobileApplicationV3.Models.Objects;
@@ -471,7 +472,7 @@ namespace Renvedor.MobileApplicationV3.Models
                 await InitializeTableAsync<RecentCampground>();
                 await InitializeTableAsync<VkrAccount>();
                 await InitializeTableAsync<CampgroundFilter>();
-                await InitializeTableAsync<Models.Objects.SQLite.Notification>();
+                await InitializeTableAsync<Models.Notification>();
                 await InitializeTableAsync<User>();
                 await InitializeTableAsync<RecentSearch>();
             }
@@ -1111,28 +1112,28 @@ namespace Renvedor.MobileApplicationV3.Models
 
         #region NotificationCRUD
 
-        public async Task<List<Models.Objects.SQLite.Notification>> GetNotificationsAsync()
+        public async Task<List<Models.Notification>> GetNotificationsAsync()
         {
-            var retVal = new List<Models.Objects.SQLite.Notification>();
+            var retVal = new List<Models.Notification>();
 
-            var databaseConnection = await GetDatabaseConnectionAsync<Models.Objects.SQLite.Notification>().ConfigureAwait(false);
-            retVal = await AttemptAndRetry(() => databaseConnection.Table<Models.Objects.SQLite.Notification>().ToListAsync()).ConfigureAwait(false);
+            var databaseConnection = await GetDatabaseConnectionAsync<Models.Notification>().ConfigureAwait(false);
+            retVal = await AttemptAndRetry(() => databaseConnection.Table<Models.Notification>().ToListAsync()).ConfigureAwait(false);
             return retVal.OrderByDescending(n => n.DateAdded).ToList();
         }
 
-        public async Task<List<Models.Objects.SQLite.Notification>> GetValidNotificationsAsync()
+        public async Task<List<Models.Notification>> GetValidNotificationsAsync()
         {
-            var retVal = new List<Models.Objects.SQLite.Notification>();
+            var retVal = new List<Models.Notification>();
 
-            var databaseConnection = await GetDatabaseConnectionAsync<Models.Objects.SQLite.Notification>().ConfigureAwait(false);
-            retVal = await AttemptAndRetry(() => databaseConnection.Table<Models.Objects.SQLite.Notification>().ToListAsync()).ConfigureAwait(false);
-            return retVal.Where(n => n.Status != Models.Objects.SQLite.Notification.StatusTypes.Deleted).ToList();
+            var databaseConnection = await GetDatabaseConnectionAsync<Models.Notification>().ConfigureAwait(false);
+            retVal = await AttemptAndRetry(() => databaseConnection.Table<Models.Notification>().ToListAsync()).ConfigureAwait(false);
+            return retVal.Where(n => n.Status != Models.Notification.StatusTypes.Deleted).ToList();
         }
 
-        public async Task<Models.Objects.SQLite.Notification> GetNotificationAsync(int iFilterID)
+        public async Task<Models.Notification> GetNotificationAsync(int iFilterID)
         {
             var notifications = await GetNotificationsAsync();
-            Models.Objects.SQLite.Notification notification = null;
+            Models.Notification notification = null;
             if (notifications != null && notifications.Count > 0)
             {
                 notification = notifications.Find(f => f.ID == iFilterID);
@@ -1153,14 +1154,14 @@ namespace Renvedor.MobileApplicationV3.Models
             return s.Exists(f => f.ID == notificationId);
         }
 
-        public async Task<int> AddNotificationAsync(Models.Objects.SQLite.Notification notification)
+        public async Task<int> AddNotificationAsync(Models.Notification notification)
         {
             int notificationID = 0;
-            var databaseConnection = await GetDatabaseConnectionAsync<Models.Objects.SQLite.Notification>().ConfigureAwait(false);
-            Models.Objects.SQLite.Notification existingAlert = null;
+            var databaseConnection = await GetDatabaseConnectionAsync<Models.Notification>().ConfigureAwait(false);
+            Models.Notification existingAlert = null;
             if (!string.IsNullOrWhiteSpace(notification.MessageID))
             {
-                existingAlert = await databaseConnection.Table<Models.Objects.SQLite.Notification>().FirstOrDefaultAsync(x => x.MessageID == notification.MessageID);
+                existingAlert = await databaseConnection.Table<Models.Notification>().FirstOrDefaultAsync(x => x.MessageID == notification.MessageID);
             }
 
             if (existingAlert == null || string.IsNullOrWhiteSpace(notification.MessageID))
@@ -1185,8 +1186,8 @@ namespace Renvedor.MobileApplicationV3.Models
             var notification = notifications.Find(f => f.ID == notificationId);
             if (notification != null)
             {
-                notification.Status = Models.Objects.SQLite.Notification.StatusTypes.Deleted; // Flag as deleted rather than removing the row
-                var databaseConnection = await GetDatabaseConnectionAsync<Models.Objects.SQLite.Notification>().ConfigureAwait(false);
+                notification.Status = Models.Notification.StatusTypes.Deleted; // Flag as deleted rather than removing the row
+                var databaseConnection = await GetDatabaseConnectionAsync<Models.Notification>().ConfigureAwait(false);
                 await AttemptAndRetry(() => databaseConnection.UpdateAsync(notification)).ConfigureAwait(false);
             }
         }
@@ -1197,18 +1198,18 @@ namespace Renvedor.MobileApplicationV3.Models
             var notification = notifications.Find(f => f.ID == notificationId);
             if (notification != null)
             {
-                var databaseConnection = await GetDatabaseConnectionAsync<Models.Objects.SQLite.Notification>().ConfigureAwait(false);
-                await AttemptAndRetry(() => databaseConnection.Table<Models.Objects.SQLite.Notification>().DeleteAsync(n => n.ID == notification.ID))
+                var databaseConnection = await GetDatabaseConnectionAsync<Models.Notification>().ConfigureAwait(false);
+                await AttemptAndRetry(() => databaseConnection.Table<Models.Notification>().DeleteAsync(n => n.ID == notification.ID))
                     .ConfigureAwait(false);
             }
         }
 
-        public async Task UpdateNotificationAsync(Models.Objects.SQLite.Notification notification)
+        public async Task UpdateNotificationAsync(Models.Notification notification)
         {
             var n = await GetNotificationsAsync();
             if (n.Exists(f => f.ID == notification.ID))
             {
-                var databaseConnection = await GetDatabaseConnectionAsync<Models.Objects.SQLite.Notification>().ConfigureAwait(false);
+                var databaseConnection = await GetDatabaseConnectionAsync<Models.Notification>().ConfigureAwait(false);
                 await AttemptAndRetry(() => databaseConnection.UpdateAsync(notification)).ConfigureAwait(false);
             }
         }

@@ -278,7 +278,7 @@ namespace Renvedor.AndroidApp
 				Task.Factory.StartNew (() => {
 					try {
 						CampgroundsBLL camBLL = new CampgroundsBLL (cpProfile);
-						camBLL.PreloadCampgrounds ();
+						camBLL.PreloadCampgrounds (false);
 
 						// Download notification id within this task partition
 

@@ -16,6 +16,7 @@ using Renvedor.Mobile.Helpers;
 using Renvedor.Mobile.Models;
 using System;
 using System.Collections.Generic;
+using Renvedor.Mobile.Business;
 
 namespace Renvedor.AndroidApp
 {
@@ -683,7 +684,7 @@ namespace Renvedor.AndroidApp
 				{
 					mReturn.InvokeIcon(_iIconResort);
 				}
-				else if (cCampground.Segmentation == Campground.SegmentationTypes.ESC)
+				else if (cCampground.Segmentation == Campground.SegmentationTypes.Standard)
 				{
 					mReturn.InvokeIcon(_iIcon);
 				}
@@ -708,7 +709,7 @@ namespace Renvedor.AndroidApp
 				{
 					mReturn.InvokeIcon(_iIconResortFiltered);
 				}
-				else if (cCampground.Segmentation == Campground.SegmentationTypes.ESC)
+				else if (cCampground.Segmentation == Campground.SegmentationTypes.Standard)
 				{
 					mReturn.InvokeIcon(_iIconFiltered);
 				}

@@ -13,14 +13,6 @@ namespace Renvedor.MobileApplicationV3.Views
     {
         private PreferencesViewModel _preferencesViewModel;
 
-        public WizardPreferencesPage()
-        {
-            _preferencesViewModel = new PreferencesViewModel();
-            BindingContext = _preferencesViewModel;
-
-            InitializeComponent();
-        }
-
         protected override async void OnAppearing()
         {
             _preferencesViewModel._firstAppear = false;

@@ -1,4 +1,3 @@
-using Renvedor.MobileApplicationV3.Models.Objects.UI;
 using Renvedor.MobileApplicationV3.ViewModels;
 using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.Essentials;

@@ -1,5 +1,4 @@
 using Renvedor.MobileApplicationV3.Models.Objects.Preferences;
-using Renvedor.MobileApplicationV3.Models.Utility;
 using Plugin.FirebasePushNotification;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.UI.Views.TabView;

@@ -17,8 +17,8 @@ namespace Renvedor.MobileApplicationV3.Views.Default
     public partial class NotificationPage : ContentPage
     {
         public ObservableCollection<NotificationViewModel> _notifications;
-        List<Campground> _campgroundsList;
-        List<Campground> _allCampgrounds;
+        List<Models.Campground> _campgroundsList;
+        List<Models.Campground> _allCampgrounds;
 
         public NotificationPage()
         {
@@ -75,7 +75,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
             // Analytics helper...
             string action = "default_" + this.GetType().Name;
             string userID = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);
-            AnalyticsHelper.AddPageLoadEvent(action, userId: userID ?? "");
+            AnalyticsHelper.AddPageLoadEvent(action, null, userID ?? "");
         }
 
         protected override void OnDisappearing()

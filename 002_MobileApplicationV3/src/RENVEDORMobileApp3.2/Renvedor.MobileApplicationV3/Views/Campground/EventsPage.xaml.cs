@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Renvedor.MobileApplicationV3.Forms;
 using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.Models.Factories;

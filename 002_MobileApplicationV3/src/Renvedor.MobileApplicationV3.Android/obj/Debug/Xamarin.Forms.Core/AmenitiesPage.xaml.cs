@@ -41,7 +41,7 @@ namespace Renvedor.MobileApplicationV3.Views.Campground {
 
             var screenName = $"campground_{this.GetType().Name}";
             var userId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);
-            screenName.AddPageLoadEvent(null, userId ?? "");
+            AnalyticsHelper.AddPageLoadEvent(screenName, null, userId ?? "");
         }
 
         private async System.Threading.Tasks.Task DefaultDataBindAsync(int campgroundId)

@@ -5,6 +5,8 @@ using Xamarin.Forms.Material.Android;
 using Xamarin.Forms.Platform.Android;
 using static Android.Resource;
 
+[assembly: ExportRenderer(typeof(Renvedor.MobileApplicationV3.Models.Objects.UI.CustomEntry), typeof(Renvedor.MobileApplicationV3.Droid.Models.Objects.Renderer.CustomEntryRendererAndroid))]
+
 namespace Renvedor.MobileApplicationV3.Droid.Models.Objects.Renderer
 {
     public class CustomEntryRendererAndroid : MaterialEntryRenderer

@@ -1,5 +1,4 @@
-using Renvedor.Core.Core.BLL.Interfaces;
-using Renvedor.Core.Core.Models.Core.Interfaces;
+using Renvedor.MobileApplicationV3.Models;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Web.Services;
 using Renvedor.ContentServices;
 using Renvedor.Mobile.Helpers;
 

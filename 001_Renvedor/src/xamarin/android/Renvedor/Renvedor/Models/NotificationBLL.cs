@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Web.Services;
 using System.Xml.Linq;
 using Renvedor.Mobile.Helpers;
 using Renvedor.NotificationServices;
@@ -278,7 +277,7 @@ namespace Renvedor.Mobile.Models
         private int ProcessApplicationNotifications()
         {
             PreferencesBLL pbll = new PreferencesBLL(_cpProfile);
-            List<Notification> notifications = pbll.GetNotifications().Where(n => n.NotificationType == Notification.NotificationTypes.Push && n.Status != Notification.StatusTypes.Archived && n.Status != Notification.StatusTypes.Viewed).ToList();
+            List<Notification> notifications = pbll.GetNotifications().Where(n => n.NotificationType == Notification.NotificationTypes.Push && n.Status != Notification.StatusTypes.Deleted && n.Status != Notification.StatusTypes.Viewed).ToList();
 
             if (notifications == null)
             {

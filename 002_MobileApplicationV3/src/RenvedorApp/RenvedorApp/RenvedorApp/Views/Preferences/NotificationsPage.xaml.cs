@@ -11,7 +11,8 @@ using Renvedor.MobileApplicationV3.Models.Factories;
 
 namespace Renvedor.MobileApplicationV3.Views.Preferences
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    using Campground = Renvedor.MobileApplicationV3.Models.Campground;
+
     public partial class NotificationsPage : ContentPage
     {
         private CampgroundsBLL campgroundsBLL;

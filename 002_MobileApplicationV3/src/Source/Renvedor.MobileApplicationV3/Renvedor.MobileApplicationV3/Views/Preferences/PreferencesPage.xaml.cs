@@ -6,7 +6,10 @@ namespace Renvedor.MobileApplicationV3.Views.Preferences
 {
     public partial class PreferencesPage : ContentPage
     {
-        public PreferencesPage()
+        private Switch WifiToggleSwitch, LocationUsageToggleSwitch;
+        private Label UpdateDataLabel;
+
+        private void InitializeComponent()
         {
             BuildLayout();
         }
@@ -15,16 +18,16 @@ namespace Renvedor.MobileApplicationV3.Views.Preferences
         {
             Title = "Preferences";
 
-            WifiToggleSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsWifiOnlyToggled), "Wifi");
-            LocationUsageToggleSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsShareLocationToggled), "Location");
-            var pushNotificationSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsPushNotificationToggled), "PushNotification");
+            WifiToggleSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsWifiOnlyToggled), "wifi");
+            LocationUsageToggleSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsShareLocationToggled), "location");
+            var pushNotificationSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsPushNotificationToggled), "notifications");
 
             var manageNotificationsButton = new Button { Text = "Manage notifications" };
             manageNotificationsButton.SetBinding(Button.CommandProperty, nameof(PreferencesViewModel.ManageNotificationsCommand));
             manageNotificationsButton.SetBinding(VisualElement.IsVisibleProperty, nameof(PreferencesViewModel.IsPushNotificationToggled));
 
-            var distanceSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsDistanceToggled), "Distance");
-            var temperatureSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsTemperatureUnitToggled), "Temperature");
+            var distanceSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsDistanceToggled), "distanceUnits");
+            var temperatureSwitch = CreateToggleSwitch(nameof(PreferencesViewModel.IsTemperatureUnitToggled), "temperatureUnits");
 
             UpdateDataLabel = new Label { VerticalOptions = LayoutOptions.Center };
             UpdateDataLabel.SetBinding(Label.TextProperty, nameof(PreferencesViewModel.UpdateLabelText));

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views.Default 
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class HomePage : ContentPage 
 	{
 		private object LoadWeatherTemplate()

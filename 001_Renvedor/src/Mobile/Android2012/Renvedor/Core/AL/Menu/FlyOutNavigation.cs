@@ -21,35 +21,32 @@ namespace Renvedor.AL.Menu {
 
 			List<Renvedor.Mobile.AL.Menu.MenuItem> menuItems = new List<Renvedor.Mobile.AL.Menu.MenuItem>();
 
-            //Location
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlLocationListLabel), false, Resource.Drawable.glyphicons_5_gps_marker));
+            //Home
+            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_home), false, Resource.Drawable.icons_2_white));
 
-            //Categories
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlCategoryListLabel), true, 0));
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlEventListLabel), false, Resource.Drawable.icons_2_white));
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlActivityListLabel), false, Resource.Drawable.glyphicons_216_flag));
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlCampListLabel), false, Resource.Drawable.glyphicons_144_camera));
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlHotDealListLabel), false, Resource.Drawable.glyphicons_320_thumbs_up));
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlFeatureListLabel), true, 0));
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlAmenityListLabel), false, Resource.Drawable.glyphicons_174_plus_sign));
+            //Campgrounds
+            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_campgrounds_nearby), false, Resource.Drawable.glyphicons_5_gps_marker));
+            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_campgrounds_map), false, Resource.Drawable.glyphicons_216_flag));
+            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_campgrounds_find), false, Resource.Drawable.glyphicons_144_camera));
+            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_campgrounds_recent), false, Resource.Drawable.glyphicons_303_calendar));
+            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_campgrounds_favorites), false, Resource.Drawable.glyphicons_187_star));
 
-			//Reservations
+			//Rewards
+            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_rewards), false, Resource.Drawable.glyphicons_43_user));
 			if (vkrAccounts != null && vkrAccounts.Count > 0)
 			{
-            	menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlReservationListLabel), false, Resource.Drawable.glyphicons_461_notes_2));
-				menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlAvailabilityListLabel), false, Resource.Drawable.glyphicons_303_calendar));
-				menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlLoginLabel), false, Resource.Drawable.glyphicons_43_user));
+            	menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_account_summary), false, Resource.Drawable.glyphicons_174_plus_sign));
+				menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_account_reservations), false, Resource.Drawable.glyphicons_461_notes_2));
+				menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_account_vkr_card), false, Resource.Drawable.glyphicons_320_thumbs_up));
 			}
-
-            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlFavoriteListLabel), false, Resource.Drawable.glyphicons_187_star));
+            menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_offers), false, Resource.Drawable.glyphicons_320_thumbs_up));
 
 			//Extras
 			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.ExtrasLabel), true, 0));
-			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlAlertsLabel), false, Resource.Drawable.glyphicons_59_bell));
-			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlPreferenceSettingsLabel), true, 0));
-			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlUsagePreferencesListLabel), false, Resource.Drawable.glyphicons_114_usb));
-			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlSyncLabel), false, Resource.Drawable.glyphicons_178_cloud_upload));
-			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.AlAboutLabel), false, Resource.Drawable.glyphicons_195_circle_info));
+			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_notifications), false, Resource.Drawable.glyphicons_59_bell));
+			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_feedback), false, Resource.Drawable.glyphicons_178_cloud_upload));
+			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_about), false, Resource.Drawable.glyphicons_195_circle_info));
+			menuItems.Add(new Renvedor.Mobile.AL.Menu.MenuItem(context.GetString(Resource.String.main_menu_settings), false, Resource.Drawable.glyphicons_114_usb));
 
             return menuItems;
         }

@@ -10,7 +10,6 @@ using Android.Net;
 using Android.Views;
 using Android.Widget;
 
-using Renvedor.Mobile.AL.Preferences;
 using Renvedor.Mobile.Helpers;
 using Renvedor.Mobile.Models;
 using Renvedor.Mobile.AL;
@@ -98,7 +97,7 @@ namespace Renvedor.AndroidApp
 
 										if (_ltListType == ListTypes.Local)
 										{
-												_lNotifications = _lNotifications.FindAll(n => (n.NotificationType == Notification.NotificationTypes.Local || n.NotificationType == Notification.NotificationTypes.Update) && n.Status != Notification.StatusTypes.Deleted);
+												_lNotifications = _lNotifications.FindAll(n => (n.NotificationType == Notification.NotificationTypes.Alert || n.NotificationType == Notification.NotificationTypes.Update) && n.Status != Notification.StatusTypes.Deleted);
 										}
 										else if (_ltListType == ListTypes.Push)
 										{
@@ -155,7 +154,7 @@ namespace Renvedor.AndroidApp
 
 								if (_ltListType == ListTypes.Local)
 								{
-										_lNotifications = _lNotifications.FindAll(n => (n.NotificationType == Notification.NotificationTypes.Local || n.NotificationType == Notification.NotificationTypes.Update) && n.Status != Notification.StatusTypes.Deleted);
+										_lNotifications = _lNotifications.FindAll(n => (n.NotificationType == Notification.NotificationTypes.Alert || n.NotificationType == Notification.NotificationTypes.Update) && n.Status != Notification.StatusTypes.Deleted);
 								}
 								else if (_ltListType == ListTypes.Push)
 								{
@@ -239,7 +238,7 @@ namespace Renvedor.AndroidApp
 
 								if (_ltListType == ListTypes.Local)
 								{
-										_lNotifications = _lNotifications.FindAll(n => (n.NotificationType == Notification.NotificationTypes.Local || n.NotificationType == Notification.NotificationTypes.Update) && n.Status != Notification.StatusTypes.Deleted);
+										_lNotifications = _lNotifications.FindAll(n => (n.NotificationType == Notification.NotificationTypes.Alert || n.NotificationType == Notification.NotificationTypes.Update) && n.Status != Notification.StatusTypes.Deleted);
 								}
 								else if (_ltListType == ListTypes.Push)
 								{

@@ -11,10 +11,12 @@ using Android.Widget;
 
 
 using Renvedor.Mobile.Models;
+using Renvedor.Mobile.AL;
 using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.AL.Helpers;
 using Renvedor.Mobile.AL.Offers;
 using Android.Support.V4.App;
+using Activity = Android.App.Activity;
 
 namespace Renvedor.AndroidApp
 {

@@ -1,0 +1,7 @@
+namespace Fontawesome
+{
+    public static class FontawesomeSolid
+    {
+        public const string AngleRight = "\uf105";
+    }
+}

@@ -1,0 +1,6 @@
+namespace Renvedor.MobileApplicationV3.Helpers
+{
+    public class TypeAssistant
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Renvedor.MobileApplicationV3.Models.Controls
+{
+    public enum CookieNavigationMode
+    {
+        Back,
+        Forward,
+        New,
+        Refresh
+    }
+}

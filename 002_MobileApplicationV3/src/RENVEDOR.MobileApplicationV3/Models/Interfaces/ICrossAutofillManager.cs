@@ -1,0 +1,7 @@
+namespace Renvedor.MobileApplicationV3.Models
+{
+    public interface ICrossAutofillManager
+    {
+        void Commit();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Renvedor.MobileApplicationV3.Models
+{
+    public interface IErrorLogger
+    {
+    }
+}

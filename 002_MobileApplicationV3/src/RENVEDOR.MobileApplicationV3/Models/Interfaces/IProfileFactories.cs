@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Renvedor.MobileApplicationV3.Models
+{
+    public interface IContentProfileFactory
+    {
+        ContentProfile Construct();
+    }
+
+    public interface IDeviceProfileFactory
+    {
+        DeviceProfile ConstructAsync();
+    }
+
+    public interface IContentUpdaterFactory
+    {
+        Task<ContentUpdateResults> SaveCampgroundData(byte[] campgroundData);
+
+        Task ExtractCoreDataAsync();
+    }
+
+    public interface INotificationUpdaterFactory
+    {
+        List<int> GetUpdatedCampgrounds();
+
+        void SendAlertNotifications(int iCount);
+
+        void SendCampgroundNotifications(int iCount);
+
+        void SendApplicationNotifications(int iCount);
+    }
+}

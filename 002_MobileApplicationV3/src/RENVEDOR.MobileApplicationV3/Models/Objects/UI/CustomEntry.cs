@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Renvedor.MobileApplicationV3.Models.Objects.UI
+{
+    public class CustomEntry : Entry
+    {
+    }
+}

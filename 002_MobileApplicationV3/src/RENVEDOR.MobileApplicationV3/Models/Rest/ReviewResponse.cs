@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Renvedor.MobileApplicationV3.Models.Rest
+{
+    public class ReviewResponse : BaseResponse
+    {
+        public List<Review> ReviewList { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+// Console that starts the text device (stubs/Android, AndroidHost) with the native app or the Forms head and reads one command a line after the prompt "> ".
+using System;
+using System.IO;
+using System.Reflection;
+using AndroidHost;
+
+static class Program
+{
+	static int Main(string[] args)
+	{
+		string app = args.Length > 0 && !args[0].StartsWith("--") ? args[0] : "native", data = null;
+		for (int i = 0; i < args.Length - 1; i++) if (args[i] == "--data") data = args[i + 1];
+		var name = app == "native" ? "Renvedor.AndroidApp" : app == "forms" ? "Renvedor.MobileApplicationV3.Android" : null;
+		var assembly = name != null ? Assembly.Load(name) : Assembly.LoadFrom(Path.GetFullPath(app));
+		data ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".renvedor-device", name == null ? Path.GetFileNameWithoutExtension(app) : app);
+		using var device = new Device(data);
+		device.Launch(assembly);
+		Console.Write(device.Screen() + "> ");
+		for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
+			Console.Write("\n" + device.Run(line) + "> ");
+		return 0;
+	}
+}

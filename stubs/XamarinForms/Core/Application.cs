@@ -1,0 +1,254 @@
+// Stand-in for Xamarin.Forms.Core: Application, Device, DependencyService, MessagingCenter, Command.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Xamarin.Forms.PlatformConfiguration;
+
+namespace Xamarin.Forms
+{
+    // Where work for the UI thread goes; the platform part points it at the device's UI thread.
+    static class UiThread
+    {
+        static SynchronizationContext _context;
+        static int _threadId = -1;
+        internal static Action<Action, int> Delayed = (a, ms) => Task.Delay(ms).ContinueWith(_ => Post(a));
+        public static void Attach(SynchronizationContext context, int threadId) { _context = context; _threadId = threadId; }
+        public static bool IsMain => _threadId < 0 || Thread.CurrentThread.ManagedThreadId == _threadId;
+        public static void Post(Action action)
+        {
+            if (_context != null) _context.Post(_ => action(), null);
+            else if (SynchronizationContext.Current != null) SynchronizationContext.Current.Post(_ => action(), null);
+            else action();
+        }
+    }
+
+    public class Application : Element, IResourcesProvider
+    {
+        static Application _current;
+        Page _mainPage;
+        ResourceDictionary _resources;
+        internal readonly List<Page> _modals = new List<Page>();
+        internal readonly List<Page> _popups = new List<Page>();
+        internal bool _started;
+        IList<Page> _visible = new List<Page>();
+
+        public Application() { Current = this; }
+
+        public static Application Current { get => _current; set => _current = value; }
+        public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
+        public Task SavePropertiesAsync() => Task.CompletedTask;
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+        public OSAppTheme UserAppTheme { get; set; }
+
+        public Page MainPage
+        {
+            get => _mainPage;
+            set
+            {
+                if (_mainPage == value) return;
+                if (_mainPage != null) RemoveKid(_mainPage);
+                _mainPage = value;
+                AddKid(value);
+                OnPropertyChanged();
+                UpdateVisible();
+            }
+        }
+
+        public bool IsResourcesCreated => _resources != null;
+        public ResourceDictionary Resources
+        {
+            get => _resources ?? (_resources = new ResourceDictionary());
+            set { _resources = value; OnPropertyChanged(); }
+        }
+
+        public IPlatformElementConfiguration<T, Application> On<T>() where T : IConfigPlatform => new PlatformConfig<T, Application>(this);
+
+        protected virtual void OnStart() { }
+        protected virtual void OnSleep() { }
+        protected virtual void OnResume() { }
+        public void SendStart() { _started = true; OnStart(); UpdateVisible(); }
+        public void SendSleep() => OnSleep();
+        public void SendResume() => OnResume();
+
+        // The pages the user sees, from the main page down to the innermost one, then modal pages and popups.
+        internal IEnumerable<Page> VisibleChain()
+        {
+            foreach (var p in Chain(_mainPage)) yield return p;
+            foreach (var m in _modals) foreach (var p in Chain(m)) yield return p;
+            foreach (var p in _popups) yield return p;
+        }
+
+        internal static IEnumerable<Page> Chain(Page p)
+        {
+            while (p != null)
+            {
+                yield return p;
+                if (p is FlyoutPage f && f.IsPresented && f.Flyout != null) yield return f.Flyout;
+                p = p.ShownChild;
+            }
+        }
+
+        // Sends Disappearing/Appearing to the pages that left or entered the screen.
+        internal void UpdateVisible()
+        {
+            if (!_started) return;
+            var now = VisibleChain().ToList();
+            var old = _visible;
+            _visible = now;
+            foreach (var p in old.Reverse()) if (!now.Contains(p)) p.SendDisappearing();
+            foreach (var p in now) if (!old.Contains(p)) p.SendAppearing();
+        }
+
+        internal static void Refresh() => Current?.UpdateVisible();
+    }
+
+    public enum OSAppTheme { Unspecified, Light, Dark }
+
+    public static class Device
+    {
+        public const string iOS = "iOS", Android = "Android", UWP = "UWP", macOS = "macOS", GTK = "GTK", Tizen = "Tizen", WPF = "WPF";
+        public static string RuntimePlatform => Android;
+        public static TargetIdiom Idiom => TargetIdiom.Phone;
+        public static bool IsInvokeRequired => !UiThread.IsMain;
+        public static void BeginInvokeOnMainThread(Action action) => UiThread.Post(action);
+
+        public static Task InvokeOnMainThreadAsync(Action action) => InvokeOnMainThreadAsync(() => { action(); return true; });
+        public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)
+        {
+            var tcs = new TaskCompletionSource<T>();
+            BeginInvokeOnMainThread(() => { try { tcs.SetResult(func()); } catch (Exception e) { tcs.SetException(e); } });
+            return tcs.Task;
+        }
+        public static Task InvokeOnMainThreadAsync(Func<Task> func) => InvokeOnMainThreadAsync<Task>(func).Unwrap();
+
+        public static void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            void Tick() { if (callback()) UiThread.Delayed(Tick, (int)interval.TotalMilliseconds); }
+            UiThread.Delayed(Tick, (int)interval.TotalMilliseconds);
+        }
+
+        public static void OpenUri(Uri uri) => Xamarin.Essentials.Launcher.OpenAsync(uri);
+
+        public static double GetNamedSize(NamedSize size, Element targetElement) => GetNamedSize(size, targetElement?.GetType());
+        public static double GetNamedSize(NamedSize size, Type targetElementType) => GetNamedSize(size, targetElementType, false);
+        public static double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        {
+            switch (size)
+            {
+                case NamedSize.Micro: return 10;
+                case NamedSize.Small: return 14;
+                case NamedSize.Medium: return 17;
+                case NamedSize.Large: return 22;
+                case NamedSize.Body: return 16;
+                case NamedSize.Header: return 96;
+                case NamedSize.Title: return 24;
+                case NamedSize.Subtitle: return 16;
+                case NamedSize.Caption: return 12;
+                default: return typeof(Button).IsAssignableFrom(targetElementType ?? typeof(Label)) ? 14 : 14;
+            }
+        }
+
+        public static class Styles
+        {
+            public static readonly Style BodyStyle = new Style(typeof(Label)), TitleStyle = new Style(typeof(Label)), SubtitleStyle = new Style(typeof(Label)),
+                CaptionStyle = new Style(typeof(Label)), ListItemTextStyle = new Style(typeof(Label)), ListItemDetailTextStyle = new Style(typeof(Label));
+        }
+    }
+
+    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
+
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class DependencyAttribute : Attribute
+    {
+        public DependencyAttribute(Type implementorType) { Implementor = implementorType; }
+        public Type Implementor { get; }
+    }
+
+    public static class DependencyService
+    {
+        static readonly Dictionary<Type, Type> _types = new Dictionary<Type, Type>();
+        static readonly Dictionary<Type, object> _instances = new Dictionary<Type, object>();
+        static bool _scanned;
+
+        public static void Register<T>() where T : class => Register<T, T>();
+        public static void Register<T, TImpl>() where T : class where TImpl : class, T { lock (_types) _types[typeof(T)] = typeof(TImpl); }
+        public static void RegisterSingleton<T>(T instance) where T : class { lock (_types) { _types[typeof(T)] = instance.GetType(); _instances[typeof(T)] = instance; } }
+
+        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        {
+            lock (_types)
+            {
+                if (!_scanned) Scan();
+                if (fetchTarget == DependencyFetchTarget.GlobalInstance && _instances.TryGetValue(typeof(T), out var o)) return (T)o;
+                var impl = _types.TryGetValue(typeof(T), out var t) ? t
+                    : _types.Values.FirstOrDefault(x => typeof(T).IsAssignableFrom(x));
+                if (impl == null) return null;
+                var inst = (T)Activator.CreateInstance(impl, true);
+                if (fetchTarget == DependencyFetchTarget.GlobalInstance) _instances[typeof(T)] = inst;
+                return inst;
+            }
+        }
+
+        // [assembly: Dependency(typeof(X))] in the loaded assemblies registers X, as the platform does at start.
+        static void Scan()
+        {
+            _scanned = true;
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (var d in a.GetCustomAttributes<DependencyAttribute>())
+                    foreach (var i in d.Implementor.GetInterfaces().Append(d.Implementor))
+                        if (!_types.ContainsKey(i)) _types[i] = d.Implementor;
+        }
+    }
+
+    public interface IMessagingCenter { }
+
+    public class MessagingCenter : IMessagingCenter
+    {
+        static readonly List<(string Message, Type Sender, Type Args, WeakReference Subscriber, Delegate Callback)> _subs = new List<(string, Type, Type, WeakReference, Delegate)>();
+        public static IMessagingCenter Instance { get; } = new MessagingCenter();
+
+        public static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class => Deliver(sender, message, typeof(TArgs), args);
+        public static void Send<TSender>(TSender sender, string message) where TSender : class => Deliver(sender, message, null, null);
+
+        static void Deliver(object sender, string message, Type argsType, object args)
+        {
+            List<(string Message, Type Sender, Type Args, WeakReference Subscriber, Delegate Callback)> list;
+            lock (_subs) list = _subs.Where(s => s.Message == message && s.Args == argsType && s.Sender.IsInstanceOfType(sender) && s.Subscriber.IsAlive).ToList();
+            foreach (var s in list) s.Callback.DynamicInvoke(argsType == null ? new[] { sender } : new[] { sender, args });
+        }
+
+        public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class
+        { lock (_subs) _subs.Add((message, typeof(TSender), typeof(TArgs), new WeakReference(subscriber), callback)); }
+        public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class
+        { lock (_subs) _subs.Add((message, typeof(TSender), null, new WeakReference(subscriber), callback)); }
+        public static void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class
+        { lock (_subs) _subs.RemoveAll(s => s.Message == message && s.Sender == typeof(TSender) && s.Args == typeof(TArgs) && s.Subscriber.Target == subscriber); }
+        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class
+        { lock (_subs) _subs.RemoveAll(s => s.Message == message && s.Sender == typeof(TSender) && s.Args == null && s.Subscriber.Target == subscriber); }
+    }
+
+    public class Command : ICommand
+    {
+        readonly Action<object> _execute;
+        readonly Func<object, bool> _canExecute;
+        public Command(Action<object> execute) { _execute = execute ?? throw new ArgumentNullException(nameof(execute)); }
+        public Command(Action execute) : this(o => execute()) { if (execute == null) throw new ArgumentNullException(nameof(execute)); }
+        public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute) { _canExecute = canExecute; }
+        public Command(Action execute, Func<bool> canExecute) : this(o => execute(), o => canExecute()) { }
+        public event EventHandler CanExecuteChanged;
+        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
+        public void Execute(object parameter) => _execute(parameter);
+        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    public sealed class Command<T> : Command
+    {
+        public Command(Action<T> execute) : base(o => execute(Cast(o))) { }
+        public Command(Action<T> execute, Func<T, bool> canExecute) : base(o => execute(Cast(o)), o => canExecute(Cast(o))) { }
+        static T Cast(object o) => o == null ? default : o is T t ? t : (T)TypeConv.To(o, typeof(T));
+    }
+}
