@@ -12,7 +12,7 @@ using Renvedor.Mobile.AL.Services;
 
 namespace Renvedor.AndroidApp
 {
-	[Application(Label = "RENVEDOR", Icon = "@drawable/icon")]
+	[Application]
 	public class App : Application
 	{
 		#region Fields

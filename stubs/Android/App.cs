@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.App (activities, application, services, dialogs, notifications) and Android.Views.ContextThemeWrapper.
+// Stand-in for Mono.Android's Android.App (activities, application, services, dialogs, notifications).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,18 +8,7 @@ using Android.Content.Res;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using Android.Widget;
 using AndroidHost;
-
-namespace Android.Views
-{
-	public class ContextThemeWrapper : ContextWrapper
-	{
-		public ContextThemeWrapper() { }
-		public ContextThemeWrapper(Context baseContext, int themeResId) : base(baseContext) { }
-		public ContextThemeWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-	}
-}
 
 namespace Android.App
 {
@@ -27,7 +16,7 @@ namespace Android.App
 	public sealed class ActivityAttribute : Attribute
 	{
 		public string Label { get; set; } public bool MainLauncher { get; set; } public string Icon { get; set; } public string Theme { get; set; }
-		public bool NoHistory { get; set; } public ConfigChanges ConfigurationChanges { get; set; } public Type ParentActivity { get; set; }
+		public bool NoHistory { get; set; } public ConfigChanges ConfigurationChanges { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]
@@ -46,26 +35,21 @@ namespace Android.App
 	{
 		public static Context Context { get; internal set; }
 		public Application() { }
-		public Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+		public Application(IntPtr javaReference, JniHandleOwnership transfer) { }
 		public override Context ApplicationContext => this;
 		public virtual void OnCreate() { }
 	}
 
 	public abstract class Service : ContextWrapper
 	{
-		protected Service() { }
-		protected Service(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public virtual void OnCreate() { }
-		public abstract IBinder OnBind(Intent intent);
 	}
 
-	public class Activity : ContextThemeWrapper
+	public class Activity : ContextWrapper
 	{
-		Window _wWindow; string _sTitle; internal bool TitleSet;
+		Window _wWindow; string _sTitle;
 		internal int State;     // 0 new, 1 created, 2 started, 3 resumed, 4 paused, 5 stopped, 6 destroyed
 		internal bool NoHistory;
-		public Activity() { }
-		public Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public Intent Intent { get; set; }
 		public Window Window => _wWindow ??= new Window(this);
@@ -74,13 +58,12 @@ namespace Android.App
 		public LayoutInflater LayoutInflater => new LayoutInflater(this);
 		public virtual MenuInflater MenuInflater => new MenuInflater(this);
 		public bool IsFinishing { get; internal set; }
-		public string Title { get => _sTitle ?? Device.Current.LabelOf(GetType()); set { _sTitle = value; TitleSet = true; } }
+		public string Title { get => _sTitle ?? Device.Current.LabelOf(GetType()); set => _sTitle = value; }
 		public void SetTitle(int titleId) => Title = GetString(titleId);
 		public Android.Content.PM.ScreenOrientation RequestedOrientation { get; set; } = Android.Content.PM.ScreenOrientation.Unspecified;
 
 		public virtual void SetContentView(int layoutResID) => SetContentView(LayoutInflater.Inflate(layoutResID, null));
 		public virtual void SetContentView(View view) => Window.SetContentView(view);
-		public virtual void SetContentView(View view, ViewGroup.LayoutParams p) => Window.SetContentView(view);
 		public View FindViewById(int id) => Window.DecorView.FindViewById(id);
 		public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 		public bool RequestWindowFeature(WindowFeatures featureId) => true;
@@ -88,16 +71,13 @@ namespace Android.App
 		public virtual void Finish() => Device.Current.Finish(this);
 		public void FinishAffinity() => Device.Current.FinishAffinity(this);
 		public void OverridePendingTransition(int enterAnim, int exitAnim) { }
-		public void RequestPermissions(string[] permissions, int requestCode) => Device.Current.RequestPermissions(this, permissions, requestCode);
 
 		public virtual void OnBackPressed() => Finish();
 		public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) { if (keyCode == Keycode.Back) { OnBackPressed(); return true; } return false; }
 		public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
-		public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
 		public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 		public virtual bool OnSearchRequested() => false;
 		public virtual void OnConfigurationChanged(Configuration newConfig) { }
-		public virtual void OnLowMemory() { }
 		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnPostCreate(Bundle savedInstanceState) { }
@@ -106,7 +86,6 @@ namespace Android.App
 		protected virtual void OnPause() { }
 		protected virtual void OnStop() { }
 		protected virtual void OnDestroy() { }
-		protected virtual void OnSaveInstanceState(Bundle outState) { }
 
 		// Life cycle as the device drives it (fragments follow their host).
 		internal void PerformCreate() { State = 1; OnCreate(null); }
@@ -116,30 +95,27 @@ namespace Android.App
 		internal void PerformStop() { Dispatch(5); OnStop(); State = 5; }
 		internal void PerformDestroy() { Dispatch(6); OnDestroy(); State = 6; }
 		internal virtual void Dispatch(int state) { }
-		internal virtual void BuildMenu(Menu menu) { if (OnCreateOptionsMenu(menu)) OnPrepareOptionsMenu(menu); }
-		internal virtual bool SelectMenuItem(IMenuItem item) => OnOptionsItemSelected(item);
 		internal virtual string ScreenTitle => Title;
 	}
 
-	// The framework's DialogFragment: the apps use only its style constants (their dialogs are support fragments).
-	public class DialogFragment : Java.Lang.Object { public const int StyleNormal = 0, StyleNoTitle = 1, StyleNoFrame = 2, StyleNoInput = 3; }
+	// The framework's DialogFragment: the apps use only its style constant (their dialogs are support fragments).
+	public class DialogFragment : Java.Lang.Object { public const int StyleNoFrame = 2; }
 
-	public class Dialog : Java.Lang.Object, IDialogInterface
+	public class Dialog : Java.Lang.Object
 	{
-		View _vContent; bool _bCreated;
+		bool _bCreated;
 		internal string TitleText; internal bool Cancelable = true; internal object Owner;
 		public Dialog(Context context) { Context = context; Window = new Window(context); }
-		public Dialog(Context context, int themeResId) : this(context) { }
 		public Context Context { get; }
 		public Window Window { get; }
 		public bool IsShowing { get; internal set; }
 		public LayoutInflater LayoutInflater => new LayoutInflater(Context);
-		public event EventHandler DismissEvent, CancelEvent;
+		public event EventHandler DismissEvent;
 
 		public void SetTitle(string title) => TitleText = title;
 		public void SetTitle(int titleId) => TitleText = Context.GetString(titleId);
 		public virtual void SetContentView(int layoutResID) => SetContentView(LayoutInflater.Inflate(layoutResID, null));
-		public virtual void SetContentView(View view) { _vContent = view; Window.SetContentView(view); }
+		public virtual void SetContentView(View view) => Window.SetContentView(view);
 		public View FindViewById(int id) => Window.DecorView.FindViewById(id);
 		public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 		public void SetCancelable(bool flag) => Cancelable = flag;
@@ -158,11 +134,10 @@ namespace Android.App
 			if (!IsShowing) return;
 			IsShowing = false; Device.Current.HideDialog(this); OnStop(); DismissEvent?.Invoke(this, EventArgs.Empty);
 		}
-		public virtual void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnStart() { }
 		protected virtual void OnStop() { }
-		public virtual void OnBackPressed() { if (Cancelable) Cancel(); }
+		public virtual void OnBackPressed() { if (Cancelable) Dismiss(); }
 
 		// The device's view of the dialog: header, content, buttons.
 		internal virtual string Message => null;
@@ -173,7 +148,7 @@ namespace Android.App
 		internal View Content => Window.DecorView;
 	}
 
-	public static class DialogButtonType { public const int Positive = -1, Negative = -2, Neutral = -3; }
+	public static class DialogButtonType { public const int Positive = -1, Negative = -2; }
 
 	public class AlertDialog : Dialog
 	{
@@ -182,11 +157,10 @@ namespace Android.App
 		protected internal AlertDialog(Context context) : base(context) { }
 		public void SetMessage(string message) => MessageText = message;
 		public void SetIcon(int iconId) { }
-		public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(DialogButtonType.Positive, text, handler);
-		public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Buttons[whichButton] = (text, handler);
+		public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => Buttons[DialogButtonType.Positive] = (text, handler);
 
 		internal override string Message => MessageText;
-		internal override IEnumerable<string> ButtonTexts => Buttons.OrderBy(b => b.Key).Select(b => b.Value.Text);
+		internal override IEnumerable<string> ButtonTexts => Buttons.Values.Select(b => b.Text);
 		internal override IList<string> Items => ItemTexts;
 		internal override bool Press(string text)
 		{
@@ -208,26 +182,21 @@ namespace Android.App
 			public Builder(Context context) { _adDialog = new AlertDialog(context); }
 			public Context Context => _adDialog.Context;
 			public Builder SetTitle(string title) { _adDialog.SetTitle(title); return this; }
-			public Builder SetTitle(int titleId) { _adDialog.SetTitle(titleId); return this; }
 			public Builder SetMessage(string message) { _adDialog.MessageText = message; return this; }
-			public Builder SetMessage(int messageId) { _adDialog.MessageText = Context.GetString(messageId); return this; }
-			public Builder SetIcon(int iconId) => this;
 			public Builder SetCancelable(bool cancelable) { _adDialog.Cancelable = cancelable; return this; }
 			public Builder SetView(View view) { _adDialog.SetContentView(view); return this; }
 			Builder Button(int which, string text, EventHandler<DialogClickEventArgs> handler) { _adDialog.Buttons[which] = (text, handler); return this; }
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, text, handler);
-			public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, Context.GetString(textId), handler);
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, text, handler);
-			public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, Context.GetString(textId), handler);
 			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _adDialog.ItemTexts = items; _adDialog.ItemHandler = handler; return this; }
 			public AlertDialog Create() => _adDialog;
 			public AlertDialog Show() { _adDialog.Show(); return _adDialog; }
 		}
 	}
 
-	public enum NotificationImportance { Unspecified = -1000, None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
-	public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
-	[Flags] public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000, Mutable = 0x02000000 }
+	public enum NotificationImportance { Default = 3 }
+	public enum NotificationVisibility { Public = 1 }
+	[Flags] public enum PendingIntentFlags { UpdateCurrent = 0x08000000 }
 	[Flags] public enum NotificationFlags { AutoCancel = 16 }
 
 	public class Notification : Java.Lang.Object
@@ -236,26 +205,11 @@ namespace Android.App
 		public string Text { get; internal set; }
 		public PendingIntent ContentIntent { get; set; }
 		public NotificationFlags Flags { get; set; }
-		public int Number { get; set; }
-
-		public class Builder : Java.Lang.Object
-		{
-			readonly Notification _nNotification = new Notification();
-			public Builder(Context context, string channelId) { }
-			public Builder SetContentTitle(string title) { _nNotification.Title = title; return this; }
-			public Builder SetContentText(string text) { _nNotification.Text = text; return this; }
-			public Builder SetSmallIcon(int icon) => this;
-			public Builder SetAutoCancel(bool autoCancel) { if (autoCancel) _nNotification.Flags |= NotificationFlags.AutoCancel; return this; }
-			public Builder SetContentIntent(PendingIntent intent) { _nNotification.ContentIntent = intent; return this; }
-			public Builder SetNumber(int number) { _nNotification.Number = number; return this; }
-			public Notification Build() => _nNotification;
-		}
 	}
 
 	public class NotificationChannel : Java.Lang.Object
 	{
-		public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
-		public string Id { get; } public string Name { get; } public NotificationImportance Importance { get; }
+		public NotificationChannel(string id, string name, NotificationImportance importance) { }
 		public int LightColor { get; set; }
 		public NotificationVisibility LockscreenVisibility { get; set; }
 	}
@@ -263,7 +217,7 @@ namespace Android.App
 	// Posts to the device's notification shade.
 	public class NotificationManager : Java.Lang.Object
 	{
-		public void CreateNotificationChannel(NotificationChannel channel) => Device.Current.Channels[channel.Id] = channel.Name;
+		public void CreateNotificationChannel(NotificationChannel channel) { }
 		public void Notify(int id, Notification notification) => Notify(null, id, notification);
 		public void Notify(string tag, int id, Notification notification) => Device.Current.PostNotification((tag ?? "") + "#" + id, notification);
 	}

@@ -6,7 +6,6 @@ using System.Linq;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
-using Android.Runtime;
 using AndroidHost;
 
 namespace Android
@@ -48,20 +47,13 @@ namespace Android.Content
 	[Flags]
 	public enum ActivityFlags
 	{
-		NoHistory = 0x40000000, SingleTop = 0x20000000, NewTask = 0x10000000, MultipleTask = 0x08000000, ClearTop = 0x04000000,
-		ForwardResult = 0x02000000, PreviousIsTop = 0x01000000, ExcludeFromRecents = 0x00800000, BroughtToFront = 0x00400000,
-		ResetTaskIfNeeded = 0x00200000, NoAnimation = 0x00010000, ClearTask = 0x00008000, TaskOnHome = 0x00004000, ReorderToFront = 0x00020000,
-		GrantReadUriPermission = 0x00000001
+		NoHistory = 0x40000000, NewTask = 0x10000000, NoAnimation = 0x00010000, ClearTask = 0x00008000
 	}
-
 
 	public abstract class Context : Java.Lang.Object
 	{
 		public const string LayoutInflaterService = "layout_inflater", NotificationService = "notification", ConnectivityService = "connectivity",
 			LocationService = "location", TelephonyService = "phone", InputMethodService = "input_method";
-
-		protected Context() { }
-		protected Context(IntPtr handle, JniHandleOwnership transfer) { }
 
 		public virtual Resources Resources => Device.Current.Resources;
 		public virtual AssetManager Assets => Device.Current.Assets;
@@ -73,16 +65,14 @@ namespace Android.Content
 		public string GetString(int resId) => Resources.GetString(resId);
 		public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
 		public virtual void SetTheme(int resid) { }
-		public virtual void StartActivity(Intent intent) => Device.Current.StartActivity(this, intent);
+		public virtual void StartActivity(Intent intent) => Device.Current.StartActivity(intent);
 		public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 	}
 
 	public class ContextWrapper : Context
 	{
 		public ContextWrapper() { }
-		public ContextWrapper(Context baseContext) { BaseContext = baseContext; }
-		public ContextWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-		public Context BaseContext { get; protected set; }
+		public ContextWrapper(Context baseContext) { }
 	}
 
 	public interface IServiceConnection
@@ -90,8 +80,6 @@ namespace Android.Content
 		void OnServiceConnected(ComponentName name, IBinder service);
 		void OnServiceDisconnected(ComponentName name);
 	}
-
-	public interface IDialogInterface { void Dismiss(); void Cancel(); }
 
 	public class DialogClickEventArgs : EventArgs
 	{
@@ -103,23 +91,20 @@ namespace Android.Content
 	{
 		public ComponentName(string pkg, string cls) { PackageName = pkg; ClassName = cls; }
 		public string PackageName { get; } public string ClassName { get; }
-		public override string ToString() => PackageName + "/" + ClassName;
 	}
 
 	public class ContentResolver : Java.Lang.Object { internal static readonly ContentResolver Instance = new ContentResolver(); }
 
 	public class Intent : Java.Lang.Object
 	{
-		public const string ActionView = "android.intent.action.VIEW", ActionSend = "android.intent.action.SEND", ActionCall = "android.intent.action.CALL",
-			ActionDial = "android.intent.action.DIAL", ActionMain = "android.intent.action.MAIN", ActionChooser = "android.intent.action.CHOOSER",
-			ExtraText = "android.intent.extra.TEXT", ExtraSubject = "android.intent.extra.SUBJECT", ExtraIntent = "android.intent.extra.INTENT";
+		public const string ActionView = "android.intent.action.VIEW", ActionSend = "android.intent.action.SEND", ActionMain = "android.intent.action.MAIN",
+			ActionChooser = "android.intent.action.CHOOSER", ExtraText = "android.intent.extra.TEXT", ExtraIntent = "android.intent.extra.INTENT";
 
 		Bundle _bExtras;
 		public Intent() { }
 		public Intent(string action) { Action = action; }
 		public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
 		public Intent(Context packageContext, Type type) { Component = type; }
-		public Intent(Context packageContext, Java.Lang.Class cls) { Component = cls.Type; }
 		public Intent(Intent o) { Action = o.Action; Data = o.Data; Component = o.Component; ClassName = o.ClassName; Flags = o.Flags; Type = o.Type; if (o._bExtras != null) _bExtras = new Bundle(o._bExtras); }
 
 		public string Action { get; set; }
@@ -136,25 +121,20 @@ namespace Android.Content
 		public Intent SetClassName(string packageName, string className) { ClassName = className; return this; }
 		Intent Put(string name, object value) { ExtraMap[name] = value; return this; }
 		public Intent PutExtra(string name, string value) => Put(name, value);
-		public Intent PutExtra(string name, int value) => Put(name, value);
-		public Intent PutExtra(string name, bool value) => Put(name, value);
 		public Intent PutExtras(Bundle extras) { foreach (var kv in extras.Map) ExtraMap[kv.Key] = kv.Value; return this; }
 		public string GetStringExtra(string name) => _bExtras?.GetString(name);
 		public static Intent CreateChooser(Intent target, string title) { var i = new Intent(ActionChooser); i.ExtraMap[ExtraIntent] = target; return i; }
-		public override string ToString() => "Intent { " + (Action ?? Component?.Name) + (Data != null ? " " + Data : "") + " }";
 	}
 }
 
 namespace Android.Content.PM
 {
 	public enum Permission { Denied = -1, Granted = 0 }
-	[Flags] public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400, KeyboardHidden = 0x20, Keyboard = 0x10, Locale = 4, UiMode = 0x200, ScreenLayout = 0x100, SmallestScreenSize = 0x800, Density = 0x1000 }
-	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, FullSensor = 10, Locked = 14 }
-	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+	[Flags] public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400 }
+	public enum ScreenOrientation { Unspecified = -1, Portrait = 1 }
 
 	public class PackageInfo : Java.Lang.Object
 	{
-		public string PackageName { get; set; }
 		public string VersionName { get; set; }
 		public int VersionCode { get; set; }
 	}
@@ -165,7 +145,7 @@ namespace Android.Content.PM
 		public PackageInfo GetPackageInfo(string packageName, int flags)
 		{
 			if (packageName != Device.Current.PackageName) throw new NameNotFoundException(packageName);
-			return new PackageInfo { PackageName = packageName, VersionName = VersionName, VersionCode = VersionCode };
+			return new PackageInfo { VersionName = VersionName, VersionCode = VersionCode };
 		}
 		public class NameNotFoundException : Java.Lang.Exception { public NameNotFoundException(string name) : base(name) { } }
 	}
@@ -173,8 +153,8 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
-	public enum Access { Unknown = 0, Random = 1, Streaming = 2, Buffer = 3 }
-	public enum Orientation { Undefined = 0, Portrait = 1, Landscape = 2, Square = 3 }
+	public enum Access { Streaming = 2 }
+	public enum Orientation { Portrait = 1, Landscape = 2 }
 
 	public class Configuration : Java.Lang.Object
 	{
@@ -194,7 +174,6 @@ namespace Android.Content.Res
 		public string GetString(int id, params Java.Lang.Object[] formatArgs) => JavaFormat(GetString(id), formatArgs.Select(Java.Lang.Object.Unwrap).ToArray());
 		public string[] GetStringArray(int id) => T.GetArray(id) ?? throw new NotFoundException("Array resource ID #0x" + id.ToString("x"));
 		public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Android.Graphics.Drawables.Drawable.FromResource(id);
-		public Android.Graphics.Color GetColor(int id) => Android.Graphics.Color.ParseColor(T.GetValue("color", id) ?? "#000000");
 
 		// Java's String.format for the %s/%d/%1$s forms used in string resources.
 		internal static string JavaFormat(string format, object[] args)
@@ -225,7 +204,7 @@ namespace Java.IO
 
 namespace Android.OS
 {
-	public enum BuildVersionCodes { Base = 1, Donut = 4, Eclair = 5, Froyo = 8, Gingerbread = 9, Honeycomb = 11, HoneycombMr2 = 13, IceCreamSandwich = 14, JellyBean = 16, JellyBeanMr1 = 17, JellyBeanMr2 = 18, Kitkat = 19, Lollipop = 21, LollipopMr1 = 22, M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33 }
+	public enum BuildVersionCodes { Honeycomb = 11, O = 26, Tiramisu = 33 }
 
 	public static class Build
 	{
@@ -271,20 +250,13 @@ namespace Android.OS
 
 	public class Looper : Java.Lang.Object
 	{
-		public static readonly Looper MainLooper = new Looper();
-		[ThreadStatic] static Looper _lMine;
-		public static void Prepare() => _lMine ??= new Looper();
+		public static void Prepare() { }
 	}
 
 	// Posts to the device's UI thread (the only looper that runs).
 	public class Handler : Java.Lang.Object
 	{
-		public Handler() { }
-		public Handler(Looper looper) { }
-		public bool Post(Action action) { Device.Current.Post(action); return true; }
-		public bool Post(Java.Lang.IRunnable r) => Post(r.Run);
 		public bool PostDelayed(Action action, long delayMillis) { Device.Current.PostDelayed(action, delayMillis); return true; }
-		public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) => PostDelayed(r.Run, delayMillis);
 		public void RemoveCallbacks(Action action) => Device.Current.RemoveDelayed(action);
 	}
 
@@ -293,12 +265,11 @@ namespace Android.OS
 		public static int MyPid() => System.Environment.ProcessId;
 		public static void KillProcess(int pid) { if (pid == MyPid()) Device.Current?.Exit(); }
 	}
-
 }
 
 namespace Android.Net
 {
-	public enum ConnectivityType { Mobile = 0, Wifi = 1, Wimax = 6, Ethernet = 9, Bluetooth = 7 }
+	public enum ConnectivityType { Mobile = 0, Wifi = 1 }
 
 	public class Uri : Java.Lang.Object
 	{
@@ -312,32 +283,29 @@ namespace Android.Net
 	{
 		internal NetworkInfo(ConnectivityType type, bool connected) { Type = type; IsConnected = connected; }
 		public ConnectivityType Type { get; }
-		public string TypeName => Type == ConnectivityType.Wifi ? "WIFI" : "MOBILE";
 		public bool IsConnected { get; }
 		public bool IsRoaming => false;
 	}
 
-	// Connected through Wi-Fi while Device.Online (the default).
+	// Connected through Wi-Fi.
 	public class ConnectivityManager : Java.Lang.Object
 	{
-		public NetworkInfo ActiveNetworkInfo => Device.Current.Online ? new NetworkInfo(ConnectivityType.Wifi, true) : null;
-		public NetworkInfo GetNetworkInfo(ConnectivityType type) => new NetworkInfo(type, type == ConnectivityType.Wifi && Device.Current.Online);
+		public NetworkInfo ActiveNetworkInfo => new NetworkInfo(ConnectivityType.Wifi, true);
+		public NetworkInfo GetNetworkInfo(ConnectivityType type) => new NetworkInfo(type, type == ConnectivityType.Wifi);
 	}
 }
 
 namespace Android.Locations
 {
-	public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+	public enum Availability { }
 
 	public class Location : Java.Lang.Object
 	{
 		public Location(string provider) { Provider = provider; }
-		public Location(Location l) { Provider = l.Provider; Latitude = l.Latitude; Longitude = l.Longitude; Accuracy = l.Accuracy; Time = l.Time; }
+		public Location(Location l) { Provider = l.Provider; Latitude = l.Latitude; Longitude = l.Longitude; }
 		public string Provider { get; set; }
 		public double Latitude { get; set; }
 		public double Longitude { get; set; }
-		public float Accuracy { get; set; } = 5;
-		public long Time { get; set; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 	}
 
 	public interface ILocationListener
@@ -348,7 +316,6 @@ namespace Android.Locations
 		void OnStatusChanged(string provider, Availability status, Bundle extras);
 	}
 
-
 	// Gives the device's location, set with the `gps` command (none until set).
 	public class LocationManager : Java.Lang.Object
 	{
@@ -357,7 +324,6 @@ namespace Android.Locations
 		public bool IsProviderEnabled(string provider) => true;
 		public Location GetLastKnownLocation(string provider) { var l = Device.Current.Location; return l == null ? null : new Location(l) { Provider = provider }; }
 		public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener) => Device.Current.AddLocationListener(listener);
-		public void RemoveUpdates(ILocationListener listener) => Device.Current.RemoveLocationListener(listener);
 	}
 }
 
@@ -385,31 +351,22 @@ namespace Android.Provider
 
 namespace Android.Util
 {
-	public enum DisplayMetricsDensity { Low = 120, Medium = 160, Default = 160, High = 240, Xhigh = 320, Xxhigh = 480, Xxxhigh = 640 }
+	public enum DisplayMetricsDensity { Default = 160 }
 
 	public class DisplayMetrics : Java.Lang.Object
 	{
 		public int WidthPixels { get; set; } = 1080;
 		public int HeightPixels { get; set; } = 1920;
 		public float Density { get; set; } = 2.625f;
-		public DisplayMetricsDensity DensityDpi { get; set; } = (DisplayMetricsDensity)420;
 		public float Xdpi { get; set; } = 420;
-		public float Ydpi { get; set; } = 420;
 	}
 
-	public interface IAttributeSet { string GetAttributeValue(string namespaceUri, string name); int AttributeCount { get; } }
 
 	public static class Log
 	{
 		static int Write(string level, string tag, string msg) { System.Diagnostics.Trace.WriteLine(level + "/" + tag + ": " + msg); return 0; }
 		public static int Debug(string tag, string msg) => Write("D", tag, msg);
 		public static int Debug(string tag, string format, params object[] args) => Write("D", tag, string.Format(format, args));
-		public static int Info(string tag, string msg) => Write("I", tag, msg);
-		public static int Info(string tag, string format, params object[] args) => Write("I", tag, string.Format(format, args));
-		public static int Warn(string tag, string msg) => Write("W", tag, msg);
-		public static int Warn(string tag, string format, params object[] args) => Write("W", tag, string.Format(format, args));
-		public static int Error(string tag, string msg) => Write("E", tag, msg);
-		public static int Error(string tag, string format, params object[] args) => Write("E", tag, string.Format(format, args));
 	}
 
 	public static class Patterns

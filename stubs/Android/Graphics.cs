@@ -7,7 +7,6 @@ using System.Text;
 using Android.Content;
 using Android.Content.Res;
 using Android.OS;
-using Android.Util;
 using Android.Views;
 using AndroidHost;
 
@@ -23,17 +22,13 @@ namespace Android.Graphics
 		public Color(int r, int g, int b) : this(r, g, b, 255) { }
 		public Color(int r, int g, int b, int a) { _iArgb = (a << 24) | ((r & 255) << 16) | ((g & 255) << 8) | (b & 255); }
 		public static explicit operator int(Color c) => c._iArgb;
+		// The apps pass #RRGGBB or #AARRGGBB.
 		public static Color ParseColor(string colorString)
 		{
-			var s = colorString ?? throw new ArgumentException("Unknown color");
-			if (s.StartsWith("#"))
-			{
-				var v = Convert.ToUInt32(s.Substring(1), 16);
-				if (s.Length == 7) v |= 0xff000000; else if (s.Length != 9) throw new ArgumentException("Unknown color");
-				return new Color(unchecked((int)v));
-			}
-			var p = typeof(Color).GetProperty(s, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.IgnoreCase);
-			return p != null ? (Color)p.GetValue(null) : throw new ArgumentException("Unknown color");
+			var s = colorString ?? "";
+			if (!s.StartsWith("#") || s.Length != 7 && s.Length != 9) throw new ArgumentException("Unknown color");
+			var v = Convert.ToUInt32(s.Substring(1), 16);
+			return new Color(unchecked((int)(s.Length == 7 ? v | 0xff000000 : v)));
 		}
 		public static Color Black => new Color(unchecked((int)0xff000000)); public static Color White => new Color(-1);
 		public static Color Red => new Color(255, 0, 0); public static Color Green => new Color(0, 255, 0); public static Color Transparent => new Color(0);
@@ -43,7 +38,6 @@ namespace Android.Graphics
 	public class Rect : Java.Lang.Object
 	{
 		public int Left, Top, Right, Bottom;
-		public Rect() { }
 		public int Width() => Right - Left;
 		public int Height() => Bottom - Top;
 	}
@@ -69,7 +63,8 @@ namespace Android.Graphics
 		internal Bitmap(int width, int height, string source) { Width = width; Height = height; Source = source; }
 		public int Width { get; }
 		public int Height { get; }
-		public Bitmap Copy(Config config, bool isMutable) { var b = new Bitmap(Width, Height, Source); b.Texts.AddRange(Texts); return b; }
+		public Bitmap Copy(Config config, bool isMutable) => Scaled(Width, Height);
+		internal Bitmap Scaled(int width, int height) { var b = new Bitmap(width, height, Source); b.Texts.AddRange(Texts); return b; }
 		public void Recycle() { }
 		public bool Compress(CompressFormat format, int quality, Stream stream)
 		{
@@ -118,18 +113,17 @@ namespace Android.Graphics
 			if (data == null) return null;
 			var b = Bitmap.Read(data, source);
 			int s = o != null && o.InSampleSize > 1 ? o.InSampleSize : 1;
-			if (s > 1) { var c = new Bitmap(Math.Max(1, b.Width / s), Math.Max(1, b.Height / s), b.Source); c.Texts.AddRange(b.Texts); b = c; }
+			if (s > 1) b = b.Scaled(Math.Max(1, b.Width / s), Math.Max(1, b.Height / s));
 			if (o != null) { o.OutWidth = b.Width; o.OutHeight = b.Height; if (o.InJustDecodeBounds) return null; }
 			return b;
 		}
 		public static Bitmap DecodeFile(string pathName, Options opts) => File.Exists(pathName) ? Decode(File.ReadAllBytes(pathName), Path.GetFileName(pathName), opts) : null;
-		public static Bitmap DecodeResource(Resources res, int id) => DecodeResource(res, id, null);
-		public static Bitmap DecodeResource(Resources res, int id, Options opts)
+		public static Bitmap DecodeResource(Resources res, int id)
 		{
 			using var s = Device.Current.Table.OpenFile(id);
 			if (s == null) return null;
 			var m = new MemoryStream(); s.CopyTo(m);
-			return Decode(m.ToArray(), "@drawable/" + Device.Current.Table.NameOf(id), opts);
+			return Decode(m.ToArray(), "@drawable/" + Device.Current.Table.NameOf(id), null);
 		}
 	}
 
@@ -148,20 +142,18 @@ namespace Android.Graphics.Drawables
 	public class Drawable : Java.Lang.Object
 	{
 		internal string Name;
-		public Drawable() { }
 		public int Alpha { get; set; } = 255;
 		public void SetAlpha(int alpha) => Alpha = alpha;
 		public void SetCallback(ICallback cb) { }
 		public interface ICallback { }
 		public override string ToString() => Name ?? GetType().Name;
 
-		// A drawable resource: <layer-list> and <animation-list> XML become Layer/AnimationDrawable, anything else keeps its name.
+		// A drawable resource: <animation-list> XML becomes an AnimationDrawable, anything else keeps its name.
 		internal static Drawable FromResource(int id)
 		{
-			var t = Device.Current.Table; var name = "@drawable/" + t.NameOf(id);
-			var root = t.TryLoadXml(id)?.Root?.Name.LocalName;
-			Drawable d = root == "layer-list" ? new LayerDrawable(new Drawable[0]) : root == "animation-list" ? new AnimationDrawable() : new Drawable();
-			d.Name = name; return d;
+			var t = Device.Current.Table;
+			Drawable d = t.TryLoadXml(id)?.Root?.Name.LocalName == "animation-list" ? new AnimationDrawable() : new Drawable();
+			d.Name = "@drawable/" + t.NameOf(id); return d;
 		}
 	}
 
@@ -174,25 +166,22 @@ namespace Android.Graphics.Drawables
 
 	public class LayerDrawable : Drawable
 	{
-		readonly Drawable[] _aLayers;
-		public LayerDrawable(Drawable[] layers) { _aLayers = layers; Name = "layers(" + string.Join(", ", layers.Select(l => l?.ToString())) + ")"; }
+		public LayerDrawable(Drawable[] layers) { Name = "layers(" + string.Join(", ", layers.Select(l => l?.ToString())) + ")"; }
 	}
 
 	public class AnimationDrawable : Drawable
 	{
-		public bool IsRunning { get; private set; }
-		public void Start() => IsRunning = true;
+		public void Start() { }
 	}
 
 }
 
 namespace Android.Webkit
 {
-	public class WebView : Android.Widget.AbsoluteLayout
+	public class WebView : ViewGroup
 	{
 		readonly List<string> _lHistory = new List<string>(); WebViewClient _wvcClient = new WebViewClient();
 		public WebView(Context context) : base(context) { }
-		public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public string Url { get; private set; }
 		public WebSettings Settings { get; } = new WebSettings();
 		public void SetWebViewClient(WebViewClient client) => _wvcClient = client ?? new WebViewClient();
@@ -201,8 +190,7 @@ namespace Android.Webkit
 			if (Url != null) _lHistory.Add(Url);
 			Url = url;
 		}
-		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Data = data; LoadUrl(baseUrl ?? "about:blank"); }
-		internal string Data;
+		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => LoadUrl(baseUrl ?? "about:blank");
 		// A link the user follows inside the page: the client may take it over, else the page loads.
 		internal void Navigate(string url) { if (!_wvcClient.ShouldOverrideUrlLoading(this, url)) LoadUrl(url); }
 		public bool CanGoBack() => _lHistory.Count > 0;
@@ -212,7 +200,6 @@ namespace Android.Webkit
 		internal override string ScreenText => Url;
 		internal override bool ShowsLine => true;
 	}
-
 
 	public class WebViewClient : Java.Lang.Object
 	{
@@ -235,9 +222,7 @@ namespace Android.Webkit
 	public class CookieManager : Java.Lang.Object
 	{
 		public static CookieManager Instance { get; } = new CookieManager();
-		public bool AcceptCookie() => _bAccept;
-		bool _bAccept = true;
-		public void SetAcceptCookie(bool accept) => _bAccept = accept;
+		public void SetAcceptCookie(bool accept) { }
 		public void Flush() { }
 		public void RemoveAllCookies(Android.Webkit.IValueCallback callback) { }
 	}
@@ -250,14 +235,5 @@ namespace Android.Webkit
 		public static CookieSyncManager CreateInstance(Context context) => Instance ??= new CookieSyncManager();
 		public void StartSync() { }
 		public void StopSync() { }
-	}
-}
-
-namespace Android.Widget
-{
-	public class AbsoluteLayout : ViewGroup
-	{
-		public AbsoluteLayout(Context context) : base(context) { }
-		public AbsoluteLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 }

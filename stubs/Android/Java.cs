@@ -7,9 +7,6 @@ namespace Java.Lang
 	public class Object : IDisposable
 	{
 		internal object Value;
-		public Object() { }
-		public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
-		public IntPtr Handle => IntPtr.Zero;
 		public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
 		protected virtual void Dispose(bool disposing) { }
 		public override string ToString() => Value != null ? Value.ToString() : base.ToString();
@@ -19,44 +16,31 @@ namespace Java.Lang
 		public static object Unwrap(Object o) => o == null ? null : o.Value ?? o;
 		public static implicit operator Object(string s) => Wrap(s);
 		public static implicit operator Object(int i) => Wrap(i);
-		public static implicit operator Object(long i) => Wrap(i);
-		public static implicit operator Object(bool b) => Wrap(b);
-		public static implicit operator Object(double d) => Wrap(d);
-		public static explicit operator string(Object o) => o?.ToString();
-		public static explicit operator int(Object o) => Convert.ToInt32(Unwrap(o));
 	}
 
-	public interface ICharSequence : IEnumerable<char> { int Length(); char CharAt(int index); }
+	public interface ICharSequence : IEnumerable<char> { int Length(); }
 
 	public class String : Object, ICharSequence
 	{
 		public String(string s) { Value = s ?? ""; }
 		public int Length() => ((string)Value).Length;
-		public char CharAt(int i) => ((string)Value)[i];
 		public IEnumerator<char> GetEnumerator() => ((string)Value).GetEnumerator();
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
 	public interface IRunnable { void Run(); }
 
-	public class Runnable : Object, IRunnable
+	public class Thread : Object, IRunnable
 	{
 		readonly Action _aAction;
-		public Runnable(Action action) { _aAction = action; }
-		public virtual void Run() => _aAction?.Invoke();
-	}
-
-	public class Thread : Runnable
-	{
-		public Thread(Action action) : base(action) { }
+		public Thread(Action action) { _aAction = action; }
+		public void Run() => _aAction?.Invoke();
 		public void Start() => new System.Threading.Thread(Run) { IsBackground = true }.Start();
 	}
 
 	public class Class : Object
 	{
-		public Type Type { get; private set; }
-		public static Class FromType(Type type) => new Class { Type = type, Value = type.FullName };
-		public string Name => Type.FullName;
+		public static Class FromType(Type type) => new Class { Value = type.FullName };
 	}
 
 	public static class JavaSystem
@@ -64,7 +48,7 @@ namespace Java.Lang
 		public static void Exit(int status) => AndroidHost.Device.Current?.Exit();
 	}
 
-	public class Exception : System.Exception { public Exception() { } public Exception(string message) : base(message) { } }
+	public class Exception : System.Exception { public Exception(string message) : base(message) { } }
 	public class IllegalArgumentException : Exception { public IllegalArgumentException(string message) : base(message) { } }
 	public class IllegalStateException : Exception { public IllegalStateException(string message) : base(message) { } }
 }
@@ -89,7 +73,7 @@ namespace Java.Util.Regex
 
 namespace Android.Runtime
 {
-	public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+	public enum JniHandleOwnership { DoNotTransfer = 0 }
 
 	public static class ResourceIdManager
 	{
@@ -98,8 +82,8 @@ namespace Android.Runtime
 }
 
 // Namespaces the apps import without using a type of them.
-namespace Java.Net { public class URL : Java.Lang.Object { public URL(string spec) { Value = spec; } } }
-namespace Java.Text { public class SimpleDateFormat : Java.Lang.Object { public SimpleDateFormat(string pattern) { Value = pattern; } } }
+namespace Java.Net { public class URL : Java.Lang.Object { } }
+namespace Java.Text { public class SimpleDateFormat : Java.Lang.Object { } }
 namespace Android.Media { public class RingtoneManager : Java.Lang.Object { } }
 namespace Android.Preferences { public class PreferenceManager : Java.Lang.Object { } }
-namespace Android.Annotation { public sealed class TargetApiAttribute : System.Attribute { public int Value { get; set; } } }
+namespace Android.Annotation { public sealed class TargetApiAttribute : System.Attribute { } }

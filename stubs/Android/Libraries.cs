@@ -8,27 +8,21 @@ using Android.Gms.Maps.Model;
 using Android.Graphics;
 using Android.Locations;
 using Android.OS;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidHost;
 
 namespace Android.Gms.Common
 {
-	public static class ConnectionResult { public const int Success = 0, ServiceMissing = 1; }
+	public static class ConnectionResult { public const int Success = 0; }
 
-	// Play Services are always there.
+	// Play Services are always there, so there is no error to show or resolve.
 	public class GoogleApiAvailability : Java.Lang.Object
 	{
 		public static GoogleApiAvailability Instance { get; } = new GoogleApiAvailability();
 		public int IsGooglePlayServicesAvailable(Context context) => ConnectionResult.Success;
-		public Dialog GetErrorDialog(Android.App.Activity activity, int errorCode, int requestCode)
-		{
-			if (errorCode == ConnectionResult.Success) return null;
-			return new Android.App.AlertDialog.Builder(activity).SetTitle("Google Play services").SetMessage("Google Play services are missing.").SetPositiveButton("OK", (s, e) => { }).Create();
-		}
-		public PendingIntent GetErrorResolutionPendingIntent(Context context, int errorCode, int requestCode) =>
-			errorCode == ConnectionResult.Success ? null : PendingIntent.GetActivity(context, requestCode, new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=com.google.android.gms")), 0);
+		public Dialog GetErrorDialog(Android.App.Activity activity, int errorCode, int requestCode) => null;
+		public PendingIntent GetErrorResolutionPendingIntent(Context context, int errorCode, int requestCode) => null;
 	}
 }
 
@@ -107,7 +101,6 @@ namespace Android.Gms.Maps
 	public class GoogleMap : Java.Lang.Object
 	{
 		internal readonly List<Marker> Markers = new List<Marker>(); internal Marker InfoMarker; IInfoWindowAdapter _iwaAdapter; bool _bMyLocation;
-		public GoogleMap() { }
 		public CameraPosition CameraPosition { get; private set; } = new CameraPosition(new LatLng(0, 0), 2, 0, 0);
 		public Projection Projection => new Projection(this);
 		public bool MyLocationEnabled
@@ -129,7 +122,7 @@ namespace Android.Gms.Maps
 		public void MoveCamera(CameraUpdate update)
 		{
 			CameraPosition = new CameraPosition(update.Target, update.Zoom, 0, 0);
-			Device.Current.Post(() => { CameraChange?.Invoke(this, new CameraChangeEventArgs(CameraPosition)); CameraIdle?.Invoke(this, EventArgs.Empty); });
+			Device.Current.Post(() => { CameraChange?.Invoke(this, new CameraChangeEventArgs()); CameraIdle?.Invoke(this, EventArgs.Empty); });
 		}
 
 		internal bool TapMarker(Marker m)
@@ -153,9 +146,10 @@ namespace Android.Gms.Maps
 		public interface IOnMapLoadedCallback { void OnMapLoaded(); }
 		public class InfoWindowClickEventArgs : EventArgs { public InfoWindowClickEventArgs(Marker marker) { Marker = marker; } public Marker Marker { get; } }
 		public class InfoWindowCloseEventArgs : EventArgs { public InfoWindowCloseEventArgs(Marker marker) { Marker = marker; } public Marker Marker { get; } }
-		public class CameraChangeEventArgs : EventArgs { public CameraChangeEventArgs(CameraPosition position) { Position = position; } public CameraPosition Position { get; } }
-		public class MarkerDragStartEventArgs : EventArgs { public MarkerDragStartEventArgs(Marker marker) { Marker = marker; } public Marker Marker { get; } }
-		public class MarkerDragEndEventArgs : EventArgs { public MarkerDragEndEventArgs(Marker marker) { Marker = marker; } public Marker Marker { get; } }
+		public class CameraChangeEventArgs : EventArgs { }
+		// Markers are not dragged on the text screen: the drag events are never raised.
+		public class MarkerDragStartEventArgs : EventArgs { }
+		public class MarkerDragEndEventArgs : EventArgs { }
 		public class MyLocationChangeEventArgs : EventArgs { public MyLocationChangeEventArgs(Location location) { Location = location; } public Location Location { get; } }
 	}
 
@@ -163,7 +157,6 @@ namespace Android.Gms.Maps
 	{
 		GoogleMap _gmMap;
 		public MapView(Context context) : base(context) { }
-		public MapView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		internal GoogleMap Map => _gmMap ??= new GoogleMap();
 		public void GetMapAsync(IOnMapReadyCallback callback) => Device.Current.Post(() => callback.OnMapReady(Map));
 		public void OnCreate(Bundle savedInstanceState) { }
@@ -200,7 +193,6 @@ namespace Android.Gms.Maps.Model
 		public VisibleRegion(LatLngBounds bounds) { LatLngBounds = bounds; }
 		public LatLngBounds LatLngBounds { get; }
 		public LatLng NearLeft => LatLngBounds.Southwest; public LatLng FarRight => LatLngBounds.Northeast;
-		public LatLng NearRight => new LatLng(LatLngBounds.Southwest.Latitude, LatLngBounds.Northeast.Longitude); public LatLng FarLeft => new LatLng(LatLngBounds.Northeast.Latitude, LatLngBounds.Southwest.Longitude);
 	}
 
 	public class CameraPosition : Java.Lang.Object
@@ -234,9 +226,8 @@ namespace Android.Gms.Maps.Model
 
 	public class Marker : Java.Lang.Object
 	{
-		readonly GoogleMap _gmMap; static int _iNext;
-		internal Marker(GoogleMap map, MarkerOptions o) { _gmMap = map; Id = "m" + _iNext++; Position = o.Position; Title = o.Title; Snippet = o.Snippet; Icon = o.Icon; Visible = o.IsVisible; View = new MarkerView(this); }
-		public string Id { get; }
+		readonly GoogleMap _gmMap;
+		internal Marker(GoogleMap map, MarkerOptions o) { _gmMap = map; Position = o.Position; Title = o.Title; Snippet = o.Snippet; Icon = o.Icon; Visible = o.IsVisible; View = new MarkerView(this); }
 		public LatLng Position { get; set; }
 		public string Title { get; set; }
 		public string Snippet { get; set; }
@@ -248,8 +239,6 @@ namespace Android.Gms.Maps.Model
 		public void ShowInfoWindow() { if (_gmMap.InfoMarker != null && _gmMap.InfoMarker != this) _gmMap.CloseInfo(_gmMap.InfoMarker); _gmMap.InfoMarker = this; }
 		public void HideInfoWindow() => _gmMap.CloseInfo(this);
 		public void Remove() { _gmMap.CloseInfo(this); _gmMap.Markers.Remove(this); }
-		public override bool Equals(object o) => ReferenceEquals(this, o);
-		public override int GetHashCode() => Id.GetHashCode();
 
 		// A marker as the device shows and taps it: a tap shows its info window, a tap on the shown info window clicks it.
 		class MarkerView : View, ITappable
@@ -283,7 +272,6 @@ namespace Firebase.Iid
 	public class FirebaseInstanceIdService : Android.App.Service
 	{
 		public virtual void OnTokenRefresh() { }
-		public override IBinder OnBind(Intent intent) => null;
 	}
 }
 
@@ -302,21 +290,15 @@ namespace Firebase.Messaging
 		public virtual void OnMessageReceived(RemoteMessage message) { }
 		public virtual void OnDeletedMessages() { }
 		public virtual void OnNewToken(string token) { }
-		public override IBinder OnBind(Intent intent) => null;
 	}
 
+	// The device sends data messages only: they carry no notification part.
 	public class RemoteMessage : Java.Lang.Object
 	{
-		readonly Notification _nNotification;
-		public RemoteMessage(IDictionary<string, string> data) : this(data, null) { }
-		internal RemoteMessage(IDictionary<string, string> data, Notification notification) { Data = data; _nNotification = notification; }
+		public RemoteMessage(IDictionary<string, string> data) { Data = data; }
 		public IDictionary<string, string> Data { get; }
-		public Notification GetNotification() => _nNotification;
-		public class Notification : Java.Lang.Object
-		{
-			public Notification(string title, string body) { Title = title; Body = body; }
-			public string Title { get; } public string Body { get; }
-		}
+		public Notification GetNotification() => null;
+		public class Notification : Java.Lang.Object { public string Title { get; } public string Body { get; } }
 	}
 }
 
@@ -327,8 +309,8 @@ namespace UrlImageViewHelper
 	// Images are not fetched: the view remembers the URL, and a callback gets a blank bitmap standing for it.
 	public static class UrlImageViewHelper
 	{
-		public const long CACHE_DURATION_TWO_DAYS = 2 * 86400000L, CACHE_DURATION_THREE_DAYS = 3 * 86400000L;
-		public static Bitmap SetUrlDrawable(this ImageView imageView, string url) => SetUrlDrawable(imageView, url, 0, CACHE_DURATION_THREE_DAYS, null);
+		public const long CACHE_DURATION_TWO_DAYS = 2 * 86400000L;
+		public static Bitmap SetUrlDrawable(this ImageView imageView, string url) => SetUrlDrawable(imageView, url, 0, 0, null);
 		public static Bitmap SetUrlDrawable(this ImageView imageView, string url, int defaultResource, long cacheDurationMs) => SetUrlDrawable(imageView, url, defaultResource, cacheDurationMs, null);
 		public static Bitmap SetUrlDrawable(this ImageView imageView, string url, int defaultResource, long cacheDurationMs, IUrlImageViewCallback callback)
 		{
@@ -398,7 +380,7 @@ namespace AuditApp.Android
 				.SetNegativeButton(NegativeButtonText, (s, e) => AskFeedback(activity)).Show());
 		void AskFeedback(global::Android.App.Activity activity)
 		{
-			var layout = new LinearLayout(activity) { Orientation = Orientation.Vertical };
+			var layout = new LinearLayout(activity);
 			var etUser = new EditText(activity) { Hint = "E-mail" };
 			var etResponse = new EditText(activity) { Hint = "How can we improve?" };
 			if (ShowUserIdentifierTextfield) layout.AddView(etUser);

@@ -7,8 +7,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
-using Android.Runtime;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidHost;
@@ -18,8 +16,6 @@ namespace Android.Support.V4.App
 	public class Fragment : Java.Lang.Object
 	{
 		internal int State;          // 0 detached, 1 created, 2 view created, 3 started, 4 resumed
-		public Fragment() { }
-		protected Fragment(IntPtr javaReference, JniHandleOwnership transfer) { }
 
 		public FragmentActivity Activity { get; internal set; }
 		public Context Context => Activity;
@@ -29,10 +25,8 @@ namespace Android.Support.V4.App
 		public int Id { get; internal set; }
 		public string Tag { get; internal set; }
 		public bool RetainInstance { get; set; }
-		public bool HasOptionsMenu { get; private set; }
 		public Resources Resources => (Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + GetType().Name + " not attached to Activity")).Resources;
 		public LayoutInflater LayoutInflater => new LayoutInflater(Activity);
-		public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
 		public string GetString(int resId) => Resources.GetString(resId);
 		public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
 		public void StartActivity(Intent intent) => Activity.StartActivity(intent);
@@ -54,19 +48,15 @@ namespace Android.Support.V4.App
 		public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
 		public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
-		// The view step of the life cycle; a dialog fragment puts its view into its dialog instead.
+		// The view step of the life cycle; a dialog fragment places its view into its dialog instead.
 		internal virtual void CreateView(ViewGroup container)
 		{
-			var v = OnCreateView(LayoutInflater, container, null);
-			View = v;
-			if (v != null)
-			{
-				if (container != null && v.ParentGroup != container) { v.ParentGroup?.RemoveView(v); container.AddView(v); }
-				OnViewCreated(v, null);
-			}
+			var v = View = OnCreateView(LayoutInflater, container, null);
+			if (v != null) { Place(v, container); OnViewCreated(v, null); }
 			OnActivityCreated(null);
 			OnViewStateRestored(null);
 		}
+		internal virtual void Place(View v, ViewGroup container) { if (container != null && v.ParentGroup != container) { v.ParentGroup?.RemoveView(v); container.AddView(v); } }
 		internal virtual void DestroyView() { OnDestroyView(); View?.ParentGroup?.RemoveView(View); View = null; }
 	}
 
@@ -83,11 +73,10 @@ namespace Android.Support.V4.App
 		{
 			if (_lBackStack.Count == 0) return false;
 			var t = _lBackStack[^1]; _lBackStack.RemoveAt(_lBackStack.Count - 1);
-			for (int i = t.Ops.Count - 1; i >= 0; i--)
+			foreach (var op in t.Ops.AsEnumerable().Reverse())
 			{
-				var op = t.Ops[i];
-				if (op.F != null && op.Kind != FragmentTransaction.OpRemove) Remove(op.F, false);
-				foreach (var r in op.Removed) Attach(r, op.Kind == FragmentTransaction.OpRemove ? r.Id : op.Container, r.Tag);
+				Remove(op.F, false);
+				foreach (var r in op.Removed) Attach(r, op.Container, r.Tag);
 			}
 			return true;
 		}
@@ -96,15 +85,10 @@ namespace Android.Support.V4.App
 		{
 			if (Host.State == 6) return;
 			foreach (var op in t.Ops)
-				switch (op.Kind)
-				{
-					case FragmentTransaction.OpAdd: Attach(op.F, op.Container, op.Tag); break;
-					case FragmentTransaction.OpReplace:
-						foreach (var old in Added.Where(f => f.Id == op.Container && f != op.F).ToList()) { op.Removed.Add(old); Remove(old, t.ToBackStack); }
-						if (!Added.Contains(op.F)) Attach(op.F, op.Container, op.Tag);
-						break;
-					case FragmentTransaction.OpRemove: if (Added.Contains(op.F)) { op.Removed.Add(op.F); Remove(op.F, t.ToBackStack); } break;
-				}
+			{
+				if (op.Replace) foreach (var old in Added.Where(f => f.Id == op.Container && f != op.F).ToList()) { op.Removed.Add(old); Remove(old, t.ToBackStack); }
+				if (!op.Replace || !Added.Contains(op.F)) Attach(op.F, op.Container, op.Tag);
+			}
 			if (t.ToBackStack) _lBackStack.Add(t);
 		}
 
@@ -118,16 +102,10 @@ namespace Android.Support.V4.App
 			Added.Remove(f);
 			MoveTo(f, keep ? 1 : 0);
 		}
-		// A <fragment> of an inflated layout: it gets its view in its frame at once.
-		internal void AddInLayout(Fragment f, ViewGroup frame, string tag)
-		{
-			f.Id = frame.Id; f.Tag = tag; Added.Add(f);
-			f.Activity = Host; f.FragmentManager = this; f.OnCreate(null);
-			f.State = 2; f.CreateView(frame);
-			if (Host.State > 1) MoveTo(f, HostLevel);
-		}
-		int HostLevel => Host.State switch { 1 => 2, 2 => 3, 3 => 4, 4 => 3, 5 => 2, _ => 0 };
-		internal void DispatchState(int activityState) { foreach (var f in Added.ToList()) MoveTo(f, HostLevel); }
+		int HostLevel => Level(Host.State);
+		static int Level(int activityState) => activityState switch { 1 => 2, 2 => 3, 3 => 4, 4 => 3, 5 => 2, _ => 0 };
+		// Fragments follow the state the activity passes: it dispatches pause, stop and destroy before it takes them.
+		internal void DispatchState(int activityState) { foreach (var f in Added.ToList()) MoveTo(f, Level(activityState)); }
 
 		internal void MoveTo(Fragment f, int target)
 		{
@@ -139,7 +117,7 @@ namespace Android.Support.V4.App
 			if (target >= 2 && f.State == 1)
 			{
 				ViewGroup container = null;
-				if (f.Id != 0 && !(f is DialogFragment d && d.ShowsDialog))
+				if (f.Id != 0 && !(f is DialogFragment))
 					container = Host.FindViewById(f.Id) as ViewGroup
 						?? throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + f.Id.ToString("x") + " (" + Device.Current.Table.NameOf(f.Id) + ") for fragment " + f.GetType().Name);
 				f.State = 2; f.CreateView(container);
@@ -155,21 +133,17 @@ namespace Android.Support.V4.App
 
 	public class FragmentTransaction : Java.Lang.Object
 	{
-		internal const int OpAdd = 1, OpReplace = 2, OpRemove = 3;
-		internal class Op { public int Kind, Container; public Fragment F; public string Tag; public List<Fragment> Removed = new List<Fragment>(); }
+		internal class Op { public bool Replace; public int Container; public Fragment F; public string Tag; public List<Fragment> Removed = new List<Fragment>(); }
 		internal readonly List<Op> Ops = new List<Op>();
-		internal bool ToBackStack; internal string Name; bool _bCommitted;
+		internal bool ToBackStack; bool _bCommitted;
 		readonly FragmentManager _fmManager;
 		internal FragmentTransaction(FragmentManager manager) { _fmManager = manager; }
 
-		FragmentTransaction Do(int kind, int container, Fragment f, string tag) { Ops.Add(new Op { Kind = kind, Container = container, F = f, Tag = tag }); return this; }
-		public FragmentTransaction Add(int containerViewId, Fragment fragment) => Do(OpAdd, containerViewId, fragment, null);
-		public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Do(OpAdd, containerViewId, fragment, tag);
-		public FragmentTransaction Add(Fragment fragment, string tag) => Do(OpAdd, 0, fragment, tag);
-		public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Do(OpReplace, containerViewId, fragment, null);
-		public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Do(OpReplace, containerViewId, fragment, tag);
-		public FragmentTransaction Remove(Fragment fragment) => Do(OpRemove, 0, fragment, null);
-		public FragmentTransaction AddToBackStack(string name) { ToBackStack = true; Name = name; return this; }
+		FragmentTransaction Do(bool replace, int container, Fragment f, string tag) { Ops.Add(new Op { Replace = replace, Container = container, F = f, Tag = tag }); return this; }
+		public FragmentTransaction Add(int containerViewId, Fragment fragment) => Do(false, containerViewId, fragment, null);
+		public FragmentTransaction Add(Fragment fragment, string tag) => Do(false, 0, fragment, tag);
+		public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Do(true, containerViewId, fragment, null);
+		public FragmentTransaction AddToBackStack(string name) { ToBackStack = true; return this; }
 		public int Commit()
 		{
 			if (_bCommitted) throw new Java.Lang.IllegalStateException("commit already called");
@@ -180,25 +154,14 @@ namespace Android.Support.V4.App
 	public class FragmentActivity : Android.App.Activity
 	{
 		FragmentManager _fmManager;
-		public FragmentActivity() { }
-		protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public FragmentManager SupportFragmentManager => _fmManager ??= new FragmentManager(this);
 		public override void OnBackPressed() { if (!SupportFragmentManager.PopBackStackImmediate()) base.OnBackPressed(); }
 		internal override void Dispatch(int state) => _fmManager?.DispatchState(state);
-		IEnumerable<Fragment> MenuFragments => _fmManager == null ? Enumerable.Empty<Fragment>() : _fmManager.Added.Where(f => f.HasOptionsMenu && f.State >= 2).ToList();
-		internal override void BuildMenu(Menu menu)
-		{
-			bool show = OnCreateOptionsMenu(menu);
-			foreach (var f in MenuFragments) f.OnCreateOptionsMenu(menu, MenuInflater);
-			if (show) OnPrepareOptionsMenu(menu);
-		}
-		internal override bool SelectMenuItem(IMenuItem item) => OnOptionsItemSelected(item) || MenuFragments.Any(f => f.OnOptionsItemSelected(item));
 	}
 
 	public class ListFragment : Fragment
 	{
 		IListAdapter _laAdapter; ListView _lvList;
-		public ListFragment() { }
 		public IListAdapter ListAdapter { get => _laAdapter; set { _laAdapter = value; if (_lvList != null) _lvList.Adapter = value; } }
 		public ListView ListView { get { EnsureList(); return _lvList; } }
 		public virtual void OnListItemClick(ListView l, View v, int position, long id) { }
@@ -225,31 +188,28 @@ namespace Android.Support.V4.App
 
 	public class DialogFragment : Fragment
 	{
-		public const int StyleNormal = 0, StyleNoTitle = 1, StyleNoFrame = 2, StyleNoInput = 3;
+		public const int StyleNoFrame = 2;
 		bool _bDismissed;
-		public DialogFragment() { }
 		public Dialog Dialog { get; private set; }
-		public bool ShowsDialog { get; set; } = true;
 		public void SetStyle(int style, int theme) { }
 		public void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
 		public int Show(FragmentTransaction transaction, string tag) => transaction.Add(this, tag).Commit();
 		public void Dismiss() { if (!Device.Current.OnUiThread) { Device.Current.Post(Dismiss); return; } if (_bDismissed) return; _bDismissed = true; Dialog?.Dismiss(); if (FragmentManager != null && FragmentManager.Added.Contains(this)) FragmentManager.Remove(this, false); }
 		public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
-		public override void OnStart() { base.OnStart(); if (ShowsDialog && Dialog != null && !_bDismissed) Dialog.Show(); }
+		public override void OnStart() { base.OnStart(); if (Dialog != null && !_bDismissed) Dialog.Show(); }
 		internal override void CreateView(ViewGroup container)
 		{
-			if (!ShowsDialog || Id != 0) { base.CreateView(container); return; }
-			_bDismissed = false;
-			Dialog = OnCreateDialog(null);
-			Dialog.Owner = this;
-			Dialog.DismissEvent += (s, e) => { if (!_bDismissed) Dismiss(); };
-			var v = OnCreateView(new LayoutInflater(Activity), null, null);
-			View = v;
-			if (v != null) { Dialog.SetContentView(v); OnViewCreated(v, null); }
-			OnActivityCreated(null);
-			OnViewStateRestored(null);
+			if (Id == 0)
+			{
+				_bDismissed = false;
+				Dialog = OnCreateDialog(null);
+				Dialog.Owner = this;
+				Dialog.DismissEvent += (s, e) => { if (!_bDismissed) Dismiss(); };
+			}
+			base.CreateView(container);
 		}
-		internal override void DestroyView() { var d = Dialog; _bDismissed = true; d?.Dismiss(); OnDestroyView(); View = null; }
+		internal override void Place(View v, ViewGroup container) { if (Id == 0) Dialog.SetContentView(v); else base.Place(v, container); }
+		internal override void DestroyView() { _bDismissed = true; Dialog?.Dismiss(); base.DestroyView(); }
 	}
 
 	public class ActivityCompat : Android.Support.V4.Content.ContextCompat
@@ -261,15 +221,15 @@ namespace Android.Support.V4.App
 	{
 		public class Builder : Java.Lang.Object
 		{
-			readonly Notification.Builder _nbBuilder;
-			public Builder(Context context, string channelId) { _nbBuilder = new Notification.Builder(context, channelId); }
-			public Builder SetContentTitle(string title) { _nbBuilder.SetContentTitle(title); return this; }
-			public Builder SetContentText(string text) { _nbBuilder.SetContentText(text); return this; }
+			readonly Notification _nNotification = new Notification();
+			public Builder(Context context, string channelId) { }
+			public Builder SetContentTitle(string title) { _nNotification.Title = title; return this; }
+			public Builder SetContentText(string text) { _nNotification.Text = text; return this; }
 			public Builder SetSmallIcon(int icon) => this;
-			public Builder SetAutoCancel(bool autoCancel) { _nbBuilder.SetAutoCancel(autoCancel); return this; }
-			public Builder SetContentIntent(PendingIntent intent) { _nbBuilder.SetContentIntent(intent); return this; }
-			public Builder SetNumber(int number) { _nbBuilder.SetNumber(number); return this; }
-			public Notification Build() => _nbBuilder.Build();
+			public Builder SetAutoCancel(bool autoCancel) { if (autoCancel) _nNotification.Flags |= NotificationFlags.AutoCancel; return this; }
+			public Builder SetContentIntent(PendingIntent intent) { _nNotification.ContentIntent = intent; return this; }
+			public Builder SetNumber(int number) => this;
+			public Notification Build() => _nNotification;
 		}
 	}
 
@@ -277,14 +237,8 @@ namespace Android.Support.V4.App
 	{
 		readonly List<Intent> _lIntents = new List<Intent>();
 		public static TaskStackBuilder Create(Context context) => new TaskStackBuilder();
-		public TaskStackBuilder AddParentStack(Java.Lang.Class sourceActivityClass) => AddParents(sourceActivityClass.Type);
-		TaskStackBuilder AddParents(Type t)
-		{
-			int at = _lIntents.Count;
-			for (var p = Device.Current.ActivityAttributeOf(t)?.ParentActivity; p != null; p = Device.Current.ActivityAttributeOf(p)?.ParentActivity)
-				_lIntents.Insert(at, new Intent(null, p));
-			return this;
-		}
+		// No activity of the apps names a parent activity, so there is no parent stack to add.
+		public TaskStackBuilder AddParentStack(Java.Lang.Class sourceActivityClass) => this;
 		public TaskStackBuilder AddNextIntent(Intent nextIntent) { _lIntents.Add(nextIntent); return this; }
 		public PendingIntent GetPendingIntent(int requestCode, int flags)
 		{
@@ -309,8 +263,6 @@ namespace Android.Support.V4.Widget
 	{
 		readonly List<IDrawerListener> _lListeners = new List<IDrawerListener>(); readonly HashSet<View> _hsOpen = new HashSet<View>();
 		public DrawerLayout(Context context) : base(context) { }
-		public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
 		public void AddDrawerListener(IDrawerListener listener) => _lListeners.Add(listener);
 		internal static bool IsDrawer(View v) => ((int)v.LayoutGravity & 7) != 0;
 		internal IEnumerable<View> Drawers => Children.Where(IsDrawer);
@@ -332,19 +284,16 @@ namespace Android.Support.V7.App
 	public class AppCompatActivity : Android.Support.V4.App.FragmentActivity
 	{
 		ActionBar _abActionBar;
-		public AppCompatActivity() { }
-		protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public ActionBar SupportActionBar => _abActionBar ??= new ActionBar(this, null);
-		public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => _abActionBar = new ActionBar(this, toolbar);
-		public void SetSupportProgressBarIndeterminateVisibility(bool visible) => ProgressShown = visible;
-		internal bool ProgressShown;
+		public ActionBar SupportActionBar => _abActionBar ??= new ActionBar(null);
+		public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => _abActionBar = new ActionBar(toolbar);
+		public void SetSupportProgressBarIndeterminateVisibility(bool visible) { }
 		internal override string ScreenTitle => _abActionBar?.Title ?? Title;
 	}
 
 	public class ActionBar : Java.Lang.Object
 	{
-		readonly Android.App.Activity _aActivity; readonly Android.Support.V7.Widget.Toolbar _tToolbar; string _sTitle;
-		internal ActionBar(Android.App.Activity activity, Android.Support.V7.Widget.Toolbar toolbar) { _aActivity = activity; _tToolbar = toolbar; }
+		readonly Android.Support.V7.Widget.Toolbar _tToolbar; string _sTitle;
+		internal ActionBar(Android.Support.V7.Widget.Toolbar toolbar) { _tToolbar = toolbar; }
 		public string Title { get => _tToolbar != null ? _tToolbar.Title : _sTitle; set { if (_tToolbar != null) _tToolbar.Title = value; else _sTitle = value; } }
 		public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
 		public void SetHomeButtonEnabled(bool enabled) { }
@@ -368,9 +317,8 @@ namespace Android.Support.V7.Widget
 	public class Toolbar : ViewGroup
 	{
 		public Toolbar(Context context) : base(context) { }
-		public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public string Title { get; set; }
-		public IMenu Menu { get; } = new Android.Views.Menu();
+		internal Android.Views.Menu Menu { get; } = new Android.Views.Menu();
 		public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
 		internal override string ScreenText => Title;
 	}

@@ -4,39 +4,34 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
-using Android.Content.Res;
 using Android.Database;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Runtime;
 using Android.Text;
 using Android.Text.Method;
-using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using AndroidHost;
+using Regex = System.Text.RegularExpressions.Regex;
+using RegexOptions = System.Text.RegularExpressions.RegexOptions;
 
 namespace Android.Database
 {
 	public abstract class DataSetObserver : Java.Lang.Object
 	{
 		public virtual void OnChanged() { }
-		public virtual void OnInvalidated() { }
 	}
 }
 
 namespace Android.Widget
 {
 	public enum ToastLength { Short = 0, Long = 1 }
-	public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
 
 	public class Toast : Java.Lang.Object
 	{
 		string _sText;
 		public Toast(Context context) { }
 		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { _sText = text };
-		public static Toast MakeText(Context context, Java.Lang.ICharSequence text, ToastLength duration) => MakeText(context, text?.ToString(), duration);
-		public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
 		public void Show() => Device.Current.ShowToast(_sText);
 	}
 
@@ -45,42 +40,32 @@ namespace Android.Widget
 		string _sText = ""; Java.Lang.ICharSequence _csFormatted;
 		internal List<KeyValuePair<string, string>> Links;
 		public TextView(Context context) : base(context) { }
-		public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public TextView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { }
-		protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public virtual string Text { get => _sText; set => SetTextCore(value, null); }
 		public Java.Lang.ICharSequence TextFormatted { get => _csFormatted ?? new Java.Lang.String(_sText); set => SetTextCore(value?.ToString(), value); }
 		public string Hint { get; set; }
-		public Java.Lang.ICharSequence HintFormatted { get => Hint == null ? null : new Java.Lang.String(Hint); set => Hint = value?.ToString(); }
 		public IMovementMethod MovementMethod { get; set; }
-		public Typeface Typeface { get; private set; }
 
 		void SetTextCore(string value, Java.Lang.ICharSequence formatted)
 		{
-			var before = _sText; value ??= "";
-			BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(before, 0, before.Length, value.Length));
-			_sText = value; _csFormatted = formatted; Links = (formatted as SpannedString)?.Links;
-			if (before == value) return;
-			TextChanged?.Invoke(this, new TextChangedEventArgs(value, 0, before.Length, value.Length));
-			AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new Editable(value)));
+			var before = _sText;
+			_sText = value ?? ""; _csFormatted = formatted; Links = (formatted as SpannedString)?.Links;
+			if (before != _sText) TextChanged?.Invoke(this, new TextChangedEventArgs());
 		}
 		public void SetText(int resid) => Text = Context.GetString(resid);
 		public void SetTextColor(Color color) { }
-		public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
-		public void SetTypeface(Typeface tf) => Typeface = tf;
+		public void SetTypeface(Typeface tf, TypefaceStyle style) { }
 		public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
 		public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) { }
 		public void SetHighlightColor(Color color) { }
 		public void SetSelectAllOnFocus(bool selectAllOnFocus) { }
 
-		public event EventHandler<TextChangedEventArgs> TextChanged, BeforeTextChanged;
-		public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
+		public event EventHandler<TextChangedEventArgs> TextChanged;
 		public event EventHandler<EditorActionEventArgs> EditorAction;
 		internal bool DispatchEditorAction(ImeAction action)
 		{
 			if (EditorAction == null) return false;
-			var e = new EditorActionEventArgs(false, action, new KeyEvent(KeyEventActions.Down, Keycode.Enter)); EditorAction(this, e); return e.Handled;
+			var e = new EditorActionEventArgs(action); EditorAction(this, e); return e.Handled;
 		}
 		internal override string ScreenText => _sText;
 		internal override IEnumerable<string> ScreenFlags()
@@ -91,25 +76,22 @@ namespace Android.Widget
 		}
 		public class EditorActionEventArgs : EventArgs
 		{
-			public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e) { Handled = handled; ActionId = actionId; Event = e; }
-			public bool Handled { get; set; } public ImeAction ActionId { get; } public KeyEvent Event { get; }
+			public EditorActionEventArgs(ImeAction actionId) { ActionId = actionId; }
+			public bool Handled { get; set; } public ImeAction ActionId { get; }
 		}
 	}
 
 	public class EditText : TextView
 	{
 		public EditText(Context context) : base(context) { }
-		public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public class AutoCompleteTextView : EditText
 	{
-		IListAdapter _laAdapter; internal bool PopupShowing;
+		internal bool PopupShowing;
 		public AutoCompleteTextView(Context context) : base(context) { }
-		public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public IListAdapter Adapter { get => _laAdapter; set => _laAdapter = value; }
+		public IListAdapter Adapter { get; set; }
 		public int Threshold { get; set; } = 2;
-		public bool IsPopupShowing => PopupShowing;
 		public void DismissDropDown() => PopupShowing = false;
 		public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
 		public override string Text
@@ -119,37 +101,34 @@ namespace Android.Widget
 			{
 				base.Text = value;
 				if (!IsFocused && !Device.Current.Typing) return;
-				if (_laAdapter is IFilterable f && (value ?? "").Length >= Threshold) { f.Filter.DoFilter(value); PopupShowing = _laAdapter.Count > 0; }
+				if (Adapter is IFilterable f && (value ?? "").Length >= Threshold) { f.Filter.DoFilter(value); PopupShowing = Adapter.Count > 0; }
 				else PopupShowing = false;
 			}
 		}
 		internal bool PickItem(int position)
 		{
-			if (_laAdapter == null || position < 0 || position >= _laAdapter.Count) return false;
-			base.Text = _laAdapter.GetItem(position)?.ToString();
+			if (Adapter == null || position < 0 || position >= Adapter.Count) return false;
+			base.Text = Adapter.GetItem(position)?.ToString();
 			PopupShowing = false;
-			ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, _laAdapter.GetItemId(position)));
+			ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, Adapter.GetItemId(position)));
 			return true;
 		}
 		internal override void RenderChildren(ScreenWriter w, int depth)
 		{
-			if (!PopupShowing || _laAdapter == null) return;
-			for (int i = 0; i < _laAdapter.Count && i < AdapterView.MaxRows; i++) { w.RowPrefix = "[" + i + "]"; w.Line(depth, "Item", null, _laAdapter.GetItem(i)?.ToString()); }
+			if (!PopupShowing || Adapter == null) return;
+			for (int i = 0; i < Adapter.Count && i < AdapterView.MaxRows; i++) { w.RowPrefix = "[" + i + "]"; w.Line(depth, "Item", null, Adapter.GetItem(i)?.ToString()); }
 		}
 	}
 
 	public class Button : TextView
 	{
 		public Button(Context context) : base(context) { }
-		public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public Button(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { }
 	}
 
 	public abstract class CompoundButton : Button
 	{
 		bool _bChecked;
 		protected CompoundButton(Context context) : base(context) { }
-		protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public virtual bool Checked
 		{
 			get => _bChecked;
@@ -165,105 +144,65 @@ namespace Android.Widget
 	public class CheckBox : CompoundButton
 	{
 		public CheckBox(Context context) : base(context) { }
-		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public class ImageView : View
 	{
 		public ImageView(Context context) : base(context) { }
-		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public ImageView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { }
 		public Drawable Drawable { get; private set; }
 		internal string ImageUrl;
 		public void SetImageResource(int resId) { Drawable = resId == 0 ? null : Drawable.FromResource(resId); ImageUrl = null; }
 		public void SetImageDrawable(Drawable drawable) { Drawable = drawable; ImageUrl = null; }
 		public void SetImageBitmap(Bitmap bm) { Drawable = bm == null ? null : new BitmapDrawable(bm); ImageUrl = null; }
-		public void SetScaleType(ScaleType scaleType) => CurrentScaleType = scaleType;
-		internal ScaleType CurrentScaleType;
+		public void SetScaleType(ScaleType scaleType) { }
 		internal override IEnumerable<string> ScreenFlags()
 		{
 			var src = ImageUrl ?? Drawable?.ToString();
 			if (src != null) yield return "image: " + src;
 			foreach (var f in base.ScreenFlags()) yield return f;
 		}
-		public sealed class ScaleType : Java.Lang.Object
-		{
-			ScaleType(string name) { Value = name; }
-			public static readonly ScaleType Center = new ScaleType("CENTER"), CenterCrop = new ScaleType("CENTER_CROP"), CenterInside = new ScaleType("CENTER_INSIDE"),
-				FitCenter = new ScaleType("FIT_CENTER"), FitEnd = new ScaleType("FIT_END"), FitStart = new ScaleType("FIT_START"), FitXy = new ScaleType("FIT_XY"), Matrix = new ScaleType("MATRIX");
-		}
+		public sealed class ScaleType : Java.Lang.Object { ScaleType() { } public static readonly ScaleType CenterCrop = new ScaleType(), FitCenter = new ScaleType(); }
 	}
 
 	public class ImageButton : ImageView
 	{
 		public ImageButton(Context context) : base(context) { }
-		public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public class ProgressBar : View
 	{
 		public ProgressBar(Context context) : base(context) { }
-		public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public ProgressBar(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { }
 	}
 
 	public class RatingBar : ProgressBar
 	{
-		float _fRating;
 		public RatingBar(Context context) : base(context) { }
-		public RatingBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public float Rating { get => _fRating; set { _fRating = value; RatingBarChange?.Invoke(this, new RatingBarChangeEventArgs(value)); } }
+		public float Rating { get; set; }
 		public float StepSize { get; set; } = 0.5f;
 		public bool IsIndicator { get; set; }
-		public event EventHandler<RatingBarChangeEventArgs> RatingBarChange;
-		internal override string ScreenText => _fRating.ToString(System.Globalization.CultureInfo.InvariantCulture);
-		public class RatingBarChangeEventArgs : EventArgs { public RatingBarChangeEventArgs(float rating) { Rating = rating; FromUser = false; } public float Rating { get; } public bool FromUser { get; } }
+		internal override string ScreenText => Rating.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public class FrameLayout : ViewGroup
 	{
 		public FrameLayout(Context context) : base(context) { }
-		public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected FrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-		public new class LayoutParams : MarginLayoutParams
-		{
-			public LayoutParams(int width, int height) : base(width, height) { }
-			public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
-			public GravityFlags Gravity { get; set; }
-		}
+		public new class LayoutParams : ViewGroup.LayoutParams { public LayoutParams(int width, int height) : base(width, height) { } }
 	}
 
 	public class LinearLayout : ViewGroup
 	{
 		public LinearLayout(Context context) : base(context) { }
-		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public Orientation Orientation { get; set; }
-		public new class LayoutParams : MarginLayoutParams
-		{
-			public LayoutParams(int width, int height) : base(width, height) { }
-			public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
-			public float Weight { get; set; }
-		}
+		public new class LayoutParams : ViewGroup.LayoutParams { public LayoutParams(int width, int height) : base(width, height) { } }
 	}
-	public enum Orientation { Horizontal = 0, Vertical = 1 }
 
 	public class RelativeLayout : ViewGroup
 	{
 		public RelativeLayout(Context context) : base(context) { }
-		public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public new class LayoutParams : MarginLayoutParams
-		{
-			public LayoutParams(int width, int height) : base(width, height) { }
-			public void AddRule(LayoutRules verb) { }
-			public void AddRule(LayoutRules verb, int anchor) { }
-		}
 	}
-	public enum LayoutRules { AlignParentBottom = 12, AlignParentTop = 10, CenterInParent = 13, Below = 3, Above = 2, RightOf = 1, LeftOf = 0 }
 
 	public class ScrollView : FrameLayout
 	{
 		public ScrollView(Context context) : base(context) { }
-		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 	public interface IAdapter
 	{
@@ -272,21 +211,16 @@ namespace Android.Widget
 		long GetItemId(int position);
 		View GetView(int position, View convertView, ViewGroup parent);
 		int GetItemViewType(int position);
-		int ViewTypeCount { get; }
-		bool HasStableIds { get; }
-		bool IsEmpty { get; }
 		void RegisterDataSetObserver(DataSetObserver observer);
 		void UnregisterDataSetObserver(DataSetObserver observer);
 	}
-	public interface IListAdapter : IAdapter { bool AreAllItemsEnabled(); bool IsEnabled(int position); }
+	public interface IListAdapter : IAdapter { }
 	public interface ISpinnerAdapter : IAdapter { View GetDropDownView(int position, View convertView, ViewGroup parent); }
 	public interface IFilterable { Filter Filter { get; } }
 
 	public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
 	{
 		readonly List<DataSetObserver> _lObservers = new List<DataSetObserver>();
-		protected BaseAdapter() { }
-		protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer) { }
 		public abstract int Count { get; }
 		public abstract Java.Lang.Object GetItem(int position);
 		public abstract long GetItemId(int position);
@@ -294,31 +228,26 @@ namespace Android.Widget
 		public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
 		public virtual int GetItemViewType(int position) => 0;
 		public virtual int ViewTypeCount => 1;
-		public virtual bool HasStableIds => false;
-		public virtual bool IsEmpty => Count == 0;
 		public virtual bool AreAllItemsEnabled() => true;
 		public virtual bool IsEnabled(int position) => true;
 		public void RegisterDataSetObserver(DataSetObserver observer) { if (!_lObservers.Contains(observer)) _lObservers.Add(observer); }
 		public void UnregisterDataSetObserver(DataSetObserver observer) => _lObservers.Remove(observer);
 		public virtual void NotifyDataSetChanged() { foreach (var o in _lObservers.ToList()) o.OnChanged(); }
-		public virtual void NotifyDataSetInvalidated() { foreach (var o in _lObservers.ToList()) o.OnInvalidated(); }
 	}
 
 	public abstract class BaseAdapter<T> : BaseAdapter
 	{
-		protected BaseAdapter() { }
 		public abstract T this[int position] { get; }
 		public override Java.Lang.Object GetItem(int position) => Java.Lang.Object.Wrap(this[position]);
 	}
 
-	public abstract class Filter : Java.Lang.Object { internal abstract void DoFilter(string constraint); public void InvokeFilter(string constraint) => DoFilter(constraint); }
+	public abstract class Filter : Java.Lang.Object { internal abstract void DoFilter(string constraint); }
 
 	public class ArrayAdapter : BaseAdapter, IFilterable
 	{
 		readonly Context _cContext; readonly int _iResource, _iTextViewId; int _iDropDownResource;
 		internal readonly List<object> Items; List<object> _lShown;
 		public ArrayAdapter(Context context, int resource) : this(context, resource, 0, new object[0]) { }
-		public ArrayAdapter(Context context, int resource, IList objects) : this(context, resource, 0, objects) { }
 		public ArrayAdapter(Context context, int resource, int textViewResourceId, IList objects)
 		{
 			_cContext = context; _iResource = _iDropDownResource = resource; _iTextViewId = textViewResourceId;
@@ -339,7 +268,6 @@ namespace Android.Widget
 		}
 		public void SetDropDownViewResource(int resource) => _iDropDownResource = resource;
 		public void Add(Java.Lang.Object item) { Items.Add(Java.Lang.Object.Unwrap(item)); _lShown = null; NotifyDataSetChanged(); }
-		public void Clear() { Items.Clear(); _lShown = null; NotifyDataSetChanged(); }
 		public int GetPosition(Java.Lang.Object item) { var o = Java.Lang.Object.Unwrap(item); for (int i = 0; i < Shown.Count; i++) if (Equals(Shown[i], o)) return i; return -1; }
 		public Filter Filter => new ArrayFilter(this);
 		public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId) => new ArrayAdapter(context, textViewResId, 0, context.Resources.GetStringArray(textArrayResId));
@@ -361,11 +289,7 @@ namespace Android.Widget
 	{
 		public ArrayAdapter(Context context, int resource) : base(context, resource) { }
 		public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, 0, (IList)objects.ToList()) { }
-		public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, 0, objects) { }
-		public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects) : base(context, resource, textViewResourceId, (IList)objects.ToList()) { }
-		public new T GetItem(int position) => (T)Java.Lang.Object.Unwrap(base.GetItem(position));
 		public void Add(T item) => base.Add(Java.Lang.Object.Wrap(item));
-		public int GetPosition(T item) => base.GetPosition(Java.Lang.Object.Wrap(item));
 	}
 
 	public abstract class AdapterView : ViewGroup
@@ -374,20 +298,25 @@ namespace Android.Widget
 		readonly Observer _oObserver; bool _bDirty = true; View _vEmpty; int _iNotified = -1;
 		readonly Dictionary<View, int> _dRows = new Dictionary<View, int>(); readonly List<int> _lTypes = new List<int>();
 		protected AdapterView(Context context) : base(context) { _oObserver = new Observer(this); }
-		protected AdapterView(Context context, IAttributeSet attrs) : this(context) { }
 		internal abstract IAdapter RawAdapter { get; }
 		internal void AdapterChanged(IAdapter old, IAdapter now)
 		{
 			old?.UnregisterDataSetObserver(_oObserver); now?.RegisterDataSetObserver(_oObserver);
-			_bDirty = true; RemoveAllViews(); _dRows.Clear(); _lTypes.Clear();
-			SelectedItemPosition = now != null && now.Count > 0 && this is AbsSpinner ? 0 : -1;
-			_iNotified = -1; NotifySelection(); UpdateEmpty();
+			RemoveAllViews(); _dRows.Clear(); _lTypes.Clear();
+			SelectedItemPosition = _iNotified = -1;
+			DataChanged();
+		}
+		// A spinner with items has one selected (the first until the user picks another).
+		void DataChanged()
+		{
+			_bDirty = true;
+			if (this is AbsSpinner && SelectedItemPosition < 0 && Count > 0) SelectedItemPosition = 0;
+			NotifySelection(); UpdateEmpty();
 		}
 		class Observer : DataSetObserver
 		{
 			readonly AdapterView _avView; public Observer(AdapterView v) { _avView = v; }
-			public override void OnChanged() { _avView._bDirty = true; if (_avView is AbsSpinner && _avView.SelectedItemPosition < 0 && _avView.Count > 0) { _avView.SelectedItemPosition = 0; _avView.NotifySelection(); } _avView.UpdateEmpty(); }
-			public override void OnInvalidated() => OnChanged();
+			public override void OnChanged() => _avView.DataChanged();
 		}
 		void UpdateEmpty() { if (_vEmpty == null) return; bool empty = Count == 0; _vEmpty.Visibility = empty ? ViewStates.Visible : ViewStates.Gone; base.Visibility = empty ? ViewStates.Gone : ViewStates.Visible; }
 		public View EmptyView { get => _vEmpty; set { _vEmpty = value; UpdateEmpty(); } }
@@ -399,7 +328,6 @@ namespace Android.Widget
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-		public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 		public virtual bool PerformItemClick(View view, int position, long id)
 		{
 			if (ItemClick == null) return false;
@@ -414,7 +342,7 @@ namespace Android.Widget
 		{
 			if (SelectedItemPosition == _iNotified) return;
 			_iNotified = SelectedItemPosition;
-			if (SelectedItemPosition < 0) { NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this)); return; }
+			if (SelectedItemPosition < 0) return;
 			var e = new ItemSelectedEventArgs(this, GetRow(SelectedItemPosition), SelectedItemPosition, RawAdapter.GetItemId(SelectedItemPosition));
 			ItemSelected?.Invoke(this, e);
 		});
@@ -462,38 +390,29 @@ namespace Android.Widget
 			public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
 			public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
 		}
-		public class ItemLongClickEventArgs : EventArgs
+		public class ItemLongClickEventArgs : ItemClickEventArgs
 		{
-			public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) { Handled = handled; Parent = parent; View = view; Position = position; Id = id; }
-			public bool Handled { get; set; } public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
+			public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { Handled = handled; }
+			public bool Handled { get; set; }
 		}
-		public class ItemSelectedEventArgs : EventArgs
-		{
-			public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-			public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
-		}
-		public class NothingSelectedEventArgs : EventArgs { public NothingSelectedEventArgs(AdapterView parent) { Parent = parent; } public AdapterView Parent { get; } }
+		public class ItemSelectedEventArgs : ItemClickEventArgs { public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { } }
 	}
 
 	public abstract class AdapterView<T> : AdapterView where T : class, IAdapter
 	{
 		T _tAdapter;
 		protected AdapterView(Context context) : base(context) { }
-		protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public virtual T Adapter { get => _tAdapter; set { var old = _tAdapter; _tAdapter = value; AdapterChanged(old, value); } }
 		internal override IAdapter RawAdapter => _tAdapter;
 	}
 
 	public abstract class AbsListView : AdapterView<IListAdapter>
 	{
-		readonly HashSet<int> _hsChecked = new HashSet<int>();
+		int _iChecked = -1;
 		protected AbsListView(Context context) : base(context) { }
-		protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public ChoiceMode ChoiceMode { get; set; }
-		public int CheckedItemPosition => _hsChecked.Count == 1 ? _hsChecked.First() : -1;
-		public void SetItemChecked(int position, bool value) { if (ChoiceMode == ChoiceMode.Single || ChoiceMode == ChoiceMode.None) _hsChecked.Clear(); if (value) _hsChecked.Add(position); else _hsChecked.Remove(position); }
-		public bool IsItemChecked(int position) => _hsChecked.Contains(position);
-		internal override bool RowChecked(int position) => _hsChecked.Contains(position);
+		// No list of the apps sets a choice mode; the one checked row is what SetItemChecked marks last.
+		public void SetItemChecked(int position, bool value) => _iChecked = value ? position : -1;
+		internal override bool RowChecked(int position) => position == _iChecked;
 		public void SetSelection(int position) => SelectedItemPosition = position;
 		public void RefreshDrawableState() { }
 	}
@@ -501,19 +420,16 @@ namespace Android.Widget
 	public class ListView : AbsListView
 	{
 		public ListView(Context context) : base(context) { }
-		public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public class GridView : AbsListView
 	{
 		public GridView(Context context) : base(context) { }
-		public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
 	{
 		protected AbsSpinner(Context context) : base(context) { }
-		protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public void SetSelection(int position) { if (position < 0 || position >= Count) return; SelectedItemPosition = position; NotifySelection(); }
 		internal override string ScreenText => SelectedItemPosition < 0 ? null : Android.Views.View.TextsOf(GetRow(SelectedItemPosition)).FirstOrDefault();
 	}
@@ -521,14 +437,12 @@ namespace Android.Widget
 	public class Spinner : AbsSpinner
 	{
 		public Spinner(Context context) : base(context) { }
-		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		internal override View RowView(IAdapter a, int position, View convertView) => ((ISpinnerAdapter)a).GetDropDownView(position, convertView, this);
 	}
 
 	public class Gallery : AbsSpinner
 	{
 		public Gallery(Context context) : base(context) { }
-		public Gallery(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public override bool PerformItemClick(View view, int position, long id) { SetSelection(position); return base.PerformItemClick(view, position, id); }
 	}
 
@@ -537,8 +451,6 @@ namespace Android.Widget
 namespace Android.Text
 {
 	public interface ISpanned : Java.Lang.ICharSequence { }
-	public interface IEditable : Java.Lang.ICharSequence { }
-	public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
 
 	public class SpannedString : Java.Lang.String, ISpanned
 	{
@@ -546,37 +458,28 @@ namespace Android.Text
 		internal SpannedString(string text, List<KeyValuePair<string, string>> links) : base(text) { Links = links; }
 	}
 
-	public class Editable : Java.Lang.String, IEditable { public Editable(string s) : base(s) { } }
-
-	public class TextChangedEventArgs : EventArgs
-	{
-		public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount) { Text = text; Start = start; BeforeCount = beforeCount; AfterCount = afterCount; }
-		public IEnumerable<char> Text { get; } public int Start { get; } public int BeforeCount { get; } public int AfterCount { get; }
-	}
-
-	public class AfterTextChangedEventArgs : EventArgs { public AfterTextChangedEventArgs(IEditable editable) { Editable = editable; } public IEditable Editable { get; } }
+	public class TextChangedEventArgs : EventArgs { }
 
 	// Turns the HTML into its text (line breaks for <br> and paragraphs) and keeps the <a href> links.
 	public static class Html
 	{
-		public static ISpanned FromHtml(string source) => FromHtml(source, FromHtmlOptions.ModeLegacy);
-		public static ISpanned FromHtml(string source, FromHtmlOptions flags)
+		public static ISpanned FromHtml(string source)
 		{
 			var links = new List<KeyValuePair<string, string>>();
 			var t = source ?? "";
-			t = System.Text.RegularExpressions.Regex.Replace(t, @"<a\s[^>]*href\s*=\s*[""']([^""']*)[""'][^>]*>(.*?)</a>", m =>
+			t = Regex.Replace(t, @"<a\s[^>]*href\s*=\s*[""']([^""']*)[""'][^>]*>(.*?)</a>", m =>
 			{
-				var text = System.Text.RegularExpressions.Regex.Replace(m.Groups[2].Value, "<[^>]+>", "");
+				var text = Regex.Replace(m.Groups[2].Value, "<[^>]+>", "");
 				links.Add(new KeyValuePair<string, string>(System.Net.WebUtility.HtmlDecode(text).Trim(), System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)));
 				return text;
-			}, System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
-			t = System.Text.RegularExpressions.Regex.Replace(t, @"\s+", " ");
-			t = System.Text.RegularExpressions.Regex.Replace(t, @"<br\s*/?>", "\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-			t = System.Text.RegularExpressions.Regex.Replace(t, @"</?(p|div|h\d)(\s[^>]*)?>", "\n\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-			t = System.Text.RegularExpressions.Regex.Replace(t, @"<li[^>]*>", "\n• ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-			t = System.Text.RegularExpressions.Regex.Replace(t, "<[^>]+>", "");
-			t = System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(t), @" *\n *", "\n");
-			t = System.Text.RegularExpressions.Regex.Replace(t, @"\n{3,}", "\n\n").Trim();
+			}, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			t = Regex.Replace(t, @"\s+", " ");
+			t = Regex.Replace(t, @"<br\s*/?>", "\n", RegexOptions.IgnoreCase);
+			t = Regex.Replace(t, @"</?(p|div|h\d)(\s[^>]*)?>", "\n\n", RegexOptions.IgnoreCase);
+			t = Regex.Replace(t, @"<li[^>]*>", "\n• ", RegexOptions.IgnoreCase);
+			t = Regex.Replace(t, "<[^>]+>", "");
+			t = Regex.Replace(System.Net.WebUtility.HtmlDecode(t), @" *\n *", "\n");
+			t = Regex.Replace(t, @"\n{3,}", "\n\n").Trim();
 			return new SpannedString(t, links);
 		}
 	}
@@ -590,22 +493,15 @@ namespace Android.Text.Method
 
 namespace Android.Text.Util
 {
-	[Flags] public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
+	[Flags] public enum MatchOptions { PhoneNumbers = 4 }
 
-	// Marks phone numbers, e-mail addresses and web URLs in a TextView's text as links.
+	// Marks the phone numbers in a TextView's text as links (the apps ask for no other kind).
 	public static class Linkify
 	{
 		public static bool AddLinks(Android.Widget.TextView text, MatchOptions mask)
 		{
-			var links = new List<KeyValuePair<string, string>>();
-			void Find(string pattern, Func<string, string> uri)
-			{
-				foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text.Text, pattern))
-					links.Add(new KeyValuePair<string, string>(m.Value, uri(m.Value)));
-			}
-			if (mask.HasFlag(MatchOptions.WebUrls)) Find(@"https?://\S+|www\.\S+", u => u.StartsWith("www.") ? "http://" + u : u);
-			if (mask.HasFlag(MatchOptions.EmailAddresses)) Find(@"[\w.+-]+@[\w-]+(\.[\w-]+)+", e => "mailto:" + e);
-			if (mask.HasFlag(MatchOptions.PhoneNumbers)) Find(@"(\+?\d[\d\-\. ()]{5,}\d)", p => "tel:" + new string(p.Where(c => char.IsDigit(c) || c == '+').ToArray()));
+			var links = Regex.Matches(text.Text, @"(\+?\d[\d\-\. ()]{5,}\d)")
+				.Select(m => new KeyValuePair<string, string>(m.Value, "tel:" + new string(m.Value.Where(c => char.IsDigit(c) || c == '+').ToArray()))).ToList();
 			if (links.Count == 0) return false;
 			text.Links = (text.Links ?? new List<KeyValuePair<string, string>>()).Concat(links).ToList();
 			text.MovementMethod ??= Android.Text.Method.LinkMovementMethod.Instance;

@@ -10,11 +10,8 @@ static class Program
 	{
 		string app = args.Length > 0 && !args[0].StartsWith("--") ? args[0] : "native", data = null;
 		for (int i = 0; i < args.Length - 1; i++) if (args[i] == "--data") data = args[i + 1];
-		var name = app == "native" ? "Renvedor.AndroidApp" : app == "forms" ? "Renvedor.MobileApplicationV3.Android" : null;
-		var assembly = name != null ? Assembly.Load(name) : Assembly.LoadFrom(Path.GetFullPath(app));
-		data ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".renvedor-device", name == null ? Path.GetFileNameWithoutExtension(app) : app);
-		using var device = new Device(data);
-		device.Launch(assembly);
+		using var device = new Device(data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".renvedor-device", app));
+		device.Launch(Assembly.Load(app == "forms" ? "Renvedor.MobileApplicationV3.Android" : "Renvedor.AndroidApp"));
 		Console.Write(device.Screen() + "> ");
 		for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
 			Console.Write("\n" + device.Run(line) + "> ");

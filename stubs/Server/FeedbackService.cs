@@ -1,5 +1,4 @@
-// Stand-in for the Wufoo form API (/api/v3/forms/{form}/entries.xml): stores posted feedback entries and lists them.
-using System.Collections.Generic;
+// Stand-in for the Wufoo form API (/api/v3/forms/{form}/entries.xml): checks and stores posted feedback entries.
 using System.Linq;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
@@ -17,30 +16,12 @@ namespace Renvedor.Server
             {
                 if (!c.Request.Headers.Authorization.ToString().StartsWith("Basic ")) return Results.StatusCode(401);
                 IFormCollection f = await c.Request.ReadFormAsync();
-                var missing = Required.Where(n => string.IsNullOrWhiteSpace(f[n])).ToList();
-                if (missing.Count > 0)
+                bool bComplete = Required.All(n => !string.IsNullOrWhiteSpace(f[n]));
+                if (bComplete)
                 {
-                    return ServerData.Xml(new XElement("PostResponse", new XElement("Success", 0), new XElement("ErrorText", "Errors have been highlighted below."),
-                        new XElement("FieldErrors", missing.Select(n => new XElement("FieldError", new XElement("ID", n), new XElement("ErrorText", "This field is required."))))));
+                    lock (d.Gate) d.FeedbackEntries.Add((form, f.ToDictionary(kv => kv.Key, kv => kv.Value.ToString())));
                 }
-                int iEntry;
-                lock (d.Gate)
-                {
-                    if (!d.FeedbackEntries.TryGetValue(form, out var entries)) d.FeedbackEntries[form] = entries = new List<Dictionary<string, string>>();
-                    entries.Add(f.ToDictionary(kv => kv.Key, kv => kv.Value.ToString()));
-                    iEntry = entries.Count;
-                }
-                return ServerData.Xml(new XElement("PostResponse", new XElement("Status", 200), new XElement("Success", 1), new XElement("EntryId", iEntry), new XElement("ErrorText")));
-            });
-
-            app.MapGet("/api/v3/forms/{form}/entries.xml", (string form) =>
-            {
-                lock (d.Gate)
-                {
-                    d.FeedbackEntries.TryGetValue(form, out var entries);
-                    return ServerData.Xml(new XElement("Entries", (entries ?? new List<Dictionary<string, string>>()).Select((e, i) =>
-                        new XElement("Entry", new XElement("EntryId", i + 1), e.Select(kv => new XElement(kv.Key, kv.Value))))));
-                }
+                return ServerData.Xml(new XElement("PostResponse", new XElement("Success", bComplete ? 1 : 0)));
             });
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the identity provider (OpenID Connect /connect/token password grant, /connect/userinfo, revocation) with e-mail verification and MFA.
+// Stand-in for the identity provider (OpenID Connect /connect/token password grant, /connect/userinfo) with e-mail verification and MFA.
 using System;
 using System.Linq;
 using System.Text;
@@ -11,15 +11,12 @@ namespace Renvedor.Server
 {
     static class IdentityService
     {
-        public const string MfaDelimiter = "|";
-        public const int TokenLifetime = 3600;
-
         public static void Map(WebApplication app, ServerData d)
         {
             app.MapPost("/identity/connect/token", async (HttpContext c) =>
             {
                 IFormCollection f = await c.Request.ReadFormAsync();
-                var (sClient, sSecret) = ClientCredentials(c, f);
+                var (sClient, sSecret) = ClientCredentials(c);
                 if (!d.Members.Elements("client").Any(x => (string)x.Attribute("id") == sClient && (string)x.Attribute("secret") == sSecret))
                 {
                     return Results.Json(new { error = "invalid_client" }, statusCode: 401);
@@ -28,7 +25,7 @@ namespace Renvedor.Server
                 XElement xeUser = d.Members.Elements("user").FirstOrDefault(u => string.Equals((string)u.Attribute("email"), f["username"], StringComparison.OrdinalIgnoreCase));
                 string sPassword = f["password"];
                 string sMfa = (string)xeUser?.Attribute("mfacode");
-                Match mCode = Regex.Match(sPassword ?? "", @"^(\d{4})" + Regex.Escape(MfaDelimiter) + "(.*)$");
+                Match mCode = Regex.Match(sPassword ?? "", @"^(\d{4})\|(.*)$");
                 if (!string.IsNullOrEmpty(sMfa) && mCode.Success) sPassword = mCode.Groups[2].Value;
                 if (xeUser == null || (string)xeUser.Attribute("password") != sPassword) return Error("invalid_grant", "Sorry, the email address or password you entered is incorrect.");
                 if ((string)xeUser.Attribute("verified") != "true") return Error("invalid_grant", "Sorry, you must verify your email address before you log in.");
@@ -39,35 +36,25 @@ namespace Renvedor.Server
                 }
                 string sToken = Guid.NewGuid().ToString("N");
                 lock (d.Gate) d.AccessTokens[sToken] = (string)xeUser.Attribute("id");
-                return Results.Json(new { access_token = sToken, token_type = "Bearer", expires_in = TokenLifetime, scope = (string)f["scope"] });
+                return Results.Json(new { access_token = sToken, token_type = "Bearer", expires_in = 3600 });
             });
 
             app.MapGet("/identity/connect/userinfo", (HttpContext c) =>
             {
                 XElement xeUser = d.User(UserOf(d, c));
                 return xeUser == null ? Results.Json(new { error = "invalid_token" }, statusCode: 401)
-                    : Results.Json(new { sub = (string)xeUser.Attribute("id"), email = (string)xeUser.Attribute("email"), email_verified = true });
-            });
-
-            app.MapPost("/identity/connect/revocation", async (HttpContext c) =>
-            {
-                IFormCollection f = await c.Request.ReadFormAsync();
-                lock (d.Gate) d.AccessTokens.Remove(f["token"].ToString());
-                return Results.Ok();
+                    : Results.Json(new { sub = (string)xeUser.Attribute("id") });
             });
         }
 
         static IResult Error(string sError, string sDescription) => Results.Json(new { error = sError, error_description = sDescription }, statusCode: 400);
 
-        static (string, string) ClientCredentials(HttpContext c, IFormCollection f)
+        /// <summary>The client id and secret of the Basic authorization header (IdentityModel's default style).</summary>
+        static (string, string) ClientCredentials(HttpContext c)
         {
             string sHeader = c.Request.Headers.Authorization.ToString();
-            if (sHeader.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
-            {
-                string[] parts = Encoding.UTF8.GetString(Convert.FromBase64String(sHeader.Substring(6).Trim())).Split(':', 2);
-                return (Uri.UnescapeDataString(parts[0]), parts.Length > 1 ? Uri.UnescapeDataString(parts[1]) : "");
-            }
-            return (f["client_id"], f["client_secret"]);
+            string[] parts = (sHeader.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase) ? Encoding.UTF8.GetString(Convert.FromBase64String(sHeader.Substring(6).Trim())) : "").Split(':', 2);
+            return (Uri.UnescapeDataString(parts[0]), parts.Length > 1 ? Uri.UnescapeDataString(parts[1]) : "");
         }
 
         /// <summary>The user id behind a bearer token, or null.</summary>

@@ -51,7 +51,7 @@ namespace Renvedor.Server
                             return ServerData.Xml(new XElement(Ns + "GetNotificationPreferencesResponse",
                                 new XElement(Ns + "NotificationPreferences", Preferences(d, a("sUserID")).Values.Select(x => new XElement(x)))));
                         case "RegisterDevice":
-                            d.Devices[a("sMobileID")] = new[] { a("sRegistrationID"), a("sRegistrationDeviceType") ?? a("sDeviceType"), a("sUserID") };
+                            d.Devices[a("sMobileID")] = a("sRegistrationID");
                             break;
                         case "UnRegisterDevice":
                             d.Devices.Remove(a("sMobileID"));

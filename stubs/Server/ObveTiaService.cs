@@ -35,8 +35,8 @@ namespace Renvedor.Server
                         case "GetCoupons":
                         case "GetAssociatedCoupons":
                             var merchants = op == "GetCoupons" ? Filter(d, a, dLat, dLon, bKm).Select(m => m.Merchant)
-                                : d.Offers.Elements("merchant").Where(m => Coupons(d).Any(x => (int)x.Attribute("id") == iCouponID && x.Attribute("merchant").Value == m.Attribute("id").Value));
-                            var lCoupons = merchants.SelectMany(m => Coupons(d).Where(x => x.Attribute("merchant").Value == m.Attribute("id").Value))
+                                : d.Offers.Elements("merchant").Where(m => Coupons(d, m).Any(x => (int)x.Attribute("id") == iCouponID));
+                            var lCoupons = merchants.SelectMany(m => Coupons(d, m))
                                 .Where(x => string.IsNullOrEmpty(a("sOfferType")) || (string)x.Attribute("type") == a("sOfferType")).ToList();
                             return Reply("Coupons", new XElement("TotalCount", lCoupons.Count),
                                 new XElement("CouponList", Page(lCoupons, a).Select(x => Coupon(d, x, a("sVkrNumber")))));
@@ -61,10 +61,9 @@ namespace Renvedor.Server
                             return Reply("Redemption", Redeem(d, op, sVkr, iCouponID));
                         case "GetLocationsByBrandID":
                             var brand = d.Offers.Elements("merchant").Where(m => (string)m.Attribute("brand") == a("iBrandID"));
-                            return Reply("ArrayOfLocation", brand.SelectMany(m => m.Elements("location").Select(l => Location(l,
-                                (int?)Coupons(d).FirstOrDefault(x => x.Attribute("merchant").Value == m.Attribute("id").Value)?.Attribute("id") ?? 0))));
+                            return Reply("ArrayOfLocation", brand.SelectMany(m => m.Elements("location").Select(l => Location(l, (int?)Coupons(d, m).FirstOrDefault()?.Attribute("id") ?? 0))));
                         case "ValidateVkrAccounts":
-                            var checks = c.Request.Query["sAccounts"].Concat(c.Request.HasFormContentType ? c.Request.Form["sAccounts"] : default(Microsoft.Extensions.Primitives.StringValues)).Select(n =>
+                            var checks = (a("sAccounts") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(n =>
                             {
                                 XElement xa = d.VkrAccount(n);
                                 string sError = xa == null ? "Account not found." : ServerData.Days(xa, "expires") < ServerData.Today ? "Membership has expired." : null;
@@ -82,6 +81,8 @@ namespace Renvedor.Server
 
         static IEnumerable<XElement> Coupons(ServerData d) => d.Offers.Elements("coupon");
 
+        static IEnumerable<XElement> Coupons(ServerData d, XElement m) => Coupons(d).Where(x => (string)x.Attribute("merchant") == (string)m.Attribute("id"));
+
         static IEnumerable<T> Page<T>(List<T> list, Func<string, string> a)
         {
             int iStart = int.TryParse(a("iStartPage"), out int s) && s > 0 ? s : 1;
@@ -97,7 +98,7 @@ namespace Renvedor.Server
             bool Has(string s, string sPart) => (s ?? "").IndexOf(sPart, StringComparison.OrdinalIgnoreCase) >= 0;
             foreach (XElement m in d.Offers.Elements("merchant"))
             {
-                var coupons = Coupons(d).Where(x => x.Attribute("merchant").Value == m.Attribute("id").Value && (string.IsNullOrEmpty(sType) || (string)x.Attribute("type") == sType)).ToList();
+                var coupons = Coupons(d, m).Where(x => string.IsNullOrEmpty(sType) || (string)x.Attribute("type") == sType).ToList();
                 if (coupons.Count == 0 || (!string.IsNullOrEmpty(sCategory) && (string)m.Attribute("category") != sCategory)) continue;
                 if (!string.IsNullOrEmpty(sTerm) && !Has((string)m.Attribute("name"), sTerm) && !Has((string)m.Attribute("description"), sTerm) && !coupons.Any(x => Has((string)x.Attribute("text"), sTerm))) continue;
                 var locations = m.Elements("location").Where(l => string.IsNullOrEmpty(sWhere) || Has((string)l.Attribute("city"), sWhere) || Has((string)l.Attribute("state"), sWhere) || (string)l.Attribute("postalcode") == sWhere).ToList();
@@ -112,7 +113,7 @@ namespace Renvedor.Server
 
         static XElement Merchant(ServerData d, XElement m, XElement nearest, double dDistance)
         {
-            var coupons = Coupons(d).Where(x => x.Attribute("merchant").Value == m.Attribute("id").Value).ToList();
+            var coupons = Coupons(d, m).ToList();
             string L(string n) => (string)nearest?.Attribute(n) ?? "";
             return new XElement("Merchant",
                 new XElement("BrandID", (string)m.Attribute("brand")), new XElement("MerchantName", (string)m.Attribute("name")),
@@ -133,7 +134,7 @@ namespace Renvedor.Server
             string A(string n) => (string)x.Attribute(n);
             return new XElement("Coupon",
                 new XElement("CouponID", A("id")), new XElement("BrandID", (string)m.Attribute("brand")),
-                new XElement("CategoryID", (string)d.Offers.Elements("category").FirstOrDefault(ct => (string)ct.Attribute("title") == A("category"))?.Attribute("id")),
+                new XElement("CategoryID", (string)d.Offers.Elements("category").FirstOrDefault(ct => (string)ct.Attribute("title") == (string)m.Attribute("category"))?.Attribute("id")),
                 new XElement("MerchantID", (string)m.Attribute("id")), new XElement("MerchantName", (string)m.Attribute("name")),
                 new XElement("MerchantDescription", (string)m.Attribute("description")), new XElement("MerchantLogoUrl", (string)m.Attribute("logo")),
                 new XElement("MerchantUrl", (string)m.Attribute("url")), new XElement("NumberOfCoupons", A("count")), new XElement("NumberOfRedemtions", iRedeemed),

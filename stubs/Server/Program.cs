@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 namespace Renvedor.Server
@@ -18,8 +17,7 @@ namespace Renvedor.Server
                 builder.WebHost.UseUrls("http://127.0.0.1:5080");
             }
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
-            var data = new ServerData(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "data"));
-            builder.Services.AddSingleton(data);
+            var data = new ServerData(Path.Combine(AppContext.BaseDirectory, "data"));
             var app = builder.Build();
             ContentService.Map(app, data);
             NotificationService.Map(app, data);
@@ -30,7 +28,6 @@ namespace Renvedor.Server
             ObveTiaService.Map(app, data);
             IdentityService.Map(app, data);
             AccountService.Map(app, data);
-            WeatherService.Map(app, data);
             FeedbackService.Map(app, data);
             return app;
         }

@@ -93,7 +93,7 @@ namespace Renvedor.Server
             return (lPlaces.Count > 0 ? "Keyword" : "UnMatchedKeyword", lPlaces);
         }
 
-        static double Distance(Place p, XElement cg) => p == null ? 0 : ServerData.Miles(p.Latitude, p.Longitude, (double)cg.Element("latitude"), (double)cg.Element("longitude"));
+        static double Distance(Place p, XElement cg) => ServerData.Miles(p.Latitude, p.Longitude, (double)cg.Element("latitude"), (double)cg.Element("longitude"));
 
         static readonly string[] Amenities = { "Pool", "Fishing", "Cable TV", "Mini Golf", "Kamping Kitchen", "Bicycle Rentals", "Hot Tubs/Sauna",
             "Snack Bar/Food Service", "Wi-Fi", "Propane", "Firewood", "Pavilion", "Tours Shuttle", "Dogpark" };

@@ -23,15 +23,15 @@ namespace Renvedor.Server
         public readonly long SeedRevision;
         public readonly DateTime SeedDate;
 
-        // What the apps send, read back by later calls (and by tests through the DI container).
+        // What the apps send, read back by later calls.
         public readonly object Gate = new object();
         public readonly Dictionary<string, Dictionary<int, XElement>> NotificationPreferences = new Dictionary<string, Dictionary<int, XElement>>();
-        public readonly Dictionary<string, string[]> Devices = new Dictionary<string, string[]>();
+        public readonly Dictionary<string, string> Devices = new Dictionary<string, string>();
         public readonly Dictionary<string, string> RedeemTokens = new Dictionary<string, string>();
         public readonly Dictionary<string, int> Redemptions = new Dictionary<string, int>();
         public readonly List<string> EmailedCoupons = new List<string>();
         public readonly Dictionary<string, string> AccessTokens = new Dictionary<string, string>();
-        public readonly Dictionary<string, List<Dictionary<string, string>>> FeedbackEntries = new Dictionary<string, List<Dictionary<string, string>>>();
+        public readonly List<(string Form, Dictionary<string, string> Fields)> FeedbackEntries = new List<(string, Dictionary<string, string>)>();
 
         public ServerData(string sDataFolder)
         {
@@ -142,6 +142,32 @@ namespace Renvedor.Server
         public static DateTime Today => DateTime.SpecifyKind(DateTime.Today, DateTimeKind.Unspecified);
 
         public static DateTime Days(XElement xe, string sAttribute) => Today.AddDays((int)xe.Attribute(sAttribute));
+
+        static readonly (string Name, string Attribute)[] HolderFields = { ("PrefixString", "prefix"), ("FirstName", "first"), ("MiddleName", "middle"),
+            ("LastName", "last"), ("Suffix", "suffix"), ("AddressType", "addresstype"), ("AddressLine1", "address1"), ("AddressLine2", "address2"),
+            ("AddressLine3", "address3"), ("City", "city"), ("StateProvince", "state"), ("StateProvinceCode", "statecode"), ("PostalCode", "postalcode"),
+            ("Country", "country"), ("CountryCode", "countrycode"), ("EmailType", "emailtype"), ("EmailAddress", "email"), ("PhoneNumberType", "phonetype"),
+            ("PhoneNumber", "phone") };
+
+        /// <summary>The account holder's PrimaryInformation (wire name, value) of a rewards account.</summary>
+        public static Dictionary<string, string> Holder(XElement xa) =>
+            HolderFields.ToDictionary(f => f.Name, f => (string)xa.Element("primaryinformation").Attribute(f.Attribute) ?? "");
+
+        /// <summary>A reservation as ReservationDetail (wire name, value): the Forms app's fields, a superset of the native proxy's.</summary>
+        public Dictionary<string, object> Reservation(XElement r)
+        {
+            XElement cg = Campground((int)r.Attribute("campground"));
+            DateTime dtArrive = Days(r, "arrive");
+            return new Dictionary<string, object>
+            {
+                ["Alias"] = (string)cg?.Element("alias"), ["CampgroundName"] = (string)cg?.Element("name"), ["ReservationNumber"] = (string)r.Attribute("number"),
+                ["ArrivalDate"] = dtArrive, ["DepartDate"] = dtArrive.AddDays((int)r.Attribute("nights")), ["Nights"] = (int)r.Attribute("nights"),
+                ["Status"] = (string)r.Attribute("status"), ["Adults"] = (int)r.Attribute("adults"), ["Children"] = (int)r.Attribute("children"),
+                ["ExternalRef"] = (string)r.Attribute("number"), ["PointsEarned"] = (int)r.Attribute("points"), ["SiteNumber"] = (string)r.Attribute("site"),
+                ["CampgroundAddress"] = cg == null ? null : $"{(string)cg.Element("address")}, {(string)cg.Element("city")}, {(string)cg.Element("stateprovincecode")}",
+                ["Cancelled"] = (string)r.Attribute("status") == "Cancelled", ["CampgroundID"] = (string)r.Attribute("campground")
+            };
+        }
 
         public static double Miles(double dLat1, double dLon1, double dLat2, double dLon2)
         {

@@ -1,8 +1,7 @@
 using System;
 
-using Android.App;
 using Android.Gms.Analytics;
-using Android.OS;
+using Android.Support.V7.App;
 
 using Renvedor.AndroidApp;
 
@@ -11,7 +10,7 @@ namespace Renvedor.Mobile.AL
 	/// <summary>
 	/// Base of the activities shown while and after the application initializes
 	/// </summary>
-	public abstract class ActivityBase : Activity
+	public abstract class ActivityBase : AppCompatActivity
 	{
 		#region Fields
 

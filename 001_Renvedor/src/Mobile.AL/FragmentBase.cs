@@ -11,14 +11,6 @@ namespace Renvedor.Mobile.AL
 	/// </summary>
 	public class FragmentBase : Fragment
 	{
-		#region Constructors
-
-		public FragmentBase() : base()
-		{
-		}
-
-		#endregion
-
 		#region Properties
 
 		public bool IsDualPane { get; set; }

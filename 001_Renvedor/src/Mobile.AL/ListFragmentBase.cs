@@ -12,14 +12,6 @@ namespace Renvedor.Mobile.AL
 	/// </summary>
 	public class ListFragmentBase : ListFragment
 	{
-		#region Constructors
-
-		public ListFragmentBase() : base()
-		{
-		}
-
-		#endregion
-
 		#region Properties
 
 		public bool IsDualPane { get; set; }

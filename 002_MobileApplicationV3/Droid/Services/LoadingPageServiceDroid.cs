@@ -1,6 +1,5 @@
 using Renvedor.MobileApplicationV3.Droid.Services;
 using Renvedor.MobileApplicationV3.Models;
-using Renvedor.MobileApplicationV3.Views.Shared.LoadingIndicators;
 using Xamarin.Forms;
 
 [assembly: Xamarin.Forms.Dependency(typeof(LoadingPageServiceDroid))]
@@ -22,7 +21,7 @@ namespace Renvedor.MobileApplicationV3.Droid.Services
         {
             if (_dialog == null)
             {
-                InitLoadingPage(new LoadingIndicatorPage());
+                InitLoadingPage(null);
             }
 
             _dialog.Show();

@@ -15,7 +15,6 @@ namespace Renvedor.MobileApplicationV3.Models
         public const string ReviewServicesBaseUrl = "http://127.0.0.1:5080/ReviewServices.asmx";
         public const string ReservationsBaseApiUrl = "http://127.0.0.1:5080/api";
         public const string AccountServicesBaseUrl = "http://127.0.0.1:5080/api";
-        public const string WeatherServicesBaseUrl = "http://127.0.0.1:5080/api";
         public const string ExclusiveSavingsUrl = "http://127.0.0.1:5080/api/exclusivesavings";
 
         // Sign-in

@@ -46,7 +46,6 @@ namespace Renvedor.MobileApplicationV3
             if (!IsInitialized)
             {
                 var contentProfile = GetContentProfile();
-                var deviceProfile = GetDeviceProfile();
 
                 if (!contentProfile.IsPreferencesAvailable)
                 {
@@ -55,7 +54,7 @@ namespace Renvedor.MobileApplicationV3
 
                 if (!contentProfile.IsDataAvailable)
                 {
-                    await new ContentBLL(deviceProfile, contentProfile).FirstRunAsync();
+                    await new ContentBLL(GetDeviceProfile(), contentProfile).FirstRunAsync();
                     Preferences.UpdateContentProfile(GetContentProfile());
                 }
 

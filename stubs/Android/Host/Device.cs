@@ -41,7 +41,6 @@ namespace AndroidHost
 	{
 		readonly System.Text.StringBuilder _sbText = new System.Text.StringBuilder();
 		readonly ResourceTable _rtTable;
-		public ScreenWriter() { }
 		internal ScreenWriter(ResourceTable table) { _rtTable = table; }
 		public string RowPrefix { get; set; }
 		public bool InRow { get; set; }
@@ -75,11 +74,11 @@ namespace AndroidHost
 		readonly List<Activity> _lStack = new List<Activity>();
 		readonly List<Dialog> _lDialogs = new List<Dialog>();
 		readonly List<(string Key, Notification N)> _lNotifications = new List<(string, Notification)>();
-		readonly List<(string[] Permissions, Action<Permission[]> Done)> _lPermissionRequests = new List<(string[], Action<Permission[]>)>();
+		readonly List<(string[] Permissions, Action Done)> _lPermissionRequests = new List<(string[], Action)>();
 		readonly HashSet<string> _hsGranted;
 		readonly List<ILocationListener> _lLocationListeners = new List<ILocationListener>();
 		readonly Dictionary<Type, Service> _dServices = new Dictionary<Type, Service>();
-		readonly List<string> _lRecentToasts = new List<string>(), _lRecentOpened = new List<string>(), _lRecentErrors = new List<string>();
+		readonly List<string> _lToasts = new List<string>(), _lOpened = new List<string>(), _lErrors = new List<string>();
 		int _iNotification;
 
 		public Device(string dataDirectory)
@@ -88,7 +87,7 @@ namespace AndroidHost
 			Directory.CreateDirectory(Path.Combine(DataDirectory, ".device"));
 			Environment.SetEnvironmentVariable("HOME", DataDirectory);
 			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataDirectory);
-			var f = Path.Combine(DataDirectory, ".device", "permissions");
+			var f = DeviceFile("permissions");
 			_hsGranted = new HashSet<string>(File.Exists(f) ? File.ReadAllLines(f) : new string[0]);
 			Current = this;
 			_tUi = new Thread(Loop) { IsBackground = true, Name = "Android UI" };
@@ -99,16 +98,11 @@ namespace AndroidHost
 		public Assembly App { get; private set; }
 		public TimeSpan SettleTimeout { get; set; } = TimeSpan.FromSeconds(20);
 		public TimeSpan QuietPeriod { get; set; } = TimeSpan.FromMilliseconds(200);
-		public bool Online { get; set; } = true;
 		public Location Location { get; private set; }
 		public event Action<Location> LocationChanged;
-		public List<string> Toasts { get; } = new List<string>();
-		public List<string> OpenedUris { get; } = new List<string>();
-		public List<string> Errors { get; } = new List<string>();
 		public List<string> AnalyticsHits { get; } = new List<string>();
 		public HashSet<string> Topics { get; } = new HashSet<string>();
 		public bool IsRunning => _bLaunched && !_bExited && _lStack.Count > 0;
-		public Activity CurrentActivity => Top;
 		public bool OnUiThread => Thread.CurrentThread == _tUi;
 
 		internal ResourceTable Table { get; private set; }
@@ -116,7 +110,6 @@ namespace AndroidHost
 		internal AssetManager Assets { get; } = new AssetManager();
 		internal PackageManager PackageManager { get; } = new PackageManager();
 		internal string PackageName { get; private set; } = "com.androidhost.app";
-		internal Dictionary<string, string> Channels { get; } = new Dictionary<string, string>();
 		internal bool Typing;
 		Activity Top => _lStack.LastOrDefault(a => !a.IsFinishing) ?? _lStack.LastOrDefault();
 		Type Launcher => App.GetTypes().FirstOrDefault(t => ActivityAttributeOf(t)?.MainLauncher == true) ?? throw new InvalidOperationException("No activity with MainLauncher = true in " + App.GetName().Name);
@@ -146,7 +139,6 @@ namespace AndroidHost
 		internal void PostDelayed(Action action, long delayMillis) { if (_bExited) return; lock (_lDelayed) _lDelayed.Add((_swClock.ElapsedMilliseconds + Math.Max(0, delayMillis), action)); }
 		internal void RemoveDelayed(Action action) { lock (_lDelayed) _lDelayed.RemoveAll(d => d.Action == action); }
 		internal void RunOnUiThread(Action action) { if (OnUiThread) action(); else Post(action); }
-		internal void RunPending() { if (!OnUiThread) return; while (_bcQueue.TryTake(out var a)) { try { a(); } finally { Interlocked.Decrement(ref _iPending); } } }
 
 		T Invoke<T>(Func<T> f, T timedOut)
 		{
@@ -198,8 +190,7 @@ namespace AndroidHost
 
 		#region Launch, commands, screen
 
-		public void Launch(Assembly app) => Launch(app, null);
-		public void Launch(Assembly app, IDictionary<string, string> extras)
+		public void Launch(Assembly app)
 		{
 			App = app; Table = new ResourceTable(app);
 			var m = Table.Manifest?.Root;
@@ -218,9 +209,7 @@ namespace AndroidHost
 				Application.Context = application;
 				application.OnCreate();
 				TokenRefresh();
-				var i = new Intent(application, Launcher) { Action = Intent.ActionMain };
-				foreach (var kv in extras ?? new Dictionary<string, string>()) i.PutExtra(kv.Key, kv.Value);
-				DoStart(i);
+				DoStart(new Intent(application, Launcher) { Action = Intent.ActionMain });
 			});
 			Settle();
 		}
@@ -228,7 +217,7 @@ namespace AndroidHost
 		// On the first start of the app in this data folder Firebase hands out its token.
 		void TokenRefresh()
 		{
-			var f = Path.Combine(DataDirectory, ".device", "fcm-token");
+			var f = DeviceFile("fcm-token");
 			if (File.Exists(f)) return;
 			File.WriteAllText(f, FirebaseToken);
 			foreach (var t in App.GetTypes().Where(x => !x.IsAbstract && (typeof(Firebase.Iid.FirebaseInstanceIdService).IsAssignableFrom(x) || typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(x))))
@@ -237,7 +226,7 @@ namespace AndroidHost
 
 		public string Run(string command)
 		{
-			lock (_oLock) { _lRecentToasts.Clear(); _lRecentOpened.Clear(); _lRecentErrors.Clear(); }
+			lock (_oLock) { _lToasts.Clear(); _lOpened.Clear(); _lErrors.Clear(); }
 			Enqueue(() => Execute((command ?? "").Trim()));
 			Settle();
 			return Screen();
@@ -269,8 +258,8 @@ namespace AndroidHost
 				case "drawer": Drawer(a); return;
 				case "allow": case "deny": Answer(cmd == "allow"); return;
 				case "gps":
-					var p = arg.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
-					if (p.Length == 2 && double.TryParse(p[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var lat) && double.TryParse(p[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var lon)) SetLocation(lat, lon);
+					var p = arg.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => double.TryParse(x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : double.NaN).ToArray();
+					if (p.Length == 2 && !p.Any(double.IsNaN)) SetLocation(p[0], p[1]);
 					else Error("usage: gps <lat> <lon>");
 					return;
 				case "push": Push(arg.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(kv => kv.Split('=', 2)).ToDictionary(kv => kv[0].Trim(), kv => kv.Length > 1 ? kv[1].Trim() : "")); return;
@@ -304,10 +293,10 @@ namespace AndroidHost
 				lock (_oLock)
 				{
 					if (_lPermissionRequests.Count > 0) w.Raw("-- permission: " + string.Join(", ", _lPermissionRequests[0].Permissions.Where(p => !_hsGranted.Contains(p)).Select(p => p.Split('.').Last())) + " (allow / deny)");
-					foreach (var t in _lRecentToasts) w.Raw("-- toast: " + ScreenWriter.OneLine(t));
+					foreach (var t in _lToasts) w.Raw("-- toast: " + ScreenWriter.OneLine(t));
 					foreach (var n in _lNotifications) w.Raw("-- notification: " + ScreenWriter.OneLine(n.N.Title) + " | " + ScreenWriter.OneLine(n.N.Text));
-					foreach (var u in _lRecentOpened) w.Raw("-- opened: " + ScreenWriter.OneLine(u));
-					foreach (var e in _lRecentErrors) w.Raw("-- error: " + e);
+					foreach (var u in _lOpened) w.Raw("-- opened: " + ScreenWriter.OneLine(u));
+					foreach (var e in _lErrors) w.Raw("-- error: " + e);
 				}
 				return w.ToString();
 			}
@@ -317,8 +306,8 @@ namespace AndroidHost
 		Android.Views.Menu BuildMenu(Activity a)
 		{
 			var m = new Android.Views.Menu();
-			try { a.BuildMenu(m); } catch (Exception e) { ReportError(e); }
-			foreach (var tb in Views(a.Window.DecorView).OfType<Android.Support.V7.Widget.Toolbar>()) m.Items.AddRange(((Android.Views.Menu)tb.Menu).Items.Where(i => !m.Items.Any(x => x.Title == i.Title)));
+			try { a.OnCreateOptionsMenu(m); } catch (Exception e) { ReportError(e); }
+			foreach (var tb in Views(a.Window.DecorView).OfType<Android.Support.V7.Widget.Toolbar>()) m.Items.AddRange(tb.Menu.Items.Where(i => !m.Items.Any(x => x.Title == i.Title)));
 			return m;
 		}
 
@@ -392,15 +381,17 @@ namespace AndroidHost
 			for (var x = v; x != null; x = x.ParentGroup)
 			{
 				if (!x.Enabled) { Error("disabled: " + target); return; }
-				if (longTap) { if (x.HasLongClick) { x.PerformLongClick(); return; } }
-				else if (x is CompoundButton || x.HasOnClickListeners) { x.PerformClick(); return; }
-				else if (x is TextView tv && tv.Links?.Count > 0 && tv.MovementMethod != null)
+				if (!longTap)
 				{
-					var link = tv.Links.FirstOrDefault(l => l.Key == target).Value ?? tv.Links[0].Value;
-					tv.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(link))); return;
+					if (x is CompoundButton || x.HasOnClickListeners) { x.PerformClick(); return; }
+					if (x is TextView tv && tv.Links?.Count > 0 && tv.MovementMethod != null)
+					{
+						var link = tv.Links.FirstOrDefault(l => l.Key == target).Value ?? tv.Links[0].Value;
+						tv.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(link))); return;
+					}
+					if (x is EditText) { x.RequestFocus(); return; }
+					if (x.HasTouch) { x.DispatchTouch(MotionEventActions.Down); x.DispatchTouch(MotionEventActions.Up); return; }
 				}
-				else if (x is EditText et) { et.RequestFocus(); return; }
-				else if (x.HasTouch) { x.DispatchTouch(MotionEventActions.Down); x.DispatchTouch(MotionEventActions.Up); return; }
 				if (x.ParentGroup is AdapterView av && av.IsRow(x, out int pos))
 				{
 					if (longTap ? !av.PerformItemLongClick(x, pos) : !av.PerformItemClick(x, pos, av.GetItemIdAtPosition(pos))) Error("row does nothing: " + target);
@@ -450,9 +441,7 @@ namespace AndroidHost
 					case AdapterView av:
 						if (index < 0 || index >= av.Count) { Error("no item " + index + " in " + target + " (" + av.Count + " items)"); return; }
 						if (av is Spinner sp) { sp.SetSelection(index); return; }
-						var row = av.GetRow(index);
-						if (av is AbsListView lv && lv.ChoiceMode != ChoiceMode.None) lv.SetItemChecked(index, !(lv.ChoiceMode == ChoiceMode.Multiple && lv.IsItemChecked(index)));
-						av.PerformItemClick(row, index, av.GetItemIdAtPosition(index));
+						av.PerformItemClick(av.GetRow(index), index, av.GetItemIdAtPosition(index));
 						return;
 				}
 			Error("nothing to pick from: " + target);
@@ -472,7 +461,7 @@ namespace AndroidHost
 			if (a == null) { Error("no activity"); return; }
 			var d = DialogsOf(a).LastOrDefault();
 			if (d != null) { d.OnBackPressed(); return; }
-			var ac = Views(a.Window.DecorView).OfType<AutoCompleteTextView>().FirstOrDefault(x => x.IsPopupShowing);
+			var ac = Views(a.Window.DecorView).OfType<AutoCompleteTextView>().FirstOrDefault(x => x.PopupShowing);
 			if (ac != null) { ac.DismissDropDown(); return; }
 			if (a.ScreenContent != null && a.ScreenContent.Back()) return;
 			var dl = Views(a.Window.DecorView).OfType<DrawerLayout>().FirstOrDefault(x => x.AnyOpen);
@@ -486,9 +475,9 @@ namespace AndroidHost
 			if (title == "") { if (!a.OnKeyDown(Keycode.Menu, new KeyEvent(KeyEventActions.Down, Keycode.Menu))) Error("the menu key does nothing"); return; }
 			if (a.ScreenContent != null && a.ScreenContent.Menu(title)) return;
 			var item = BuildMenu(a).Items.FirstOrDefault(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase) || Table.IdName(i.ItemId) == title);
-			if (item == null && (title == "home" || title == "up")) item = (Android.Views.Menu.Item)new Android.Views.Menu().Add(0, Android.Resource.Id.Home, 0, title);
+			if (item == null && (title == "home" || title == "up")) item = new Android.Views.Menu.Item { ItemId = Android.Resource.Id.Home, Title = title };
 			if (item == null) { Error("no menu item: " + title); return; }
-			a.SelectMenuItem(item);
+			a.OnOptionsItemSelected(item);
 		}
 
 		void Drawer(Activity a)
@@ -513,7 +502,7 @@ namespace AndroidHost
 			return Table?.ResolveText(label) ?? label ?? "";
 		}
 
-		internal void StartActivity(Context from, Intent intent) => Post(() => DoStart(intent));
+		internal void StartActivity(Intent intent) => Post(() => DoStart(intent));
 
 		void DoStart(Intent intent)
 		{
@@ -521,7 +510,6 @@ namespace AndroidHost
 			var t = intent.Component ?? (intent.ClassName == null ? null : App.GetTypes().FirstOrDefault(x => x.FullName == intent.ClassName));
 			if (t == null || !typeof(Activity).IsAssignableFrom(t)) { OpenExternal(intent); return; }
 			if (intent.Flags.HasFlag(ActivityFlags.ClearTask) && intent.Flags.HasFlag(ActivityFlags.NewTask)) foreach (var o in _lStack.ToList()) Destroy(o);
-			else if (intent.Flags.HasFlag(ActivityFlags.ClearTop) && _lStack.Any(o => o.GetType() == t)) foreach (var o in _lStack.Skip(_lStack.FindIndex(o => o.GetType() == t)).ToList()) Destroy(o);
 			var prev = Top;
 			if (prev != null && prev.State == 3) prev.PerformPause();
 			var a = (Activity)Activator.CreateInstance(t, true);
@@ -585,8 +573,7 @@ namespace AndroidHost
 		void OpenExternal(Intent i)
 		{
 			if (i.Action == Intent.ActionChooser && i.ExtraMap.TryGetValue(Intent.ExtraIntent, out var target)) i = (Intent)target;
-			var text = i.Data?.ToString() ?? (i.Action == Intent.ActionSend ? "send " + i.Type + ": " + (i.GetStringExtra(Intent.ExtraSubject) is string s ? s + " " : "") + i.GetStringExtra(Intent.ExtraText) : i.Action ?? i.ClassName);
-			OpenUri(text);
+			OpenUri(i.Data?.ToString() ?? (i.Action == Intent.ActionSend ? "send " + i.Type + ": " + i.GetStringExtra(Intent.ExtraText) : i.Action ?? i.ClassName));
 		}
 
 		Service GetService(Type t)
@@ -615,36 +602,36 @@ namespace AndroidHost
 
 		#region Permissions, location, notifications, push, records
 
-		internal Permission CheckPermission(string permission) => _hsGranted.Contains(permission) ? Permission.Granted : Permission.Denied;
+		internal Permission CheckPermission(string permission) => IsGranted(permission) ? Permission.Granted : Permission.Denied;
 		internal void RequestPermissions(Activity a, string[] permissions, int requestCode) =>
-			RequestPermissions(permissions, (p, granted) => a.OnRequestPermissionsResult(requestCode, p, granted.Select(g => g ? Permission.Granted : Permission.Denied).ToArray()));
+			RequestPermissions(permissions, () => a.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(CheckPermission).ToArray()));
+		public void RequestPermissions(string[] permissions, Action<string[], bool[]> done) =>
+			RequestPermissions(permissions, () => done(permissions, permissions.Select(IsGranted).ToArray()));
 
 		// The request waits for `allow` or `deny` unless everything asked for is already granted; granted permissions are kept in the data folder.
-		public void RequestPermissions(string[] permissions, Action<string[], bool[]> done)
+		void RequestPermissions(string[] permissions, Action done)
 		{
-			Action<Permission[]> answer = r => Post(() => done(permissions, r.Select(x => x == Permission.Granted).ToArray()));
 			lock (_oLock)
 			{
-				if (permissions.All(_hsGranted.Contains)) answer(permissions.Select(_ => Permission.Granted).ToArray());
-				else _lPermissionRequests.Add((permissions, answer));
+				if (permissions.All(_hsGranted.Contains)) Post(done);
+				else _lPermissionRequests.Add((permissions, done));
 			}
 		}
 		public bool IsGranted(string permission) => _hsGranted.Contains(permission);
 
 		void Answer(bool allow)
 		{
-			(string[] Permissions, Action<Permission[]> Done) r;
+			(string[] Permissions, Action Done) r;
 			lock (_oLock)
 			{
 				if (_lPermissionRequests.Count == 0) { Error("no permission request"); return; }
 				r = _lPermissionRequests[0]; _lPermissionRequests.RemoveAt(0);
-				if (allow) { _hsGranted.UnionWith(r.Permissions); File.WriteAllLines(Path.Combine(DataDirectory, ".device", "permissions"), _hsGranted); }
+				if (allow) { _hsGranted.UnionWith(r.Permissions); File.WriteAllLines(DeviceFile("permissions"), _hsGranted); }
 			}
-			r.Done(r.Permissions.Select(CheckPermission).ToArray());
+			Post(r.Done);
 		}
 
 		internal void AddLocationListener(ILocationListener l) { lock (_lLocationListeners) if (!_lLocationListeners.Contains(l)) _lLocationListeners.Add(l); }
-		internal void RemoveLocationListener(ILocationListener l) { lock (_lLocationListeners) _lLocationListeners.Remove(l); }
 		public void SetLocation(double latitude, double longitude)
 		{
 			Location = new Location(LocationManager.GpsProvider) { Latitude = latitude, Longitude = longitude };
@@ -664,15 +651,13 @@ namespace AndroidHost
 				if (i >= 0) _lNotifications[i] = (key, n); else _lNotifications.Add((key, n));
 			}
 		}
-		public void Notify(string title, string text) => PostNotification("host#" + Interlocked.Increment(ref _iNotification), new Notification { Title = title, Text = text });
-		public IList<string> Notifications { get { lock (_oLock) return _lNotifications.Select(n => n.N.Title + " | " + n.N.Text).ToList(); } }
 
 		internal void SendPendingIntent(PendingIntent p, Intent fillIn)
 		{
 			foreach (var i in p.Intents)
 			{
 				if (fillIn?.Extras != null) i.PutExtras(fillIn.Extras);
-				StartActivity(null, i);
+				StartActivity(i);
 			}
 		}
 
@@ -700,16 +685,16 @@ namespace AndroidHost
 			});
 		}
 
-		public void ShowToast(string text) { lock (_oLock) { Toasts.Add(text); _lRecentToasts.Add(text); } }
-		public void OpenUri(string uri) { lock (_oLock) { OpenedUris.Add(uri); _lRecentOpened.Add(uri); } }
-		public void Error(string message) { lock (_oLock) { Errors.Add(message); _lRecentErrors.Add(message); } }
+		public void ShowToast(string text) { lock (_oLock) _lToasts.Add(text); }
+		public void OpenUri(string uri) { lock (_oLock) _lOpened.Add(uri); }
+		public void Error(string message) { lock (_oLock) _lErrors.Add(message); }
 		public void ReportError(Exception e)
 		{
 			while ((e is TargetInvocationException || e is AggregateException) && e.InnerException != null) e = e.InnerException;
 			var frames = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).Take(4);
 			Error(e.GetType().Name + ": " + e.Message + string.Concat(frames.Select(f => "\n   " + f)));
 		}
-		internal void Topic(string topic, bool subscribe) { lock (_oLock) { if (subscribe) Topics.Add(topic); else Topics.Remove(topic); } }
+		internal void Topic(string topic, bool subscribe) { lock (Topics) { if (subscribe) Topics.Add(topic); else Topics.Remove(topic); } }
 		internal void RecordHit(IDictionary<string, string> hit)
 		{
 			string V(string k) => hit.TryGetValue(k, out var v) ? v : null;
@@ -718,13 +703,10 @@ namespace AndroidHost
 		}
 
 		// The app's own small key/value store (review prompt counters).
-		internal string GetPreference(string key) { var f = Path.Combine(DataDirectory, ".device", "preferences"); return File.Exists(f) ? File.ReadAllLines(f).Select(l => l.Split('=', 2)).Where(p => p[0] == key).Select(p => p[1]).LastOrDefault() : null; }
-		internal void SetPreference(string key, string value)
-		{
-			var f = Path.Combine(DataDirectory, ".device", "preferences");
-			var lines = (File.Exists(f) ? File.ReadAllLines(f) : new string[0]).Where(l => !l.StartsWith(key + "=")).Append(key + "=" + value);
-			File.WriteAllLines(f, lines);
-		}
+		string[] Preferences { get { var f = DeviceFile("preferences"); return File.Exists(f) ? File.ReadAllLines(f) : new string[0]; } }
+		internal string GetPreference(string key) => Preferences.Select(l => l.Split('=', 2)).Where(p => p[0] == key).Select(p => p[1]).LastOrDefault();
+		internal void SetPreference(string key, string value) => File.WriteAllLines(DeviceFile("preferences"), Preferences.Where(l => !l.StartsWith(key + "=")).Append(key + "=" + value));
+		string DeviceFile(string name) => Path.Combine(DataDirectory, ".device", name);
 
 		#endregion
 

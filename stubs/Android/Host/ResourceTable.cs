@@ -12,14 +12,13 @@ namespace AndroidHost
 	public class ResourceTable
 	{
 		public static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
+		// The kinds of resource the apps use (values: strings and string arrays).
 		static readonly Dictionary<string, string> Kinds = new Dictionary<string, string> {
-			{ "Layout", "layout" }, { "Id", "id" }, { "String", "string" }, { "Drawable", "drawable" }, { "Array", "array" }, { "Menu", "menu" },
-			{ "Style", "style" }, { "Color", "color" }, { "Dimension", "dimen" }, { "Boolean", "bool" }, { "Integer", "integer" }, { "Mipmap", "mipmap" },
-			{ "Animation", "anim" }, { "Animator", "animator" }, { "Xml", "xml" }, { "Raw", "raw" }, { "Plurals", "plurals" }, { "Attribute", "attr" }, { "Font", "font" } };
+			{ "Layout", "layout" }, { "Id", "id" }, { "String", "string" }, { "Drawable", "drawable" }, { "Array", "array" }, { "Menu", "menu" } };
 		readonly Assembly _aApp;
 		readonly Dictionary<int, (string Kind, string Name)> _dById = new Dictionary<int, (string, string)>();
 		readonly Dictionary<(string Kind, string Name), int> _dByName = new Dictionary<(string, string), int>();
-		readonly Dictionary<(string Kind, string Name), string> _dValues = new Dictionary<(string, string), string>();
+		readonly Dictionary<string, string> _dStrings = new Dictionary<string, string>();
 		readonly Dictionary<string, string[]> _dArrays = new Dictionary<string, string[]>();
 		readonly Dictionary<(string Dir, string Name), string> _dFiles = new Dictionary<(string, string), string>();
 		readonly Dictionary<string, XDocument> _dXml = new Dictionary<string, XDocument>();
@@ -40,6 +39,7 @@ namespace AndroidHost
 					}
 				}
 			var names = app.GetManifestResourceNames();
+			if (names.Contains("AndroidManifest.xml")) Manifest = Load("AndroidManifest.xml");
 			_aAssets = names.Where(n => n.StartsWith("assets/")).Select(n => n.Substring(7)).ToArray();
 			// Default folders (layout/, values/) win over qualified ones (layout-land/, values-fr/).
 			foreach (var r in names.Where(n => n.StartsWith("res/")).OrderBy(n => n.Split('/')[1].Contains('-') ? 1 : 0).ThenBy(n => n, StringComparer.Ordinal))
@@ -59,7 +59,7 @@ namespace AndroidHost
 				var name = ((string)e.Attribute("name"))?.Replace('.', '_'); if (name == null) continue;
 				var kind = e.Name.LocalName == "item" ? (string)e.Attribute("type") : e.Name.LocalName;
 				if (kind == "string-array" || kind == "array" || kind == "integer-array") { if (isDefault || !_dArrays.ContainsKey(name)) _dArrays[name] = e.Elements("item").Select(i => Text(i)).ToArray(); }
-				else if (kind != null && (isDefault || !_dValues.ContainsKey((kind, name)))) _dValues[(kind, name)] = kind == "string" ? Text(e) : e.Value.Trim();
+				else if (kind == "string" && (isDefault || !_dStrings.ContainsKey(name))) _dStrings[name] = Text(e);
 			}
 		}
 
@@ -85,37 +85,30 @@ namespace AndroidHost
 		}
 
 		public string NameOf(int id) => _dById.TryGetValue(id, out var e) ? e.Name : "0x" + id.ToString("x");
-		public string KindOf(int id) => _dById.TryGetValue(id, out var e) ? e.Kind : null;
 		public string IdName(int id) => id == 0 || id == -1 ? null : NameOf(id);
 		public int Find(string kind, string name) => _dByName.TryGetValue((kind, name), out var id) ? id : 0;
-		public string GetString(int id) => _dById.TryGetValue(id, out var e) && _dValues.TryGetValue(("string", e.Name), out var v) ? Resolve(v) : null;
-		public string GetValue(string kind, int id) => _dById.TryGetValue(id, out var e) && _dValues.TryGetValue((kind, e.Name), out var v) ? Resolve(v) : null;
-		public string[] GetArray(int id) => _dById.TryGetValue(id, out var e) && _dArrays.TryGetValue(e.Name, out var a) ? a.Select(Resolve).ToArray() : null;
+		public string GetString(int id) => _dById.TryGetValue(id, out var e) && _dStrings.TryGetValue(e.Name, out var v) ? Resolve(v) : null;
+		public string[] GetArray(int id) => _dById.TryGetValue(id, out var e) ? Array(e.Name) : null;
+		string[] Array(string name) => _dArrays.TryGetValue(name, out var a) ? a.Select(Resolve).ToArray() : null;
 
 		// "@string/x", "@android:string/x" or plain text.
 		public string ResolveText(string value)
 		{
 			if (value == null || !value.StartsWith("@") || !value.Contains('/')) return value == null ? null : Regex.Replace(value, @"\\(.)", m => m.Groups[1].Value == "n" ? "\n" : m.Groups[1].Value);
 			var kind = value.Substring(1, value.IndexOf('/') - 1).Replace("android:", ""); var name = value.Substring(value.IndexOf('/') + 1);
-			return _dValues.TryGetValue((kind, name.Replace('.', '_')), out var v) ? Resolve(v) : value;
+			return kind == "string" && _dStrings.TryGetValue(name.Replace('.', '_'), out var v) ? Resolve(v) : value;
 		}
 		string Resolve(string v) => v != null && v.StartsWith("@string/") ? ResolveText(v) : v;
-		public string[] ResolveArray(string value) => value != null && value.StartsWith("@") && _dArrays.TryGetValue(value.Substring(value.IndexOf('/') + 1), out var a) ? a.Select(Resolve).ToArray() : null;
-		public int ResolveId(string value)
-		{
-			if (string.IsNullOrEmpty(value)) return -1;
-			var m = Regex.Match(value, @"^@\+?(android:)?id/(.+)$");
-			if (!m.Success) return -1;
-			return Find("id", m.Groups[1].Value + m.Groups[2].Value) is int id && id != 0 ? id : -1;
-		}
+		public string[] ResolveArray(string value) => value != null && value.StartsWith("@") ? Array(value.Substring(value.IndexOf('/') + 1)) : null;
+		// "@+id/x", "@id/x" or "@android:id/x"; -1 (no id) when the app has none of that name.
+		public int ResolveId(string value) => ResolveRef(value) is int id && id != 0 ? id : -1;
 		public int ResolveRef(string value)
 		{
 			var m = Regex.Match(value ?? "", @"^@\+?(android:)?(\w+)/(.+)$");
-			return m.Success ? Find(m.Groups[2].Value == "mipmap" ? "mipmap" : m.Groups[2].Value, m.Groups[1].Value + m.Groups[3].Value.Replace('.', '_')) : 0;
+			return m.Success ? Find(m.Groups[2].Value, m.Groups[1].Value + m.Groups[3].Value.Replace('.', '_')) : 0;
 		}
 
-		string FileOf(int id) => _dById.TryGetValue(id, out var e) ? FileOf(e.Kind, e.Name) : null;
-		string FileOf(string kind, string name) => _dFiles.TryGetValue((kind, name), out var r) ? r : null;
+		string FileOf(int id) => _dById.TryGetValue(id, out var e) && _dFiles.TryGetValue((e.Kind, e.Name), out var r) ? r : null;
 		public XDocument LoadXml(string kind, int id)
 		{
 			var r = FileOf(id) ?? throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + id.ToString("x") + (_dById.ContainsKey(id) ? " (" + kind + "/" + NameOf(id) + ")" : "") + " has no file in the app's res/" + kind);
@@ -129,6 +122,6 @@ namespace AndroidHost
 			var p = path.Trim('/'); p = p.Length == 0 ? "" : p + "/";
 			return _aAssets.Where(a => a.StartsWith(p)).Select(a => a.Substring(p.Length).Split('/')[0]).Distinct().ToArray();
 		}
-		public XDocument Manifest { get { using var s = _aApp.GetManifestResourceStream("AndroidManifest.xml"); return s == null ? null : XDocument.Load(s); } }
+		public XDocument Manifest { get; }
 	}
 }

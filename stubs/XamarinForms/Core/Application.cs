@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.Forms.PlatformConfiguration;
 
 namespace Xamarin.Forms
 {
@@ -28,7 +27,6 @@ namespace Xamarin.Forms
 
     public class Application : Element, IResourcesProvider
     {
-        static Application _current;
         Page _mainPage;
         ResourceDictionary _resources;
         internal readonly List<Page> _modals = new List<Page>();
@@ -38,11 +36,7 @@ namespace Xamarin.Forms
 
         public Application() { Current = this; }
 
-        public static Application Current { get => _current; set => _current = value; }
-        public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
-        public Task SavePropertiesAsync() => Task.CompletedTask;
-        public OSAppTheme RequestedTheme => OSAppTheme.Light;
-        public OSAppTheme UserAppTheme { get; set; }
+        public static Application Current { get; set; }
 
         public Page MainPage
         {
@@ -104,62 +98,38 @@ namespace Xamarin.Forms
         }
 
         internal static void Refresh() => Current?.UpdateVisible();
-    }
 
-    public enum OSAppTheme { Unspecified, Light, Dark }
+        // A modal page or popup coming onto the screen or leaving it.
+        internal void Open(List<Page> layer, Page page) { layer.Add(page); AddKid(page); UpdateVisible(); }
+        internal bool Close(List<Page> layer, Page page)
+        {
+            if (!layer.Remove(page)) return false;
+            RemoveKid(page);
+            UpdateVisible();
+            return true;
+        }
+    }
 
     public static class Device
     {
-        public const string iOS = "iOS", Android = "Android", UWP = "UWP", macOS = "macOS", GTK = "GTK", Tizen = "Tizen", WPF = "WPF";
+        public const string iOS = "iOS", Android = "Android";
         public static string RuntimePlatform => Android;
-        public static TargetIdiom Idiom => TargetIdiom.Phone;
-        public static bool IsInvokeRequired => !UiThread.IsMain;
         public static void BeginInvokeOnMainThread(Action action) => UiThread.Post(action);
 
-        public static Task InvokeOnMainThreadAsync(Action action) => InvokeOnMainThreadAsync(() => { action(); return true; });
-        public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)
-        {
-            var tcs = new TaskCompletionSource<T>();
-            BeginInvokeOnMainThread(() => { try { tcs.SetResult(func()); } catch (Exception e) { tcs.SetException(e); } });
-            return tcs.Task;
-        }
-        public static Task InvokeOnMainThreadAsync(Func<Task> func) => InvokeOnMainThreadAsync<Task>(func).Unwrap();
-
-        public static void StartTimer(TimeSpan interval, Func<bool> callback)
-        {
-            void Tick() { if (callback()) UiThread.Delayed(Tick, (int)interval.TotalMilliseconds); }
-            UiThread.Delayed(Tick, (int)interval.TotalMilliseconds);
-        }
-
-        public static void OpenUri(Uri uri) => Xamarin.Essentials.Launcher.OpenAsync(uri);
-
-        public static double GetNamedSize(NamedSize size, Element targetElement) => GetNamedSize(size, targetElement?.GetType());
-        public static double GetNamedSize(NamedSize size, Type targetElementType) => GetNamedSize(size, targetElementType, false);
-        public static double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        public static double GetNamedSize(NamedSize size, Type targetElementType)
         {
             switch (size)
             {
                 case NamedSize.Micro: return 10;
-                case NamedSize.Small: return 14;
                 case NamedSize.Medium: return 17;
                 case NamedSize.Large: return 22;
                 case NamedSize.Body: return 16;
-                case NamedSize.Header: return 96;
                 case NamedSize.Title: return 24;
                 case NamedSize.Subtitle: return 16;
-                case NamedSize.Caption: return 12;
-                default: return typeof(Button).IsAssignableFrom(targetElementType ?? typeof(Label)) ? 14 : 14;
+                default: return 14;
             }
         }
-
-        public static class Styles
-        {
-            public static readonly Style BodyStyle = new Style(typeof(Label)), TitleStyle = new Style(typeof(Label)), SubtitleStyle = new Style(typeof(Label)),
-                CaptionStyle = new Style(typeof(Label)), ListItemTextStyle = new Style(typeof(Label)), ListItemDetailTextStyle = new Style(typeof(Label));
-        }
     }
-
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class DependencyAttribute : Attribute
@@ -174,21 +144,17 @@ namespace Xamarin.Forms
         static readonly Dictionary<Type, object> _instances = new Dictionary<Type, object>();
         static bool _scanned;
 
-        public static void Register<T>() where T : class => Register<T, T>();
-        public static void Register<T, TImpl>() where T : class where TImpl : class, T { lock (_types) _types[typeof(T)] = typeof(TImpl); }
-        public static void RegisterSingleton<T>(T instance) where T : class { lock (_types) { _types[typeof(T)] = instance.GetType(); _instances[typeof(T)] = instance; } }
-
-        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        public static T Get<T>() where T : class
         {
             lock (_types)
             {
                 if (!_scanned) Scan();
-                if (fetchTarget == DependencyFetchTarget.GlobalInstance && _instances.TryGetValue(typeof(T), out var o)) return (T)o;
+                if (_instances.TryGetValue(typeof(T), out var o)) return (T)o;
                 var impl = _types.TryGetValue(typeof(T), out var t) ? t
                     : _types.Values.FirstOrDefault(x => typeof(T).IsAssignableFrom(x));
                 if (impl == null) return null;
                 var inst = (T)Activator.CreateInstance(impl, true);
-                if (fetchTarget == DependencyFetchTarget.GlobalInstance) _instances[typeof(T)] = inst;
+                _instances[typeof(T)] = inst;
                 return inst;
             }
         }
@@ -204,51 +170,40 @@ namespace Xamarin.Forms
         }
     }
 
-    public interface IMessagingCenter { }
-
-    public class MessagingCenter : IMessagingCenter
+    public class MessagingCenter
     {
-        static readonly List<(string Message, Type Sender, Type Args, WeakReference Subscriber, Delegate Callback)> _subs = new List<(string, Type, Type, WeakReference, Delegate)>();
-        public static IMessagingCenter Instance { get; } = new MessagingCenter();
+        static readonly List<(string Message, Type Sender, WeakReference Subscriber, Delegate Callback)> _subs = new List<(string, Type, WeakReference, Delegate)>();
 
-        public static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class => Deliver(sender, message, typeof(TArgs), args);
-        public static void Send<TSender>(TSender sender, string message) where TSender : class => Deliver(sender, message, null, null);
-
-        static void Deliver(object sender, string message, Type argsType, object args)
+        public static void Send<TSender>(TSender sender, string message) where TSender : class
         {
-            List<(string Message, Type Sender, Type Args, WeakReference Subscriber, Delegate Callback)> list;
-            lock (_subs) list = _subs.Where(s => s.Message == message && s.Args == argsType && s.Sender.IsInstanceOfType(sender) && s.Subscriber.IsAlive).ToList();
-            foreach (var s in list) s.Callback.DynamicInvoke(argsType == null ? new[] { sender } : new[] { sender, args });
+            List<(string Message, Type Sender, WeakReference Subscriber, Delegate Callback)> list;
+            lock (_subs) list = _subs.Where(s => s.Message == message && s.Sender.IsInstanceOfType(sender) && s.Subscriber.IsAlive).ToList();
+            foreach (var s in list) s.Callback.DynamicInvoke(sender);
         }
 
-        public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class
-        { lock (_subs) _subs.Add((message, typeof(TSender), typeof(TArgs), new WeakReference(subscriber), callback)); }
         public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class
-        { lock (_subs) _subs.Add((message, typeof(TSender), null, new WeakReference(subscriber), callback)); }
-        public static void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class
-        { lock (_subs) _subs.RemoveAll(s => s.Message == message && s.Sender == typeof(TSender) && s.Args == typeof(TArgs) && s.Subscriber.Target == subscriber); }
-        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class
-        { lock (_subs) _subs.RemoveAll(s => s.Message == message && s.Sender == typeof(TSender) && s.Args == null && s.Subscriber.Target == subscriber); }
+        { lock (_subs) _subs.Add((message, typeof(TSender), new WeakReference(subscriber), callback)); }
     }
 
     public class Command : ICommand
     {
         readonly Action<object> _execute;
-        readonly Func<object, bool> _canExecute;
         public Command(Action<object> execute) { _execute = execute ?? throw new ArgumentNullException(nameof(execute)); }
         public Command(Action execute) : this(o => execute()) { if (execute == null) throw new ArgumentNullException(nameof(execute)); }
-        public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute) { _canExecute = canExecute; }
-        public Command(Action execute, Func<bool> canExecute) : this(o => execute(), o => canExecute()) { }
         public event EventHandler CanExecuteChanged;
-        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
+        public bool CanExecute(object parameter) => true;
         public void Execute(object parameter) => _execute(parameter);
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    static class CommandRunner
+    {
+        // A control runs its command only when the command can execute.
+        internal static void Run(this ICommand command, object parameter) { if (command?.CanExecute(parameter) == true) command.Execute(parameter); }
     }
 
     public sealed class Command<T> : Command
     {
         public Command(Action<T> execute) : base(o => execute(Cast(o))) { }
-        public Command(Action<T> execute, Func<T, bool> canExecute) : base(o => execute(Cast(o)), o => canExecute(Cast(o))) { }
         static T Cast(object o) => o == null ? default : o is T t ? t : (T)TypeConv.To(o, typeof(T));
     }
 }

@@ -8,56 +8,31 @@ using Xamarin.Forms.Internals;
 namespace Xamarin.Forms
 {
     public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
-    public delegate void BindingPropertyChangingDelegate(BindableObject bindable, object oldValue, object newValue);
     public delegate bool ValidateValueDelegate(BindableObject bindable, object value);
-    public delegate object CoerceValueDelegate(BindableObject bindable, object value);
     public delegate object CreateDefaultValueDelegate(BindableObject bindable);
     public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource, OneTime }
 
-    public sealed class BindablePropertyKey
-    {
-        internal BindablePropertyKey(BindableProperty p) { BindableProperty = p; }
-        public BindableProperty BindableProperty { get; }
-    }
-
     public sealed class BindableProperty
     {
-        public static readonly object UnsetValue = new object();
         public string PropertyName { get; private set; }
         public Type ReturnType { get; private set; }
-        public Type DeclaringType { get; private set; }
         public object DefaultValue { get; private set; }
         public BindingMode DefaultBindingMode { get; private set; }
-        public bool IsReadOnly { get; private set; }
         internal BindingPropertyChangedDelegate Changed;
-        internal BindingPropertyChangingDelegate Changing;
         internal ValidateValueDelegate Validate;
-        internal CoerceValueDelegate Coerce;
         internal CreateDefaultValueDelegate Creator;
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null, BindingMode defaultBindingMode = BindingMode.OneWay,
-            ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
+            ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, CreateDefaultValueDelegate defaultValueCreator = null)
         {
             if (defaultValue == null && returnType.IsValueType && Nullable.GetUnderlyingType(returnType) == null) defaultValue = Activator.CreateInstance(returnType);
-            return new BindableProperty { PropertyName = propertyName, ReturnType = returnType, DeclaringType = declaringType, DefaultValue = defaultValue,
-                DefaultBindingMode = defaultBindingMode == BindingMode.Default ? BindingMode.OneWay : defaultBindingMode, Validate = validateValue, Changed = propertyChanged,
-                Changing = propertyChanging, Coerce = coerceValue, Creator = defaultValueCreator };
+            return new BindableProperty { PropertyName = propertyName, ReturnType = returnType, DefaultValue = defaultValue,
+                DefaultBindingMode = defaultBindingMode == BindingMode.Default ? BindingMode.OneWay : defaultBindingMode, Validate = validateValue, Changed = propertyChanged, Creator = defaultValueCreator };
         }
 
         public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode = BindingMode.OneWay,
-            ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-            => Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator);
-
-        public static BindablePropertyKey CreateReadOnly(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode = BindingMode.OneWayToSource,
-            ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-        {
-            var p = Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator);
-            p.IsReadOnly = true;
-            return new BindablePropertyKey(p);
-        }
+            ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, CreateDefaultValueDelegate defaultValueCreator = null)
+            => Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, defaultValueCreator);
 
         public override string ToString() => PropertyName;
     }
@@ -79,8 +54,6 @@ namespace Xamarin.Forms
             => BindableProperty.Create(name, typeof(T), typeof(BindableObject), def, mode, propertyChanged: changed);
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event PropertyChangingEventHandler PropertyChanging;
-        public event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
@@ -106,8 +79,6 @@ namespace Xamarin.Forms
             SetCore(property, value, false);
         }
 
-        public void SetValue(BindablePropertyKey propertyKey, object value) => SetValue(propertyKey.BindableProperty, value);
-
         internal void SetCore(BindableProperty property, object value, bool fromBinding)
         {
             if (value != null && !property.ReturnType.IsInstanceOfType(value))
@@ -118,14 +89,8 @@ namespace Xamarin.Forms
             }
             else if (value == null && property.ReturnType.IsValueType && Nullable.GetUnderlyingType(property.ReturnType) == null) value = property.DefaultValue;
             if (property.Validate != null && !property.Validate(this, value)) throw new ArgumentException($"Value is an invalid value for {property.PropertyName}", nameof(value));
-            if (property.Coerce != null) value = property.Coerce(this, value);
             var old = GetValue(property);
             bool same = Equals(old, value);
-            if (!same)
-            {
-                property.Changing?.Invoke(this, old, value);
-                OnPropertyChanging(property.PropertyName);
-            }
             _values[property] = value;
             if (!same) OnPropertyChanged(property.PropertyName);
             if (!fromBinding && _bindings.TryGetValue(property, out var b)) b.ToSource();
@@ -145,8 +110,6 @@ namespace Xamarin.Forms
                 OnPropertyChanged(property.PropertyName);
             }
         }
-
-        public void ClearValue(BindablePropertyKey propertyKey) => ClearValue(propertyKey.BindableProperty);
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)
         {
@@ -177,8 +140,6 @@ namespace Xamarin.Forms
                 if (ResourceLookup.TryFind(this, kv.Value, out var v)) SetCore(kv.Key, v, true);
         }
 
-        public void ApplyBindings() { foreach (var b in _bindings.ToArray()) b.Value.Apply(this, b.Key); }
-
         public static void SetInheritedBindingContext(BindableObject bindable, object value)
         {
             bindable._inheritedContext = value;
@@ -199,24 +160,19 @@ namespace Xamarin.Forms
                 if (kv.Value.DependsOnTree) kv.Value.Apply(this, kv.Key);
         }
 
-        protected virtual void OnBindingContextChanged() => BindingContextChanged?.Invoke(this, EventArgs.Empty);
+        protected virtual void OnBindingContextChanged() { }
         protected virtual void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        protected virtual void OnPropertyChanging([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
-            => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
-        protected void UnapplyBindings() { foreach (var b in _bindings.Values) b.Unapply(); }
     }
 
-    public class Element : BindableObject, IElementController
+    public class Element : BindableObject
     {
         Element _parent;
         internal readonly List<Element> _kids = new List<Element>();
         internal INameScope _nameScope;
 
         public static readonly BindableProperty AutomationIdProperty = BP<string>(nameof(AutomationId));
-        public static readonly BindableProperty ClassIdProperty = BP<string>(nameof(ClassId));
         public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
-        public string ClassId { get => (string)GetValue(ClassIdProperty); set => SetValue(ClassIdProperty, value); }
         public string StyleId { get; set; }
         public Guid Id { get; } = Guid.NewGuid();
         public IList<Effect> Effects { get; } = new List<Effect>();
@@ -227,7 +183,6 @@ namespace Xamarin.Forms
             set
             {
                 if (_parent == value) return;
-                OnPropertyChanging(nameof(Parent));
                 _parent = value;
                 OnParentSet();
                 OnPropertyChanged(nameof(Parent));
@@ -238,9 +193,7 @@ namespace Xamarin.Forms
         protected virtual void OnParentSet()
         {
             SetInheritedBindingContext(this, _parent?.BindingContext);
-            ResolveDynamic();
-            ReapplyRelativeBindings();
-            foreach (var k in Descendants()) { k.ResolveDynamic(); k.ReapplyRelativeBindings(); }
+            foreach (var k in Descendants().Prepend(this)) { k.ResolveDynamic(); k.ReapplyRelativeBindings(); }
         }
 
         internal IEnumerable<Element> Descendants()
@@ -267,6 +220,14 @@ namespace Xamarin.Forms
             if (e.Parent == this) e.Parent = null;
         }
 
+        // For a property whose value is a child element: the old value leaves the tree, the new one joins it.
+        internal static void Adopt(BindableObject b, object o, object n)
+        {
+            if (!(b is Element e)) return;
+            e.RemoveKid(o as Element);
+            e.AddKid(n as Element);
+        }
+
 
         protected override void OnBindingContextChanged()
         {
@@ -280,11 +241,7 @@ namespace Xamarin.Forms
                 if (e._nameScope != null) return e._nameScope.FindByName(name);
             return null;
         }
-
-        void IElementController.SetValueFromRenderer(BindableProperty property, object value) => SetCore(property, value, false);
     }
-
-    public interface IElementController { void SetValueFromRenderer(BindableProperty property, object value); }
 
     public static class BindableObjectExtensions
     {
@@ -297,24 +254,12 @@ namespace Xamarin.Forms
         public static T FindByName<T>(this Element element, string name) => element.FindByName(name) is T t ? t : default;
     }
 
-    public abstract class Effect
-    {
-        public string ResolveId { get; protected set; }
-        public Element Element { get; internal set; }
-        public static Effect Resolve(string name) => null;
-    }
+    // Effects are kept on their element; no platform effect acts on them here.
+    public abstract class Effect { }
 
     public class RoutingEffect : Effect
     {
-        protected RoutingEffect(string effectId) { ResolveId = effectId; }
-    }
-
-    public abstract class PlatformEffect<TContainer, TControl> : Effect where TContainer : class where TControl : class
-    {
-        public TContainer Container { get; }
-        public TControl Control { get; }
-        protected abstract void OnAttached();
-        protected abstract void OnDetached();
+        protected RoutingEffect(string effectId) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -330,14 +275,6 @@ namespace Xamarin.Forms
         public XmlnsDefinitionAttribute(string xmlNamespace, string clrNamespace) { XmlNamespace = xmlNamespace; ClrNamespace = clrNamespace; }
         public string XmlNamespace { get; }
         public string ClrNamespace { get; }
-    }
-
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute
-    {
-        public PreserveAttribute() { }
-        public PreserveAttribute(bool allMembers, bool conditional) { }
-        public bool AllMembers, Conditional;
     }
 }
 
@@ -355,7 +292,6 @@ namespace Xamarin.Forms.Internals
         internal NameScope Outer;
         public object FindByName(string name) => _names.TryGetValue(name, out var o) ? o : Outer?.FindByName(name);
         public void RegisterName(string name, object scopedElement) => _names[name] = scopedElement;
-        public static INameScope GetNameScope(BindableObject bindable) => (bindable as Element)?._nameScope;
         public static void SetNameScope(BindableObject bindable, INameScope value) { if (bindable is Element e) e._nameScope = value; }
     }
 

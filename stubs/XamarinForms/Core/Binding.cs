@@ -15,33 +15,21 @@ namespace Xamarin.Forms
         object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
     }
 
-    public interface IMultiValueConverter
-    {
-        object Convert(object[] values, Type targetType, object parameter, CultureInfo culture);
-        object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture);
-    }
-
-    public enum RelativeBindingSourceMode { TemplatedParent, Self, FindAncestor, FindAncestorBindingContext }
+    public enum RelativeBindingSourceMode { FindAncestor, FindAncestorBindingContext }
 
     public sealed class RelativeBindingSource
     {
-        public RelativeBindingSource(RelativeBindingSourceMode mode, Type ancestorType = null, int ancestorLevel = 1)
-        { Mode = mode; AncestorType = ancestorType; AncestorLevel = ancestorLevel; }
+        public RelativeBindingSource(RelativeBindingSourceMode mode, Type ancestorType) { Mode = mode; AncestorType = ancestorType; }
         public RelativeBindingSourceMode Mode { get; }
         public Type AncestorType { get; }
-        public int AncestorLevel { get; }
-        public static RelativeBindingSource Self { get; } = new RelativeBindingSource(RelativeBindingSourceMode.Self);
-        public static RelativeBindingSource TemplatedParent { get; } = new RelativeBindingSource(RelativeBindingSourceMode.TemplatedParent);
 
         internal bool TryResolve(BindableObject target, out object source)
         {
             source = null;
-            if (Mode == RelativeBindingSourceMode.Self) { source = target; return true; }
-            int level = AncestorLevel < 1 ? 1 : AncestorLevel;
             for (var e = (target as Element)?.Parent; e != null; e = e.Parent)
             {
                 object candidate = Mode == RelativeBindingSourceMode.FindAncestorBindingContext ? e.BindingContext : e;
-                if (candidate != null && AncestorType != null && AncestorType.IsInstanceOfType(candidate) && --level == 0) { source = candidate; return true; }
+                if (AncestorType.IsInstanceOfType(candidate)) { source = candidate; return true; }
             }
             return false;
         }
@@ -52,9 +40,6 @@ namespace Xamarin.Forms
         public BindingMode Mode { get; set; }
         public string StringFormat { get; set; }
         public object FallbackValue { get; set; }
-        public object TargetNullValue { get; set; }
-        public static void EnableCollectionSynchronization(IEnumerable collection, object context, CollectionSynchronizationCallback callback) { }
-        public static void DisableCollectionSynchronization(IEnumerable collection) { }
 
         internal BindingMode EffectiveMode(BindableProperty p) => Mode == BindingMode.Default ? p.DefaultBindingMode : Mode;
         internal virtual bool DependsOnTree => false;
@@ -64,40 +49,30 @@ namespace Xamarin.Forms
         internal virtual void ToSource() { }
 
         internal object Finish(object v, Type targetType)
-        {
-            if (v == null && TargetNullValue != null) v = TargetNullValue;
-            else if (StringFormat != null && (targetType == typeof(string) || targetType == typeof(object))) v = string.Format(StringFormat, v);
-            return v;
-        }
+            => StringFormat != null && (targetType == typeof(string) || targetType == typeof(object)) ? string.Format(StringFormat, v) : v;
     }
-
-    public delegate void CollectionSynchronizationCallback(IEnumerable collection, object context, Action accessMethod, bool writeAccess);
 
     [ContentProperty(nameof(Path))]
     public sealed class Binding : BindingBase
     {
-        public const string SelfPath = ".";
         BindableObject _target;
         BindableProperty _property;
         PathWatcher _watcher;
         bool _pushing;
 
         public Binding() { }
-        public Binding(string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null, object converterParameter = null, string stringFormat = null, object source = null)
+        public Binding(string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null, string stringFormat = null, object source = null)
         {
-            Path = path; Mode = mode; Converter = converter; ConverterParameter = converterParameter; StringFormat = stringFormat; Source = source;
+            Path = path; Mode = mode; Converter = converter; StringFormat = stringFormat; Source = source;
         }
 
-        public string Path { get; set; } = SelfPath;
+        public string Path { get; set; } = ".";
         public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
         public object Source { get; set; }
-        public string UpdateSourceEventName { get; set; }
 
         internal override bool DependsOnTree => Source is RelativeBindingSource;
 
-        internal override BindingBase Clone() => new Binding(Path, Mode, Converter, ConverterParameter, StringFormat, Source)
-            { FallbackValue = FallbackValue, TargetNullValue = TargetNullValue, UpdateSourceEventName = UpdateSourceEventName };
+        internal override BindingBase Clone() => new Binding(Path, Mode, Converter, StringFormat, Source) { FallbackValue = FallbackValue };
 
         internal bool TryGetSource(BindableObject target, BindableProperty property, out object source)
         {
@@ -125,8 +100,7 @@ namespace Xamarin.Forms
             else
             {
                 v = _watcher.Value;
-                if (Converter != null) v = Converter.Convert(v, _property.ReturnType, ConverterParameter, CultureInfo.CurrentUICulture);
-                if (v == BindableProperty.UnsetValue) v = FallbackValue ?? _property.DefaultValue;
+                if (Converter != null) v = Converter.Convert(v, _property.ReturnType, null, CultureInfo.CurrentUICulture);
                 v = Finish(v, _property.ReturnType);
             }
             if (TypeConv.TryTo(v, _property.ReturnType, null, out var c)) _target.SetCore(_property, c, true);
@@ -140,7 +114,7 @@ namespace Xamarin.Forms
             try
             {
                 var v = _target.GetValue(_property);
-                if (Converter != null) v = Converter.ConvertBack(v, _watcher.LastType ?? typeof(object), ConverterParameter, CultureInfo.CurrentUICulture);
+                if (Converter != null) v = Converter.ConvertBack(v, _watcher.LastType ?? typeof(object), null, CultureInfo.CurrentUICulture);
                 _watcher.SetLast(v);
             }
             finally { _pushing = false; }
@@ -157,12 +131,9 @@ namespace Xamarin.Forms
         readonly List<PathWatcher> _watchers = new List<PathWatcher>();
 
         public IList<BindingBase> Bindings { get; set; } = new List<BindingBase>();
-        public IMultiValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
 
         internal override bool DependsOnTree => true;
-        internal override BindingBase Clone() => new MultiBinding { Bindings = Bindings, Converter = Converter, ConverterParameter = ConverterParameter, Mode = Mode,
-            StringFormat = StringFormat, FallbackValue = FallbackValue, TargetNullValue = TargetNullValue };
+        internal override BindingBase Clone() => new MultiBinding { Bindings = Bindings, Mode = Mode, StringFormat = StringFormat, FallbackValue = FallbackValue };
 
         internal override void Apply(BindableObject target, BindableProperty property)
         {
@@ -184,13 +155,10 @@ namespace Xamarin.Forms
             {
                 var b = (Binding)w.Owner;
                 if (!w.Ok) return b.FallbackValue;
-                var v = b.Converter != null ? b.Converter.Convert(w.Value, typeof(object), b.ConverterParameter, CultureInfo.CurrentUICulture) : w.Value;
+                var v = b.Converter != null ? b.Converter.Convert(w.Value, typeof(object), null, CultureInfo.CurrentUICulture) : w.Value;
                 return b.Finish(v, typeof(object));
             }).ToArray();
-            object r = Converter != null ? Converter.Convert(values, _property.ReturnType, ConverterParameter, CultureInfo.CurrentUICulture)
-                : StringFormat != null ? string.Format(StringFormat, values) : values.FirstOrDefault();
-            if (r == BindableProperty.UnsetValue) r = FallbackValue;
-            if (Converter != null) r = Finish(r, _property.ReturnType);
+            object r = StringFormat != null ? string.Format(StringFormat, values) : values.FirstOrDefault();
             if (TypeConv.TryTo(r, _property.ReturnType, null, out var c)) _target.SetCore(_property, c, true);
         }
 
@@ -303,15 +271,12 @@ namespace Xamarin.Forms
     public sealed class TypeConverterAttribute : Attribute
     {
         public TypeConverterAttribute(Type type) { ConverterTypeName = type.AssemblyQualifiedName; }
-        public TypeConverterAttribute(string typeName) { ConverterTypeName = typeName; }
         public string ConverterTypeName { get; }
     }
 
     public abstract class TypeConverter
     {
-        public virtual bool CanConvertFrom(Type sourceType) => sourceType == typeof(string);
-        public virtual object ConvertFromInvariantString(string value) => throw new NotSupportedException();
-        public virtual string ConvertToInvariantString(object value) => value?.ToString();
+        public abstract object ConvertFromInvariantString(string value);
     }
 
     interface IPlatformValue { object Resolve(); }

@@ -12,12 +12,12 @@ namespace Xamarin.Forms
     sealed class ItemRows
     {
         readonly Element _owner;
-        readonly Func<object, DataTemplate> _template;
+        readonly Func<DataTemplate> _template;
         INotifyCollectionChanged _watched;
         bool _dirty = true;
         internal List<(object Item, Element View)> Rows = new List<(object, Element)>();
         internal event Action Changed;
-        public ItemRows(Element owner, Func<object, DataTemplate> template) { _owner = owner; _template = template; }
+        public ItemRows(Element owner, Func<DataTemplate> template) { _owner = owner; _template = template; }
 
         public void Source(IEnumerable items)
         {
@@ -40,7 +40,7 @@ namespace Xamarin.Forms
             {
                 int i = old.FindIndex(r => ReferenceEquals(r.Item, item));
                 if (i >= 0) { now.Add(old[i]); old.RemoveAt(i); continue; }
-                var content = _template(item)?.CreateContent() as Element ?? new Label { Text = item?.ToString() };
+                var content = _template()?.CreateContent() as Element ?? new Label { Text = item?.ToString() };
                 content.BindingContext = item;
                 _owner.AddKid(content);
                 now.Add((item, content));
@@ -53,22 +53,13 @@ namespace Xamarin.Forms
 
     public class SelectionChangedEventArgs : EventArgs
     {
-        static readonly IReadOnlyList<object> None = new List<object>();
-        public SelectionChangedEventArgs(object previousSelection, object currentSelection)
-        {
-            PreviousSelection = previousSelection == null ? None : new List<object> { previousSelection };
-            CurrentSelection = currentSelection == null ? None : new List<object> { currentSelection };
-        }
-        public IReadOnlyList<object> PreviousSelection { get; }
+        public SelectionChangedEventArgs(object currentSelection) { CurrentSelection = currentSelection == null ? new List<object>() : new List<object> { currentSelection }; }
         public IReadOnlyList<object> CurrentSelection { get; }
     }
 
     public class ItemsViewScrolledEventArgs : EventArgs
     {
         public double HorizontalDelta { get; set; }
-        public double VerticalDelta { get; set; }
-        public double HorizontalOffset { get; set; }
-        public double VerticalOffset { get; set; }
         public int FirstVisibleItemIndex { get; set; }
         public int CenterItemIndex { get; set; }
         public int LastVisibleItemIndex { get; set; }
@@ -78,8 +69,7 @@ namespace Xamarin.Forms
     public enum SnapPointsType { None, Mandatory, MandatorySingle }
     public enum SnapPointsAlignment { Start, Center, End }
     public enum ItemSizingStrategy { MeasureAllItems, MeasureFirstItem }
-    public enum SelectionMode { None, Single, Multiple }
-    public enum ListViewSelectionMode { None, Single }
+    public enum SelectionMode { None, Single }
 
     public interface IItemsLayout { }
 
@@ -102,7 +92,7 @@ namespace Xamarin.Forms
     {
         public LinearItemsLayout(ItemsLayoutOrientation orientation) : base(orientation) { }
         public static readonly IItemsLayout Vertical = new LinearItemsLayout(ItemsLayoutOrientation.Vertical), Horizontal = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal),
-            CarouselVertical = new LinearItemsLayout(ItemsLayoutOrientation.Vertical), CarouselDefault = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal);
+            CarouselDefault = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal);
         public double ItemSpacing { get; set; }
     }
 
@@ -118,13 +108,12 @@ namespace Xamarin.Forms
     public abstract class ItemsView : View
     {
         internal readonly ItemRows _rows;
-        protected ItemsView() { _rows = new ItemRows(this, item => ItemTemplate); }
+        protected ItemsView() { _rows = new ItemRows(this, () => ItemTemplate); }
         public static readonly BindableProperty ItemsSourceProperty = BP<IEnumerable>(nameof(ItemsSource), changed: (b, o, n) => ((ItemsView)b)._rows.Source((IEnumerable)n));
         public static readonly BindableProperty ItemTemplateProperty = BP<DataTemplate>(nameof(ItemTemplate), changed: (b, o, n) => ((ItemsView)b)._rows.Reset());
         public static readonly BindableProperty EmptyViewProperty = BP<object>(nameof(EmptyView), changed: Adopt);
         public static readonly BindableProperty RemainingItemsThresholdProperty = BP<int>(nameof(RemainingItemsThreshold), -1);
         public static readonly BindableProperty RemainingItemsThresholdReachedCommandProperty = BP<ICommand>(nameof(RemainingItemsThresholdReachedCommand));
-        public static readonly BindableProperty RemainingItemsThresholdReachedCommandParameterProperty = BP<object>(nameof(RemainingItemsThresholdReachedCommandParameter));
         public static readonly BindableProperty HorizontalScrollBarVisibilityProperty = BP<ScrollBarVisibility>(nameof(HorizontalScrollBarVisibility));
         public static readonly BindableProperty VerticalScrollBarVisibilityProperty = BP<ScrollBarVisibility>(nameof(VerticalScrollBarVisibility));
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
@@ -132,13 +121,10 @@ namespace Xamarin.Forms
         public object EmptyView { get => GetValue(EmptyViewProperty); set => SetValue(EmptyViewProperty, value); }
         public int RemainingItemsThreshold { get => (int)GetValue(RemainingItemsThresholdProperty); set => SetValue(RemainingItemsThresholdProperty, value); }
         public ICommand RemainingItemsThresholdReachedCommand { get => (ICommand)GetValue(RemainingItemsThresholdReachedCommandProperty); set => SetValue(RemainingItemsThresholdReachedCommandProperty, value); }
-        public object RemainingItemsThresholdReachedCommandParameter { get => GetValue(RemainingItemsThresholdReachedCommandParameterProperty); set => SetValue(RemainingItemsThresholdReachedCommandParameterProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
         public event EventHandler<ItemsViewScrolledEventArgs> Scrolled;
-        public event EventHandler RemainingItemsThresholdReached;
 
-        internal static void Adopt(BindableObject b, object o, object n) { var e = (Element)b; e.RemoveKid(o as Element); e.AddKid(n as Element); }
 
         // Rows are made when shown; each time their number changes the list reports a scroll over all of them, as Android does after a layout.
         int _shown = -1;
@@ -148,21 +134,22 @@ namespace Xamarin.Forms
             if (rows.Count != _shown)
             {
                 _shown = rows.Count;
-                if (rows.Count > 0) UiThread.Post(() => SendScrolled(new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = 0, CenterItemIndex = _shown / 2, LastVisibleItemIndex = _shown - 1 }));
+                if (rows.Count > 0) UiThread.Post(() => Scrolled?.Invoke(this, new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = 0, CenterItemIndex = _shown / 2, LastVisibleItemIndex = _shown - 1 }));
             }
             return rows;
         }
 
         public void ScrollTo(int index, int groupIndex = -1, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
         public void ScrollTo(object item, object group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
-        public void SendScrolled(ItemsViewScrolledEventArgs e) { OnScrolled(e); Scrolled?.Invoke(this, e); }
-        protected virtual void OnScrolled(ItemsViewScrolledEventArgs e) { }
-        public void SendRemainingItemsThresholdReached()
-        {
-            RemainingItemsThresholdReached?.Invoke(this, EventArgs.Empty);
-            if (RemainingItemsThresholdReachedCommand?.CanExecute(RemainingItemsThresholdReachedCommandParameter) == true) RemainingItemsThresholdReachedCommand.Execute(RemainingItemsThresholdReachedCommandParameter);
-        }
         internal virtual void PickRow(int index) { }
+
+        // The row of the selected item goes to the Selected visual state, the others to Normal.
+        internal void ShowSelected(object item)
+        {
+            foreach (var r in _rows.Rows)
+                if (((r.View as ViewCell)?.View ?? r.View) is VisualElement ve)
+                    VisualStateManager.GoToState(ve, Equals(r.Item, item) ? VisualStateManager.CommonStates.Selected : VisualStateManager.CommonStates.Normal);
+        }
     }
 
     public class StructuredItemsView : ItemsView
@@ -181,44 +168,29 @@ namespace Xamarin.Forms
     public class SelectableItemsView : StructuredItemsView
     {
         public static readonly BindableProperty SelectionModeProperty = BP<SelectionMode>(nameof(SelectionMode));
-        public static readonly BindableProperty SelectedItemProperty = BP<object>(nameof(SelectedItem), null, BindingMode.TwoWay, (b, o, n) => ((SelectableItemsView)b).SelectedChanged(o, n));
+        public static readonly BindableProperty SelectedItemProperty = BP<object>(nameof(SelectedItem), null, BindingMode.TwoWay, (b, o, n) => ((SelectableItemsView)b).SelectedChanged(n));
         public SelectionMode SelectionMode { get => (SelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
 
-        void SelectedChanged(object old, object now)
+        void SelectedChanged(object now)
         {
-            foreach (var r in _rows.Rows)
-                if (r.View is VisualElement ve) VisualStateManager.GoToState(ve, Equals(r.Item, now) ? VisualStateManager.CommonStates.Selected : VisualStateManager.CommonStates.Normal);
-            var e = new SelectionChangedEventArgs(old, now);
-            OnSelectionChanged(e);
-            SelectionChanged?.Invoke(this, e);
+            ShowSelected(now);
+            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(now));
         }
-        protected virtual void OnSelectionChanged(SelectionChangedEventArgs args) { }
         internal override void PickRow(int index)
         {
             if (SelectionMode == SelectionMode.None) return;
             var item = Rows()[index].Item;
-            if (Equals(SelectedItem, item)) SelectedChanged(item, item); else SelectedItem = item;
+            if (Equals(SelectedItem, item)) SelectedChanged(item); else SelectedItem = item;
         }
     }
 
-    public class GroupableItemsView : SelectableItemsView
-    {
-    }
-
-    public class CollectionView : GroupableItemsView { }
-
-    public class PositionChangedEventArgs : EventArgs
-    {
-        public PositionChangedEventArgs(int previousPosition, int currentPosition) { PreviousPosition = previousPosition; CurrentPosition = currentPosition; }
-        public int PreviousPosition { get; }
-        public int CurrentPosition { get; }
-    }
+    public class CollectionView : SelectableItemsView { }
 
     public class CarouselView : ItemsView
     {
-        public static readonly BindableProperty PositionProperty = BP<int>(nameof(Position), 0, BindingMode.TwoWay, (b, o, n) => ((CarouselView)b).Moved((int)o, (int)n));
+        public static readonly BindableProperty PositionProperty = BP<int>(nameof(Position), 0, BindingMode.TwoWay, (b, o, n) => ((CarouselView)b).Moved((int)n));
         public static readonly BindableProperty CurrentItemProperty = BP<object>(nameof(CurrentItem), null, BindingMode.TwoWay);
         public static readonly BindableProperty IndicatorViewProperty = BP<IndicatorView>(nameof(IndicatorView), changed: (b, o, n) => { if (n is IndicatorView i) i.SetBinding(IndicatorView.ItemsSourceProperty, new Binding(nameof(ItemsSource), source: b)); });
         public static readonly BindableProperty ItemsLayoutProperty = BP<LinearItemsLayout>(nameof(ItemsLayout), LinearItemsLayout.CarouselDefault);
@@ -226,14 +198,11 @@ namespace Xamarin.Forms
         public object CurrentItem { get => GetValue(CurrentItemProperty); set => SetValue(CurrentItemProperty, value); }
         public IndicatorView IndicatorView { get => (IndicatorView)GetValue(IndicatorViewProperty); set => SetValue(IndicatorViewProperty, value); }
         public LinearItemsLayout ItemsLayout { get => (LinearItemsLayout)GetValue(ItemsLayoutProperty); set => SetValue(ItemsLayoutProperty, value); }
-        public event EventHandler<PositionChangedEventArgs> PositionChanged;
-        void Moved(int o, int n)
+        void Moved(int n)
         {
-            var old = CurrentItem;
             var rows = Rows();
             CurrentItem = n >= 0 && n < rows.Count ? rows[n].Item : null;
             if (IndicatorView != null) IndicatorView.Position = n;
-            PositionChanged?.Invoke(this, new PositionChangedEventArgs(o, n));
         }
         internal override void PickRow(int index) => Position = index;
     }
@@ -247,7 +216,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty MaximumVisibleProperty = BP<int>(nameof(MaximumVisible), int.MaxValue);
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public int Position { get => (int)GetValue(PositionProperty); set => SetValue(PositionProperty, value); }
-        public int Count => ItemsSource?.Cast<object>().Count() ?? 0;
         public Color IndicatorColor { get => (Color)GetValue(IndicatorColorProperty); set => SetValue(IndicatorColorProperty, value); }
         public Color SelectedIndicatorColor { get => (Color)GetValue(SelectedIndicatorColorProperty); set => SetValue(SelectedIndicatorColorProperty, value); }
         public int MaximumVisible { get => (int)GetValue(MaximumVisibleProperty); set => SetValue(MaximumVisibleProperty, value); }
@@ -255,30 +223,14 @@ namespace Xamarin.Forms
 
     public class ItemTappedEventArgs : EventArgs
     {
-        public ItemTappedEventArgs(object group, object item, int itemIndex) { Group = group; Item = item; ItemIndex = itemIndex; }
-        public object Group { get; }
+        public ItemTappedEventArgs(object item) { Item = item; }
         public object Item { get; }
-        public int ItemIndex { get; }
-    }
-
-    public class SelectedItemChangedEventArgs : EventArgs
-    {
-        public SelectedItemChangedEventArgs(object selectedItem, int selectedItemIndex) { SelectedItem = selectedItem; SelectedItemIndex = selectedItemIndex; }
-        public object SelectedItem { get; }
-        public int SelectedItemIndex { get; }
-    }
-
-    public class ItemVisibilityEventArgs : EventArgs
-    {
-        public ItemVisibilityEventArgs(object item, int itemIndex) { Item = item; ItemIndex = itemIndex; }
-        public object Item { get; }
-        public int ItemIndex { get; }
     }
 
     public class ListView : ItemsView
     {
         public ListView() { }
-        public static readonly BindableProperty SelectedItemProperty = BP<object>(nameof(SelectedItem), null, BindingMode.OneWayToSource, (b, o, n) => ((ListView)b).Selected(n));
+        public static readonly BindableProperty SelectedItemProperty = BP<object>(nameof(SelectedItem), null, BindingMode.OneWayToSource, (b, o, n) => ((ListView)b).ShowSelected(n));
         public static readonly BindableProperty HeaderProperty = BP<object>(nameof(Header), changed: Adopt);
         public static readonly BindableProperty FooterProperty = BP<object>(nameof(Footer), changed: Adopt);
         public static readonly BindableProperty RowHeightProperty = BP<int>(nameof(RowHeight), -1);
@@ -290,23 +242,13 @@ namespace Xamarin.Forms
         public int RowHeight { get => (int)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }
         public Color SeparatorColor { get => (Color)GetValue(SeparatorColorProperty); set => SetValue(SeparatorColorProperty, value); }
         public SeparatorVisibility SeparatorVisibility { get => (SeparatorVisibility)GetValue(SeparatorVisibilityProperty); set => SetValue(SeparatorVisibilityProperty, value); }
-        public ListViewSelectionMode SelectionMode { get; set; } = ListViewSelectionMode.Single;
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
-        public void ScrollTo(object item, ScrollToPosition position, bool animated) { }
-
-        void Selected(object item)
-        {
-            foreach (var r in _rows.Rows)
-                if ((r.View as ViewCell)?.View is VisualElement ve) VisualStateManager.GoToState(ve, Equals(r.Item, item) ? VisualStateManager.CommonStates.Selected : VisualStateManager.CommonStates.Normal);
-        }
 
         internal override void PickRow(int index)
         {
-            var rows = Rows();
-            var item = rows[index].Item;
-            (rows[index].View as Cell)?.SendTapped();
-            if (SelectionMode != ListViewSelectionMode.None) SelectedItem = item;
-            ItemTapped?.Invoke(this, new ItemTappedEventArgs(null, item, index));
+            var item = Rows()[index].Item;
+            SelectedItem = item;
+            ItemTapped?.Invoke(this, new ItemTappedEventArgs(item));
         }
     }
 
@@ -329,7 +271,7 @@ namespace Xamarin.Forms
             if (!(b is Layout<View> layout)) return null;
             return _states.GetValue(b, x =>
             {
-                var st = new State { Rows = new ItemRows(layout, item => GetItemTemplate(b)) };
+                var st = new State { Rows = new ItemRows(layout, () => GetItemTemplate(b)) };
                 st.Rows.Changed += () => { if (UiThread.IsMain) Fill(layout, st); else UiThread.Post(() => Fill(layout, st)); };
                 return st;
             }).Rows;

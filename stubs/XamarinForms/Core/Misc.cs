@@ -1,11 +1,9 @@
 // Stand-in for Xamarin.Forms.Core platform-specifics (no-ops on this device), accessibility and compressed-layout attached properties.
-using System;
 
 namespace Xamarin.Forms
 {
     public interface IConfigPlatform { }
-    public interface IConfigElement<out T> where T : Element { T Element { get; } }
-    public interface IPlatformElementConfiguration<out TPlatform, out TElement> : IConfigElement<TElement> where TPlatform : IConfigPlatform where TElement : Element { }
+    public interface IPlatformElementConfiguration<out TPlatform, out TElement> where TPlatform : IConfigPlatform where TElement : Element { TElement Element { get; } }
 
     sealed class PlatformConfig<TP, TE> : IPlatformElementConfiguration<TP, TE> where TP : IConfigPlatform where TE : Element
     {
@@ -18,21 +16,14 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HelpTextProperty = BindableProperty.CreateAttached("HelpText", typeof(string), typeof(AutomationProperties), null);
         public static readonly BindableProperty NameProperty = BindableProperty.CreateAttached("Name", typeof(string), typeof(AutomationProperties), null);
         public static readonly BindableProperty IsInAccessibleTreeProperty = BindableProperty.CreateAttached("IsInAccessibleTree", typeof(bool?), typeof(AutomationProperties), null);
-        public static readonly BindableProperty LabeledByProperty = BindableProperty.CreateAttached("LabeledBy", typeof(VisualElement), typeof(AutomationProperties), null);
-        public static string GetHelpText(BindableObject b) => (string)b.GetValue(HelpTextProperty);
         public static void SetHelpText(BindableObject b, string value) => b.SetValue(HelpTextProperty, value);
-        public static string GetName(BindableObject b) => (string)b.GetValue(NameProperty);
         public static void SetName(BindableObject b, string value) => b.SetValue(NameProperty, value);
-        public static bool? GetIsInAccessibleTree(BindableObject b) => (bool?)b.GetValue(IsInAccessibleTreeProperty);
         public static void SetIsInAccessibleTree(BindableObject b, bool? value) => b.SetValue(IsInAccessibleTreeProperty, value);
-        public static void SetLabeledBy(BindableObject b, VisualElement value) => b.SetValue(LabeledByProperty, value);
     }
 
     public static class CompressedLayout
     {
         public static readonly BindableProperty IsHeadlessProperty = BindableProperty.CreateAttached("IsHeadless", typeof(bool), typeof(CompressedLayout), false);
-        public static bool GetIsHeadless(BindableObject b) => (bool)b.GetValue(IsHeadlessProperty);
-        public static void SetIsHeadless(BindableObject b, bool value) => b.SetValue(IsHeadlessProperty, value);
     }
 }
 
@@ -71,7 +62,6 @@ namespace Xamarin.Forms.PlatformConfiguration.iOSSpecific
     public static class Page
     {
         public static readonly BindableProperty UseSafeAreaProperty = BindableProperty.CreateAttached("UseSafeArea", typeof(bool), typeof(Page), false);
-        public static bool GetUseSafeArea(BindableObject element) => (bool)element.GetValue(UseSafeAreaProperty);
         public static void SetUseSafeArea(BindableObject element, bool value) => element.SetValue(UseSafeAreaProperty, value);
         public static IPlatformElementConfiguration<iOS, global::Xamarin.Forms.Page> SetUseSafeArea(this IPlatformElementConfiguration<iOS, global::Xamarin.Forms.Page> config, bool value)
         { config.Element.SetValue(UseSafeAreaProperty, value); return config; }

@@ -1,10 +1,8 @@
 // Stand-in for Xamarin.Forms.Core pages and navigation: navigation stacks, modal stack, flyout, tabs, alerts.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.Forms.PlatformConfiguration;
 
 namespace Xamarin.Forms
 {
@@ -13,21 +11,10 @@ namespace Xamarin.Forms
         IReadOnlyList<Page> ModalStack { get; }
         IReadOnlyList<Page> NavigationStack { get; }
         Task<Page> PopAsync();
-        Task<Page> PopAsync(bool animated);
         Task<Page> PopModalAsync();
-        Task<Page> PopModalAsync(bool animated);
-        Task PopToRootAsync();
-        Task PopToRootAsync(bool animated);
         Task PushAsync(Page page);
-        Task PushAsync(Page page, bool animated);
         Task PushModalAsync(Page page);
         Task PushModalAsync(Page page, bool animated);
-    }
-
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(Page page) { Page = page; }
-        public Page Page { get; }
     }
 
     // The navigation of an element: the stack of the NavigationPage it sits in, and the application's modal stack.
@@ -47,29 +34,16 @@ namespace Xamarin.Forms
         NavigationPage Owner => _owner ?? throw new InvalidOperationException("PushAsync is not supported globally on Android, please use a NavigationPage.");
         public IReadOnlyList<Page> ModalStack => App?._modals.ToList() ?? new List<Page>();
         public IReadOnlyList<Page> NavigationStack => _owner?._stack.ToList() ?? new List<Page>();
-        public Task<Page> PopAsync() => PopAsync(true);
-        public Task<Page> PopAsync(bool animated) => Task.FromResult(Owner.PopCore());
-        public Task PopToRootAsync() => PopToRootAsync(true);
-        public Task PopToRootAsync(bool animated) { while (Owner._stack.Count > 1) Owner.PopCore(); return Task.CompletedTask; }
-        public Task PushAsync(Page page) => PushAsync(page, true);
-        public Task PushAsync(Page page, bool animated) { Owner.PushCore(page); return Task.CompletedTask; }
+        public Task<Page> PopAsync() => Task.FromResult(Owner.PopCore());
+        public Task PushAsync(Page page) { Owner.PushCore(page); return Task.CompletedTask; }
         public Task PushModalAsync(Page page) => PushModalAsync(page, true);
-        public Task PushModalAsync(Page page, bool animated)
-        {
-            App._modals.Add(page);
-            App.AddKid(page);
-            Application.Refresh();
-            return Task.CompletedTask;
-        }
-        public Task<Page> PopModalAsync() => PopModalAsync(true);
-        public Task<Page> PopModalAsync(bool animated)
+        public Task PushModalAsync(Page page, bool animated) { App.Open(App._modals, page); return Task.CompletedTask; }
+        public Task<Page> PopModalAsync()
         {
             var m = App._modals;
             if (m.Count == 0) throw new InvalidOperationException("PopModalAsync failed because modal stack is currently empty.");
             var p = m[m.Count - 1];
-            m.RemoveAt(m.Count - 1);
-            App.RemoveKid(p);
-            Application.Refresh();
+            App.Close(m, p);
             return Task.FromResult(p);
         }
     }
@@ -96,7 +70,7 @@ namespace Xamarin.Forms
         }
     }
 
-    public class Page : VisualElement, ILayout, IPageController
+    public class Page : VisualElement
     {
         public static readonly BindableProperty TitleProperty = BP<string>(nameof(Title));
         public static readonly BindableProperty IconImageSourceProperty = BP<ImageSource>(nameof(IconImageSource));
@@ -140,13 +114,10 @@ namespace Xamarin.Forms
         public async Task<bool> DisplayAlert(string title, string message, string accept, string cancel) => accept != null && await Dialog.Show(title, message, accept, cancel) == accept;
     }
 
-    public interface ILayout { }
-    public interface IPageController { }
-
     [ContentProperty(nameof(Content))]
     public class ContentPage : Page
     {
-        public static readonly BindableProperty ContentProperty = BP<View>(nameof(Content), changed: (b, o, n) => { var e = (Element)b; e.RemoveKid((Element)o); e.AddKid((Element)n); });
+        public static readonly BindableProperty ContentProperty = BP<View>(nameof(Content), changed: Adopt);
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
         public View TitleView { get => NavigationPage.GetTitleView(this); set => NavigationPage.SetTitleView(this, value); }
     }
@@ -158,7 +129,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HasNavigationBarProperty = BindableProperty.CreateAttached("HasNavigationBar", typeof(bool), typeof(NavigationPage), true);
         public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
         public static readonly BindableProperty TitleViewProperty = BindableProperty.CreateAttached("TitleView", typeof(View), typeof(NavigationPage), null,
-            propertyChanged: (b, o, n) => { if (b is Element e) { e.RemoveKid((Element)o); e.AddKid((Element)n); } });
+            propertyChanged: Adopt);
         public static readonly BindableProperty BarBackgroundColorProperty = BP<Color>(nameof(BarBackgroundColor));
 
         public NavigationPage() { }
@@ -166,22 +137,13 @@ namespace Xamarin.Forms
         public Color BarBackgroundColor { get => (Color)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
         public Page RootPage => _stack.FirstOrDefault();
         public Page CurrentPage => _stack.LastOrDefault();
-        public event EventHandler<NavigationEventArgs> Pushed, Popped;
         internal override Page ShownChild => CurrentPage;
-
-        public Task PushAsync(Page page) => Navigation.PushAsync(page);
-        public Task PushAsync(Page page, bool animated) => Navigation.PushAsync(page, animated);
-        public Task<Page> PopAsync() => Navigation.PopAsync();
-        public Task<Page> PopAsync(bool animated) => Navigation.PopAsync(animated);
-        public Task PopToRootAsync() => Navigation.PopToRootAsync();
-        public Task PopToRootAsync(bool animated) => Navigation.PopToRootAsync(animated);
 
         internal void PushCore(Page page)
         {
             _stack.Add(page);
             AddKid(page);
             OnPropertyChanged(nameof(CurrentPage));
-            Pushed?.Invoke(this, new NavigationEventArgs(page));
             Application.Refresh();
         }
 
@@ -192,7 +154,6 @@ namespace Xamarin.Forms
             _stack.RemoveAt(_stack.Count - 1);
             RemoveKid(p);
             OnPropertyChanged(nameof(CurrentPage));
-            Popped?.Invoke(this, new NavigationEventArgs(p));
             Application.Refresh();
             return p;
         }
@@ -203,9 +164,7 @@ namespace Xamarin.Forms
             return PopCore() != null;
         }
 
-        public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
         public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
-        public static bool GetHasBackButton(BindableObject page) => (bool)page.GetValue(HasBackButtonProperty);
         public static void SetHasBackButton(BindableObject page, bool value) => page.SetValue(HasBackButtonProperty, value);
         public static View GetTitleView(BindableObject bindable) => (View)bindable.GetValue(TitleViewProperty);
         public static void SetTitleView(BindableObject bindable, View value) => bindable.SetValue(TitleViewProperty, value);
@@ -224,7 +183,6 @@ namespace Xamarin.Forms
         public bool IsPresented { get => (bool)GetValue(IsPresentedProperty); set => SetValue(IsPresentedProperty, value); }
         public FlyoutLayoutBehavior FlyoutLayoutBehavior { get => (FlyoutLayoutBehavior)GetValue(FlyoutLayoutBehaviorProperty); set => SetValue(FlyoutLayoutBehaviorProperty, value); }
         internal override Page ShownChild => Detail;
-        public virtual bool ShouldShowToolbarButton() => true;
 
         protected override bool OnBackButtonPressed()
         {
@@ -234,13 +192,13 @@ namespace Xamarin.Forms
     }
 
     [ContentProperty(nameof(Children))]
-    public abstract class MultiPage<T> : Page where T : Page
+    public class TabbedPage : Page
     {
-        ElementList<T> _children;
-        T _current;
-        public IList<T> Children => _children ?? (_children = new ElementList<T>(p => { AddKid(p); if (_current == null) CurrentPage = p; },
+        ElementList<Page> _children;
+        Page _current;
+        public IList<Page> Children => _children ?? (_children = new ElementList<Page>(p => { AddKid(p); if (_current == null) CurrentPage = p; },
             p => { RemoveKid(p); if (_current == p) CurrentPage = _children.FirstOrDefault(); }));
-        public T CurrentPage
+        public Page CurrentPage
         {
             get => _current;
             set
@@ -248,17 +206,11 @@ namespace Xamarin.Forms
                 if (_current == value) return;
                 _current = value;
                 OnPropertyChanged();
-                OnPropertyChanged(nameof(SelectedItem));
                 Application.Refresh();
             }
         }
-        public object SelectedItem { get => _current; set { if (value is T t) CurrentPage = t; } }
         internal override Page ShownChild => CurrentPage;
         protected override bool OnBackButtonPressed() => CurrentPage?.SendBackButtonPressed() == true;
-    }
-
-    public class TabbedPage : MultiPage<Page>
-    {
         public static readonly BindableProperty BarBackgroundColorProperty = BP<Color>(nameof(BarBackgroundColor));
         public static readonly BindableProperty SelectedTabColorProperty = BP<Color>(nameof(SelectedTabColor));
         public static readonly BindableProperty UnselectedTabColorProperty = BP<Color>(nameof(UnselectedTabColor));
@@ -270,18 +222,14 @@ namespace Xamarin.Forms
 
     public class ShellNavigationState
     {
-        public ShellNavigationState(string location) { Location = new Uri(location, UriKind.RelativeOrAbsolute); }
-        public Uri Location { get; }
-        public static implicit operator ShellNavigationState(string location) => new ShellNavigationState(location);
+        public static implicit operator ShellNavigationState(string location) => new ShellNavigationState();
     }
 
-    // Shell is not used by the app's own navigation; routes are registered and ignored.
+    // Shell is not used by the app's own navigation (its main page is a FlyoutPage); routes go nowhere.
     public class Shell : Page
     {
         public static readonly BindableProperty NavBarIsVisibleProperty = BindableProperty.CreateAttached("NavBarIsVisible", typeof(bool), typeof(Shell), true);
         public static Shell Current => Application.Current?.MainPage as Shell;
-        public static void SetNavBarIsVisible(BindableObject obj, bool value) => obj.SetValue(NavBarIsVisibleProperty, value);
         public Task GoToAsync(ShellNavigationState state) => Task.CompletedTask;
-        public Task GoToAsync(ShellNavigationState state, bool animate) => Task.CompletedTask;
     }
 }

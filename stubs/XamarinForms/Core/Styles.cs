@@ -12,7 +12,6 @@ namespace Xamarin.Forms
     {
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
-        public string TargetName { get; set; }
 
         // A style's value yields to a value set on the element itself.
         internal void ApplyStyle(BindableObject target)
@@ -35,11 +34,10 @@ namespace Xamarin.Forms
         {
             foreach (var s in setters)
             {
-                var t = s.TargetName != null && target is Element e ? e.FindByName(s.TargetName) as BindableObject ?? target : target;
-                if (s.Property == null || t != target) continue;
-                _saved.Add((s.Property, t.IsSet(s.Property), t.GetValue(s.Property)));
-                var v = s.Value is DynamicResourceValue d ? (ResourceLookup.TryFind(t, d.Key, out var r) ? r : null) : s.Value;
-                if (v is BindingBase b) t.SetBinding(s.Property, b); else t.SetCore(s.Property, v, false);
+                if (s.Property == null) continue;
+                _saved.Add((s.Property, target.IsSet(s.Property), target.GetValue(s.Property)));
+                var v = s.Value is DynamicResourceValue d ? (ResourceLookup.TryFind(target, d.Key, out var r) ? r : null) : s.Value;
+                if (v is BindingBase b) target.SetBinding(s.Property, b); else target.SetCore(s.Property, v, false);
             }
         }
         public void Undo(BindableObject target)
@@ -59,25 +57,11 @@ namespace Xamarin.Forms
         readonly ConditionalWeakTable<BindableObject, object> _applied = new ConditionalWeakTable<BindableObject, object>();
         public Style(Type targetType) { TargetType = targetType; }
         public Type TargetType { get; }
-        public Style BasedOn { get; set; }
-        public string BaseResourceKey { get; set; }
-        public bool ApplyToDerivedTypes { get; set; }
-        public bool CanCascade { get; set; }
-        public string Class { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
-        public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
-        public IList<Behavior> Behaviors { get; } = new List<Behavior>();
 
         internal void Apply(BindableObject target)
         {
-            var b = BasedOn ?? (BaseResourceKey != null && ResourceLookup.TryFind(target, BaseResourceKey, out var r) ? r as Style : null);
-            b?.Apply(target);
             foreach (var s in Setters) s.ApplyStyle(target);
-            if (target is VisualElement ve)
-            {
-                foreach (var t in Triggers) t.AttachTo(ve);
-                foreach (IAttachedObject x in Behaviors) x.AttachTo(ve);
-            }
             _applied.AddOrUpdate(target, this);
         }
 
@@ -87,9 +71,6 @@ namespace Xamarin.Forms
             _applied.Remove(target);
             foreach (var s in Setters)
                 if (s.Property != null && target._styled.Contains(s.Property)) target.ClearValue(s.Property);
-            foreach (var t in Triggers) t.DetachFrom(target);
-            foreach (IAttachedObject x in Behaviors) x.DetachFrom(target);
-            BasedOn?.Unapply(target);
         }
     }
 
@@ -105,7 +86,6 @@ namespace Xamarin.Forms
         readonly ConditionalWeakTable<BindableObject, SetterScope> _active = new ConditionalWeakTable<BindableObject, SetterScope>();
         internal TriggerBase(Type targetType) { TargetType = targetType; }
         public Type TargetType { get; }
-        public bool IsSealed { get; set; }
         internal virtual IList<Setter> SetterList => new List<Setter>();
         internal abstract void Watch(BindableObject target, bool attach);
         internal abstract bool Holds(BindableObject target);
@@ -213,9 +193,6 @@ namespace Xamarin.Forms
 
     public abstract class Behavior : BindableObject, IAttachedObject
     {
-        protected Behavior() : this(typeof(BindableObject)) { }
-        internal Behavior(Type associatedType) { AssociatedType = associatedType; }
-        protected Type AssociatedType { get; }
         protected virtual void OnAttachedTo(BindableObject bindable) { }
         protected virtual void OnDetachingFrom(BindableObject bindable) { }
         void IAttachedObject.AttachTo(BindableObject bindable) => OnAttachedTo(bindable);
@@ -224,7 +201,6 @@ namespace Xamarin.Forms
 
     public abstract class Behavior<T> : Behavior where T : BindableObject
     {
-        protected Behavior() : base(typeof(T)) { }
         protected override void OnAttachedTo(BindableObject bindable) { base.OnAttachedTo(bindable); OnAttachedTo((T)bindable); }
         protected override void OnDetachingFrom(BindableObject bindable) { OnDetachingFrom((T)bindable); base.OnDetachingFrom(bindable); }
         protected virtual void OnAttachedTo(T bindable) { }
@@ -234,22 +210,15 @@ namespace Xamarin.Forms
     [ContentProperty(nameof(Setters))]
     public sealed class VisualState
     {
-        public VisualState() { }
         public string Name { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
-        public IList<StateTriggerBase> StateTriggers { get; } = new List<StateTriggerBase>();
-        public Type TargetType { get; set; }
     }
-
-    public abstract class StateTriggerBase : BindableObject { }
 
     [ContentProperty(nameof(States))]
     public sealed class VisualStateGroup
     {
         public string Name { get; set; }
         public IList<VisualState> States { get; } = new List<VisualState>();
-        public Type TargetType { get; set; }
-        public VisualState CurrentState { get; internal set; }
     }
 
     public class VisualStateGroupList : List<VisualStateGroup> { }
@@ -264,8 +233,6 @@ namespace Xamarin.Forms
             defaultValueCreator: b => new VisualStateGroupList());
 
         public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement visualElement) => (IList<VisualStateGroup>)visualElement.GetValue(VisualStateGroupsProperty);
-        public static void SetVisualStateGroups(VisualElement visualElement, VisualStateGroupList value) => visualElement.SetValue(VisualStateGroupsProperty, value);
-        public static bool HasVisualStateGroups(this VisualElement element) => element.IsSet(VisualStateGroupsProperty);
 
         public static bool GoToState(VisualElement visualElement, string name)
         {
@@ -285,88 +252,42 @@ namespace Xamarin.Forms
                 var scope = new SetterScope();
                 scope.Apply(visualElement, st.Setters);
                 cur.Map[g] = (st, scope);
-                g.CurrentState = st;
             }
             return found;
         }
 
         public class CommonStates
         {
-            public const string Normal = "Normal", Disabled = "Disabled", Focused = "Focused", Selected = "Selected";
+            public const string Normal = "Normal", Disabled = "Disabled", Selected = "Selected";
         }
     }
 
-    public class ResourceDictionary : IDictionary<string, object>
+    public class ResourceDictionary : IEnumerable<KeyValuePair<string, object>>
     {
         readonly Dictionary<string, object> _d = new Dictionary<string, object>();
-        public ICollection<ResourceDictionary> MergedDictionaries { get; } = new List<ResourceDictionary>();
-        Type _mergedWith;
-        public Type MergedWith
-        {
-            get => _mergedWith;
-            set { _mergedWith = value; if (value != null) MergedDictionaries.Add((ResourceDictionary)Activator.CreateInstance(value)); }
-        }
-        public Uri Source { get; set; }
-        public event EventHandler ValuesChanged;
+        readonly List<ResourceDictionary> _merged = new List<ResourceDictionary>();
 
-        public void Add(string key, object value) { _d[key] = value; ValuesChanged?.Invoke(this, EventArgs.Empty); }
-        public void Add(Style style) => Add(style.Class ?? style.TargetType.FullName, style);
-        public void Add(ResourceDictionary mergedResourceDictionary) => MergedDictionaries.Add(mergedResourceDictionary);
-        public object this[string key]
-        {
-            get => TryGetValue(key, out var v) ? v : throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
-            set => Add(key, value);
-        }
+        public void Add(string key, object value) => _d[key] = value;
+        public void Add(Style style) => Add(style.TargetType.FullName, style);
+        public void Add(ResourceDictionary mergedResourceDictionary) => _merged.Add(mergedResourceDictionary);
+        public object this[string key] => TryGetValue(key, out var v) ? v : throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
         public bool TryGetValue(string key, out object value)
         {
             if (_d.TryGetValue(key, out value)) return true;
-            foreach (var m in MergedDictionaries.Reverse())
+            foreach (var m in Enumerable.Reverse(_merged))
                 if (m.TryGetValue(key, out value)) return true;
             return false;
         }
-        public bool ContainsKey(string key) => TryGetValue(key, out _);
-        public bool Remove(string key) => _d.Remove(key);
-        public void Clear() => _d.Clear();
-        public int Count => _d.Count;
-        public ICollection<string> Keys => _d.Keys;
-        public ICollection<object> Values => _d.Values;
-        public bool IsReadOnly => false;
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _d.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => _d.GetEnumerator();
-        void ICollection<KeyValuePair<string, object>>.Add(KeyValuePair<string, object> item) => Add(item.Key, item.Value);
-        bool ICollection<KeyValuePair<string, object>>.Contains(KeyValuePair<string, object> item) => ((ICollection<KeyValuePair<string, object>>)_d).Contains(item);
-        void ICollection<KeyValuePair<string, object>>.CopyTo(KeyValuePair<string, object>[] array, int index) => ((ICollection<KeyValuePair<string, object>>)_d).CopyTo(array, index);
-        bool ICollection<KeyValuePair<string, object>>.Remove(KeyValuePair<string, object> item) => _d.Remove(item.Key);
     }
 
-    public class ElementTemplate : Internals.IDataTemplate
-    {
-        readonly Dictionary<BindableProperty, BindingBase> _bindings = new Dictionary<BindableProperty, BindingBase>();
-        readonly Dictionary<BindableProperty, object> _values = new Dictionary<BindableProperty, object>();
-        internal ElementTemplate() { }
-        internal ElementTemplate(Type type) : this(() => Activator.CreateInstance(type)) { }
-        internal ElementTemplate(Func<object> loadTemplate) { LoadTemplate = loadTemplate; }
-        public Func<object> LoadTemplate { get; set; }
-        public void SetBinding(BindableProperty property, BindingBase binding) => _bindings[property] = binding;
-        public void SetValue(BindableProperty property, object value) => _values[property] = value;
-
-        public object CreateContent()
-        {
-            var o = LoadTemplate?.Invoke() ?? throw new InvalidOperationException("LoadTemplate should not be null");
-            if (o is BindableObject b)
-            {
-                foreach (var kv in _values) b.SetValue(kv.Key, kv.Value);
-                foreach (var kv in _bindings) b.SetBinding(kv.Key, kv.Value);
-            }
-            return o;
-        }
-    }
-
-    public class DataTemplate : ElementTemplate
+    public class DataTemplate : Internals.IDataTemplate
     {
         public DataTemplate() { }
-        public DataTemplate(Type type) : base(type) { }
-        public DataTemplate(Func<object> loadTemplate) : base(loadTemplate) { }
+        public DataTemplate(Func<object> loadTemplate) { LoadTemplate = loadTemplate; }
+        public Func<object> LoadTemplate { get; set; }
+        public object CreateContent() => LoadTemplate?.Invoke() ?? throw new InvalidOperationException("LoadTemplate should not be null");
     }
 
     [ContentProperty(nameof(Platforms))]
@@ -375,17 +296,13 @@ namespace Xamarin.Forms
         T _android;
         bool _hasAndroid;
         public T Android { get => _android; set { _android = value; _hasAndroid = true; } }
-        public T iOS { get; set; }
-        public T UWP { get; set; }
-        public T Default { get; set; }
         public IList<On> Platforms { get; } = new List<On>();
         public object Resolve()
         {
             if (_hasAndroid) return _android;
             var on = Platforms.FirstOrDefault(p => p.Platform.Contains(Device.Android));
-            return on != null ? TypeConv.To(on.Value, typeof(T)) : Default;
+            return on != null ? TypeConv.To(on.Value, typeof(T)) : default(T);
         }
-        public static implicit operator T(OnPlatform<T> onPlatform) => (T)onPlatform.Resolve();
     }
 
     [ContentProperty(nameof(Value))]
@@ -405,11 +322,6 @@ namespace Xamarin.Forms
     {
         public T Phone { get; set; }
         public T Tablet { get; set; }
-        public T Desktop { get; set; }
-        public T TV { get; set; }
-        public T Watch { get; set; }
-        public T Default { get; set; }
         public object Resolve() => Phone;
-        public static implicit operator T(OnIdiom<T> onIdiom) => onIdiom.Phone;
     }
 }

@@ -1,13 +1,8 @@
 // Stand-in for Xamarin.Forms.Core value types, enums and their XAML type converters.
 using System;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Xamarin.Forms
 {
@@ -16,7 +11,6 @@ namespace Xamarin.Forms
     {
         public Color(double r, double g, double b, double a) { R = r; G = g; B = b; A = a; _set = true; }
         public Color(double r, double g, double b) : this(r, g, b, 1) { }
-        public Color(double value) : this(value, value, value, 1) { }
         readonly bool _set;
         public double R { get; }
         public double G { get; }
@@ -24,15 +18,10 @@ namespace Xamarin.Forms
         public double A { get; }
         public bool IsDefault => !_set;
         public static Color Default => default;
-        public static readonly Color Accent = FromHex("#FF3498DB");
 
         public static Color FromRgb(int r, int g, int b) => new Color(r / 255.0, g / 255.0, b / 255.0);
-        public static Color FromRgb(double r, double g, double b) => new Color(r, g, b);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
-        public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
         public static Color FromUint(uint argb) => FromRgba((int)(argb >> 16 & 0xff), (int)(argb >> 8 & 0xff), (int)(argb & 0xff), (int)(argb >> 24));
-        public Color WithAlpha(double alpha) => new Color(R, G, B, alpha);
-        public Color MultiplyAlpha(double alpha) => new Color(R, G, B, A * alpha);
 
         public static Color FromHex(string hex)
         {
@@ -42,8 +31,7 @@ namespace Xamarin.Forms
             return hex.Length == 6 ? FromUint(0xff000000 | v) : FromUint(v);
         }
 
-        public string ToHex() => $"#{(int)(A * 255):X2}{(int)(R * 255):X2}{(int)(G * 255):X2}{(int)(B * 255):X2}";
-        public override string ToString() => IsDefault ? "Default" : ToHex();
+        public override string ToString() => IsDefault ? "Default" : $"#{(int)(A * 255):X2}{(int)(R * 255):X2}{(int)(G * 255):X2}{(int)(B * 255):X2}";
 
         internal static Color Parse(string s)
         {
@@ -58,9 +46,8 @@ namespace Xamarin.Forms
         }
 
         public static readonly Color Transparent = FromRgba(255, 255, 255, 0), Black = FromRgb(0, 0, 0), White = FromRgb(255, 255, 255), Red = FromRgb(255, 0, 0),
-            Green = FromRgb(0, 128, 0), Blue = FromRgb(0, 0, 255), Yellow = FromRgb(255, 255, 0), Orange = FromRgb(255, 165, 0), Gray = FromRgb(128, 128, 128),
-            LightGray = FromRgb(211, 211, 211), DarkGray = FromRgb(169, 169, 169), DarkSlateGray = FromRgb(47, 79, 79), WhiteSmoke = FromRgb(245, 245, 245),
-            Silver = FromRgb(192, 192, 192), Gainsboro = FromRgb(220, 220, 220), LightYellow = FromRgb(255, 255, 224), Purple = FromRgb(128, 0, 128), Gold = FromRgb(255, 215, 0);
+            Blue = FromRgb(0, 0, 255), Gray = FromRgb(128, 128, 128), LightGray = FromRgb(211, 211, 211), DarkGray = FromRgb(169, 169, 169),
+            DarkSlateGray = FromRgb(47, 79, 79), WhiteSmoke = FromRgb(245, 245, 245);
 
         public override bool Equals(object obj) => obj is Color c && c._set == _set && c.R == R && c.G == G && c.B == B && c.A == A;
         public override int GetHashCode() => (R, G, B, A, _set).GetHashCode();
@@ -80,8 +67,6 @@ namespace Xamarin.Forms
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
     }
 
@@ -123,9 +108,6 @@ namespace Xamarin.Forms
         public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
         public static readonly GridLength Auto = new GridLength(1, GridUnitType.Auto), Star = new GridLength(1, GridUnitType.Star);
         public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
     }
@@ -165,7 +147,6 @@ namespace Xamarin.Forms
     public struct Rectangle
     {
         public Rectangle(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
-        public Rectangle(Point loc, Size sz) : this(loc.X, loc.Y, sz.Width, sz.Height) { }
         public double X { get; set; }
         public double Y { get; set; }
         public double Width { get; set; }
@@ -181,28 +162,7 @@ namespace Xamarin.Forms
         }
     }
 
-    public struct Point
-    {
-        public Point(double x, double y) { X = x; Y = y; }
-        public double X { get; set; }
-        public double Y { get; set; }
-    }
-
-    public struct Size
-    {
-        public Size(double width, double height) { Width = width; Height = height; }
-        public double Width { get; set; }
-        public double Height { get; set; }
-    }
-
-    public struct SizeRequest
-    {
-        public SizeRequest(Size request) { Request = Minimum = request; }
-        public Size Request { get; set; }
-        public Size Minimum { get; set; }
-    }
-
-    public enum NamedSize { Default, Micro, Small, Medium, Large, Body, Header, Title, Subtitle, Caption }
+    public enum NamedSize { Default, Micro, Small, Medium, Large, Body, Title, Subtitle }
 
     public class FontSizeConverter : TypeConverter
     {
@@ -211,36 +171,29 @@ namespace Xamarin.Forms
     }
 
     [Flags] public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
-    [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
+    [Flags] public enum TextDecorations { None = 0, Underline = 1 }
     public enum TextAlignment { Start, Center, End }
-    public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
+    public enum LineBreakMode { NoWrap, WordWrap, TailTruncation }
     public enum TextType { Text, Html }
     public enum Aspect { AspectFit, AspectFill, Fill }
     public enum StackOrientation { Vertical, Horizontal }
-    public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
+    public enum ScrollOrientation { Vertical, Horizontal }
     public enum ScrollBarVisibility { Default, Always, Never }
     public enum ScrollToPosition { MakeVisible, Start, Center, End }
-    public enum ScrollToMode { Element, Position }
     public enum ClearButtonVisibility { Never, WhileEditing }
-    public enum ReturnType { Default, Done, Go, Next, Search, Send }
+    public enum ReturnType { Default, Search }
     public enum SeparatorVisibility { Default, None }
-    public enum TargetIdiom { Unsupported, Phone, Tablet, Desktop, TV, Watch }
-    public enum FlyoutLayoutBehavior { Default, SplitOnLandscape, Split, Popover, SplitOnPortrait }
-    public enum KeyboardFlags { None = 0, CapitalizeSentence = 1, Spellcheck = 2, Suggestions = 4, CapitalizeWord = 8, CapitalizeCharacter = 16, CapitalizeNone = 32, All = -1 }
-    public enum ImageSourceKind { File, Uri, Stream, Font }
+    public enum FlyoutLayoutBehavior { Default, Popover }
+    public enum KeyboardFlags { CapitalizeCharacter = 16 }
 
     [TypeConverter(typeof(KeyboardTypeConverter))]
     public class Keyboard
     {
         internal string Name;
         public static Keyboard Default { get; } = new Keyboard { Name = "Default" };
-        public static Keyboard Chat { get; } = new Keyboard { Name = "Chat" };
         public static Keyboard Email { get; } = new Keyboard { Name = "Email" };
         public static Keyboard Numeric { get; } = new Keyboard { Name = "Numeric" };
         public static Keyboard Plain { get; } = new Keyboard { Name = "Plain" };
-        public static Keyboard Telephone { get; } = new Keyboard { Name = "Telephone" };
-        public static Keyboard Text { get; } = new Keyboard { Name = "Text" };
-        public static Keyboard Url { get; } = new Keyboard { Name = "Url" };
         public static Keyboard Create(KeyboardFlags flags) => new Keyboard { Name = flags.ToString() };
     }
 
@@ -250,16 +203,11 @@ namespace Xamarin.Forms
             => typeof(Keyboard).GetProperty(value.Trim().Replace("Keyboard.", ""), BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase)?.GetValue(null) ?? Keyboard.Default;
     }
 
+    // Animations end at once here, so an easing is only a name.
     [TypeConverter(typeof(EasingTypeConverter))]
     public class Easing
     {
-        readonly Func<double, double> _f;
-        public Easing(Func<double, double> easingFunc) { _f = easingFunc; }
-        public double Ease(double v) => _f(v);
-        public static readonly Easing Linear = new Easing(x => x), SinIn = new Easing(x => 1 - Math.Cos(x * Math.PI / 2)), SinOut = new Easing(x => Math.Sin(x * Math.PI / 2)),
-            SinInOut = new Easing(x => -Math.Cos(Math.PI * x) / 2 + .5), CubicIn = new Easing(x => x * x * x), CubicOut = new Easing(x => Math.Pow(x - 1, 3) + 1),
-            CubicInOut = new Easing(x => x < .5 ? Math.Pow(x * 2, 3) / 2 : (Math.Pow((x - 1) * 2, 3) + 2) / 2), BounceIn = SinIn, BounceOut = SinOut, SpringIn = SinIn, SpringOut = SinOut;
-        public static implicit operator Easing(Func<double, double> func) => new Easing(func);
+        public static readonly Easing Linear = new Easing(), SinIn = new Easing(), SinOut = new Easing(), SinInOut = new Easing();
     }
 
     public class EasingTypeConverter : TypeConverter
@@ -284,19 +232,12 @@ namespace Xamarin.Forms
     }
 
     [TypeConverter(typeof(BrushTypeConverter))]
-    public abstract class Brush : BindableObject
-    {
-        public static Brush Default => null;
-        public abstract bool IsEmpty { get; }
-        public static implicit operator Brush(Color color) => new SolidColorBrush(color);
-    }
+    public abstract class Brush : BindableObject { }
 
     public class SolidColorBrush : Brush
     {
-        public SolidColorBrush() { }
         public SolidColorBrush(Color color) { Color = color; }
         public Color Color { get; set; }
-        public override bool IsEmpty => Color.IsDefault;
     }
 
     public class BrushTypeConverter : TypeConverter { public override object ConvertFromInvariantString(string value) => new SolidColorBrush(Color.Parse(value)); }
@@ -307,10 +248,6 @@ namespace Xamarin.Forms
     {
         public static ImageSource FromFile(string file) => new FileImageSource { File = file };
         public static ImageSource FromUri(Uri uri) => new UriImageSource { Uri = uri };
-        public static ImageSource FromResource(string resource, Assembly sourceAssembly = null) => new FileImageSource { File = resource };
-        public static ImageSource FromResource(string resource, Type resolvingType) => new FileImageSource { File = resource };
-        public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = _ => Task.FromResult(stream()) };
-        public virtual bool IsEmpty => false;
         public static implicit operator ImageSource(string source) => string.IsNullOrEmpty(source) ? null : (ImageSource)new ImageSourceConverter().ConvertFromInvariantString(source);
         public static implicit operator ImageSource(Uri uri) => uri == null ? null : FromUri(uri);
         internal abstract string Describe();
@@ -338,15 +275,7 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty UriProperty = BP<Uri>(nameof(Uri));
         public Uri Uri { get => (Uri)GetValue(UriProperty); set => SetValue(UriProperty, value); }
-        public bool CachingEnabled { get; set; } = true;
-        public TimeSpan CacheValidity { get; set; }
         internal override string Describe() => Uri?.ToString();
-    }
-
-    public sealed class StreamImageSource : ImageSource
-    {
-        public Func<CancellationToken, Task<Stream>> Stream { get; set; }
-        internal override string Describe() => "stream";
     }
 
     public class FontImageSource : ImageSource
@@ -362,14 +291,4 @@ namespace Xamarin.Forms
         public double Size { get => (double)GetValue(SizeProperty); set => SetValue(SizeProperty, value); }
         internal override string Describe() => "glyph:" + string.Concat((Glyph ?? "").Select(c => c < 128 ? c.ToString() : $"U+{(int)c:X4}"));
     }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class ExportFontAttribute : Attribute
-    {
-        public ExportFontAttribute(string fontFileName) { FontFileName = fontFileName; }
-        public string FontFileName { get; }
-        public string Alias { get; set; }
-    }
-
-    public class ObservableList<T> : ObservableCollection<T> { }
 }

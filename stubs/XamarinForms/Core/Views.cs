@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.Forms.PlatformConfiguration;
 
 namespace Xamarin.Forms
 {
@@ -22,12 +21,7 @@ namespace Xamarin.Forms
         protected override void ClearItems() { var all = this.ToList(); base.ClearItems(); foreach (var o in all) _removed?.Invoke(o); }
     }
 
-    public class FocusEventArgs : EventArgs
-    {
-        public FocusEventArgs(VisualElement visualElement, bool isFocused) { VisualElement = visualElement; IsFocused = isFocused; }
-        public VisualElement VisualElement { get; }
-        public bool IsFocused { get; }
-    }
+    public class FocusEventArgs : EventArgs { }
 
     public class NavigableElement : Element
     {
@@ -53,7 +47,7 @@ namespace Xamarin.Forms
         }
     }
 
-    public partial class VisualElement : NavigableElement, IResourcesProvider
+    public class VisualElement : NavigableElement, IResourcesProvider, IAnimatable
     {
         ResourceDictionary _resources;
         public static readonly BindableProperty BackgroundColorProperty = BP<Color>(nameof(BackgroundColor));
@@ -70,7 +64,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty VisualProperty = BP<IVisual>(nameof(Visual), VisualMarker.MatchParent);
         public static readonly BindableProperty WidthProperty = BP<double>(nameof(Width), -1.0);
         public static readonly BindableProperty HeightProperty = BP<double>(nameof(Height), -1.0);
-        public static readonly BindableProperty IsFocusedProperty = BP<bool>(nameof(IsFocused));
         public static readonly BindableProperty TabIndexProperty = BP<int>(nameof(TabIndex));
         public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
         public Brush Background { get => (Brush)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
@@ -87,14 +80,9 @@ namespace Xamarin.Forms
         public IVisual Visual { get => (IVisual)GetValue(VisualProperty); set => SetValue(VisualProperty, value); }
         public double Width => (double)GetValue(WidthProperty);
         public double Height => (double)GetValue(HeightProperty);
-        public double X => 0;
-        public double Y => 0;
-        public Rectangle Bounds => new Rectangle(X, Y, Width, Height);
-        public bool IsFocused => (bool)GetValue(IsFocusedProperty);
         public int TabIndex { get => (int)GetValue(TabIndexProperty); set => SetValue(TabIndexProperty, value); }
 
-        public event EventHandler<FocusEventArgs> Focused, Unfocused;
-        public event EventHandler SizeChanged;
+        public event EventHandler<FocusEventArgs> Focused;
 
         public bool IsResourcesCreated => _resources != null;
         public ResourceDictionary Resources { get => _resources ?? (_resources = new ResourceDictionary()); set => _resources = value; }
@@ -106,21 +94,14 @@ namespace Xamarin.Forms
 
         public bool Focus()
         {
-            SetCore(IsFocusedProperty, true, false);
-            Focused?.Invoke(this, new FocusEventArgs(this, true));
+            Focused?.Invoke(this, new FocusEventArgs());
             return true;
         }
 
-        public void Unfocus()
-        {
-            if (!IsFocused) return;
-            SetCore(IsFocusedProperty, false, false);
-            Unfocused?.Invoke(this, new FocusEventArgs(this, false));
-        }
-
+        public void Unfocus() { }
     }
 
-    public class View : VisualElement, IViewController
+    public class View : VisualElement
     {
         public static readonly BindableProperty MarginProperty = BP<Thickness>(nameof(Margin));
         public static readonly BindableProperty HorizontalOptionsProperty = BP<LayoutOptions>(nameof(HorizontalOptions), LayoutOptions.Fill);
@@ -132,8 +113,6 @@ namespace Xamarin.Forms
         public IList<IGestureRecognizer> GestureRecognizers => _gestures ?? (_gestures = new ElementList<IGestureRecognizer>(g => AddKid(g as Element), g => RemoveKid(g as Element)));
         internal bool HasGestures => _gestures != null && _gestures.Count > 0;
     }
-
-    public interface IViewController { }
 
     public abstract class Layout : View
     {
@@ -148,11 +127,7 @@ namespace Xamarin.Forms
     {
         ElementList<T> _children;
         public IList<T> Children => _children ?? (_children = MakeChildren());
-        internal virtual ElementList<T> MakeChildren() => new ElementList<T>(Added, Removed);
-        internal void Added(T v) { AddKid(v); OnAdded(v); }
-        internal void Removed(T v) { RemoveKid(v); OnRemoved(v); }
-        protected virtual void OnAdded(T view) { }
-        protected virtual void OnRemoved(T view) { }
+        internal virtual ElementList<T> MakeChildren() => new ElementList<T>(AddKid, RemoveKid);
     }
 
     public class StackLayout : Layout<View>
@@ -166,16 +141,12 @@ namespace Xamarin.Forms
     public sealed class RowDefinition : BindableObject
     {
         public static readonly BindableProperty HeightProperty = BP<GridLength>(nameof(Height), GridLength.Star);
-        public RowDefinition() { }
-        public RowDefinition(GridLength height) { Height = height; }
         public GridLength Height { get => (GridLength)GetValue(HeightProperty); set => SetValue(HeightProperty, value); }
     }
 
     public sealed class ColumnDefinition : BindableObject
     {
         public static readonly BindableProperty WidthProperty = BP<GridLength>(nameof(Width), GridLength.Star);
-        public ColumnDefinition() { }
-        public ColumnDefinition(GridLength width) { Width = width; }
         public GridLength Width { get => (GridLength)GetValue(WidthProperty); set => SetValue(WidthProperty, value); }
     }
 
@@ -203,8 +174,6 @@ namespace Xamarin.Forms
 
         public static int GetRow(BindableObject b) => (int)b.GetValue(RowProperty);
         public static int GetColumn(BindableObject b) => (int)b.GetValue(ColumnProperty);
-        public static int GetRowSpan(BindableObject b) => (int)b.GetValue(RowSpanProperty);
-        public static int GetColumnSpan(BindableObject b) => (int)b.GetValue(ColumnSpanProperty);
         public static void SetRow(BindableObject b, int value) => b.SetValue(RowProperty, value);
         public static void SetColumn(BindableObject b, int value) => b.SetValue(ColumnProperty, value);
         public static void SetRowSpan(BindableObject b, int value) => b.SetValue(RowSpanProperty, value);
@@ -213,97 +182,55 @@ namespace Xamarin.Forms
         public interface IGridList<T> : IList<T> where T : View
         {
             void Add(View view, int left, int top);
-            void Add(View view, int left, int right, int top, int bottom);
-            void AddHorizontal(View view);
-            void AddVertical(View view);
         }
 
         sealed class GridList : ElementList<View>, IGridList<View>
         {
-            public GridList(Grid g) : base(g.Added, g.Removed) { }
+            public GridList(Grid g) : base(g.AddKid, g.RemoveKid) { }
             public void Add(View view, int left, int top) { SetColumn(view, left); SetRow(view, top); Add(view); }
-            public void Add(View view, int left, int right, int top, int bottom)
-            {
-                SetColumn(view, left); SetRow(view, top); SetColumnSpan(view, Math.Max(1, right - left)); SetRowSpan(view, Math.Max(1, bottom - top)); Add(view);
-            }
-            public void AddHorizontal(View view) { SetColumn(view, Count == 0 ? 0 : this.Max(GetColumn) + 1); Add(view); }
-            public void AddVertical(View view) { SetRow(view, Count == 0 ? 0 : this.Max(GetRow) + 1); Add(view); }
         }
     }
 
-    [Flags] public enum AbsoluteLayoutFlags { None = 0, XProportional = 1, YProportional = 2, WidthProportional = 4, HeightProportional = 8, PositionProportional = 3, SizeProportional = 12, All = -1 }
+    [Flags] public enum AbsoluteLayoutFlags { None = 0, PositionProportional = 3, All = -1 }
 
     public class AbsoluteLayout : Layout<View>
     {
         public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, -1, -1));
         public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
-        public static double AutoSize => -1;
-        public static Rectangle GetLayoutBounds(BindableObject b) => (Rectangle)b.GetValue(LayoutBoundsProperty);
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject b) => (AbsoluteLayoutFlags)b.GetValue(LayoutFlagsProperty);
         public static void SetLayoutBounds(BindableObject b, Rectangle bounds) => b.SetValue(LayoutBoundsProperty, bounds);
         public static void SetLayoutFlags(BindableObject b, AbsoluteLayoutFlags flags) => b.SetValue(LayoutFlagsProperty, flags);
-        public new IAbsoluteList<View> Children => (IAbsoluteList<View>)base.Children;
-        internal override ElementList<View> MakeChildren() => new AbsoluteList(this);
-
-        public interface IAbsoluteList<T> : IList<T> where T : View
-        {
-            void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None);
-            void Add(View view, Point position);
-        }
-
-        sealed class AbsoluteList : ElementList<View>, IAbsoluteList<View>
-        {
-            public AbsoluteList(AbsoluteLayout l) : base(l.Added, l.Removed) { }
-            public void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None) { SetLayoutBounds(view, bounds); SetLayoutFlags(view, flags); Add(view); }
-            public void Add(View view, Point position) { SetLayoutBounds(view, new Rectangle(position.X, position.Y, -1, -1)); Add(view); }
-        }
     }
 
-    public enum ConstraintType { RelativeToParent, RelativeToView, Constant }
-
+    // {ConstraintExpression} in the XAML; nothing lays views out here.
     public sealed class Constraint
     {
-        internal Func<double> Measure;
-        public static Constraint Constant(double size) => new Constraint { Measure = () => size };
-        public static Constraint RelativeToParent(Func<RelativeLayout, double> measure) => new Constraint();
-        public static Constraint RelativeToView(View view, Func<RelativeLayout, View, double> measure) => new Constraint();
+        public static Constraint Constant(double size) => new Constraint();
     }
 
     public class RelativeLayout : Layout<View>
     {
-        public static readonly BindableProperty XConstraintProperty = BindableProperty.CreateAttached("XConstraint", typeof(Constraint), typeof(RelativeLayout), null);
-        public static readonly BindableProperty YConstraintProperty = BindableProperty.CreateAttached("YConstraint", typeof(Constraint), typeof(RelativeLayout), null);
         public static readonly BindableProperty WidthConstraintProperty = BindableProperty.CreateAttached("WidthConstraint", typeof(Constraint), typeof(RelativeLayout), null);
         public static readonly BindableProperty HeightConstraintProperty = BindableProperty.CreateAttached("HeightConstraint", typeof(Constraint), typeof(RelativeLayout), null);
     }
 
-    public enum FlexDirection { Column, ColumnReverse, Row, RowReverse }
-    public enum FlexJustify { Start = 1, Center, End, SpaceBetween, SpaceAround, SpaceEvenly }
-    public enum FlexAlignItems { Stretch, Center, Start, End }
-    public enum FlexAlignContent { Stretch, Center, Start, End, SpaceBetween, SpaceAround, SpaceEvenly }
-    public enum FlexAlignSelf { Auto, Stretch, Center, Start, End }
-    public enum FlexWrap { NoWrap, Wrap, Reverse }
+    public enum FlexDirection { Row }
+    public enum FlexJustify { Start, SpaceBetween, SpaceEvenly }
+    public enum FlexAlignItems { Stretch, Center }
 
     public class FlexLayout : Layout<View>
     {
         public static readonly BindableProperty DirectionProperty = BP<FlexDirection>(nameof(Direction), FlexDirection.Row);
         public static readonly BindableProperty JustifyContentProperty = BP<FlexJustify>(nameof(JustifyContent), FlexJustify.Start);
         public static readonly BindableProperty AlignItemsProperty = BP<FlexAlignItems>(nameof(AlignItems));
-        public static readonly BindableProperty AlignContentProperty = BP<FlexAlignContent>(nameof(AlignContent));
-        public static readonly BindableProperty WrapProperty = BP<FlexWrap>(nameof(Wrap));
-        public static readonly BindableProperty GrowProperty = BindableProperty.CreateAttached("Grow", typeof(float), typeof(FlexLayout), 0f);
         public FlexDirection Direction { get => (FlexDirection)GetValue(DirectionProperty); set => SetValue(DirectionProperty, value); }
         public FlexJustify JustifyContent { get => (FlexJustify)GetValue(JustifyContentProperty); set => SetValue(JustifyContentProperty, value); }
         public FlexAlignItems AlignItems { get => (FlexAlignItems)GetValue(AlignItemsProperty); set => SetValue(AlignItemsProperty, value); }
-        public FlexAlignContent AlignContent { get => (FlexAlignContent)GetValue(AlignContentProperty); set => SetValue(AlignContentProperty, value); }
-        public FlexWrap Wrap { get => (FlexWrap)GetValue(WrapProperty); set => SetValue(WrapProperty, value); }
-        public static void SetGrow(BindableObject b, float value) => b.SetValue(GrowProperty, value);
     }
 
     [ContentProperty(nameof(Content))]
     public class ContentView : Layout
     {
-        public static readonly BindableProperty ContentProperty = BP<View>(nameof(Content), changed: (b, o, n) => { var e = (Element)b; e.RemoveKid((Element)o); e.AddKid((Element)n); });
+        public static readonly BindableProperty ContentProperty = BP<View>(nameof(Content), changed: Adopt);
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
     }
 
@@ -318,17 +245,10 @@ namespace Xamarin.Forms
         public bool HasShadow { get => (bool)GetValue(HasShadowProperty); set => SetValue(HasShadowProperty, value); }
     }
 
-    public class ScrolledEventArgs : EventArgs
-    {
-        public ScrolledEventArgs(double x, double y) { ScrollX = x; ScrollY = y; }
-        public double ScrollX { get; }
-        public double ScrollY { get; }
-    }
-
     [ContentProperty(nameof(Content))]
     public class ScrollView : Layout
     {
-        public static readonly BindableProperty ContentProperty = BP<View>(nameof(Content), changed: (b, o, n) => { var e = (Element)b; e.RemoveKid((Element)o); e.AddKid((Element)n); });
+        public static readonly BindableProperty ContentProperty = BP<View>(nameof(Content), changed: Adopt);
         public static readonly BindableProperty OrientationProperty = BP<ScrollOrientation>(nameof(Orientation));
         public static readonly BindableProperty VerticalScrollBarVisibilityProperty = BP<ScrollBarVisibility>(nameof(VerticalScrollBarVisibility));
         public static readonly BindableProperty HorizontalScrollBarVisibilityProperty = BP<ScrollBarVisibility>(nameof(HorizontalScrollBarVisibility));
@@ -336,11 +256,7 @@ namespace Xamarin.Forms
         public ScrollOrientation Orientation { get => (ScrollOrientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
-        public double ScrollX { get; private set; }
-        public double ScrollY { get; private set; }
-        public event EventHandler<ScrolledEventArgs> Scrolled;
-        public Task ScrollToAsync(double x, double y, bool animated) { ScrollX = x; ScrollY = y; Scrolled?.Invoke(this, new ScrolledEventArgs(x, y)); return Task.CompletedTask; }
-        public Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => ScrollToAsync(0, 0, animated);
+        public Task ScrollToAsync(double x, double y, bool animated) => Task.CompletedTask;
     }
 
     public class RefreshView : ContentView
@@ -358,7 +274,7 @@ namespace Xamarin.Forms
         void StartRefresh()
         {
             Refreshing?.Invoke(this, EventArgs.Empty);
-            if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+            Command.Run(CommandParameter);
         }
     }
 
@@ -382,7 +298,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty TextProperty = TextProps.TextProperty, TextColorProperty = TextProps.TextColorProperty, FontSizeProperty = TextProps.FontSizeProperty,
             FontAttributesProperty = TextProps.FontAttributesProperty, FontFamilyProperty = TextProps.FontFamilyProperty, HorizontalTextAlignmentProperty = TextProps.HorizontalTextAlignmentProperty,
             VerticalTextAlignmentProperty = TextProps.VerticalTextAlignmentProperty, TextDecorationsProperty = TextProps.TextDecorationsProperty, PaddingProperty = TextProps.PaddingProperty;
-        public static readonly BindableProperty FormattedTextProperty = BP<FormattedString>(nameof(FormattedText), changed: (b, o, n) => { var e = (Element)b; e.RemoveKid((Element)o); e.AddKid((Element)n); });
+        public static readonly BindableProperty FormattedTextProperty = BP<FormattedString>(nameof(FormattedText), changed: Adopt);
         public static readonly BindableProperty LineBreakModeProperty = BP<LineBreakMode>(nameof(LineBreakMode), LineBreakMode.WordWrap);
         public static readonly BindableProperty MaxLinesProperty = BP<int>(nameof(MaxLines), -1);
         public static readonly BindableProperty TextTypeProperty = BP<TextType>(nameof(TextType));
@@ -416,18 +332,13 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty TextProperty = TextProps.TextProperty, TextColorProperty = TextProps.TextColorProperty, FontSizeProperty = TextProps.FontSizeProperty,
             FontAttributesProperty = TextProps.FontAttributesProperty, FontFamilyProperty = TextProps.FontFamilyProperty, TextDecorationsProperty = TextProps.TextDecorationsProperty;
-        public static readonly BindableProperty BackgroundColorProperty = BP<Color>(nameof(BackgroundColor));
-        public static readonly BindableProperty StyleProperty = BP<Style>(nameof(Style), changed: (b, o, n) => { ((Style)o)?.Unapply(b); ((Style)n)?.Apply(b); });
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public Color ForegroundColor { get => TextColor; set => TextColor = value; }
-        public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
         [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty); set => SetValue(TextDecorationsProperty, value); }
-        public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
     }
 
     public class GestureElement : Element
@@ -461,13 +372,11 @@ namespace Xamarin.Forms
         public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
         public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
         public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
-        public event EventHandler Clicked, Pressed, Released;
+        public event EventHandler Clicked;
         public void SendClicked()
         {
-            Pressed?.Invoke(this, EventArgs.Empty);
-            Released?.Invoke(this, EventArgs.Empty);
             Clicked?.Invoke(this, EventArgs.Empty);
-            if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+            Command.Run(CommandParameter);
         }
     }
 
@@ -489,19 +398,17 @@ namespace Xamarin.Forms
         public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
         public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public event EventHandler Clicked, Pressed, Released;
+        public event EventHandler Clicked;
         public void SendClicked()
         {
-            Pressed?.Invoke(this, EventArgs.Empty);
-            Released?.Invoke(this, EventArgs.Empty);
             Clicked?.Invoke(this, EventArgs.Empty);
-            if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+            Command.Run(CommandParameter);
         }
     }
 
     public class Image : View
     {
-        public static readonly BindableProperty SourceProperty = BP<ImageSource>(nameof(Source), changed: (b, o, n) => { var e = (Element)b; e.RemoveKid((Element)o); e.AddKid((Element)n); });
+        public static readonly BindableProperty SourceProperty = BP<ImageSource>(nameof(Source), changed: Adopt);
         public static readonly BindableProperty AspectProperty = BP<Aspect>(nameof(Aspect));
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
@@ -509,22 +416,20 @@ namespace Xamarin.Forms
 
     public class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(string oldTextValue, string newTextValue) { OldTextValue = oldTextValue; NewTextValue = newTextValue; }
-        public string OldTextValue { get; }
+        public TextChangedEventArgs(string newTextValue) { NewTextValue = newTextValue; }
         public string NewTextValue { get; }
     }
 
     public class InputView : View
     {
         public static readonly BindableProperty TextProperty = BP<string>(nameof(Text), null, BindingMode.TwoWay,
-            (b, o, n) => ((InputView)b).TextChanged?.Invoke(b, new TextChangedEventArgs((string)o, (string)n)));
+            (b, o, n) => ((InputView)b).TextChanged?.Invoke(b, new TextChangedEventArgs((string)n)));
         public static readonly BindableProperty TextColorProperty = TextProps.TextColorProperty, FontSizeProperty = TextProps.FontSizeProperty, FontAttributesProperty = TextProps.FontAttributesProperty,
             FontFamilyProperty = TextProps.FontFamilyProperty;
         public static readonly BindableProperty PlaceholderProperty = BP<string>(nameof(Placeholder));
         public static readonly BindableProperty PlaceholderColorProperty = BP<Color>(nameof(PlaceholderColor));
         public static readonly BindableProperty KeyboardProperty = BP<Keyboard>(nameof(Keyboard), Keyboard.Default);
         public static readonly BindableProperty MaxLengthProperty = BP<int>(nameof(MaxLength), int.MaxValue);
-        public static readonly BindableProperty IsReadOnlyProperty = BP<bool>(nameof(IsReadOnly));
         public static readonly BindableProperty IsSpellCheckEnabledProperty = BP<bool>(nameof(IsSpellCheckEnabled), true);
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
@@ -536,7 +441,6 @@ namespace Xamarin.Forms
         public Color PlaceholderColor { get => (Color)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
         public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
         public int MaxLength { get => (int)GetValue(MaxLengthProperty); set => SetValue(MaxLengthProperty, value); }
-        public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
         public bool IsSpellCheckEnabled { get => (bool)GetValue(IsSpellCheckEnabledProperty); set => SetValue(IsSpellCheckEnabledProperty, value); }
         public event EventHandler<TextChangedEventArgs> TextChanged;
         // What the keyboard's action key does (Completed, search...).
@@ -561,11 +465,7 @@ namespace Xamarin.Forms
         public int CursorPosition { get => (int)GetValue(CursorPositionProperty); set => SetValue(CursorPositionProperty, value); }
         public int SelectionLength { get => (int)GetValue(SelectionLengthProperty); set => SetValue(SelectionLengthProperty, value); }
         public event EventHandler Completed;
-        public void SendCompleted() => SendCompletedCore();
-        internal override void SendCompletedCore()
-        {
-            Completed?.Invoke(this, EventArgs.Empty);
-        }
+        internal override void SendCompletedCore() => Completed?.Invoke(this, EventArgs.Empty);
     }
 
     public enum EditorAutoSizeOption { Disabled, TextChanges }
@@ -581,29 +481,20 @@ namespace Xamarin.Forms
     public class SearchBar : InputView
     {
         public static readonly BindableProperty SearchCommandProperty = BP<ICommand>(nameof(SearchCommand));
-        public static readonly BindableProperty SearchCommandParameterProperty = BP<object>(nameof(SearchCommandParameter));
         public static readonly BindableProperty HorizontalTextAlignmentProperty = TextProps.HorizontalTextAlignmentProperty;
         public ICommand SearchCommand { get => (ICommand)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
-        public object SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
         public event EventHandler SearchButtonPressed;
-        public void OnSearchButtonPressed() => SendCompletedCore();
         internal override void SendCompletedCore()
         {
             SearchButtonPressed?.Invoke(this, EventArgs.Empty);
-            if (SearchCommand?.CanExecute(SearchCommandParameter) == true) SearchCommand.Execute(SearchCommandParameter);
+            SearchCommand.Run(null);
         }
     }
 
     public class ToggledEventArgs : EventArgs
     {
         public ToggledEventArgs(bool value) { Value = value; }
-        public bool Value { get; }
-    }
-
-    public class CheckedChangedEventArgs : EventArgs
-    {
-        public CheckedChangedEventArgs(bool value) { Value = value; }
         public bool Value { get; }
     }
 
@@ -619,12 +510,10 @@ namespace Xamarin.Forms
 
     public class CheckBox : View
     {
-        public static readonly BindableProperty IsCheckedProperty = BP<bool>(nameof(IsChecked), false, BindingMode.TwoWay,
-            (b, o, n) => ((CheckBox)b).CheckedChanged?.Invoke(b, new CheckedChangedEventArgs((bool)n)));
+        public static readonly BindableProperty IsCheckedProperty = BP<bool>(nameof(IsChecked), false, BindingMode.TwoWay);
         public static readonly BindableProperty ColorProperty = BP<Color>(nameof(Color));
         public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
         public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
-        public event EventHandler<CheckedChangedEventArgs> CheckedChanged;
     }
 
     public class Picker : View
@@ -662,13 +551,6 @@ namespace Xamarin.Forms
         }
     }
 
-    public class DateChangedEventArgs : EventArgs
-    {
-        public DateChangedEventArgs(DateTime oldDate, DateTime newDate) { OldDate = oldDate; NewDate = newDate; }
-        public DateTime OldDate { get; }
-        public DateTime NewDate { get; }
-    }
-
     public class DatePicker : View
     {
         public static readonly BindableProperty DateProperty = BindableProperty.Create(nameof(Date), typeof(DateTime), typeof(DatePicker), null, BindingMode.TwoWay, defaultValueCreator: b => DateTime.Today);
@@ -691,7 +573,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty ProgressColorProperty = BP<Color>(nameof(ProgressColor));
         public double Progress { get => (double)GetValue(ProgressProperty); set => SetValue(ProgressProperty, Math.Max(0, Math.Min(1, value))); }
         public Color ProgressColor { get => (Color)GetValue(ProgressColorProperty); set => SetValue(ProgressColorProperty, value); }
-        public Task<bool> ProgressTo(double value, uint length, Easing easing) { Progress = value; return Task.FromResult(true); }
     }
 
     public class ActivityIndicator : View
@@ -705,20 +586,7 @@ namespace Xamarin.Forms
     public class BoxView : View
     {
         public static readonly BindableProperty ColorProperty = BP<Color>(nameof(Color));
-        public static readonly BindableProperty CornerRadiusProperty = BP<CornerRadius>(nameof(CornerRadius));
         public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
-        public CornerRadius CornerRadius { get => (CornerRadius)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
-    }
-
-    public struct CornerRadius
-    {
-        public CornerRadius(double uniformRadius) : this(uniformRadius, uniformRadius, uniformRadius, uniformRadius) { }
-        public CornerRadius(double topLeft, double topRight, double bottomLeft, double bottomRight) { TopLeft = topLeft; TopRight = topRight; BottomLeft = bottomLeft; BottomRight = bottomRight; }
-        public double TopLeft { get; }
-        public double TopRight { get; }
-        public double BottomLeft { get; }
-        public double BottomRight { get; }
-        public static implicit operator CornerRadius(double uniformRadius) => new CornerRadius(uniformRadius);
     }
 
     public abstract class WebViewSource : BindableObject
@@ -730,38 +598,17 @@ namespace Xamarin.Forms
 
     public class UrlWebViewSource : WebViewSource
     {
-        public static readonly BindableProperty UrlProperty = BP<string>(nameof(Url));
-        public string Url { get => (string)GetValue(UrlProperty); set => SetValue(UrlProperty, value); }
+        public string Url { get; set; }
         internal override string Describe() => Url;
     }
 
-    public enum WebNavigationEvent { Back = 1, Forward, NewPage, Refresh }
-    public enum WebNavigationResult { Success = 1, Cancel, Timeout, Failure }
+    public class WebNavigatingEventArgs : EventArgs { }
+    public class WebNavigatedEventArgs : EventArgs { }
 
-    public class WebNavigationEventArgs : EventArgs
-    {
-        protected WebNavigationEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url) { NavigationEvent = navigationEvent; Source = source; Url = url; }
-        public WebNavigationEvent NavigationEvent { get; }
-        public WebViewSource Source { get; }
-        public string Url { get; }
-    }
-
-    public class WebNavigatingEventArgs : WebNavigationEventArgs
-    {
-        public WebNavigatingEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url) : base(navigationEvent, source, url) { }
-        public bool Cancel { get; set; }
-    }
-
-    public class WebNavigatedEventArgs : WebNavigationEventArgs
-    {
-        public WebNavigatedEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url, WebNavigationResult result) : base(navigationEvent, source, url) { Result = result; }
-        public WebNavigationResult Result { get; }
-    }
-
-    // A web view remembers the pages it was sent to; it loads nothing.
+    // A web view remembers the pages it was sent to; it loads nothing, so Navigating and Navigated (hidden by CookieWebView) are not raised.
     public class WebView : View
     {
-        public static readonly BindableProperty SourceProperty = BP<WebViewSource>(nameof(Source), changed: (b, o, n) => ((WebView)b).Load((WebViewSource)n, WebNavigationEvent.NewPage, true));
+        public static readonly BindableProperty SourceProperty = BP<WebViewSource>(nameof(Source), changed: (b, o, n) => { if (n is WebViewSource w) ((WebView)b)._history.Add(w.Describe()); });
         public WebViewSource Source { get => (WebViewSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public CookieContainer Cookies { get; set; }
         readonly List<string> _history = new List<string>();
@@ -770,29 +617,11 @@ namespace Xamarin.Forms
         public event EventHandler<WebNavigatingEventArgs> Navigating;
         public event EventHandler<WebNavigatedEventArgs> Navigated;
         internal string CurrentUrl => _history.LastOrDefault();
-
-        void Load(WebViewSource source, WebNavigationEvent how, bool record)
-        {
-            if (source == null) return;
-            var url = source.Describe();
-            var args = new WebNavigatingEventArgs(how, source, url);
-            Navigating?.Invoke(this, args);
-            if (args.Cancel) return;
-            if (record) _history.Add(url);
-            UiThread.Post(() => Navigated?.Invoke(this, new WebNavigatedEventArgs(how, source, url, WebNavigationResult.Success)));
-        }
-
-        public void GoBack()
-        {
-            if (!CanGoBack) return;
-            _history.RemoveAt(_history.Count - 1);
-            Load(new UrlWebViewSource { Url = _history.Last() }, WebNavigationEvent.Back, false);
-        }
+        public void GoBack() { if (CanGoBack) _history.RemoveAt(_history.Count - 1); }
         public void GoForward() { }
     }
 
     public interface IGestureRecognizer { }
-    public class GestureRecognizer : Element, IGestureRecognizer { }
 
     public class TappedEventArgs : EventArgs
     {
@@ -800,7 +629,7 @@ namespace Xamarin.Forms
         public object Parameter { get; }
     }
 
-    public sealed class TapGestureRecognizer : GestureRecognizer
+    public sealed class TapGestureRecognizer : Element, IGestureRecognizer
     {
         public static readonly BindableProperty CommandProperty = BP<ICommand>(nameof(Command));
         public static readonly BindableProperty CommandParameterProperty = BP<object>(nameof(CommandParameter));
@@ -812,49 +641,29 @@ namespace Xamarin.Forms
         internal void SendTapped(Element sender)
         {
             Tapped?.Invoke(sender, new TappedEventArgs(CommandParameter));
-            if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+            Command.Run(CommandParameter);
         }
     }
 
     public interface IAnimatable { }
 
-    // Animations end at once: the final value is applied and the finish callback runs.
+    // Animations end at once: the final value is applied and the finish callbacks run.
     public class Animation
     {
         readonly Action<double> _callback;
-        readonly double _start, _end;
+        readonly double _end;
         readonly Action _finished;
-        readonly List<Animation> _children = new List<Animation>();
-        public Animation() { }
-        public Animation(Action<double> callback, double start = 0, double end = 1, Easing easing = null, Action finished = null) { _callback = callback; _start = start; _end = end; _finished = finished; }
-        public void Add(double beginAt, double finishAt, Animation animation) => _children.Add(animation);
-        public Animation WithConcurrent(Animation animation, double beginAt = 0, double endAt = 1) { _children.Add(animation); return this; }
-        void Run()
-        {
-            _callback?.Invoke(_end);
-            foreach (var c in _children) c.Run();
-            _finished?.Invoke();
-        }
+        public Animation(Action<double> callback, double start = 0, double end = 1, Easing easing = null, Action finished = null) { _callback = callback; _end = end; _finished = finished; }
         public void Commit(IAnimatable owner, string name, uint rate = 16, uint length = 250, Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null)
         {
-            Run();
+            _callback?.Invoke(_end);
+            _finished?.Invoke();
             finished?.Invoke(_end, false);
         }
     }
 
-    public partial class VisualElement : IAnimatable { }
 
-    public abstract class Cell : Element
-    {
-        public static readonly BindableProperty IsEnabledProperty = BP<bool>(nameof(IsEnabled), true);
-        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
-        public double Height { get; set; } = -1;
-        public event EventHandler Appearing, Disappearing, Tapped;
-        protected virtual void OnAppearing() => Appearing?.Invoke(this, EventArgs.Empty);
-        protected virtual void OnDisappearing() => Disappearing?.Invoke(this, EventArgs.Empty);
-        protected virtual void OnTapped() => Tapped?.Invoke(this, EventArgs.Empty);
-        internal void SendTapped() => OnTapped();
-    }
+    public abstract class Cell : Element { }
 
     [ContentProperty(nameof(View))]
     public class ViewCell : Cell
@@ -876,11 +685,10 @@ namespace Xamarin.Forms
         public ImageSource IconImageSource { get => (ImageSource)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
         public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
         public event EventHandler Clicked;
-        protected virtual void OnClicked() => Clicked?.Invoke(this, EventArgs.Empty);
         public void Activate()
         {
-            OnClicked();
-            if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+            Clicked?.Invoke(this, EventArgs.Empty);
+            Command.Run(CommandParameter);
         }
     }
 
@@ -897,11 +705,5 @@ namespace Xamarin.Forms.Shapes
         public double StrokeThickness { get => (double)GetValue(StrokeThicknessProperty); set => SetValue(StrokeThicknessProperty, value); }
     }
 
-    public sealed class Line : Shape
-    {
-        public double X1 { get; set; }
-        public double Y1 { get; set; }
-        public double X2 { get; set; }
-        public double Y2 { get; set; }
-    }
+    public sealed class Line : Shape { }
 }

@@ -110,10 +110,10 @@ namespace Xamarin.Forms.Xaml.Generator
             }).ToArray();
             if (ns == X)
             {
-                var intrinsic = new Dictionary<string, string> { ["String"] = "string", ["Double"] = "double", ["Boolean"] = "bool", ["Int32"] = "int", ["Object"] = "object" };
+                var intrinsic = new Dictionary<string, string> { ["String"] = "string", ["Double"] = "double", ["Boolean"] = "bool" };
                 if (intrinsic.TryGetValue(local, out var it)) return it;
             }
-            var clrs = ns.StartsWith("clr-namespace:") || ns.StartsWith("using:") ? new[] { ns.Substring(ns.IndexOf(':') + 1).Split(';')[0] } : xmlns[ns].ToArray();
+            var clrs = ns.StartsWith("clr-namespace:") ? new[] { ns.Substring(ns.IndexOf(':') + 1).Split(';')[0] } : xmlns[ns].ToArray();
             var meta = local + (args != null ? "`" + args.Length : "");
             var hit = clrs.FirstOrDefault(c => compilation.GetTypeByMetadataName(c + "." + meta) != null) ?? clrs.FirstOrDefault() ?? "Xamarin.Forms";
             return "global::" + hit + "." + local + (args != null ? "<" + string.Join(", ", args) + ">" : "");

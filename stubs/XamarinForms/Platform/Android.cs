@@ -15,7 +15,6 @@ using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using Android.OS;
 using Xamarin.Essentials;
-using Xamarin.Forms.GoogleMaps;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 using FormsApp = Xamarin.Forms.Application;
@@ -25,21 +24,13 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-        public static Context Context { get; private set; }
-        public static void Init(Context activity, Bundle bundle)
-        {
-            Context = activity;
-            IsInitialized = true;
-            DeviceHooks.Attach();
-        }
+        public static void Init(Context activity, Bundle bundle) { }
     }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class ExportRendererAttribute : Attribute
     {
         public ExportRendererAttribute(Type handler, Type target) { Handler = handler; Target = target; }
-        public ExportRendererAttribute(Type handler, Type target, Type[] supportedVisuals) : this(handler, target) { }
         public Type Handler { get; }
         public Type Target { get; }
     }
@@ -70,7 +61,6 @@ namespace Xamarin.Forms
             var ctx = global::Android.App.Application.Context;
             if (ctx != null)
             {
-                DeviceHost.PackageName = ctx.PackageName;
                 var info = ctx.PackageManager.GetPackageInfo(ctx.PackageName, 0);
                 DeviceHost.Version = info.VersionName;
                 DeviceHost.Build = info.VersionCode.ToString();
@@ -88,8 +78,6 @@ namespace Xamarin.Forms.Platform.Android
     {
         FormsApp _app;
         bool _started, _stopped;
-        public static int TabLayoutResource { get; set; }
-        public static int ToolbarResource { get; set; }
         protected FormsAppCompatActivity() { }
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -102,7 +90,6 @@ namespace Xamarin.Forms.Platform.Android
         {
             _app = application ?? throw new ArgumentNullException(nameof(application));
             FormsApp.Current = application;
-            DeviceHooks.Attach();
             ScreenContent = new FormsScreen(application);
         }
 
@@ -148,7 +135,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public interface IVisualElementRenderer
     {
-        VisualElement Element { get; }
         void SetElement(VisualElement element);
     }
 
@@ -156,7 +142,6 @@ namespace Xamarin.Forms.Platform.Android
     {
         protected VisualElementRenderer(Context context) : base(context) { }
         public TElement Element { get; private set; }
-        VisualElement IVisualElementRenderer.Element => Element;
 
         public void SetElement(VisualElement element)
         {
@@ -177,17 +162,11 @@ namespace Xamarin.Forms.Platform.Android
         protected ViewRenderer(Context context) : base(context) { }
         public TNativeView Control { get; private set; }
         protected virtual TNativeView CreateNativeControl() => default;
-        protected void SetNativeControl(TNativeView control) => Control = control;
         protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
         {
             base.OnElementChanged(e);
-            if (Control == null && e.NewElement != null) SetNativeControl(CreateNativeControl());
+            if (Control == null && e.NewElement != null) Control = CreateNativeControl();
         }
-    }
-
-    public abstract class ViewRenderer : ViewRenderer<View, AView>
-    {
-        protected ViewRenderer(Context context) : base(context) { }
     }
 
     public class FormsEditText : global::Android.Widget.EditText
@@ -224,8 +203,7 @@ namespace Xamarin.Forms.Platform.Android
             Type renderer = null;
             for (var t = e.GetType(); t != null && renderer == null; t = t.BaseType) _map.TryGetValue(t, out renderer);
             if (renderer == null) { _made.Add(e, null); return; }
-            var ctx = (Context)global::Android.App.Application.Context;
-            var r2 = (IVisualElementRenderer)(renderer.GetConstructor(new[] { typeof(Context) }) != null ? Activator.CreateInstance(renderer, ctx) : Activator.CreateInstance(renderer));
+            var r2 = (IVisualElementRenderer)Activator.CreateInstance(renderer, (Context)global::Android.App.Application.Context);
             _made.Add(e, r2);
             r2.SetElement(ve);
         }
@@ -280,7 +258,7 @@ namespace Xamarin.Forms.GoogleMaps.Android
             nativeMap.CameraIdle += (s, e) =>
             {
                 var c = nativeMap.CameraPosition;
-                map.SetCamera(new GoogleMaps.CameraPosition(new Position(c.Target.Latitude, c.Target.Longitude), c.Zoom, c.Bearing, c.Tilt));
+                map.SetCamera(new GoogleMaps.CameraPosition(new Position(c.Target.Latitude, c.Target.Longitude), c.Zoom));
             };
             nativeMap.MyLocationEnabled = map.MyLocationEnabled;
             map.Pins.CollectionChanged += OnPins;
@@ -307,7 +285,6 @@ namespace Xamarin.Forms.GoogleMaps.Android
             var options = new MarkerOptions().SetPosition(new LatLng(pin.Position.Latitude, pin.Position.Longitude)).SetTitle(pin.Label).SetSnippet(pin.Address);
             OnMarkerCreating(pin, options);
             var marker = NativeMap.AddMarker(options);
-            pin.NativeObject = marker;
             _markers[pin] = marker;
             OnMarkerCreated(pin, marker);
         }
@@ -315,11 +292,9 @@ namespace Xamarin.Forms.GoogleMaps.Android
         void RemoveMarker(Pin pin)
         {
             if (!_markers.TryGetValue(pin, out var marker)) return;
-            OnMarkerDeleting(pin, marker);
             _markers.Remove(pin);
             if (_shown == marker) _shown = null;
             marker.Remove();
-            pin.NativeObject = null;
             OnMarkerDeleted(pin, marker);
         }
 
@@ -336,7 +311,6 @@ namespace Xamarin.Forms.GoogleMaps.Android
 
         protected virtual void OnMarkerCreating(Pin outerItem, MarkerOptions innerItem) { }
         protected virtual void OnMarkerCreated(Pin outerItem, Marker innerItem) { }
-        protected virtual void OnMarkerDeleting(Pin outerItem, Marker innerItem) { }
         protected virtual void OnMarkerDeleted(Pin outerItem, Marker innerItem) { }
     }
 }
@@ -345,9 +319,7 @@ namespace Xamarin
 {
     public static class FormsGoogleMaps
     {
-        public static bool IsInitialized { get; private set; }
-        public static void Init(Activity activity, Bundle bundle, object config = null) => IsInitialized = true;
-        public static void Init(Activity activity, Bundle bundle) => IsInitialized = true;
+        public static void Init(Activity activity, Bundle bundle) { }
     }
 }
 
@@ -356,12 +328,9 @@ namespace Xamarin.Essentials
     public static class Platform
     {
         public static Activity CurrentActivity { get; private set; }
-        public static Context AppContext => global::Android.App.Application.Context;
-        public static void Init(Activity activity, Bundle bundle) { CurrentActivity = activity; Xamarin.Forms.DeviceHooks.Attach(); }
-        public static void Init(global::Android.App.Application application) => Xamarin.Forms.DeviceHooks.Attach();
+        public static void Init(Activity activity, Bundle bundle) => CurrentActivity = activity;
         // Permission answers come straight from the device's permission flow (DeviceHost.Request).
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
-        public static void OnResume() { }
     }
 }
 
@@ -369,41 +338,14 @@ namespace Rg.Plugins.Popup
 {
     public static class Popup
     {
-        public static bool IsInitialized { get; private set; }
-        public static void Init(Context context) => IsInitialized = true;
-        public static bool SendBackPressed(Action backPressedHandler = null)
+        public static void Init(Context context) { }
+        // Back closes the top popup unless the popup handles it itself.
+        public static bool SendBackPressed()
         {
             var top = global::Xamarin.Forms.Application.Current?._popups.LastOrDefault() as Pages.PopupPage;
-            if (top == null) { backPressedHandler?.Invoke(); return false; }
+            if (top == null) return false;
             if (!top.SendBackButtonPressed()) Services.PopupNavigation.Instance.RemovePageAsync(top);
             return true;
-        }
-    }
-}
-
-namespace Plugin.FirebasePushNotification
-{
-    public sealed partial class FirebasePushNotificationManager
-    {
-        public static string DefaultNotificationChannelId { get; set; } = "FirebasePushNotificationChannel";
-        public static string DefaultNotificationChannelName { get; set; } = "General";
-        public static NotificationImportance DefaultNotificationChannelImportance { get; set; } = NotificationImportance.Default;
-        public static Type NotificationActivityType { get; set; }
-
-        // The device hands out the token on first start; registration reports it as a token refresh.
-        public static void Initialize(Context context, bool resetToken, bool createDefaultNotificationChannel = true, bool autoRegistration = true)
-        {
-            Xamarin.Forms.DeviceHooks.Attach();
-            if (resetToken) CrossFirebasePushNotification.Manager.UnregisterForPushNotifications();
-            if (autoRegistration) CrossFirebasePushNotification.Manager.RegisterForPushNotifications();
-        }
-
-        // An activity started from a tapped push notification carries the message's data as extras.
-        public static void ProcessIntent(Activity activity, Intent intent, bool enableDelayedResponse = true)
-        {
-            var extras = intent?.Extras;
-            if (extras == null || extras.IsEmpty) return;
-            CrossFirebasePushNotification.Manager.Open(extras.KeySet().ToDictionary(k => k, k => (object)extras.GetString(k)));
         }
     }
 }

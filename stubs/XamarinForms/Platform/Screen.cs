@@ -6,8 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using AndroidHost;
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using Xamarin.CommunityToolkit.UI.Views;
 
 namespace Xamarin.Forms.Platform.Android
@@ -208,14 +206,30 @@ namespace Xamarin.Forms.Platform.Android
                 if (tab != null) { tp.CurrentPage = tab; return true; }
             }
             var pin = Layers().SelectMany(Visible).OfType<GoogleMaps.Map>().SelectMany(m => m.Pins.Select(p => (m, p))).FirstOrDefault(x => x.p.Label == target);
-            if (pin.p != null) { pin.m.SendPinClicked(pin.p); return true; }
+            if (pin.p != null) { pin.m.SelectedPin = pin.p; return true; }
             var e = Find(target);
             return e != null && TapElement(e, target);
         }
 
+        static bool Toggle(Element e)
+        {
+            if (e is Switch s) s.IsToggled = !s.IsToggled;
+            else if (e is CheckBox c) c.IsChecked = !c.IsChecked;
+            else return false;
+            return true;
+        }
+
+        // An index the command names, or an error when there is no such item.
+        static bool Has(int index, int count, string missing)
+        {
+            if (index >= 0 && index < count) return true;
+            Error(missing);
+            return false;
+        }
+
         bool TapElement(Element e, string target)
         {
-            if (_focused != null && _focused != e) { _focused.Unfocus(); _focused = null; }
+            if (_focused != e) _focused = null;
             for (Element x = e, below = null; x != null && !(x is Page); below = x, x = x.Parent)
             {
                 if (x is VisualElement v && !v.IsEnabled) { Error("disabled: " + target); return true; }
@@ -225,8 +239,8 @@ namespace Xamarin.Forms.Platform.Android
                         if (b.Command?.CanExecute(b.CommandParameter) == false) { Error("disabled: " + target); return true; }
                         b.SendClicked(); return true;
                     case ImageButton ib: ib.SendClicked(); return true;
-                    case Switch s: s.IsToggled = !s.IsToggled; return true;
-                    case CheckBox c: c.IsChecked = !c.IsChecked; return true;
+                    case Switch _:
+                    case CheckBox _: Toggle(x); return true;
                     case InputView iv: iv.Focus(); _focused = iv; return true;
                     case Expander ex when below == null || below == ex.Header: ex.SendTapped(); return true;
                     case Sharpnado.Tabs.TabHostView th when below is Sharpnado.Tabs.TabItem ti: th.SelectedIndex = th.Tabs.IndexOf(ti); return true;
@@ -263,8 +277,8 @@ namespace Xamarin.Forms.Platform.Android
             switch (Find(target))
             {
                 case InputView iv:
-                    if (!iv.IsEnabled || iv.IsReadOnly) { Error("disabled: " + target); return true; }
-                    if (_focused != iv) { _focused?.Unfocus(); iv.Focus(); _focused = iv; }
+                    if (!iv.IsEnabled) { Error("disabled: " + target); return true; }
+                    if (_focused != iv) { iv.Focus(); _focused = iv; }
                     if (!(enter && text.Length == 0)) iv.Text = text.Length > iv.MaxLength ? text.Substring(0, iv.MaxLength) : text;
                     if (enter) iv.SendCompletedCore();
                     return true;
@@ -277,11 +291,11 @@ namespace Xamarin.Forms.Platform.Android
         public bool Pick(string target, int index)
         {
             var d = Dialogs.LastOrDefault();
-            if (d != null && target == "dialog") { if (index >= 0 && index < d.Buttons.Count) d.Answer(d.Buttons[index]); else Error("no item " + index); return true; }
+            if (d != null && target == "dialog") { if (Has(index, d.Buttons.Count, "no item " + index)) d.Answer(d.Buttons[index]); return true; }
             foreach (var tp in Chain.OfType<TabbedPage>())
                 if (target == "tabs" || Id(tp) == target || tp.Title == target)
                 {
-                    if (index < 0 || index >= tp.Children.Count) Error("no tab " + index); else tp.CurrentPage = tp.Children[index];
+                    if (Has(index, tp.Children.Count, "no tab " + index)) tp.CurrentPage = tp.Children[index];
                     return true;
                 }
             for (var x = Find(target); x != null; x = x.Parent)
@@ -289,24 +303,24 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     case ItemsView iv:
                         var rows = iv.Rows();
-                        if (index < 0 || index >= rows.Count) { Error("no item " + index + " in " + target + " (" + rows.Count + " items)"); return true; }
+                        if (!Has(index, rows.Count, "no item " + index + " in " + target + " (" + rows.Count + " items)")) return true;
                         // A list without selection takes the pick as a tap on the row.
                         var tappable = iv is SelectableItemsView s && s.SelectionMode == SelectionMode.None
                             ? Visible(rows[index].View).FirstOrDefault(v => v is IButtonElement || (v as View)?.HasGestures == true) : null;
                         if (tappable != null) TapElement(tappable, target); else iv.PickRow(index);
                         return true;
                     case Picker p:
-                        if (index < 0 || index >= p.Choices.Count) Error("no item " + index + " in " + target); else p.SelectedIndex = index;
+                        if (Has(index, p.Choices.Count, "no item " + index + " in " + target)) p.SelectedIndex = index;
                         return true;
                     case Sharpnado.Tabs.TabHostView th:
-                        if (index < 0 || index >= th.Tabs.Count) Error("no tab " + index); else th.SelectedIndex = index;
+                        if (Has(index, th.Tabs.Count, "no tab " + index)) th.SelectedIndex = index;
                         return true;
                     case GoogleMaps.Map m:
-                        if (index < 0 || index >= m.Pins.Count) Error("no pin " + index); else m.SendPinClicked(m.Pins[index]);
+                        if (Has(index, m.Pins.Count, "no pin " + index)) m.SelectedPin = m.Pins[index];
                         return true;
                     case Layout<View> l when BindableLayout.GetItemsSource(l) != null:
                         var kids = l.Children.Where(c => c.IsVisible).ToList();
-                        if (index < 0 || index >= kids.Count) Error("no item " + index + " in " + target); else TapElement(kids[index], target);
+                        if (Has(index, kids.Count, "no item " + index + " in " + target)) TapElement(kids[index], target);
                         return true;
                 }
             return false;
@@ -319,8 +333,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 toggle = toggle is Switch || toggle is CheckBox ? toggle
                     : (x.Parent is Grid g ? g.Children.Where(c => Grid.GetRow(c) == Grid.GetRow(x)) : One(x.Parent)).SelectMany(Visible).Where(v => v is Switch || v is CheckBox).Take(2).ToList() is var l && l.Count == 1 ? l[0] : null;
-                if (toggle is Switch s) { s.IsToggled = !s.IsToggled; return true; }
-                if (toggle is CheckBox c) { c.IsChecked = !c.IsChecked; return true; }
+                if (Toggle(toggle)) return true;
             }
             return false;
         }
@@ -330,9 +343,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             var d = Dialogs.LastOrDefault();
             if (d != null) { d.Answer(d.Buttons.LastOrDefault()); return true; }
-            var popup = _app._popups.LastOrDefault() as PopupPage;
-            if (popup != null) { if (!popup.SendBackButtonPressed()) PopupNavigation.Instance.RemovePageAsync(popup); return true; }
-            return false;
+            return Rg.Plugins.Popup.Popup.SendBackPressed();
         }
 
         public bool Menu(string title)

@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Forms.GoogleMaps: a map that keeps its camera, visible region and pins.
 using System;
 using System.Collections.ObjectModel;
-using System.Threading.Tasks;
 
 namespace Xamarin.Forms.GoogleMaps
 {
@@ -21,11 +20,6 @@ namespace Xamarin.Forms.GoogleMaps
     {
         public Distance(double meters) { Meters = meters; }
         public double Meters { get; }
-        public double Kilometers => Meters / 1000;
-        public double Miles => Meters / 1609.344;
-        public static Distance FromMeters(double meters) => new Distance(meters);
-        public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000);
-        public static Distance FromMiles(double miles) => new Distance(miles * 1609.344);
     }
 
     public sealed class MapSpan
@@ -39,9 +33,7 @@ namespace Xamarin.Forms.GoogleMaps
         public Distance Radius => new Distance(Math.Min(LatitudeDegrees, LongitudeDegrees * Math.Cos(Center.Latitude * Math.PI / 180)) / 2 * MetersPerDegree);
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
             => new MapSpan(center, 2 * radius.Meters / MetersPerDegree, 2 * radius.Meters / (MetersPerDegree * Math.Max(0.01, Math.Cos(center.Latitude * Math.PI / 180))));
-        public MapSpan WithZoom(double zoomFactor) => new MapSpan(Center, Math.Min(90, LatitudeDegrees / zoomFactor), LongitudeDegrees / zoomFactor);
-        internal MapRegion Region => new MapRegion(new Position(Center.Latitude - LatitudeDegrees / 2, Center.Longitude - LongitudeDegrees / 2), new Position(Center.Latitude - LatitudeDegrees / 2, Center.Longitude + LongitudeDegrees / 2),
-            new Position(Center.Latitude + LatitudeDegrees / 2, Center.Longitude - LongitudeDegrees / 2), new Position(Center.Latitude + LatitudeDegrees / 2, Center.Longitude + LongitudeDegrees / 2));
+        internal MapRegion Region => new MapRegion(new Position(Center.Latitude - LatitudeDegrees / 2, Center.Longitude - LongitudeDegrees / 2), new Position(Center.Latitude + LatitudeDegrees / 2, Center.Longitude + LongitudeDegrees / 2));
 
         // The span a 411x731 dp portrait map shows at a Google zoom level, and back.
         internal static MapSpan FromZoom(Position center, double zoom)
@@ -54,20 +46,16 @@ namespace Xamarin.Forms.GoogleMaps
 
     public sealed class MapRegion
     {
-        public MapRegion(Position nearLeft, Position nearRight, Position farLeft, Position farRight) { NearLeft = nearLeft; NearRight = nearRight; FarLeft = farLeft; FarRight = farRight; }
+        public MapRegion(Position nearLeft, Position farRight) { NearLeft = nearLeft; FarRight = farRight; }
         public Position NearLeft { get; }
-        public Position NearRight { get; }
-        public Position FarLeft { get; }
         public Position FarRight { get; }
     }
 
     public sealed class CameraPosition
     {
-        public CameraPosition(Position target, double zoom, double bearing = 0, double tilt = 0) { Target = target; Zoom = zoom; Bearing = bearing; Tilt = tilt; }
+        public CameraPosition(Position target, double zoom) { Target = target; Zoom = zoom; }
         public Position Target { get; }
         public double Zoom { get; }
-        public double Bearing { get; }
-        public double Tilt { get; }
     }
 
     public sealed class CameraUpdate
@@ -80,15 +68,12 @@ namespace Xamarin.Forms.GoogleMaps
 
     public static class CameraUpdateFactory
     {
-        public static CameraUpdate NewPosition(Position position) => new CameraUpdate(position, null);
         public static CameraUpdate NewPositionZoom(Position position, double zoomLv) => new CameraUpdate(position, zoomLv);
         public static CameraUpdate NewCameraPosition(CameraPosition cameraPosition) => new CameraUpdate(cameraPosition.Target, cameraPosition.Zoom);
         public static CameraUpdate NewMapSpan(MapSpan mapSpan) => new CameraUpdate(mapSpan.Center, mapSpan.Zoom, mapSpan);
     }
 
-    public enum MapType { Street, Satellite, Hybrid, Terrain, None }
-    public enum PinType { Generic, Place, SavedPin, SearchResult }
-    public enum AnimationStatus { Canceled, Finished }
+    public enum MapType { Street, Satellite, Hybrid, Terrain }
 
     public class Pin : BindableObject
     {
@@ -98,19 +83,7 @@ namespace Xamarin.Forms.GoogleMaps
         public string Label { get => (string)GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
         public string Address { get => (string)GetValue(AddressProperty); set => SetValue(AddressProperty, value); }
         public Position Position { get => (Position)GetValue(PositionProperty); set => SetValue(PositionProperty, value); }
-        public PinType Type { get; set; }
-        public bool IsVisible { get; set; } = true;
-        public bool IsDraggable { get; set; }
-        public int ZIndex { get; set; }
         public object Tag { get; set; }
-        public object NativeObject { get; internal set; }
-    }
-
-    public sealed class PinClickedEventArgs : EventArgs
-    {
-        internal PinClickedEventArgs(Pin pin) { Pin = pin; }
-        public Pin Pin { get; }
-        public bool Handled { get; set; }
     }
 
     public sealed class SelectedPinChangedEventArgs : EventArgs
@@ -125,36 +98,11 @@ namespace Xamarin.Forms.GoogleMaps
         public CameraPosition Position { get; }
     }
 
-    public sealed class MapClickedEventArgs : EventArgs
-    {
-        internal MapClickedEventArgs(Position point) { Point = point; }
-        public Position Point { get; }
-    }
-
-    public sealed class InfoWindowClickedEventArgs : EventArgs
-    {
-        internal InfoWindowClickedEventArgs(Pin pin) { Pin = pin; }
-        public Pin Pin { get; }
-    }
-
-    public sealed class UiSettings
-    {
-        public bool CompassEnabled { get; set; } = true;
-        public bool MyLocationButtonEnabled { get; set; }
-        public bool ZoomControlsEnabled { get; set; } = true;
-        public bool ZoomGesturesEnabled { get; set; } = true;
-        public bool ScrollGesturesEnabled { get; set; } = true;
-        public bool RotateGesturesEnabled { get; set; } = true;
-        public bool TiltGesturesEnabled { get; set; } = true;
-        public bool MapToolbarEnabled { get; set; }
-    }
-
     // The camera is kept here; a renderer, when there is one, moves its native map and reports where it came to rest.
     public class Map : View
     {
         public static readonly BindableProperty MapTypeProperty = BP<MapType>(nameof(MapType));
         public static readonly BindableProperty MyLocationEnabledProperty = BP<bool>(nameof(MyLocationEnabled));
-        public static readonly BindableProperty IsTrafficEnabledProperty = BP<bool>(nameof(IsTrafficEnabled));
         public static readonly BindableProperty SelectedPinProperty = BP<Pin>(nameof(SelectedPin), null, BindingMode.TwoWay,
             (b, o, n) => ((Map)b).SelectedPinChanged?.Invoke(b, new SelectedPinChangedEventArgs((Pin)n)));
         public static readonly BindableProperty VisibleRegionProperty = BP<MapSpan>(nameof(VisibleRegion));
@@ -162,23 +110,16 @@ namespace Xamarin.Forms.GoogleMaps
         public static readonly BindableProperty CameraPositionProperty = BP<CameraPosition>(nameof(CameraPosition), new CameraPosition(new Position(0, 0), 2));
         public MapType MapType { get => (MapType)GetValue(MapTypeProperty); set => SetValue(MapTypeProperty, value); }
         public bool MyLocationEnabled { get => (bool)GetValue(MyLocationEnabledProperty); set => SetValue(MyLocationEnabledProperty, value); }
-        public bool IsTrafficEnabled { get => (bool)GetValue(IsTrafficEnabledProperty); set => SetValue(IsTrafficEnabledProperty, value); }
         public Pin SelectedPin { get => (Pin)GetValue(SelectedPinProperty); set => SetValue(SelectedPinProperty, value); }
         public MapSpan VisibleRegion => (MapSpan)GetValue(VisibleRegionProperty);
         public MapRegion Region => (MapRegion)GetValue(RegionProperty);
         public CameraPosition CameraPosition => (CameraPosition)GetValue(CameraPositionProperty);
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
-        public UiSettings UiSettings { get; } = new UiSettings();
-        public bool HasZoomEnabled { get; set; } = true;
-        public bool HasScrollEnabled { get; set; } = true;
         public bool IsShowingUser { get => MyLocationEnabled; set => MyLocationEnabled = value; }
         CameraUpdate _initial;
         public CameraUpdate InitialCameraUpdate { get => _initial; set { _initial = value; if (MoveRequested == null && value != null) Moved(value); } }
 
-        public event EventHandler<PinClickedEventArgs> PinClicked;
         public event EventHandler<SelectedPinChangedEventArgs> SelectedPinChanged;
-        public event EventHandler<MapClickedEventArgs> MapClicked;
-        public event EventHandler<InfoWindowClickedEventArgs> InfoWindowClicked;
         public event EventHandler<CameraIdledEventArgs> CameraIdled;
         internal event Action<CameraUpdate> MoveRequested;
 
@@ -187,7 +128,6 @@ namespace Xamarin.Forms.GoogleMaps
         {
             if (MoveRequested != null) MoveRequested(cameraUpdate); else Moved(cameraUpdate);
         }
-        public Task<AnimationStatus> AnimateCamera(CameraUpdate cameraUpdate, TimeSpan? duration = null) { MoveCamera(cameraUpdate); return Task.FromResult(AnimationStatus.Finished); }
 
         void Moved(CameraUpdate u) => SetCamera(new CameraPosition(u.Target, u.Zoom ?? CameraPosition.Zoom), u.Span);
 
@@ -200,15 +140,5 @@ namespace Xamarin.Forms.GoogleMaps
             SetCore(RegionProperty, span.Region, false);
             UiThread.Post(() => CameraIdled?.Invoke(this, new CameraIdledEventArgs(camera)));
         }
-
-        public bool SendPinClicked(Pin pin)
-        {
-            var e = new PinClickedEventArgs(pin);
-            PinClicked?.Invoke(this, e);
-            if (!e.Handled) SelectedPin = pin;
-            return e.Handled;
-        }
-        public void SendMapClicked(Position point) => MapClicked?.Invoke(this, new MapClickedEventArgs(point));
-        public void SendInfoWindowClicked(Pin pin) => InfoWindowClicked?.Invoke(this, new InfoWindowClickedEventArgs(pin));
     }
 }

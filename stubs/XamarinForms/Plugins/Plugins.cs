@@ -1,6 +1,5 @@
 // Stand-in for the Forms plug-ins: FFImageLoading, SkiaSharp views, Sharpnado.Tabs, Stormlion.PhotoBrowser, HtmlLabel, Firebase push and Crashlytics, StoreReview, Geofence, Matcha.BackgroundService.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -9,36 +8,22 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-namespace FFImageLoading
-{
-    public class ImageService
-    {
-        public static ImageService Instance { get; } = new ImageService();
-    }
-}
-
 namespace FFImageLoading.Work
 {
-    public interface ITransformation { string Key { get; } }
+    public interface ITransformation { }
 }
 
 namespace FFImageLoading.Transformations
 {
     public class RoundedTransformation : Work.ITransformation
     {
-        public RoundedTransformation() { }
-        public RoundedTransformation(double radius) { Radius = radius; }
         public double Radius { get; set; }
-        public string Key => "Rounded" + Radius;
     }
-
-    public class CircleTransformation : Work.ITransformation { public string Key => "Circle"; }
 
     public class TintTransformation : Work.ITransformation
     {
         public string HexColor { get; set; }
         public bool EnableSolidColor { get; set; }
-        public string Key => "Tint" + HexColor;
     }
 }
 
@@ -67,7 +52,6 @@ namespace FFImageLoading.Forms
         public int? LoadingDelay { get; set; }
         public int RetryCount { get; set; } = 3;
         public int RetryDelay { get; set; } = 250;
-        public event EventHandler<EventArgs> Success, Error, Finish;
     }
 
     public class DaysConverter : TypeConverter
@@ -84,36 +68,20 @@ namespace FFImageLoading.Forms.Platform
     }
 }
 
-namespace SkiaSharp
-{
-    public struct SKImageInfo
-    {
-        public SKImageInfo(int width, int height) { Width = width; Height = height; }
-        public int Width { get; set; }
-        public int Height { get; set; }
-    }
-}
-
 namespace SkiaSharp.Views.Forms
 {
-    public class SKPaintSurfaceEventArgs : EventArgs
-    {
-        public SKPaintSurfaceEventArgs(SkiaSharp.SKImageInfo info) { Info = info; }
-        public SkiaSharp.SKImageInfo Info { get; }
-    }
+    public class SKPaintSurfaceEventArgs : EventArgs { }
 
     // Nothing is drawn on the text screen; the view is kept as a plain view.
     public class SKCanvasView : View
     {
         public event EventHandler<SKPaintSurfaceEventArgs> PaintSurface;
-        public bool EnableTouchEvents { get; set; }
-        public void InvalidateSurface() => PaintSurface?.Invoke(this, new SKPaintSurfaceEventArgs(new SkiaSharp.SKImageInfo(0, 0)));
     }
 }
 
 namespace SkiaSharp.Extended.UI.Controls
 {
-    public enum SKLottieRepeatMode { Restart, Reverse }
+    public enum SKLottieRepeatMode { Restart }
 
     [TypeConverter(typeof(Converters.SKLottieImageSourceConverter))]
     public abstract class SKLottieImageSource : Element { }
@@ -133,8 +101,6 @@ namespace SkiaSharp.Extended.UI.Controls
         public SKLottieImageSource Source { get => (SKLottieImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public int RepeatCount { get => (int)GetValue(RepeatCountProperty); set => SetValue(RepeatCountProperty, value); }
         public SKLottieRepeatMode RepeatMode { get => (SKLottieRepeatMode)GetValue(RepeatModeProperty); set => SetValue(RepeatModeProperty, value); }
-        public bool IsComplete => false;
-        public event EventHandler AnimationCompleted, AnimationFailed, AnimationLoaded;
     }
 }
 
@@ -153,8 +119,8 @@ namespace Sharpnado.Tabs
         public static void Initialize(bool loggerEnable, bool debugLogEnable) { }
     }
 
-    public enum TabType { Fixed, Scrollable }
-    public enum IconOptions { TopIcon, LeadingIcon, IconOnly, TextOnly }
+    public enum TabType { Fixed }
+    public enum IconOptions { TopIcon, LeadingIcon }
 
     public class TabSelectionChangedEventArgs : EventArgs
     {
@@ -183,8 +149,6 @@ namespace Sharpnado.Tabs
         public double UnderlineHeight { get; set; }
         internal override string Caption => Label;
     }
-
-    public class UnderlinedTabItem : MaterialUnderlinedTabItem { }
 
     // A row of tabs; picking one sets SelectedIndex and raises SelectedTabIndexChanged.
     [ContentProperty(nameof(Tabs))]
@@ -228,9 +192,6 @@ namespace Stormlion.PhotoBrowser
         public List<Photo> Photos { get; set; } = new List<Photo>();
         public Action<int> ActionButtonPressed { get; set; }
         public int StartIndex { get; set; }
-        public bool EnableGrid { get; set; }
-        public Color ToolbarBackgroundColor { get; set; }
-        Rg.Plugins.Popup.Pages.PopupPage _page;
 
         public void Show()
         {
@@ -248,13 +209,7 @@ namespace Stormlion.PhotoBrowser
             carousel.Position = StartIndex;
             var share = new Button { Text = "Share", StyleId = "share" };
             share.Clicked += (s, e) => ActionButtonPressed?.Invoke(carousel.Position);
-            _page = new Rg.Plugins.Popup.Pages.PopupPage { Title = "Photos", Content = new StackLayout { Children = { carousel, share } } };
-            Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(_page);
-        }
-
-        public void Close()
-        {
-            if (_page != null) Rg.Plugins.Popup.Services.PopupNavigation.Instance.RemovePageAsync(_page);
+            Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Rg.Plugins.Popup.Pages.PopupPage { Title = "Photos", Content = new StackLayout { Children = { carousel, share } } });
         }
     }
 }
@@ -269,15 +224,11 @@ namespace LabelHtml.Forms.Plugin.Abstractions
         public HtmlLabel() { TextType = TextType.Html; }
         public Color LinkColor { get => (Color)GetValue(LinkColorProperty); set => SetValue(LinkColorProperty, value); }
         public BrowserLaunchOptions BrowserLaunchOptions { get => (BrowserLaunchOptions)GetValue(BrowserLaunchOptionsProperty); set => SetValue(BrowserLaunchOptionsProperty, value); }
-        public event EventHandler<WebNavigatingEventArgs> Navigating;
-        public event EventHandler<WebNavigatingEventArgs> Navigated;
     }
 }
 
 namespace Plugin.FirebasePushNotification
 {
-    public enum NotificationCategoryType { Default, Custom, Dismiss }
-
     public class FirebasePushNotificationTokenEventArgs : EventArgs
     {
         public FirebasePushNotificationTokenEventArgs(string token) { Token = token; }
@@ -290,14 +241,7 @@ namespace Plugin.FirebasePushNotification
         public IDictionary<string, object> Data { get; }
     }
 
-    public class FirebasePushNotificationResponseEventArgs : EventArgs
-    {
-        public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data, string identifier = "", NotificationCategoryType type = NotificationCategoryType.Default)
-        { Data = data; Identifier = identifier; Type = type; }
-        public IDictionary<string, object> Data { get; }
-        public string Identifier { get; }
-        public NotificationCategoryType Type { get; }
-    }
+    public class FirebasePushNotificationResponseEventArgs : EventArgs { }
 
     public delegate void FirebasePushNotificationTokenEventHandler(object source, FirebasePushNotificationTokenEventArgs e);
     public delegate void FirebasePushNotificationDataEventHandler(object source, FirebasePushNotificationDataEventArgs e);
@@ -315,14 +259,12 @@ namespace Plugin.FirebasePushNotification
         void RegisterForPushNotifications();
         void UnregisterForPushNotifications();
         void Subscribe(string topic);
-        void Subscribe(string[] topics);
         void Unsubscribe(string topic);
-        void Unsubscribe(string[] topics);
         void UnsubscribeAll();
     }
 
     // Registration makes a device token (kept in the preferences); the device's push command delivers data messages.
-    public sealed partial class FirebasePushNotificationManager : IFirebasePushNotification
+    public sealed class FirebasePushNotificationManager : IFirebasePushNotification
     {
         const string Shared = "Plugin.FirebasePushNotification";
         internal static Func<string> NewToken = () => Guid.NewGuid().ToString("N");
@@ -343,10 +285,8 @@ namespace Plugin.FirebasePushNotification
         }
 
         public void UnregisterForPushNotifications() { UnsubscribeAll(); Preferences.Remove("Token", Shared); }
-        public void Subscribe(string topic) => Subscribe(new[] { topic });
-        public void Subscribe(string[] topics) => SetTopics(SubscribedTopics.Union(topics).ToList());
-        public void Unsubscribe(string topic) => Unsubscribe(new[] { topic });
-        public void Unsubscribe(string[] topics) => SetTopics(SubscribedTopics.Except(topics).ToList());
+        public void Subscribe(string topic) => SetTopics(SubscribedTopics.Union(new[] { topic }).ToList());
+        public void Unsubscribe(string topic) => SetTopics(SubscribedTopics.Except(new[] { topic }).ToList());
         public void UnsubscribeAll() => SetTopics(new List<string>());
         void SetTopics(List<string> topics)
         {
@@ -356,7 +296,6 @@ namespace Plugin.FirebasePushNotification
         }
 
         public void Receive(IDictionary<string, object> data) => OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
-        public void Open(IDictionary<string, object> data) => OnNotificationOpened?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data));
     }
 
     public static class CrossFirebasePushNotification
@@ -412,31 +351,16 @@ namespace Plugin.Geofence
     public class GeofenceCircularRegion
     {
         public GeofenceCircularRegion(string id, double centerLatitude, double centerLongitude, double radius, bool notifyOnEntry = true, bool notifyOnExit = true,
-            bool notifyOnStay = false, bool showNotification = true, bool persistent = true, bool showEntryNotification = true, bool showExitNotification = false, bool showStayNotification = true)
-        { Id = id; Latitude = centerLatitude; Longitude = centerLongitude; Radius = radius; NotifyOnEntry = notifyOnEntry; NotifyOnExit = notifyOnExit; }
-        public string Id { get; set; }
-        public double Latitude { get; set; }
-        public double Longitude { get; set; }
-        public double Radius { get; set; }
-        public bool NotifyOnEntry { get; set; }
-        public bool NotifyOnExit { get; set; }
+            bool notifyOnStay = false, bool showNotification = true, bool persistent = true, bool showEntryNotification = true, bool showExitNotification = false, bool showStayNotification = true) { }
     }
 
     public class GeofenceResult
     {
         public string RegionId { get; set; }
         public GeofenceTransition Transition { get; set; }
-        public double Latitude { get; set; }
-        public double Longitude { get; set; }
     }
 
-    public class GeofenceLocation
-    {
-        public double Latitude { get; set; }
-        public double Longitude { get; set; }
-        public double Accuracy { get; set; }
-        public DateTime Date { get; set; }
-    }
+    public class GeofenceLocation { }
 
     public interface IGeofenceListener
     {
@@ -451,40 +375,17 @@ namespace Plugin.Geofence
 
     public interface IGeofence
     {
-        IReadOnlyDictionary<string, GeofenceCircularRegion> Regions { get; }
-        bool IsMonitoring { get; }
-        void StartMonitoring(GeofenceCircularRegion region);
         void StartMonitoring(IList<GeofenceCircularRegion> regions);
-        void StopMonitoring(string regionIdentifier);
-        void StopMonitoringAllRegions();
     }
 
-    // Regions are checked against the device's location when monitoring starts.
+    // No file registers a listener (CrossGeofence.Initialize), so no transition is ever reported: regions are taken and kept by no one.
     public static class CrossGeofence
     {
-        static IGeofenceListener _listener;
-        public static void Initialize<T>() where T : IGeofenceListener, new() => _listener = new T();
         public static IGeofence Current { get; } = new Monitor();
 
         sealed class Monitor : IGeofence
         {
-            readonly Dictionary<string, GeofenceCircularRegion> _regions = new Dictionary<string, GeofenceCircularRegion>();
-            public IReadOnlyDictionary<string, GeofenceCircularRegion> Regions => _regions;
-            public bool IsMonitoring => _regions.Count > 0;
-            public void StartMonitoring(GeofenceCircularRegion region) => StartMonitoring(new[] { region });
-            public void StartMonitoring(IList<GeofenceCircularRegion> regions)
-            {
-                var here = DeviceHost.Location();
-                foreach (var r in regions)
-                {
-                    _regions[r.Id] = r;
-                    _listener?.OnMonitoringStarted(r.Id);
-                    if (here != null && r.NotifyOnEntry && Location.CalculateDistance(here.Latitude, here.Longitude, r.Latitude, r.Longitude, DistanceUnits.Kilometers) * 1000 <= r.Radius)
-                        _listener?.OnRegionStateChanged(new GeofenceResult { RegionId = r.Id, Transition = GeofenceTransition.Entered, Latitude = here.Latitude, Longitude = here.Longitude });
-                }
-            }
-            public void StopMonitoring(string regionIdentifier) { if (_regions.Remove(regionIdentifier)) _listener?.OnMonitoringStopped(regionIdentifier); }
-            public void StopMonitoringAllRegions() { _regions.Clear(); _listener?.OnMonitoringStopped(); }
+            public void StartMonitoring(IList<GeofenceCircularRegion> regions) { }
         }
     }
 }
@@ -506,7 +407,8 @@ namespace Matcha.BackgroundService
 
         public static void StartBackgroundService()
         {
-            StopBackgroundService();
+            foreach (var t in _timers) t.Dispose();
+            _timers.Clear();
             foreach (var make in _tasks)
             {
                 var task = make();
@@ -519,12 +421,6 @@ namespace Matcha.BackgroundService
                 }, null, task.Interval, Timeout.InfiniteTimeSpan);
                 _timers.Add(t);
             }
-        }
-
-        public static void StopBackgroundService()
-        {
-            foreach (var t in _timers) t.Dispose();
-            _timers.Clear();
         }
     }
 }

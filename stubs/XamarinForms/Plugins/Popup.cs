@@ -16,26 +16,17 @@ namespace Rg.Plugins.Popup.Pages
         public static readonly BindableProperty CloseWhenBackgroundIsClickedProperty = BP<bool>(nameof(CloseWhenBackgroundIsClicked), true);
         public bool CloseWhenBackgroundIsClicked { get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty); set => SetValue(CloseWhenBackgroundIsClickedProperty, value); }
         public IPopupAnimation Animation { get; set; } = new ScaleAnimation();
-
-        protected virtual void OnAppearingAnimationBegin() { }
-        protected virtual void OnAppearingAnimationEnd() { }
-        protected virtual void OnDisappearingAnimationBegin() { }
-        protected virtual void OnDisappearingAnimationEnd() { }
-        internal void SendShown() { OnAppearingAnimationBegin(); OnAppearingAnimationEnd(); }
-        internal void SendHidden() { OnDisappearingAnimationBegin(); OnDisappearingAnimationEnd(); }
     }
 }
 
 namespace Rg.Plugins.Popup.Animations
 {
-    public enum MoveAnimationOptions { Center, Left, Right, Top, Bottom }
+    public enum MoveAnimationOptions { Center }
 
     public interface IPopupAnimation { }
 
     public class ScaleAnimation : IPopupAnimation
     {
-        public ScaleAnimation() { }
-        public ScaleAnimation(MoveAnimationOptions positionIn, MoveAnimationOptions positionOut) { PositionIn = positionIn; PositionOut = positionOut; }
         public uint DurationIn { get; set; } = 200;
         public uint DurationOut { get; set; } = 200;
         public Easing EasingIn { get; set; } = Easing.Linear;
@@ -73,14 +64,7 @@ namespace Rg.Plugins.Popup.Services
         static List<Page> Stack => Application.Current._popups;
         public IReadOnlyList<PopupPage> PopupStack => Stack.Cast<PopupPage>().ToList();
 
-        public Task PushAsync(PopupPage page, bool animate = true)
-        {
-            Stack.Add(page);
-            Application.Current.AddKid(page);
-            Application.Refresh();
-            page.SendShown();
-            return Task.CompletedTask;
-        }
+        public Task PushAsync(PopupPage page, bool animate = true) { Application.Current.Open(Stack, page); return Task.CompletedTask; }
 
         public Task PopAsync(bool animate = true)
         {
@@ -93,15 +77,7 @@ namespace Rg.Plugins.Popup.Services
             while (Stack.Count > 0) await PopAsync(animate);
         }
 
-        public Task RemovePageAsync(PopupPage page, bool animate = true)
-        {
-            if (!Stack.Contains(page)) return Task.CompletedTask;
-            page.SendHidden();
-            Stack.Remove(page);
-            Application.Current.RemoveKid(page);
-            Application.Refresh();
-            return Task.CompletedTask;
-        }
+        public Task RemovePageAsync(PopupPage page, bool animate = true) { Application.Current.Close(Stack, page); return Task.CompletedTask; }
     }
 }
 

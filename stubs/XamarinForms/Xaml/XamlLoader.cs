@@ -20,27 +20,23 @@ using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Xaml
 {
-    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    public enum XamlCompilationOptions { Compile = 2 }
 
+    // XAML is read at run time here, whatever the option.
     [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Module | AttributeTargets.Class, Inherited = false)]
     public sealed class XamlCompilationAttribute : Attribute
     {
-        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { XamlCompilationOptions = xamlCompilationOptions; }
-        public XamlCompilationOptions XamlCompilationOptions { get; set; }
+        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { }
     }
 
     // Written by the build for each XAML file: which embedded resource holds the XAML of which class.
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class XamlResourceIdAttribute : Attribute
     {
-        public XamlResourceIdAttribute(string resourceId, string path, Type type) { ResourceId = resourceId; Path = path; Type = type; }
+        public XamlResourceIdAttribute(string resourceId, string path, Type type) { ResourceId = resourceId; Type = type; }
         public string ResourceId { get; }
-        public string Path { get; }
         public Type Type { get; }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class XamlFilePathAttribute : Attribute { public XamlFilePathAttribute(string filePath = "") { } }
 
     public class XamlParseException : Exception
     {
@@ -55,18 +51,11 @@ namespace Xamarin.Forms.Xaml
             XamlLoader.Load(view, XamlLoader.ReadResource(callingType));
             return view;
         }
-
-        public static TXaml LoadFromXaml<TXaml>(this TXaml view, string xaml)
-        {
-            XamlLoader.Load(view, xaml);
-            return view;
-        }
     }
 
     sealed class XamlLoader
     {
-        const string X = "http://schemas.microsoft.com/winfx/2009/xaml", X2006 = "http://schemas.microsoft.com/winfx/2006/xaml",
-            Design = "http://xamarin.com/schemas/2014/forms/design", Mc = "http://schemas.openxmlformats.org/markup-compatibility/2006";
+        const string X = "http://schemas.microsoft.com/winfx/2009/xaml", Design = "http://xamarin.com/schemas/2014/forms/design", Mc = "http://schemas.openxmlformats.org/markup-compatibility/2006";
         static readonly Dictionary<(string, string), Type> _types = new Dictionary<(string, string), Type>();
         static ILookup<string, string> _xmlns;
 
@@ -125,14 +114,8 @@ namespace Xamarin.Forms.Xaml
         static Type FindType(string ns, string local, Assembly first)
         {
             IEnumerable<string> clrs;
-            if (ns == X || ns == X2006)
-            {
-                var intrinsic = new Dictionary<string, Type> { ["String"] = typeof(string), ["Double"] = typeof(double), ["Boolean"] = typeof(bool), ["Int32"] = typeof(int),
-                    ["Int64"] = typeof(long), ["Single"] = typeof(float), ["Decimal"] = typeof(decimal), ["Char"] = typeof(char), ["Byte"] = typeof(byte), ["TimeSpan"] = typeof(TimeSpan),
-                    ["DateTime"] = typeof(DateTime), ["Uri"] = typeof(Uri), ["Object"] = typeof(object) };
-                return intrinsic.TryGetValue(local, out var it) ? it : null;
-            }
-            if (ns.StartsWith("clr-namespace:") || ns.StartsWith("using:")) clrs = new[] { ns.Substring(ns.IndexOf(':') + 1).Split(';')[0] };
+            if (ns == X) return local == "String" ? typeof(string) : local == "Double" ? typeof(double) : local == "Boolean" ? typeof(bool) : null;
+            if (ns.StartsWith("clr-namespace:")) clrs = new[] { ns.Substring(ns.IndexOf(':') + 1).Split(';')[0] };
             else
             {
                 if (_xmlns == null)
@@ -174,16 +157,7 @@ namespace Xamarin.Forms.Xaml
                 catch (Exception ex) { throw Error($"Cannot convert \"{text}\" into {type.Name}", el, ex); }
             }
 
-            if (instance == null)
-            {
-                var argsEl = el.Elements(XName.Get("Arguments", X)).FirstOrDefault();
-                if (argsEl != null)
-                {
-                    var args = argsEl.Elements().Select(c => Build(c)).ToArray();
-                    instance = Activator.CreateInstance(type, args);
-                }
-                else instance = Create(type, attrs, el);
-            }
+            if (instance == null) instance = Create(type, attrs, el);
             _stack.Add(instance);
             try
             {
@@ -195,7 +169,7 @@ namespace Xamarin.Forms.Xaml
                     if (instance is VisualState vs) vs.Name = name;
                     if (instance is VisualStateGroup vg) vg.Name = name;
                 }
-                if (instance is ElementTemplate template)
+                if (instance is DataTemplate template)
                 {
                     var content = el.Elements().FirstOrDefault(c => !c.Name.LocalName.Contains("."));
                     if (content != null) template.LoadTemplate = TemplateLoader(content);
@@ -203,13 +177,13 @@ namespace Xamarin.Forms.Xaml
                 }
                 foreach (var a in attrs.OrderBy(a => a.Name.LocalName == "Value" ? 1 : 0))
                 {
-                    if (a.Name.NamespaceName == X || a.Name.NamespaceName == X2006) continue;
+                    if (a.Name.NamespaceName == X) continue;
                     var member = a.Name.NamespaceName.Length == 0 ? a.Name.LocalName : a.Name.NamespaceName + "|" + a.Name.LocalName;
                     SetMember(instance, member, a.Value, el);
                 }
                 foreach (var c in el.Elements())
                 {
-                    if (_ignorable.Contains(c.Name.NamespaceName) || (c.Name.NamespaceName == X && c.Name.LocalName == "Arguments")) continue;
+                    if (_ignorable.Contains(c.Name.NamespaceName)) continue;
                     if (c.Name.LocalName.Contains('.')) PropertyElement(instance, c);
                     else AddContent(instance, Build(c), c);
                 }
@@ -284,7 +258,7 @@ namespace Xamarin.Forms.Xaml
         void Assign(object target, string member, object value, XElement at, bool only)
         {
             var current = GetMember(target, member, at);
-            if (current != null && IsCollection(current) && !(only && IsCollection(value) && MemberType(target, member, at).IsInstanceOfType(value))) AddTo(current, value, at);
+            if (current != null && IsCollection(current) && !(only && IsCollection(value) && MemberType(Split(target, member, at)).IsInstanceOfType(value))) AddTo(current, value, at);
             else SetValue(target, member, value, at);
         }
 
@@ -300,7 +274,7 @@ namespace Xamarin.Forms.Xaml
                 case ResourceDictionary rd:
                     if (key != null) rd.Add(key, item);
                     else if (item is Style s) rd.Add(s);
-                    else if (item is ResourceDictionary m) rd.MergedDictionaries.Add(m);
+                    else if (item is ResourceDictionary m) rd.Add(m);
                     else throw Error("Resources need an x:Key", at);
                     return;
                 case IDictionary d: d.Add(key, item); return;
@@ -345,31 +319,24 @@ namespace Xamarin.Forms.Xaml
             return target is BindableObject bo && FindBP(owner, name) is BindableProperty bp ? bo.GetValue(bp) : null;
         }
 
-        Type MemberType(object target, string member, XObject at)
-        {
-            var (owner, name) = Split(target, member, at);
-            return TypeConv.Prop(owner, name)?.PropertyType ?? FindBP(owner, name)?.ReturnType ?? typeof(object);
-        }
+        static Type MemberType((Type Owner, string Name) m) => TypeConv.Prop(m.Owner, m.Name)?.PropertyType ?? FindBP(m.Owner, m.Name)?.ReturnType ?? typeof(object);
 
         void SetMember(object target, string member, string raw, XElement el)
         {
-            if (raw.StartsWith("{}")) { SetValue(target, member, raw.Substring(2), el); return; }
             if (raw.StartsWith("{") && raw.Contains("x:Reference") && !_deferring)
             {
                 _fixups.Add(() => { _deferring = true; try { SetMember(target, member, raw, el); } finally { _deferring = false; } });
                 return;
             }
+            var m = Split(target, member, el);
+            var t = MemberType(m);
             if (raw.StartsWith("{"))
             {
-                var (owner, name) = Split(target, member, el);
-                var t = TypeConv.Prop(owner, name)?.PropertyType ?? FindBP(owner, name)?.ReturnType ?? typeof(object);
-                SetValue(target, member, Evaluate(Markup.Parse(raw, el), el, t, ClrTwin(owner, name)), el);
+                SetValue(target, member, Evaluate(Markup.Parse(raw, el), el, t, ClrTwin(m.Owner, m.Name)), el);
                 return;
             }
             // A name given for an element-typed property (CarouselView.IndicatorView) refers to that x:Name.
-            var (o2, n2) = Split(target, member, el);
-            var pt = TypeConv.Prop(o2, n2)?.PropertyType ?? FindBP(o2, n2)?.ReturnType;
-            if (pt != null && typeof(Element).IsAssignableFrom(pt) && !pt.IsDefined(typeof(TypeConverterAttribute), true) && Regex.IsMatch(raw, @"^\w+$"))
+            if (typeof(Element).IsAssignableFrom(t) && !t.IsDefined(typeof(TypeConverterAttribute), true) && Regex.IsMatch(raw, @"^\w+$"))
             {
                 _fixups.Add(() => SetValue(target, member, _scope.FindByName(raw) ?? throw Error($"Can not find the object referenced by `{raw}`", el), el));
                 return;
@@ -437,7 +404,6 @@ namespace Xamarin.Forms.Xaml
                 {
                     case Style s: return s.TargetType;
                     case TriggerBase t: return t.TargetType;
-                    case VisualState v when v.TargetType != null: return v.TargetType;
                     case VisualElement e: return e.GetType();
                 }
             return null;
@@ -461,16 +427,9 @@ namespace Xamarin.Forms.Xaml
             switch (name)
             {
                 case "Binding":
-                case "TemplateBinding":
-                    var b = new Binding(Str("Path", true) ?? ".");
+                    var b = new Binding(Str("Path", true) ?? ".", converter: Arg("Converter") as IValueConverter, stringFormat: Str("StringFormat"), source: Arg("Source"));
                     if (Arg("Mode") is string mode) b.Mode = (BindingMode)Enum.Parse(typeof(BindingMode), mode);
-                    b.Converter = Arg("Converter") as IValueConverter;
-                    b.ConverterParameter = Arg("ConverterParameter");
-                    b.StringFormat = Str("StringFormat");
                     b.FallbackValue = Arg("FallbackValue");
-                    b.TargetNullValue = Arg("TargetNullValue");
-                    b.UpdateSourceEventName = Str("UpdateSourceEventName");
-                    b.Source = name == "TemplateBinding" ? RelativeBindingSource.TemplatedParent : Arg("Source");
                     return b;
                 case "StaticResource":
                     var key = Str("Key", true);
@@ -497,8 +456,6 @@ namespace Xamarin.Forms.Xaml
                     return _scope.FindByName(rn) ?? throw Error($"Can not find the object referenced by `{rn}`", el);
                 case "Type":
                     return ResolveTypeName(Str("TypeName", true), el);
-                case "Null":
-                    return null;
                 case "OnPlatform":
                 case "OnIdiom":
                     var pick = m.Props.ContainsKey(name == "OnPlatform" ? "Android" : "Phone") ? (name == "OnPlatform" ? "Android" : "Phone") : "Default";
@@ -506,9 +463,7 @@ namespace Xamarin.Forms.Xaml
                     return raw is Markup nested ? Evaluate(nested, el, target, member) : Convert(raw, target, member, el);
                 case "RelativeSource":
                     var at = Arg("AncestorType") as Type;
-                    var md = Str("Mode", true) is string ms ? (RelativeBindingSourceMode)Enum.Parse(typeof(RelativeBindingSourceMode), ms)
-                        : typeof(Element).IsAssignableFrom(at) ? RelativeBindingSourceMode.FindAncestor : RelativeBindingSourceMode.FindAncestorBindingContext;
-                    return new RelativeBindingSource(md, at, Arg("AncestorLevel") is string lv ? int.Parse(lv, CultureInfo.InvariantCulture) : 1);
+                    return new RelativeBindingSource(typeof(Element).IsAssignableFrom(at) ? RelativeBindingSourceMode.FindAncestor : RelativeBindingSourceMode.FindAncestorBindingContext, at);
                 case "ConstraintExpression":
                     return Constraint.Constant(Arg("Constant") is string c ? double.Parse(c, CultureInfo.InvariantCulture) : 0);
             }
@@ -555,7 +510,6 @@ namespace Xamarin.Forms.Xaml
                         else value = tok;
                     }
                     if (key == null) m.Positional = value as string ?? m.Positional; else m.Props[key] = value;
-                    if (key == null && value is Markup) m.Props["__positional"] = value;
                 }
                 i++;
                 return m;

@@ -4,7 +4,6 @@ namespace Renvedor.MobileApplicationV3.Effects
 {
     public enum AutofillContentType
     {
-        None,
         Username,
         Password
     }

@@ -18,17 +18,13 @@ namespace Renvedor.MobileApplicationV3.Helpers
     {
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double Altitude { get; set; }
 
         public Position() { }
 
-        public Position(double latitude, double longitude) : this(latitude, longitude, 0) { }
-
-        public Position(double latitude, double longitude, double altitude)
+        public Position(double latitude, double longitude, double altitude = 0)
         {
             Latitude = latitude;
             Longitude = longitude;
-            Altitude = altitude;
         }
     }
 

@@ -1,18 +1,17 @@
-using System.Net.Http;
+using Renvedor.MobileApplicationV3.Models.Rest;
 
 namespace Renvedor.MobileApplicationV3.Models
 {
     public class BaseApiBLL
     {
-        protected readonly HttpClient _webClient = new HttpClient();
+        protected readonly BaseClient _webClient;
         protected readonly DeviceProfile _deviceProfile;
-        protected readonly IErrorLogger _errorLogger;
         protected readonly string _baseUrl;
 
         public BaseApiBLL(DeviceProfile deviceProfile, IErrorLogger errorLogger, string baseUrl)
         {
+            _webClient = new BaseClient(deviceProfile, errorLogger);
             _deviceProfile = deviceProfile;
-            _errorLogger = errorLogger;
             _baseUrl = baseUrl;
         }
     }

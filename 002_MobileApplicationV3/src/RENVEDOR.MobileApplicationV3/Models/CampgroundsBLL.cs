@@ -33,25 +33,7 @@ namespace Renvedor.MobileApplicationV3.Models
 
         public async Task<List<Campground>> GetCampgroundsAsync(bool withMedia = false)
         {
-            List<Campground> campgrounds;
-
-            if (withMedia)
-            {
-                campgrounds = new List<Campground>();
-                foreach (var campgroundId in (await BuildCampgroundsAsync().ConfigureAwait(false)).Keys)
-                {
-                    var campground = await GetCampgroundAsync(campgroundId).ConfigureAwait(false);
-                    if (campground != null)
-                    {
-                        campgrounds.Add(campground);
-                    }
-                }
-            }
-            else
-            {
-                campgrounds = (await BuildCampgroundsAsync().ConfigureAwait(false)).Values.ToList();
-            }
-
+            var campgrounds = (await BuildCampgroundsAsync().ConfigureAwait(false)).Values.ToList();
             await PopulateFavoritesAsync(campgrounds).ConfigureAwait(false);
             return campgrounds;
         }

@@ -10,12 +10,10 @@ namespace Renvedor.MobileApplicationV3.Models
 {
     public class NotificationsBLL
     {
-        private DeviceProfile _deviceProfile;
         private ContentProfile _contentProfile;
 
         public NotificationsBLL(DeviceProfile deviceProfile, ContentProfile contentProfile)
         {
-            _deviceProfile = deviceProfile;
             _contentProfile = contentProfile;
         }
 

@@ -11,13 +11,11 @@ namespace Renvedor.MobileApplicationV3.Models
     public class ReservationsBLL
     {
         private DeviceProfile _deviceProfile;
-        private ContentProfile _contentProfile;
         private CampgroundsBLL _campgroundsBLL;
 
         public ReservationsBLL(DeviceProfile deviceProfile, ContentProfile contentProfile, CampgroundsBLL campgroundsBLL)
         {
             _deviceProfile = deviceProfile;
-            _contentProfile = contentProfile;
             _campgroundsBLL = campgroundsBLL;
         }
 

@@ -5,12 +5,10 @@ namespace Renvedor.MobileApplicationV3.Models
     public class SearchBLL
     {
         private DeviceProfile _deviceProfile;
-        private ContentProfile _contentProfile;
 
         public SearchBLL(DeviceProfile deviceProfile, ContentProfile contentProfile)
         {
             _deviceProfile = deviceProfile;
-            _contentProfile = contentProfile;
         }
 
         public async Task<SearchResult> SearchAsync(string searchText)

@@ -12,7 +12,6 @@ namespace Renvedor.MobileApplicationV3.Models
         public string LastName { get; set; }
         public string EmailAddress { get; set; }
         public string DisplayName { get; set; }
-        public bool IsLoggedIn { get; set; }
         public string CurrentRewardsAccountID { get; set; }
 
         [Ignore]

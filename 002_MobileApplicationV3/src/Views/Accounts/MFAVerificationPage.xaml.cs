@@ -1,3 +1,4 @@
+using Renvedor.MobileApplicationV3.Models.Objects.UI;
 using Renvedor.MobileApplicationV3.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

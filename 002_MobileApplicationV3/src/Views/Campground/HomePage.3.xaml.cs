@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using Renvedor.MobileApplicationV3.Models.Success;
 using Renvedor.MobileApplicationV3.Services;
 using Renvedor.MobileApplicationV3.ViewModels;
+using Renvedor.MobileApplicationV3.ViewModels.Campground;
+using Renvedor.MobileApplicationV3.Views.HotDealPopups;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

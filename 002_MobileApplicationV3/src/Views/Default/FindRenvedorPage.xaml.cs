@@ -12,7 +12,6 @@ using Renvedor.MobileApplicationV3.Models.Factories;
 using Renvedor.MobileApplicationV3.Models.Interfaces;
 using Renvedor.MobileApplicationV3.Models.Objects.SearchAvailability;
 using Renvedor.MobileApplicationV3.ViewModels;
-using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using Renvedor.MobileApplicationV3.Views.Campground;
 
 namespace Renvedor.MobileApplicationV3.Views.Default

@@ -10,7 +10,6 @@ using Renvedor.MobileApplicationV3.Models;
 using Newtonsoft.Json;
 using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.ViewModels;
-using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using Renvedor.MobileApplicationV3.Models.Factories;
 using Rg.Plugins.Popup.Services;
 using SkiaSharp.Extended.UI.Controls;

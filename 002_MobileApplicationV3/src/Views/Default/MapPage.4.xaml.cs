@@ -17,7 +17,10 @@ using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.ViewModels;
 
 using SPV = Renvedor.MobileApplicationV3.ApiClient.SearchParameterValues;
+using Renvedor.MobileApplicationV3.Views.SearchParameters;
 using Renvedor.MobileApplicationV3.Views.Shared;
+using Renvedor.MobileApplicationV3.Models.Enum;
+using Renvedor.MobileApplicationV3.Services.Language;
 
 
 using static Renvedor.MobileApplicationV3.Services.Logger;
@@ -30,8 +33,10 @@ using SkiaSharp.Extended.UI.Controls;
 using SkiaSharp.Views.Forms;
 using Renvedor.MobileApplicationV3.Views.Default;
 using Renvedor.MobileApplicationV3.Views.Accounts;
+using Microsoft.Extensions.DependencyInjection;
 using OperationStatus = Renvedor.MobileApplicationV3.Models.OperationStatus;
 using System.Text.Json;
+using Renvedor.Platform.Shared.Enums;
 
 namespace Renvedor.MobileApplicationV3.Views.Default
 {

@@ -2,7 +2,6 @@ using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.Models.Objects.Maps;
 using Renvedor.MobileApplicationV3.ViewModels;
-using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using SkiaSharp.Extended.UI.Controls;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using Android.Widget;
 
 namespace Renvedor.Mobile.AL.Campground
 {
-  public class SeparatedListAdapter : BaseAdapter
+  class SeparatedListAdapter : BaseAdapter
   {
     public ArrayAdapter<string> _adHeaders; 
     public static int TYPE_SECTION_HEADER = 0; 
@@ -42,21 +42,21 @@ namespace Renvedor.Mobile.AL.Campground
       foreach (string sSection in _dAdapters.Keys) 
       { 
         BaseAdapter oAdapter = _dAdapters[sSection]; 
-        int iSize = oAdapter.Count; 
+        int iSize = oAdapter.Count + 1; 
 
         if (iPosition == 0) 
         { 
           oView = _adHeaders.GetView (iSection, vConvertView, vgParent); 
           return oView; 
         } 
-        else if (iPosition <= iSize)
+        else if (iPosition < iSize)
         { 
           oView = oAdapter.GetView(iPosition - 1, vConvertView, vgParent); 
           return oView; 
         } 
         else
         { 
-          iPosition = iPosition - iSize - 1; 
+          iPosition = iPosition - iSize; 
           iSection++; 
         }  
       } 
@@ -105,20 +105,20 @@ namespace Renvedor.Mobile.AL.Campground
       foreach (string sSection in _dAdapters.Keys) 
       { 
         BaseAdapter baAdapter = _dAdapters[sSection]; 
-        int iSize = baAdapter.Count; 
+        int iSize = baAdapter.Count + 1; 
 
         // check if position inside this section 
         if (iPosition == 0) 
         { 
           return TYPE_SECTION_HEADER; 
         } 
-        else if (iPosition <= iSize)
+        else if (iPosition < iSize)
         {
           return iStart + baAdapter.GetItemViewType(iPosition - 1); 
         } 
         else
         { 
-          iPosition = iPosition - iSize - 1; 
+          iPosition = iPosition - iSize; 
           iStart = iStart + baAdapter.ViewTypeCount; 
         } 
       } 
@@ -141,20 +141,20 @@ namespace Renvedor.Mobile.AL.Campground
       foreach (string sSection in _dAdapters.Keys) 
       { 
         BaseAdapter baAdapter = _dAdapters[sSection]; 
-        int iSize = baAdapter.Count; 
+        int iSize = baAdapter.Count + 1; 
 
         // check if position inside this section 
         if (iPosition == 0) 
         {
           return sSection; 
         }  
-        else if (iPosition <= iSize) 
+        else if (iPosition < iSize) 
         {
           return baAdapter.GetItem(iPosition - 1); 
         } 
         else
         {
-          iPosition = iPosition - iSize - 1; 
+          iPosition = iPosition - iSize; 
         } 
       } 
       return null; 

@@ -139,7 +139,7 @@ namespace Renvedor.AndroidApp
 			else
 			{
 				this.FragmentManager.BeginTransaction().Replace
-					(Resource.Id.content_frame, cpfAlbum).AddToBackStack(null).Commit();
+					(Resource.Id.PrimaryFrame, cpfAlbum).AddToBackStack(null).Commit();
 			}
 		}
         #endregion

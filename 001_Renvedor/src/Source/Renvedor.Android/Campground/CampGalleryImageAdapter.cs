@@ -14,14 +14,12 @@ namespace Renvedor.Mobile.AL.Campground
 	/// </summary>
 	public class CampGalleryImageAdapter : BaseAdapter<CoverPhoto>
 	{
-		Context _cContext;
 		LayoutInflater _liInflater;
-		List<CoverPhoto> _lCoverPhotos = new List<CoverPhoto>();
+		List<CoverPhoto> _lCoverPhotos;
 
 		#region Constructor(s)
 		public CampGalleryImageAdapter(Context cContext, List<CoverPhoto> lCoverPhotos)
 		{
-			this._cContext = cContext;
 			this._lCoverPhotos = lCoverPhotos;
 
 			this._liInflater = (LayoutInflater)cContext.GetSystemService(Context.LayoutInflaterService);

@@ -9,8 +9,6 @@ using Android.Widget;
 using Renvedor.Mobile.Helpers;
 using Renvedor.Mobile.Models;
 
-using DialogFragment = Android.Support.V4.App.DialogFragment;
-
 namespace Renvedor.Mobile.AL.Campground
 {
 	/// <summary>
@@ -31,7 +29,7 @@ namespace Renvedor.Mobile.AL.Campground
 		public override void OnCreate(Bundle bSavedInstanceState)
 		{
 			base.OnCreate(bSavedInstanceState);
-			SetStyle(DialogFragment.StyleNoFrame, Android.Resource.Style.Theme);
+			SetStyle(StyleNoFrame, Android.Resource.Style.Theme);
 
 			if (Arguments != null)
 			{

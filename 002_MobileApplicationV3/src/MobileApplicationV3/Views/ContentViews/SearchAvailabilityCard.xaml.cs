@@ -1,7 +1,6 @@
 using System;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.ViewModels;
-using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

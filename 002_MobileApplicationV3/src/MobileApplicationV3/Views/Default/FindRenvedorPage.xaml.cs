@@ -1,4 +1,6 @@
+using Renvedor.DataModel.Objects;
 using Renvedor.MobileApplicationV3.Models;
+using Renvedor.MobileApplicationV3.Models.Constants;
 using Renvedor.MobileApplicationV3.Models.Interfaces;
 using Renvedor.MobileApplicationV3.Resx;
 using Renvedor.MobileApplicationV3.ViewModels;

@@ -5,7 +5,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 {
     public partial class MapPage : ContentPage
     {
-        private sealed partial class ld
+        private sealed partial class AutoSuggestTemplateLoader
         {
             internal object LoadDataTemplate()
             {

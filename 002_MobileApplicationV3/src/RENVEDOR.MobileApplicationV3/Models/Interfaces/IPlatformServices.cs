@@ -12,28 +12,14 @@ namespace Renvedor.MobileApplicationV3.Models
     {
         string GetUriString(string uri);
     }
-}
 
-namespace Renvedor.MobileApplicationV3.Models.Interfaces
-{
-    public interface IKeyboardHelper
-    {
-        void HideKeyboard();
-    }
-}
-
-namespace Renvedor.MobileApplicationV3.Models
-{
     public interface IOrientationService
     {
         void Portrait();
 
         void Unlock();
     }
-}
 
-namespace Renvedor.MobileApplicationV3.Models
-{
     public interface IRemoteConfigManager
     {
         T Get<T>(string key);
@@ -42,6 +28,11 @@ namespace Renvedor.MobileApplicationV3.Models
 
 namespace Renvedor.MobileApplicationV3.Models.Interfaces
 {
+    public interface IKeyboardHelper
+    {
+        void HideKeyboard();
+    }
+
     public interface ICookieManager
     {
         void DeleteAllCookies();

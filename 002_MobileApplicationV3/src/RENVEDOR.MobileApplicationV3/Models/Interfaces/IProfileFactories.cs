@@ -5,12 +5,10 @@ namespace Renvedor.MobileApplicationV3.Models
 {
     public interface IContentProfileFactory
     {
-        ContentProfile Construct();
     }
 
     public interface IDeviceProfileFactory
     {
-        DeviceProfile ConstructAsync();
     }
 
     public interface IContentUpdaterFactory

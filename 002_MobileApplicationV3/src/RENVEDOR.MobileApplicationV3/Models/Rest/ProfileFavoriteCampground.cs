@@ -3,6 +3,5 @@ namespace Renvedor.MobileApplicationV3.Models.Rest
     public class ProfileFavoriteCampground
     {
         public int CampgroundID { get; set; }
-        public bool IsActive { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using Renvedor.MobileApplicationV3.Infrastructure;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.ViewModels;
 using Xamarin.Essentials;

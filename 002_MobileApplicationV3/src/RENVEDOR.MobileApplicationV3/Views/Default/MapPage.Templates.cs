@@ -52,17 +52,10 @@ namespace Renvedor.MobileApplicationV3.Views.Default
             }
         }
 
-        private sealed class AutoSuggestTemplateLoader
+        private sealed partial class AutoSuggestTemplateLoader
         {
             internal object[] parentValues;
             internal MapPage root;
-
-            internal object LoadDataTemplate()
-            {
-                var label = new Label();
-                label.SetBinding(Label.TextProperty, ".");
-                return label;
-            }
         }
     }
 }

@@ -30,6 +30,14 @@ namespace Renvedor.MobileApplicationV3.Views.Default
             set => SetValue(StarColorProperty, value);
         }
 
+        public double StarSize
+        {
+            get => _starsLabel.FontSize;
+            set => _starsLabel.FontSize = value;
+        }
+
+        public Color StarOutlineColor { get; set; }
+
         private void DrawStars()
         {
             var fullStars = (int)Math.Round(Rating, MidpointRounding.AwayFromZero);

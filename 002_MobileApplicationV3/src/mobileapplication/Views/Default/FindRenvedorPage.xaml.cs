@@ -1,4 +1,6 @@
 using Renvedor.MobileApplicationV3.Models.Interfaces;
+using Renvedor.MobileApplicationV3.Models.Services;
+using Renvedor.MobileApplicationV3.Resources;
 using Renvedor.MobileApplicationV3.ViewModels;
 using Renvedor.MobileApplicationV3.Views.Shared;
 using System;

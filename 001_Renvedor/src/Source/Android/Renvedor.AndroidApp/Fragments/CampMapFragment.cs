@@ -748,7 +748,7 @@ namespace Renvedor.AndroidApp
 				}
 				else
 				{
-					FragmentManager.BeginTransaction().Replace(Resource.Id.base_content_frame, fFragment).AddToBackStack(null).Commit();
+					FragmentManager.BeginTransaction().Replace(Resource.Id.PrimaryFrame, fFragment).AddToBackStack(null).Commit();
 				}
 			}
 		}
@@ -864,13 +864,13 @@ namespace Renvedor.AndroidApp
 			}
 			else
 			{
-				FragmentManager.BeginTransaction().Replace(Resource.Id.base_content_frame, fFragment).AddToBackStack(null).Commit();
+				FragmentManager.BeginTransaction().Replace(Resource.Id.PrimaryFrame, fFragment).AddToBackStack(null).Commit();
 			}
 		}
 
 		protected void LoadMainFragment(Fragment fFragment)
 		{
-			FragmentManager.BeginTransaction().Replace(Resource.Id.base_content_frame, fFragment).AddToBackStack(null).Commit();
+			FragmentManager.BeginTransaction().Replace(Resource.Id.PrimaryFrame, fFragment).AddToBackStack(null).Commit();
 		}
 		#endregion
 	}

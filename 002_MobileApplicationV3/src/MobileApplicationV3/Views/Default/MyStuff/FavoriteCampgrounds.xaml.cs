@@ -9,7 +9,6 @@ using FFImageLoading.Forms;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.Models.Factories;
 using Renvedor.MobileApplicationV3.ViewModels;
-using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using Renvedor.MobileApplicationV3.Helpers;
 using Renvedor.MobileApplicationV3.Views.Shared;
 using System.Globalization;

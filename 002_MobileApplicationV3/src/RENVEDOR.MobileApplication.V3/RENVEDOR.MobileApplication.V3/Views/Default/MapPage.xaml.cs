@@ -8,7 +8,6 @@ using Renvedor.MobileApplicationV3.Models.Objects.Maps;
 using Renvedor.MobileApplicationV3.Resx;
 using Renvedor.MobileApplicationV3.Services;
 using Renvedor.MobileApplicationV3.ViewModels;
-using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using Renvedor.MobileApplicationV3.Views.Campground;
 using Renvedor.MobileApplicationV3.Views.FindRenvedor;
 using SkiaSharp;

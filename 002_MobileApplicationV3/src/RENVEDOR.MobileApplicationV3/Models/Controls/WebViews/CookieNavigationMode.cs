@@ -2,9 +2,5 @@ namespace Renvedor.MobileApplicationV3.Models.Controls
 {
     public enum CookieNavigationMode
     {
-        Back,
-        Forward,
-        New,
-        Refresh
     }
 }

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.ViewModels;
-using CampgroundListItemViewModel = Renvedor.MobileApplicationV3.ViewModels.CampgroundListItemViewModel;
 using Plugin.FirebaseCrashlytics;
 using Rg.Plugins.Popup.Extensions;
 using Stormlion.PhotoBrowser;
