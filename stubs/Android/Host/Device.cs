@@ -244,7 +244,13 @@ namespace AndroidHost
 			var cmd = (sp < 0 ? line : line.Substring(0, sp)).ToLowerInvariant(); var arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
 			var a = Top;
 			string target = arg, rest = "";
-			if (cmd == "type" || cmd == "pick") { int s2 = arg.IndexOf(' '); target = s2 < 0 ? arg : arg.Substring(0, s2); rest = s2 < 0 ? "" : arg.Substring(s2 + 1); }
+			if (cmd == "type" || cmd == "pick")
+			{
+				// A target of several words (a text or hint) is quoted: type "Not really" the text.
+				bool quoted = arg.StartsWith("\"") && arg.IndexOf('"', 1) > 0;
+				int s2 = quoted ? arg.IndexOf('"', 1) + 1 : arg.IndexOf(' ');
+				target = s2 < 0 ? arg : arg.Substring(quoted ? 1 : 0, s2 - (quoted ? 2 : 0)); rest = s2 < 0 ? "" : arg.Substring(s2).TrimStart();
+			}
 			switch (cmd)
 			{
 				case "": case "screen": return;
@@ -332,6 +338,8 @@ namespace AndroidHost
 		}
 
 		static string TextOf(View v) => v is TextView t ? t.Text : v.ScreenText;
+		// A view named by its type, where it is the only one of that type in the layer (a field with no id, text or hint).
+		public static T OnlyOfType<T>(List<T> all, string type) where T : class => all.Count(x => x.GetType().Name == type) == 1 ? all.First(x => x.GetType().Name == type) : null;
 		View Find(Activity a, string target)
 		{
 			if (a == null || string.IsNullOrEmpty(target)) return null;
@@ -341,7 +349,8 @@ namespace AndroidHost
 				var v = all.FirstOrDefault(x => Table.IdName(x.Id) == target)
 					?? all.FirstOrDefault(x => TextOf(x) == target)
 					?? all.FirstOrDefault(x => string.Equals(TextOf(x), target, StringComparison.OrdinalIgnoreCase) || (x is TextView t && string.IsNullOrEmpty(t.Text) && t.Hint == target))
-					?? all.FirstOrDefault(x => TextOf(x)?.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
+					?? all.FirstOrDefault(x => TextOf(x)?.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0)
+					?? OnlyOfType(all, target);
 				if (v != null) return v;
 			}
 			return null;

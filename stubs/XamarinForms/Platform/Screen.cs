@@ -189,7 +189,8 @@ namespace Xamarin.Forms.Platform.Android
                 var e = all.FirstOrDefault(x => x.StyleId == target || x.AutomationId == target)
                     ?? all.FirstOrDefault(x => TextOf(x) == target)
                     ?? all.FirstOrDefault(x => string.Equals(TextOf(x), target, StringComparison.OrdinalIgnoreCase) || (x is InputView iv && string.IsNullOrEmpty(iv.Text) && iv.Placeholder == target))
-                    ?? all.FirstOrDefault(x => TextOf(x)?.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
+                    ?? all.FirstOrDefault(x => TextOf(x)?.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0)
+                    ?? AndroidHost.Device.OnlyOfType(all, target);
                 if (e != null) return e;
             }
             return null;
