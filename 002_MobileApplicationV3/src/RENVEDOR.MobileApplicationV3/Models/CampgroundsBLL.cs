@@ -35,6 +35,7 @@ namespace Renvedor.MobileApplicationV3.Models
         {
             var campgrounds = (await BuildCampgroundsAsync().ConfigureAwait(false)).Values.ToList();
             await PopulateFavoritesAsync(campgrounds).ConfigureAwait(false);
+            await PopulateCurrentDistancesAsync(campgrounds).ConfigureAwait(false);
             return campgrounds;
         }
 
@@ -78,6 +79,8 @@ namespace Renvedor.MobileApplicationV3.Models
                     campgrounds.Add(campground);
                 }
             }
+
+            await PopulateCurrentDistancesAsync(campgrounds).ConfigureAwait(false);
 
             return campgrounds;
         }
@@ -271,6 +274,29 @@ namespace Renvedor.MobileApplicationV3.Models
                     campground.RatingsAverage = reviewSummary.AverageRating;
                     campground.RatingsCount = reviewSummary.RatingsCount;
                 }
+            }
+        }
+
+        // As Preferences.GetFavoriteCampgroundsAsync: the distance from the nearby location, or from the default centre.
+        private async Task PopulateCurrentDistancesAsync(List<Campground> campgrounds)
+        {
+            if (!_contentProfile.IsPreferencesAvailable)
+            {
+                return;
+            }
+
+            var position = await RenvedorApp.Current.Preferences.LocationNearbyLatLong().ConfigureAwait(false);
+            if (position.Latitude == 0 || position.Longitude == 0)
+            {
+                position = new Position(39.833333, -98.583333, 0);
+            }
+
+            var distanceType = await RenvedorApp.Current.Preferences.DistanceType().ConfigureAwait(false);
+            var haversine = new Haversine();
+            var formatProvider = new CultureInfo("en-US").NumberFormat;
+            foreach (var campground in campgrounds)
+            {
+                campground.DistanceFromCurrentLocation = haversine.Distance(position, new Position(Convert.ToDouble(campground.Latitude, formatProvider), Convert.ToDouble(campground.Longitude, formatProvider)), distanceType);
             }
         }
 
