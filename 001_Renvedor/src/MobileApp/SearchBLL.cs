@@ -119,7 +119,7 @@ namespace Renvedor.Mobile.Models
 
         private SearchResult SearchOnline(ref List<Campground> lAllCampgrounds, string sKeywords, List<Amenity> lAmenities, List<Accomodation> lAccomodations)
         {
-            SearchResult searchResult = new SearchResult();
+            SearchResult searchResult = null;
             CampgroundFilterBLL cfBLL = new CampgroundFilterBLL(_cpProfile);
 
             try
