@@ -437,7 +437,6 @@ namespace Renvedor.AndroidApp
 			base.OnResume();
 			Activity.SetTitle(Resource.String.MenuMap);
 
-			_mvMapView.GetMapAsync(this);
 			_mvMapView.OnResume();
 
 			if (_llPreviousLocation != null && Activity != null && _gmMap != null)
