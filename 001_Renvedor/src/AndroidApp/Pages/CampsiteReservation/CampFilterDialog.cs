@@ -31,7 +31,8 @@ namespace Renvedor.Mobile.AL.Campground
             // init filter to whatever is currently applied as a filter
             if (AndroidApp.App.Current.CampgroundFilter != null)
             {
-                _cfFilter = AndroidApp.App.Current.CampgroundFilter;
+                _cfFilter.Amenities = new List<Amenity>(AndroidApp.App.Current.CampgroundFilter.Amenities);
+                _cfFilter.Accomodations = new List<Accomodation>(AndroidApp.App.Current.CampgroundFilter.Accomodations);
             }
         }
         public override void OnDestroyView()
