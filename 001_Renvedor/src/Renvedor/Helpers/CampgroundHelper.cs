@@ -49,7 +49,7 @@ namespace Renvedor.Mobile.AL.Helpers
 				{
 					if (eEvent.EndDateTime.Value.TimeOfDay > eEvent.StartDateTime.Value.TimeOfDay)
 					{
-						sEventTime += string.Format(" - {0}", eEvent.EndDateTime.Value.ToString("htt"));
+						sEventTime += string.Format(" - {0}", eEvent.EndDateTime.Value.ToString(eEvent.EndDateTime.Value.Minute > 0 ? "h:mmtt" : "htt"));
 					}
 				}
 
