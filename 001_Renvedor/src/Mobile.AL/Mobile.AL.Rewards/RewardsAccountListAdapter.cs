@@ -27,6 +27,8 @@ namespace Renvedor.Mobile.AL.Rewards
 
 		private List<VkrAccount> _lList = new List<VkrAccount>();
 
+		private Dictionary<View, VkrAccount> _dRows = new Dictionary<View, VkrAccount>();
+
 		private global::Renvedor.AndroidApp.RewardsAccountFragment _fFragment;
 		#endregion
 
@@ -77,6 +79,7 @@ namespace Renvedor.Mobile.AL.Rewards
 					// Delete button
 					vView.FindViewById<ImageButton>(Resource.Id.accounts_deletebutton).Click += (a, c) =>
 					{
+						oObject = _dRows[vView];
 						try
 						{
 							if (string.Equals(oObject.CardNumber, "0DEVAC", StringComparison.OrdinalIgnoreCase))
@@ -92,6 +95,7 @@ namespace Renvedor.Mobile.AL.Rewards
 							this.AccountDeleted.Invoke(this, new RewardsAccountDeletedEventArgs () { VkrNumber = oObject.CardNumber, ID = oObject.ID });
 						};
 				}
+				_dRows[vView] = oObject;
 
 				TextView cgName = (TextView)vView.FindViewById (Resource.Id.accounts_number);
 				if (cgName != null) 
