@@ -221,6 +221,8 @@ namespace Renvedor.AndroidApp
 
 				void oDialog_SearchEntered(object sender, SearchEnteredEventArgs e)
 				{
+						_fFragment = new OfferMerchantListFragment();
+						_bArguments = new Bundle();
 						App.Current.OfferMerchantFilter = new OfferMerchantFilter
 						{
 								Distance = e.Distance,
