@@ -29,7 +29,7 @@ namespace Renvedor.Server
         {
             DateTime dtExpires = ServerData.Days(xa, "expires");
             var stays = xa.Elements("reservation").Where(r => (string)r.Attribute("status") != "Cancelled").ToList();
-            XElement Stays(string sName, bool bUpcoming) => new XElement(sName, stays.Where(r => ServerData.Days(r, "arrive") >= ServerData.Today == bUpcoming)
+            XElement Stays(string sName, bool bUpcoming) => new XElement(sName, xa.Elements("reservation").Where(r => ServerData.Days(r, "arrive") >= ServerData.Today == bUpcoming)
                 .Select(r => new XElement("ReservationDetail", d.Reservation(r).Select(f => new XElement(f.Key, f.Value)))));
             return new XElement("VkrMember",
                 new XElement("CardNumber", (string)xa.Attribute("number")), new XElement("Expiration", dtExpires.ToString("MM/yyyy", ServerData.Us)),
