@@ -73,7 +73,7 @@ namespace Android.App
 		public void OverridePendingTransition(int enterAnim, int exitAnim) { }
 
 		public virtual void OnBackPressed() => Finish();
-		public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) { if (keyCode == Keycode.Back) { OnBackPressed(); return true; } return false; }
+		public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) { if (keyCode == Keycode.Back) { OnBackPressed(); return true; } return keyCode == Keycode.Search && OnSearchRequested(); }
 		public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
 		public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 		public virtual bool OnSearchRequested() => false;

@@ -316,12 +316,12 @@ namespace Android.Locations
 		void OnStatusChanged(string provider, Availability status, Bundle extras);
 	}
 
-	// Gives the device's location, set with the `gps` command (none until set).
+	// Gives the device's location, set with the `gps` command (none until set); `gps off` turns the providers off.
 	public class LocationManager : Java.Lang.Object
 	{
 		public const string GpsProvider = "gps", NetworkProvider = "network", PassiveProvider = "passive";
 		public IList<string> AllProviders => new List<string> { GpsProvider, NetworkProvider, PassiveProvider };
-		public bool IsProviderEnabled(string provider) => true;
+		public bool IsProviderEnabled(string provider) => Device.Current.LocationEnabled;
 		public Location GetLastKnownLocation(string provider) { var l = Device.Current.Location; return l == null ? null : new Location(l) { Provider = provider }; }
 		public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener) => Device.Current.AddLocationListener(listener);
 	}
@@ -329,10 +329,11 @@ namespace Android.Locations
 
 namespace Android.Telephony
 {
+	// A phone with a line of its own.
 	public class TelephonyManager : Java.Lang.Object
 	{
 		public string DeviceId => "358240051111110";
-		public string Line1Number => null;
+		public string Line1Number => "+15555550100";
 	}
 }
 
@@ -344,7 +345,7 @@ namespace Android.Provider
 		public static class Secure
 		{
 			public const string LocationProvidersAllowed = "location_providers_allowed";
-			public static string GetString(Android.Content.ContentResolver resolver, string name) => name == LocationProvidersAllowed ? "gps,network" : null;
+			public static string GetString(Android.Content.ContentResolver resolver, string name) => name == LocationProvidersAllowed ? (Device.Current.LocationEnabled ? "gps,network" : "") : null;
 		}
 	}
 }
@@ -371,6 +372,6 @@ namespace Android.Util
 
 	public static class Patterns
 	{
-		public static readonly Java.Util.Regex.Pattern EmailAddress = Java.Util.Regex.Pattern.Compile(@"[a-zA-Z0-9\+\.\_\%\-\+]{1,256}\@[a-zA-Z0-9][a-zA-Z0-9\-]{0,64}(\.[a-zA-Z0-9][a-zA-Z0-9\-]{0,25})+");
+		public static readonly Java.Util.Regex.Pattern EmailAddress = Java.Util.Regex.Pattern.Compile(@"[a-zA-Z0-9\+\._\%\-\+]{1,256}\@[a-zA-Z0-9][a-zA-Z0-9\-]{0,64}(\.[a-zA-Z0-9][a-zA-Z0-9\-]{0,25})+");
 	}
 }

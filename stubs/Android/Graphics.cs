@@ -1,9 +1,10 @@
-// Stand-in for Mono.Android's Android.Graphics (+ .Drawables) and Android.Webkit: bitmaps keep size, source and drawn text; a web view keeps the URL loaded.
+// Stand-in for Mono.Android's Android.Graphics (+ .Drawables) and Android.Webkit: bitmaps keep size, source and drawn text; a web view keeps the URL or page loaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Content.Res;
 using Android.OS;
@@ -185,19 +186,26 @@ namespace Android.Webkit
 		public string Url { get; private set; }
 		public WebSettings Settings { get; } = new WebSettings();
 		public void SetWebViewClient(WebViewClient client) => _wvcClient = client ?? new WebViewClient();
+		string _sPage;
 		public void LoadUrl(string url)
 		{
 			if (Url != null) _lHistory.Add(Url);
-			Url = url;
+			Url = url; _sPage = null;
 		}
-		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => LoadUrl(baseUrl ?? "about:blank");
+		// A page given as data shows its text, each image as its address.
+		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
+		{
+			LoadUrl(baseUrl ?? "about:blank");
+			var text = Regex.Replace(data ?? "", @"<img[^>]*?src\s*=\s*[""']([^""']*)[""'][^>]*>", " $1 ");
+			_sPage = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, "<[^>]*>", " "), @"\s+", " ")).Trim();
+		}
 		// A link the user follows inside the page: the client may take it over, else the page loads.
 		internal void Navigate(string url) { if (!_wvcClient.ShouldOverrideUrlLoading(this, url)) LoadUrl(url); }
 		public bool CanGoBack() => _lHistory.Count > 0;
-		public void GoBack() { if (!CanGoBack()) return; Url = _lHistory[^1]; _lHistory.RemoveAt(_lHistory.Count - 1); }
+		public void GoBack() { if (!CanGoBack()) return; Url = _lHistory[^1]; _sPage = null; _lHistory.RemoveAt(_lHistory.Count - 1); }
 		public Java.Lang.Object SaveState(Bundle outState) { outState.PutString("webview.url", Url); return null; }
 		public Java.Lang.Object RestoreState(Bundle inState) { Url = inState?.GetString("webview.url") ?? Url; return null; }
-		internal override string ScreenText => Url;
+		internal override string ScreenText => _sPage ?? Url;
 		internal override bool ShowsLine => true;
 	}
 

@@ -371,7 +371,8 @@ namespace AuditApp.Android
 		public string PromptTitle { get; set; } = "Enjoying the app?";
 		public string PositiveButtonText { get; set; } = "Yes";
 		public string NegativeButtonText { get; set; } = "No";
-		public bool ShowUserIdentifierTextfield { get; set; }
+		// Shown unless the app turns it off: the app sends what a guest types there as name and e-mail.
+		public bool ShowUserIdentifierTextfield { get; set; } = true;
 		public IPositiveResponseInterceptCallback OnPositiveResponseCallback { get; set; }
 		public event EventHandler<UserRespondedEventArgs> UserResponded;
 		internal void Prompt(global::Android.App.Activity activity) => activity.RunOnUiThread(() =>

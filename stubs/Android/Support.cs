@@ -47,6 +47,8 @@ namespace Android.Support.V4.App
 		public virtual void OnLowMemory() { }
 		public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
 		public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+		internal bool HasOptionsMenu;
+		public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
 
 		// The view step of the life cycle; a dialog fragment places its view into its dialog instead.
 		internal virtual void CreateView(ViewGroup container)

@@ -19,7 +19,7 @@ namespace Android.Views
 	public enum FocusSearchDirection { Down = 130 }
 	public enum KeyEventActions { Down = 0, Up = 1 }
 	public enum MotionEventActions { Down = 0, Up = 1, Cancel = 3 }
-	public enum Keycode { Back = 4, Enter = 66, Menu = 82 }
+	public enum Keycode { Back = 4, Enter = 66, Menu = 82, Search = 84 }
 	[Flags] public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Center = 17, Top = 48, Bottom = 80, Start = 8388611, End = 8388613 }
 
 	public class KeyEvent : Java.Lang.Object

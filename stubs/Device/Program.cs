@@ -8,9 +8,9 @@ static class Program
 {
 	static int Main(string[] args)
 	{
-		string app = args.Length > 0 && !args[0].StartsWith("--") ? args[0] : "native", data = null;
-		for (int i = 0; i < args.Length - 1; i++) if (args[i] == "--data") data = args[i + 1];
-		using var device = new Device(data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".renvedor-device", app));
+		string app = args.Length > 0 && !args[0].StartsWith("--") ? args[0] : "native", data = null, screen = null;
+		for (int i = 0; i < args.Length - 1; i++) if (args[i] == "--data") data = args[i + 1]; else if (args[i] == "--screen") screen = args[i + 1];
+		using var device = new Device(data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".renvedor-device", app)) { LargeScreen = screen == "large" };
 		device.Launch(Assembly.Load(app == "forms" ? "Renvedor.MobileApplicationV3.Android" : "Renvedor.AndroidApp"));
 		Console.Write(device.Screen() + "> ");
 		for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)

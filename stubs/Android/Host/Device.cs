@@ -89,6 +89,7 @@ namespace AndroidHost
 			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataDirectory);
 			var f = DeviceFile("permissions");
 			_hsGranted = new HashSet<string>(File.Exists(f) ? File.ReadAllLines(f) : new string[0]);
+			LocationEnabled = !File.Exists(DeviceFile("location-off"));
 			Current = this;
 			_tUi = new Thread(Loop) { IsBackground = true, Name = "Android UI" };
 			_tUi.Start();
@@ -99,6 +100,8 @@ namespace AndroidHost
 		public TimeSpan SettleTimeout { get; set; } = TimeSpan.FromSeconds(20);
 		public TimeSpan QuietPeriod { get; set; } = TimeSpan.FromMilliseconds(200);
 		public Location Location { get; private set; }
+		public bool LocationEnabled { get; private set; }
+		public bool LargeScreen { get; set; }
 		public event Action<Location> LocationChanged;
 		public List<string> AnalyticsHits { get; } = new List<string>();
 		public HashSet<string> Topics { get; } = new HashSet<string>();
@@ -192,7 +195,7 @@ namespace AndroidHost
 
 		public void Launch(Assembly app)
 		{
-			App = app; Table = new ResourceTable(app);
+			App = app; Table = new ResourceTable(app, LargeScreen);
 			var m = Table.Manifest?.Root;
 			if (m != null)
 			{
@@ -244,7 +247,7 @@ namespace AndroidHost
 			var cmd = (sp < 0 ? line : line.Substring(0, sp)).ToLowerInvariant(); var arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
 			var a = Top;
 			string target = arg, rest = "";
-			if (cmd == "type" || cmd == "pick")
+			if (cmd == "type" || cmd == "pick" || cmd == "start")
 			{
 				// A target of several words (a text or hint) is quoted: type "Not really" the text.
 				bool quoted = arg.StartsWith("\"") && arg.IndexOf('"', 1) > 0;
@@ -263,16 +266,21 @@ namespace AndroidHost
 				case "menu": Menu(a, arg); return;
 				case "drawer": Drawer(a); return;
 				case "allow": case "deny": Answer(cmd == "allow"); return;
+				case "search": if (a == null || !a.OnKeyDown(Keycode.Search, new KeyEvent(KeyEventActions.Down, Keycode.Search))) Error("the search key does nothing"); return;
+				case "start": Start(target, Extras(rest)); return;
+				case "gps" when arg == "off" || arg == "on": SetLocationEnabled(arg == "on"); return;
 				case "gps":
 					var p = arg.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => double.TryParse(x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : double.NaN).ToArray();
 					if (p.Length == 2 && !p.Any(double.IsNaN)) SetLocation(p[0], p[1]);
-					else Error("usage: gps <lat> <lon>");
+					else Error("usage: gps <lat> <lon> | off | on");
 					return;
-				case "push": Push(arg.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(kv => kv.Split('=', 2)).ToDictionary(kv => kv[0].Trim(), kv => kv.Length > 1 ? kv[1].Trim() : "")); return;
+				case "push": Push(Extras(arg)); return;
 				case "quit": Exit(); return;
 				default: Error("unknown command: " + cmd); return;
 			}
 		}
+
+		static Dictionary<string, string> Extras(string s) => s.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(kv => kv.Split('=', 2)).ToDictionary(kv => kv[0].Trim(), kv => kv.Length > 1 ? kv[1].Trim() : "");
 
 		string Render()
 		{
@@ -312,10 +320,12 @@ namespace AndroidHost
 		Android.Views.Menu BuildMenu(Activity a)
 		{
 			var m = new Android.Views.Menu();
-			try { a.OnCreateOptionsMenu(m); } catch (Exception e) { ReportError(e); }
+			try { a.OnCreateOptionsMenu(m); foreach (var f in MenuFragments(a)) f.OnCreateOptionsMenu(m, a.MenuInflater); } catch (Exception e) { ReportError(e); }
 			foreach (var tb in Views(a.Window.DecorView).OfType<Android.Support.V7.Widget.Toolbar>()) m.Items.AddRange(tb.Menu.Items.Where(i => !m.Items.Any(x => x.Title == i.Title)));
 			return m;
 		}
+		// The shown fragments that asked for a part in the options menu (SetHasOptionsMenu).
+		static List<Android.Support.V4.App.Fragment> MenuFragments(Activity a) => (a as Android.Support.V4.App.FragmentActivity)?.SupportFragmentManager.Added.Where(f => f.HasOptionsMenu && f.State == 4).ToList() ?? new List<Android.Support.V4.App.Fragment>();
 
 		#endregion
 
@@ -392,12 +402,13 @@ namespace AndroidHost
 				if (!x.Enabled) { Error("disabled: " + target); return; }
 				if (!longTap)
 				{
-					if (x is CompoundButton || x.HasOnClickListeners) { x.PerformClick(); return; }
+					// A tapped link opens its URI, and the view's own click runs as well.
 					if (x is TextView tv && tv.Links?.Count > 0 && tv.MovementMethod != null)
 					{
 						var link = tv.Links.FirstOrDefault(l => l.Key == target).Value ?? tv.Links[0].Value;
-						tv.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(link))); return;
+						tv.PerformClick(); tv.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(link))); return;
 					}
+					if (x is CompoundButton || x.HasOnClickListeners) { x.PerformClick(); return; }
 					if (x is EditText) { x.RequestFocus(); return; }
 					if (x.HasTouch) { x.DispatchTouch(MotionEventActions.Down); x.DispatchTouch(MotionEventActions.Up); return; }
 				}
@@ -486,7 +497,7 @@ namespace AndroidHost
 			var item = BuildMenu(a).Items.FirstOrDefault(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase) || Table.IdName(i.ItemId) == title);
 			if (item == null && (title == "home" || title == "up")) item = new Android.Views.Menu.Item { ItemId = Android.Resource.Id.Home, Title = title };
 			if (item == null) { Error("no menu item: " + title); return; }
-			a.OnOptionsItemSelected(item);
+			if (!a.OnOptionsItemSelected(item)) foreach (var f in MenuFragments(a)) if (f.OnOptionsItemSelected(item)) break;
 		}
 
 		void Drawer(Activity a)
@@ -512,6 +523,19 @@ namespace AndroidHost
 		}
 
 		internal void StartActivity(Intent intent) => Post(() => DoStart(intent));
+
+		// An activity started with string extras, as a launcher shortcut or another app does (am start --es).
+		void Start(string activity, Dictionary<string, string> extras)
+		{
+			var t = App.GetTypes().FirstOrDefault(x => typeof(Activity).IsAssignableFrom(x) && (x.Name == activity || x.FullName == activity));
+			if (t == null) Error("no activity: " + activity); else DoStart(IntentWith(t, extras));
+		}
+		static Intent IntentWith(Type activity, Dictionary<string, string> extras)
+		{
+			var i = new Intent(Application.Context, activity).AddFlags(ActivityFlags.NewTask);
+			foreach (var kv in extras) i.PutExtra(kv.Key, kv.Value);
+			return i;
+		}
 
 		void DoStart(Intent intent)
 		{
@@ -640,6 +664,12 @@ namespace AndroidHost
 			Post(r.Done);
 		}
 
+		void SetLocationEnabled(bool on)
+		{
+			LocationEnabled = on;
+			if (on) File.Delete(DeviceFile("location-off")); else File.WriteAllText(DeviceFile("location-off"), "");
+		}
+
 		internal void AddLocationListener(ILocationListener l) { lock (_lLocationListeners) if (!_lLocationListeners.Contains(l)) _lLocationListeners.Add(l); }
 		public void SetLocation(double latitude, double longitude)
 		{
@@ -676,8 +706,7 @@ namespace AndroidHost
 		{
 			if (!IsRunning)
 			{
-				var i = new Intent(Application.Context, Launcher).AddFlags(ActivityFlags.NewTask);
-				foreach (var kv in data) i.PutExtra(kv.Key, kv.Value);
+				var i = IntentWith(Launcher, data);
 				PostNotification("fcm#" + Interlocked.Increment(ref _iNotification), new Notification
 				{
 					Title = data.TryGetValue("title", out var t) ? t : LabelOf(null), Text = data.TryGetValue("body", out var b) ? b : "",

@@ -52,6 +52,7 @@ namespace AndroidHost
 				if (Attr("hint") != null) tv.Hint = T.ResolveText(Attr("hint"));
 				if (v is CompoundButton cb && Attr("checked") == "true") cb.Checked = true;
 			}
+			if (T.ResolveRef(Attr("background")) is int bg && bg != 0) v.SetBackgroundResource(bg);
 			if (v is ImageView iv && Attr("src") != null && T.ResolveRef(Attr("src")) is int id && id != 0) iv.SetImageResource(id);
 			if (v is AbsSpinner sp && T.ResolveArray(Attr("entries")) is string[] items) sp.Adapter = new ArrayAdapter(_cContext, Android.Resource.Layout.SimpleSpinnerItem, 0, items);
 		}

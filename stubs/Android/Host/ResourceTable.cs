@@ -24,7 +24,7 @@ namespace AndroidHost
 		readonly Dictionary<string, XDocument> _dXml = new Dictionary<string, XDocument>();
 		readonly string[] _aAssets;
 
-		internal ResourceTable(Assembly app)
+		internal ResourceTable(Assembly app, bool largeScreen)
 		{
 			_aApp = app;
 			foreach (var t in new[] { typeof(Android.Resource) }.Concat(app.GetTypes().Where(t => t.Name == "Resource" && !t.IsNested)))
@@ -41,8 +41,9 @@ namespace AndroidHost
 			var names = app.GetManifestResourceNames();
 			if (names.Contains("AndroidManifest.xml")) Manifest = Load("AndroidManifest.xml");
 			_aAssets = names.Where(n => n.StartsWith("assets/")).Select(n => n.Substring(7)).ToArray();
-			// Default folders (layout/, values/) win over qualified ones (layout-land/, values-fr/).
-			foreach (var r in names.Where(n => n.StartsWith("res/")).OrderBy(n => n.Split('/')[1].Contains('-') ? 1 : 0).ThenBy(n => n, StringComparer.Ordinal))
+			// Default folders (layout/, values/) win over qualified ones (layout-land/, values-fr/); on a large screen the -large layouts and drawables win over both.
+			int Rank(string dir) => largeScreen && dir.Split('-').Contains("large") ? 0 : dir.Contains('-') ? 2 : 1;
+			foreach (var r in names.Where(n => n.StartsWith("res/")).OrderBy(n => Rank(n.Split('/')[1])).ThenBy(n => n, StringComparer.Ordinal))
 			{
 				var parts = r.Split('/'); if (parts.Length != 3) continue;
 				var dir = parts[1].Split('-')[0]; var file = parts[2]; var name = file.Substring(0, file.IndexOf('.') < 0 ? file.Length : file.IndexOf('.'));
