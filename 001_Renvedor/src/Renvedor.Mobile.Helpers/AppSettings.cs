@@ -27,6 +27,15 @@ namespace Renvedor.Mobile.Helpers
             }
         }
 
+        // The hosted feedback form service (Wufoo: "https://{0}.wufoo.com", {0} being the account's subdomain)
+        public static string FeedbackBaseUrl
+        {
+            get
+            {
+                return "http://127.0.0.1:5080";
+            }
+        }
+
         public static int WebServiceContentTimeout
         {
             get

@@ -640,7 +640,7 @@ namespace Renvedor.AndroidApp
         public override Android.Views.View OnCreateView(LayoutInflater iInflater, ViewGroup vgContainer, Bundle bSavedInstanceState)
         {
             View vView = iInflater.Inflate(Resource.Layout.FragmentCampList, vgContainer, false);
-            View vTemp = ((Activity)this.Activity).FindViewById(Resource.Id.llSecondary);
+            View vTemp = ((Activity)this.Activity).FindViewById(Resource.Id.SecondaryFrame);
             this.IsDualPane = ((vTemp != null) && (vTemp.Visibility == ViewStates.Visible));
            
             this._tvEmpty = vView.FindViewById<TextView>(Resource.Id.tvEmpty);

@@ -1050,6 +1050,7 @@ namespace Renvedor.AndroidApp
         public override void OnCreate(Bundle bSavedInstanceState)
         {
             base.OnCreate(bSavedInstanceState);
+            SetHasOptionsMenu(true);
             
             if (bSavedInstanceState != null && _iCampgroundID == 0)
             {

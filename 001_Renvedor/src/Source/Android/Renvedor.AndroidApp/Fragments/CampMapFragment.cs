@@ -119,7 +119,7 @@ namespace Renvedor.AndroidApp
 		{
 			View vwReturn = iInflater.Inflate(Resource.Layout.CampMapFragment, vgContainer, false);
 
-			View vwList = Activity.FindViewById(Resource.Id.campground_detail_frame);
+			View vwList = Activity.FindViewById(Resource.Id.SecondaryFrame);
 			IsDualPane = (vwList != null) && (vwList.Visibility == ViewStates.Visible);
 
 			_mvMapView = vwReturn.FindViewById<MapView>(Resource.Id.mapView);
@@ -744,7 +744,7 @@ namespace Renvedor.AndroidApp
 
 				if (IsDualPane)
 				{
-					FragmentManager.BeginTransaction().Replace(Resource.Id.campground_detail_frame, fFragment).AddToBackStack(null).Commit();
+					FragmentManager.BeginTransaction().Replace(Resource.Id.SecondaryFrame, fFragment).AddToBackStack(null).Commit();
 				}
 				else
 				{
@@ -860,7 +860,7 @@ namespace Renvedor.AndroidApp
 		{
 			if (IsDualPane)
 			{
-				FragmentManager.BeginTransaction().Replace(Resource.Id.campground_detail_frame, fFragment).AddToBackStack(null).Commit();
+				FragmentManager.BeginTransaction().Replace(Resource.Id.SecondaryFrame, fFragment).AddToBackStack(null).Commit();
 			}
 			else
 			{

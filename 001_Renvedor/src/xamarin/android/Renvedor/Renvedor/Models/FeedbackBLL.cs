@@ -7,6 +7,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Renvedor.Mobile.Helpers;
 
 namespace Renvedor.Mobile.Models
 {
@@ -59,7 +60,7 @@ namespace Renvedor.Mobile.Models
                     formatOptions.Add(new KeyValuePair<string, string>("Field22", vkr));
                 }
 
-                LocalHttpClient.BaseAddress = new Uri(string.Format("https://{0}.wufoo.com", SubDomain));
+                LocalHttpClient.BaseAddress = new Uri(string.Format(AppSettings.FeedbackBaseUrl, SubDomain));
 
                 var request = new HttpRequestMessage(HttpMethod.Post, string.Format("/api/v3/forms/{0}/entries.xml", Form));
                 UTF8Encoding encoding = new UTF8Encoding();
@@ -129,7 +130,7 @@ namespace Renvedor.Mobile.Models
             }
 
             byte[] byteData = System.Text.Encoding.UTF8.GetBytes(formatOptions);
-            WebRequest req = WebRequest.Create(string.Format("https://{0}.wufoo.com/api/v3/forms/{1}/entries.xml", SubDomain, Form));
+            WebRequest req = WebRequest.Create(string.Format(AppSettings.FeedbackBaseUrl + "/api/v3/forms/{1}/entries.xml", SubDomain, Form));
             req.Method = "POST";
             req.PreAuthenticate = true;
             req.Credentials = new NetworkCredential(Key, "awesome");
