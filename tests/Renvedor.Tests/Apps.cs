@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using Microsoft.AspNetCore.Builder;
@@ -38,17 +39,17 @@ namespace Renvedor.Tests
 	{
 		readonly Process _pDevice;
 
-		App(string app, string dataFolder)
+		App(string app, string dataFolder, params string[] options)
 		{
 			DataDirectory = dataFolder ?? Path.Combine(Path.GetTempPath(), "renvedor-tests", Guid.NewGuid().ToString("N"));
 			ProcessStartInfo psi = new ProcessStartInfo(Environment.ProcessPath) { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-			foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Device.dll"), app, "--data", DataDirectory })
+			foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Device.dll"), app, "--data", DataDirectory }.Concat(options))
 				psi.ArgumentList.Add(arg);
 			_pDevice = Process.Start(psi);
 			Screen = ReadScreen();
 		}
 
-		public static App Native(string dataFolder = null) => new App("native", dataFolder);
+		public static App Native(string dataFolder = null, params string[] options) => new App("native", dataFolder, options);
 		public static App Forms(string dataFolder = null) => new App("forms", dataFolder);
 		public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "renvedor-tests", Guid.NewGuid().ToString("N"));
 
