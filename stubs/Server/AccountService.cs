@@ -1,7 +1,9 @@
-// Stand-in for the accounts and reservations REST API (/api): user profile with rewards accounts, favourites sync, profile photo, site availability.
+// Stand-in for the accounts and reservations REST API (/api): user profile with rewards accounts, favourites sync, profile photo, site availability;
+// and the account web site's pages (/account).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text.Json;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
@@ -13,6 +15,8 @@ namespace Renvedor.Server
     static class AccountService
     {
         static readonly JsonSerializerOptions Pascal = new JsonSerializerOptions { PropertyNamingPolicy = null };
+        static readonly Dictionary<string, string> Pages = new Dictionary<string, string> { ["manage"] = "Manage your account", ["register"] = "Create an account",
+            ["forgot-password"] = "Reset your password", ["verify-email"] = "Verify your e-mail address" };
 
         public static void Map(WebApplication app, ServerData d)
         {
@@ -27,6 +31,11 @@ namespace Renvedor.Server
                 u.SetAttributeValue("photo", body.GetValueOrDefault("ProfilePhoto"));
                 return new { };
             }));
+
+            // The account web site's plain pages, which the app shows in its web view.
+            app.MapGet("/account/{page}", (HttpContext c, string page) => Pages.TryGetValue(page, out string sTitle)
+                ? Results.Content($"<html><head><title>{sTitle}</title></head><body><h1>{sTitle}</h1><p>{WebUtility.HtmlEncode(c.Request.Query["email"])}</p></body></html>", "text/html")
+                : Results.NotFound());
 
             // Sites of the asked classes that are free for every night of the stay (booked = members' reservations).
             app.MapPost("/api/reservations/search-availability", (HttpContext c, Stay s) =>

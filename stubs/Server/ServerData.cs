@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Http;
@@ -18,6 +19,7 @@ namespace Renvedor.Server
         public static readonly CultureInfo Us = CultureInfo.InvariantCulture;
 
         public readonly XElement Campgrounds, StateProvinces, Members, Offers, CampgroundData, Partners;
+        public readonly XElement RemoteConfig;
         public readonly Dictionary<int, XElement> CampgroundXml = new Dictionary<int, XElement>();
         public readonly List<(long Revision, DateTime Date, int CampgroundID, string Type)> Changes = new List<(long, DateTime, int, string)>();
         public readonly long SeedRevision;
@@ -42,6 +44,7 @@ namespace Renvedor.Server
             Offers = XElement.Load(Path.Combine(sDataFolder, "offers.xml"));
             CampgroundData = XElement.Load(Path.Combine(sDataFolder, "campgrounds.xml"));
             Partners = XElement.Load(Path.Combine(sDataFolder, "partners.xml"));
+            RemoteConfig = XElement.Load(Path.Combine(sDataFolder, "remoteconfig.xml"));
             foreach (string sFile in Directory.GetFiles(Path.Combine(sXmlFolder, "CampgroundXml"), "*.xml"))
             {
                 CampgroundXml[int.Parse(Path.GetFileNameWithoutExtension(sFile))] = XElement.Load(sFile);
@@ -158,14 +161,19 @@ namespace Renvedor.Server
         {
             XElement cg = Campground((int)r.Attribute("campground"));
             DateTime dtArrive = Days(r, "arrive");
+            // The API names the campground without its brand segment (the app appends it).
+            string sName = (string)cg?.Element("name"), sSegment = (string)cg?.Element("segmentation");
             return new Dictionary<string, object>
             {
-                ["Alias"] = (string)cg?.Element("alias"), ["CampgroundName"] = (string)cg?.Element("name"), ["ReservationNumber"] = (string)r.Attribute("number"),
+                ["Alias"] = (string)cg?.Element("alias"), ["ReservationNumber"] = (string)r.Attribute("number"),
+                ["CampgroundName"] = sSegment == null ? sName : Regex.Replace(sName, " " + sSegment + "$", "", RegexOptions.IgnoreCase),
                 ["ArrivalDate"] = dtArrive, ["DepartDate"] = dtArrive.AddDays((int)r.Attribute("nights")), ["Nights"] = (int)r.Attribute("nights"),
                 ["Status"] = (string)r.Attribute("status"), ["Adults"] = (int)r.Attribute("adults"), ["Children"] = (int)r.Attribute("children"),
                 ["ExternalRef"] = (string)r.Attribute("number"), ["PointsEarned"] = (int)r.Attribute("points"), ["SiteNumber"] = (string)r.Attribute("site"),
-                ["CampgroundAddress"] = cg == null ? null : $"{(string)cg.Element("address")}, {(string)cg.Element("city")}, {(string)cg.Element("stateprovincecode")}",
-                ["Cancelled"] = (string)r.Attribute("status") == "Cancelled", ["CampgroundID"] = (string)r.Attribute("campground")
+                ["CampgroundAddress"] = (string)cg?.Element("address"),
+                ["Cancelled"] = (string)r.Attribute("status") == "Cancelled", ["CampgroundID"] = (string)r.Attribute("campground"),
+                ["AmountDue"] = (double)r.Attribute("amount"), ["DepositAmount"] = (double)r.Attribute("deposit"), ["PaymentAmount"] = (double)r.Attribute("paid"),
+                ["EquipmentType"] = (string)r.Attribute("equipment"), ["EquipmentLength"] = (int?)r.Attribute("length") ?? 0, ["HasPets"] = (bool)r.Attribute("pets")
             };
         }
 
