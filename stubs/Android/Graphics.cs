@@ -204,6 +204,8 @@ namespace Android.Webkit
 	public class WebViewClient : Java.Lang.Object
 	{
 		public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
+		public virtual void OnPageStarted(WebView view, string url, Android.Graphics.Bitmap favicon) { }
+		public virtual void OnPageFinished(WebView view, string url) { }
 	}
 
 	public class WebSettings : Java.Lang.Object

@@ -267,6 +267,7 @@ namespace Xamarin.Forms
         public string File { get => (string)GetValue(FileProperty); set => SetValue(FileProperty, value); }
         public static implicit operator FileImageSource(string file) => new FileImageSource { File = file };
         internal override string Describe() => File;
+        public override string ToString() => "File: " + File;
     }
 
     public class FileImageSourceConverter : TypeConverter { public override object ConvertFromInvariantString(string value) => new FileImageSource { File = value }; }

@@ -605,7 +605,7 @@ namespace Xamarin.Forms
     public class WebNavigatingEventArgs : EventArgs { }
     public class WebNavigatedEventArgs : EventArgs { }
 
-    // A web view remembers the pages it was sent to; it loads nothing, so Navigating and Navigated (hidden by CookieWebView) are not raised.
+    // A web view remembers the pages it was sent to; its renderer (the app's, for CookieWebView) loads them.
     public class WebView : View
     {
         public static readonly BindableProperty SourceProperty = BP<WebViewSource>(nameof(Source), changed: (b, o, n) => { if (n is WebViewSource w) ((WebView)b)._history.Add(w.Describe()); });

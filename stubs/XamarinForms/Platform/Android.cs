@@ -185,6 +185,49 @@ namespace Xamarin.Forms.Platform.Android
         protected override FormsEditText CreateNativeControl() => new FormsEditText(Context);
     }
 
+    // A web view's source loads once the view shows (and again when the source changes): the client hears the page start,
+    // the page is fetched, and the client hears it finish (also when it could not be had, as Android does).
+    public class WebViewRenderer : ViewRenderer<WebView, global::Android.Webkit.WebView>
+    {
+        static readonly System.Net.Http.HttpClient Http = new System.Net.Http.HttpClient();
+        FormsWebViewClient _client;
+        public WebViewRenderer(Context context) : base(context) { }
+        protected override global::Android.Webkit.WebView CreateNativeControl() => new global::Android.Webkit.WebView(Context);
+        protected virtual FormsWebViewClient GetWebViewClient() => new FormsWebViewClient(this);
+
+        protected override void OnElementChanged(ElementChangedEventArgs<WebView> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement == null) return;
+            Control.SetWebViewClient(_client = GetWebViewClient());
+            Load();
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == WebView.SourceProperty.PropertyName) Load();
+        }
+
+        void Load()
+        {
+            if (!(Element.Source is UrlWebViewSource source) || string.IsNullOrEmpty(source.Url)) return;
+            string url = source.Url;
+            Control.Post(async () =>
+            {
+                Control.LoadUrl(url);
+                _client.OnPageStarted(Control, url, null);
+                try { (await Http.GetAsync(url)).Dispose(); }
+                catch (Exception) { }
+                _client.OnPageFinished(Control, url);
+            });
+        }
+    }
+
+    public class FormsWebViewClient : global::Android.Webkit.WebViewClient
+    {
+        public FormsWebViewClient(WebViewRenderer renderer) { }
+    }
+
     // Renderers the app exports ([assembly: ExportRenderer]) are made for their elements when these first show on the screen.
     static class Renderers
     {

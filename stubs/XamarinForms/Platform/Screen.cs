@@ -82,12 +82,12 @@ namespace Xamarin.Forms.Platform.Android
             switch (e)
             {
                 case Label l: return Glyphs(l.FormattedText != null ? l.FormattedText.ToString() : l.TextType == TextType.Html ? Html(l.Text) : l.Text);
-                case Button b: return b.Text ?? b.ImageSource?.ToString();
+                case Button b: return b.Text ?? b.ImageSource?.Describe();
                 case Entry en when en.IsPassword: return string.IsNullOrEmpty(en.Text) ? en.Text : new string('•', en.Text.Length);
                 case InputView iv: return iv.Text;
-                case ImageButton ib: return ib.Source?.ToString();
-                case Image i: return i.Source?.ToString();
-                case FFImageLoading.Forms.CachedImage ci: return ci.Source?.ToString();
+                case ImageButton ib: return ib.Source?.Describe();
+                case Image i: return i.Source?.Describe();
+                case FFImageLoading.Forms.CachedImage ci: return ci.Source?.Describe();
                 case SkiaSharp.Extended.UI.Controls.SKLottieView lv: return lv.Source?.ToString();
                 case Picker p: return p.SelectedIndex >= 0 && p.SelectedIndex < p.Choices.Count ? p.Choices[p.SelectedIndex]?.ToString() : p.Title;
                 case DatePicker d: return d.Date.ToString(d.Format ?? "d", CultureInfo.CurrentCulture);
@@ -137,7 +137,7 @@ namespace Xamarin.Forms.Platform.Android
                 w.Raw("-- dialog \"" + ScreenWriter.OneLine(d.Title ?? "") + "\"" + (d.Message != null ? ": \"" + ScreenWriter.OneLine(d.Message) + "\"" : "") + string.Concat(d.Buttons.Select(b => " [" + b + "]")));
         }
 
-        static string MenuText(ToolbarItem t) => t.Text ?? Id(t) ?? t.IconImageSource?.ToString();
+        static string MenuText(ToolbarItem t) => t.Text ?? Id(t) ?? t.IconImageSource?.Describe();
 
         void Line(ScreenWriter w, int depth, string type, string id, string text, List<string> flags)
         {
