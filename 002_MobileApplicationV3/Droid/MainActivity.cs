@@ -19,6 +19,7 @@ namespace Renvedor.MobileApplicationV3.Droid
             FFImageLoading.Forms.Platform.CachedImageRenderer.Init(true);
 
             LoadApplication(new App());
+            _ = Services.RemoteConfigManagerDroid.FetchAsync();
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
@@ -29,7 +30,8 @@ namespace Renvedor.MobileApplicationV3.Droid
 
         public override void OnBackPressed()
         {
-            if (((App)Xamarin.Forms.Application.Current).DoBack)
+            var app = (App)Xamarin.Forms.Application.Current;
+            if (app.MainPage.Navigation.ModalStack.Count > 0 || app.DoBack)
             {
                 base.OnBackPressed();
             }

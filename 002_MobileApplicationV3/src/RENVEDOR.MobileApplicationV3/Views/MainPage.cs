@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.Views;
@@ -22,7 +24,7 @@ namespace Renvedor.MobileApplicationV3
 
         public async Task NavigateFromMenuAsync(int id)
         {
-            Page page = null;
+            Page page = null, pushedPage = null;
             var deviceProfile = RenvedorApp.Current.GetDeviceProfile();
             var contentProfile = RenvedorApp.Current.GetContentProfile();
 
@@ -41,12 +43,15 @@ namespace Renvedor.MobileApplicationV3
                     page = await RenvedorApp.Current.IsAuthenticated(deviceProfile, contentProfile) ? new AccountMenuPage() : (Page)new AccountLoginPage();
                     break;
                 case MenuItemType.MyStuff:
-                    page = new MyStuffPage();
+                    var homeTabbedPage = new HomeTabbedPage();
+                    homeTabbedPage.CurrentPage = homeTabbedPage.Children.OfType<MyStuffPage>().First();
+                    page = homeTabbedPage;
                     break;
                 case MenuItemType.Rewards:
                     var user = await RenvedorApp.Current.GetUser(deviceProfile, contentProfile);
-                    page = user?.CurrentRewardsAccount != null ? new RewardsPage()
+                    pushedPage = user?.CurrentRewardsAccount != null ? new RewardsPage()
                         : (Page)new RewardsVkrLogin((int)(user == null ? NoRewardsViewModel.RewardsLoginPageType.LoggedOut : NoRewardsViewModel.RewardsLoginPageType.LoggedInNoVKR));
+                    page = new HomeTabbedPage();
                     break;
                 case MenuItemType.Stays:
                     page = new ReservationsTabPage();
@@ -71,7 +76,32 @@ namespace Renvedor.MobileApplicationV3
                 ((MenuPage)Flyout).SetMenuItem((MenuItemType)id);
             }
 
+            if (pushedPage != null)
+            {
+                // The page opens on top of the home tabs; a tab it chooses (the rewards' reservations) shows, and the menu marks Home.
+                page.PropertyChanged += async (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(TabbedPage.CurrentPage) && Detail.Navigation.NavigationStack.Count > 1)
+                    {
+                        await Detail.Navigation.PopAsync();
+                        ((MenuPage)Flyout).SetMenuItem(MenuItemType.Home);
+                    }
+                };
+                await Detail.Navigation.PushAsync(pushedPage);
+            }
+
             IsPresented = false;
+        }
+
+        protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+
+            // Pages that replace the detail themselves (sign in, sign out) lead home: the menu marks Home, so that its other items open again.
+            if (propertyName == nameof(Detail) && Flyout is MenuPage menuPage)
+            {
+                menuPage.SetMenuItem(MenuItemType.Home);
+            }
         }
     }
 }

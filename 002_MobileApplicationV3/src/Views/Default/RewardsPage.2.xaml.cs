@@ -31,9 +31,13 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 
 			// Rewards actions
 			layout.Children.Add(CreateRewardsButton("Redeem Points", "redeem"));
-			layout.Children.Add(CreateRewardsButton("View Point History", "3"));
-			layout.Children.Add(CreateRewardsButton("Ways To Earn", "4"));
-			layout.Children.Add(CreateRewardsButton("What's New", "5"));
+			layout.Children.Add(CreateRewardsButton("View Point History", "reservations"));
+			layout.Children.Add(CreateRewardsButton("Ways To Earn", "redeem"));
+			layout.Children.Add(CreateRewardsButton("What's New", "partners"));
+
+			var renewButton = CreateRewardsButton("Renew", "renew");
+			renewButton.SetBinding(IsVisibleProperty, nameof(RewardsViewModel.IsWithinRenewalDate));
+			layout.Children.Add(renewButton);
 
 			// Rewards summary
 			lblRewardsLevel = CreateBoundLabel(nameof(RewardsViewModel.RewardsLevel));

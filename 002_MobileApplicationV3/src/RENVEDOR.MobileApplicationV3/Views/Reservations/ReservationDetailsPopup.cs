@@ -1,7 +1,6 @@
 using Renvedor.MobileApplicationV3.Models.Objects.Reservations;
 using Renvedor.MobileApplicationV3.Resx;
 using Renvedor.MobileApplicationV3.ViewModels;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 
@@ -14,15 +13,27 @@ namespace Renvedor.MobileApplicationV3.Views.Reservations
             BindingContext = reservationDetails;
 
             var details = new StackLayout();
-            details.Children.Add(new Label { Text = reservationDetails.CampgroundName, Style = (Style)Application.Current.Resources["text_title"] });
+            var campgroundName = new Label { Text = reservationDetails.CampgroundName, Style = (Style)Application.Current.Resources["text_title"] };
+            details.Children.Add(reservationDetails.IsValidCampground ? Tappable(campgroundName, "campground") : campgroundName);
+            details.Children.Add(new Label { Text = reservationDetails.CampgroundDisplayAddress, TextColor = Color.Black });
+            details.Children.Add(new Label { Text = $"{AppResources.Reservation_Details_Reservation_Number_Sym} {reservationDetails.ReservationID}", TextColor = Color.Black });
+            details.Children.Add(new Label { Text = $"Site: {reservationDetails.Site}", TextColor = Color.Black });
             details.Children.Add(new Label { Text = reservationDetails.StayDates, TextColor = Color.Black });
             AddDetails(details, reservationDetails.GuestDetails);
             AddDetails(details, reservationDetails.EquipmentDetails);
             AddDetails(details, reservationDetails.PaymentDetails);
 
-            var closeButton = new Button { Text = AppResources._close, Style = (Style)Application.Current.Resources["button_outline_primary"] };
-            closeButton.Clicked += async (sender, e) => await Navigation.PopPopupAsync();
-            details.Children.Add(closeButton);
+            AddContact(details, AppResources._info, reservationDetails.CampgroundPhoneNumber, "campgroundPhoneNumber");
+            AddContact(details, AppResources._reservations, reservationDetails.CampgroundReservationNumber, "campgroundReservationPhoneNumber");
+            AddContact(details, AppResources._email, reservationDetails.EmailAddress, "email");
+
+            if (reservationDetails.ExpressArrival?.IsAvailable ?? false)
+            {
+                details.Children.Add(CommandButton("Start Check-In", "express"));
+            }
+
+            details.Children.Add(CommandButton("Share", "share"));
+            details.Children.Add(CommandButton(AppResources._close, "close"));
 
             Content = new Frame
             {
@@ -42,8 +53,32 @@ namespace Renvedor.MobileApplicationV3.Views.Reservations
 
             foreach (var item in items)
             {
-                layout.Children.Add(new Label { Text = $"{item.Title}: {item.Description}", TextColor = Color.Black, FontAttributes = item.IsBold ? FontAttributes.Bold : FontAttributes.None });
+                var label = new Label { Text = $"{item.Title}: {item.Description}", TextColor = Color.Black, FontAttributes = item.IsBold ? FontAttributes.Bold : FontAttributes.None };
+                layout.Children.Add(item.HasToolTip ? Tappable(label, "rewards") : label);
             }
+        }
+
+        private static void AddContact(StackLayout layout, string title, string value, string buttonType)
+        {
+            if (!string.IsNullOrEmpty(value))
+            {
+                layout.Children.Add(Tappable(new Label { Text = $"{title}: {value}", TextColor = Color.Black }, buttonType));
+            }
+        }
+
+        private static Label Tappable(Label label, string buttonType)
+        {
+            var tap = new TapGestureRecognizer { CommandParameter = buttonType };
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(ReservationDetailsViewModel.ButtonTappedCommand));
+            label.GestureRecognizers.Add(tap);
+            return label;
+        }
+
+        private static Button CommandButton(string text, string buttonType)
+        {
+            var button = new Button { Text = text, CommandParameter = buttonType, Style = (Style)Application.Current.Resources["button_outline_primary"] };
+            button.SetBinding(Button.CommandProperty, nameof(ReservationDetailsViewModel.ButtonTappedCommand));
+            return button;
         }
     }
 }
