@@ -29,6 +29,7 @@ namespace Renvedor.Server
             IdentityService.Map(app, data);
             AccountService.Map(app, data);
             FeedbackService.Map(app, data);
+            WeatherService.Map(app, data);
             return app;
         }
 

@@ -72,7 +72,7 @@ namespace Renvedor.Tests
 			using App app = ToSignIn();
 			SignIn(app, "Campfire1!");
 			string screen = app.Run("tap LoginButton");
-			Assert.Contains("== FindRenvedorPage", screen);
+			Assert.Contains("== HomePage", screen);
 			Assert.Contains("Tab \"My Reservations\"", screen);
 		}
 
@@ -83,11 +83,11 @@ namespace Renvedor.Tests
 			using (App app = ToSignIn(dataFolder))
 			{
 				string screen = app.Run("tap Continue as Guest");
-				Assert.Contains("[0] Tab \"Find a Renvedor\" [selected]", screen);
-				Assert.Contains("[1] Tab \"My Stuff\"", screen);
+				Assert.Contains("[0] Tab \"Home\" [selected]", screen);
+				Assert.Contains("[3] Tab \"My Stuff\"", screen);
 			}
 			using (App app = App.Forms(dataFolder))
-				Assert.Contains("== FindRenvedorPage", app.Screen);
+				Assert.Contains("== HomePage", app.Screen);
 		}
 
 		[Fact]

@@ -16,6 +16,7 @@ namespace Renvedor.MobileApplicationV3.Models
         public const string ReservationsBaseApiUrl = "http://127.0.0.1:5080/api";
         public const string AccountServicesBaseUrl = "http://127.0.0.1:5080/api";
         public const string ExclusiveSavingsUrl = "http://127.0.0.1:5080/api/exclusivesavings";
+        public const string WeatherServicesBaseUrl = "http://127.0.0.1:5080/api/weather";
 
         // Sign-in
         public const string SsoBaseUrl = "http://127.0.0.1:5080/identity";

@@ -74,8 +74,8 @@ namespace Xamarin.Forms.Platform.Android
 
         static string Html(string s) => s == null ? null : WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(s, @"<(br|/p|/div|/li)[^>]*>", " "), "<[^>]+>", "")).Trim();
 
-        // Icon-font characters (private use area) show as their code points.
-        static string Glyphs(string s) => s == null ? null : Regex.Replace(s, "[\uE000-\uF8FF]", m => "U+" + ((int)m.Value[0]).ToString("X4"));
+        // Icon-font characters (private use areas) show as their code points.
+        static string Glyphs(string s) => s == null ? null : Regex.Replace(s, "[\uE000-\uF8FF]|[\uDB80-\uDBFF][\uDC00-\uDFFF]", m => "U+" + char.ConvertToUtf32(m.Value, 0).ToString("X4"));
 
         static string TextOf(Element e)
         {
@@ -233,7 +233,8 @@ namespace Xamarin.Forms.Platform.Android
             if (_focused != e) _focused = null;
             for (Element x = e, below = null; x != null && !(x is Page); below = x, x = x.Parent)
             {
-                if (x is VisualElement v && !v.IsEnabled) { Error("disabled: " + target); return true; }
+                // A disabled label takes no tap: as on Android, it reaches the view that holds the label.
+                if (x is VisualElement v && !v.IsEnabled && !(x is Label label && !label.HasGestures)) { Error("disabled: " + target); return true; }
                 switch (x)
                 {
                     case Button b:

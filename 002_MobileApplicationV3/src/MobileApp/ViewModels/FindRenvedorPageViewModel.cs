@@ -977,7 +977,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                 {
                     MainThread.BeginInvokeOnMainThread(async () =>
                     {
-                        await (Application.Current.MainPage as MainPage).Detail.Navigation.PushAsync(new HomePage(Convert.ToInt32(CampgroundSearchResults[0].CampgroundID)));
+                        await (Application.Current.MainPage as MainPage).Detail.Navigation.PushAsync(new Views.Campground.HomePage(Convert.ToInt32(CampgroundSearchResults[0].CampgroundID)));
 
                         CampgroundSearchResults.Clear();
                         RecentSearches.Clear();
@@ -1018,7 +1018,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
 
                     MainThread.BeginInvokeOnMainThread(async () =>
                     {
-                        await (Application.Current.MainPage as FlyoutPage).Detail.Navigation.PushAsync(new HomePage(Convert.ToInt32(selectedRecentlySearchedItem.SearchData.CampgroundID)));
+                        await (Application.Current.MainPage as FlyoutPage).Detail.Navigation.PushAsync(new Views.Campground.HomePage(Convert.ToInt32(selectedRecentlySearchedItem.SearchData.CampgroundID)));
                     });
                 }
                 else
@@ -1059,7 +1059,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                             }
                             else if (campgroundListItemViewModels.Count == 1)
                             {
-                                await (Application.Current.MainPage as MainPage).Detail.Navigation.PushAsync(new HomePage(Convert.ToInt32(campgroundListItemViewModels[0].CampgroundID)));
+                                await (Application.Current.MainPage as MainPage).Detail.Navigation.PushAsync(new Views.Campground.HomePage(Convert.ToInt32(campgroundListItemViewModels[0].CampgroundID)));
                                 SearchBarText = string.Empty;
                                 RecentSearches.Clear();
 
@@ -1115,7 +1115,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             {
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
-                    await (Application.Current.MainPage as FlyoutPage).Detail.Navigation.PushAsync(new HomePage(Convert.ToInt32(findARenvedorListItemViewModel.SearchData.CampgroundID)));
+                    await (Application.Current.MainPage as FlyoutPage).Detail.Navigation.PushAsync(new Views.Campground.HomePage(Convert.ToInt32(findARenvedorListItemViewModel.SearchData.CampgroundID)));
                     CurrentContentScreen = FindARenvedorScreen.AutoSuggest;
                 });
             }

@@ -243,7 +243,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                             }
                             isBusyNavigating = true;
                             await ((FlyoutPage)Application.Current.MainPage).Detail.Navigation.PopPopupAsync();
-                            await ((FlyoutPage)Application.Current.MainPage).Detail.Navigation.PushAsync(new HomePage(Convert.ToInt32(this.CampgroundID)));
+                            await ((FlyoutPage)Application.Current.MainPage).Detail.Navigation.PushAsync(new Views.Campground.HomePage(Convert.ToInt32(this.CampgroundID)));
                             isBusyNavigating = false;
                         });
                         return;

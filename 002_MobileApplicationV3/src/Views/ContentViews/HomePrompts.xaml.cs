@@ -1,5 +1,7 @@
 using Renvedor.MobileApplicationV3.Models;
 using Renvedor.MobileApplicationV3.Models.Objects.Preferences;
+using Renvedor.MobileApplicationV3.Views.Prompts;
+using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -259,6 +261,10 @@ namespace Renvedor.MobileApplicationV3.Views.ContentViews
                             }
                         });
                     }
+                    else if (PromptItem.Id == PromptType.AppReview)
+                    {
+                        await ShowAppReviewPopUp(AppReviewPopUp.AppReviewType.Review);
+                    }
 
                     _displayItemsList.Remove(_displayItemsList.SingleOrDefault(i => i.Id == PromptItem.Id));
 
@@ -297,6 +303,10 @@ namespace Renvedor.MobileApplicationV3.Views.ContentViews
                     {
                         await RenvedorApp.Current.Preferences.DateLastShownContentUpdatePrompt(DateTime.Now);
                     }
+                    else if (dpiDialogPromptItem.Id == PromptType.AppReview)
+                    {
+                        await ShowAppReviewPopUp(AppReviewPopUp.AppReviewType.AppFeedback);
+                    }
 
                     _displayItemsList.Remove(_displayItemsList.SingleOrDefault(i => i.Id == dpiDialogPromptItem.Id));
 
@@ -308,7 +318,14 @@ namespace Renvedor.MobileApplicationV3.Views.ContentViews
             }
         }
 
+        // The review prompt's answer: the store review for Yes, the app feedback for No.
+        private async Task ShowAppReviewPopUp(AppReviewPopUp.AppReviewType reviewType)
+        {
+            await RenvedorApp.Current.Preferences.DateLastShownAppReviewPrompt(DateTime.Now);
 
+            MainThread.BeginInvokeOnMainThread(async () =>
+                await Navigation.PushPopupAsync(new AppReviewPopUp(reviewType)));
+        }
 
         /// <summary>
         /// HORRIBLE CODE, but we need it because the CV does not allow for autosizing to the height of all of the items.

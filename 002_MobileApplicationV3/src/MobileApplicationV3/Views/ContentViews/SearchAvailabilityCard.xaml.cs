@@ -146,7 +146,7 @@ namespace Renvedor.MobileApplicationV3.Views.ContentViews
                     {
                         MainThread.BeginInvokeOnMainThread(async () =>
                         {
-                            await ((FlyoutPage)Application.Current.MainPage).Detail.Navigation.PushAsync(new HomePage(campground.CampgroundID));
+                            await ((FlyoutPage)Application.Current.MainPage).Detail.Navigation.PushAsync(new Campground.HomePage(campground.CampgroundID));
                         });
                     }
                 }

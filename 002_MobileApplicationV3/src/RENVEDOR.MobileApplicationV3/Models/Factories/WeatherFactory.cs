@@ -20,11 +20,11 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
             return weatherSummary;
         }
 
-        public async System.Threading.Tasks.Task<ViewModels.WeatherSummaryViewModel> ConstructViewModel(Models.Objects.Weather.WeatherSummary weatherForecastResponse)
+        public async System.Threading.Tasks.Task<Renvedor.MobileApplicationV3.ViewModels.WeatherSummaryViewModel> ConstructViewModel(Models.Objects.Weather.WeatherSummary weatherForecastResponse)
         {
             string unit = await RenvedorApp.Current.Preferences.PreferredTemperatureUnit();
 
-            ViewModels.WeatherSummaryViewModel weatherSummaryViewModel = new ViewModels.WeatherSummaryViewModel
+            Renvedor.MobileApplicationV3.ViewModels.WeatherSummaryViewModel weatherSummaryViewModel = new Renvedor.MobileApplicationV3.ViewModels.WeatherSummaryViewModel
             {
                 Latitude = weatherForecastResponse.Latitude,
                 Longitude = weatherForecastResponse.Longitude,

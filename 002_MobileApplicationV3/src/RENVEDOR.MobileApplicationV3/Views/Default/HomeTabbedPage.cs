@@ -8,9 +8,10 @@ namespace Renvedor.MobileApplicationV3.Views.Default
     {
         public HomeTabbedPage()
         {
+            Children.Add(new HomePage());
             Children.Add(new FindRenvedorPage { Title = AppResources.Menu_Find_A_Renvedor });
-            Children.Add(new MyStuffPage { Title = AppResources.Menu_My_Stuff });
             Children.Add(new ReservationsTabPage { Title = AppResources.Menu_My_Reservations });
+            Children.Add(new MyStuffPage { Title = AppResources.Menu_My_Stuff });
         }
 
         public void SetChildrenView(int index)

@@ -1,3 +1,5 @@
+using Renvedor.MobileApplicationV3.Resx;
+
 namespace Renvedor.MobileApplicationV3.Models.Objects.Preferences
 {
     public enum PromptType
@@ -16,10 +18,10 @@ namespace Renvedor.MobileApplicationV3.Models.Objects.Preferences
         public string Title { get; set; }
         public string Message { get; set; }
         public string IconCode { get; set; }
-        public string YesButtonText { get; set; }
-        public string NoButtonText { get; set; }
-        public bool IsYesButtonVisible => !string.IsNullOrWhiteSpace(YesButtonText);
-        public bool IsNoButtonVisible => !string.IsNullOrWhiteSpace(NoButtonText);
+        public string YesButtonText { get; set; } = AppResources._allow;
+        public string NoButtonText { get; set; } = AppResources._not_now;
+        public bool IsYesButtonVisible { get; set; } = true;
+        public bool IsNoButtonVisible { get; set; } = true;
         public bool AreButtonsVisible { get; set; } = true;
     }
 }

@@ -1,3 +1,4 @@
+using Renvedor.MobileApplicationV3.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -9,6 +10,9 @@ namespace Renvedor.MobileApplicationV3.Views.Default
         public HomePage()
         {
             InitializeComponent();
+            BindingContext = _viewModel = new HomePageViewModel();
+            NearbyCampgroundsView.ItemTemplate = CreateCampgroundCardTemplate();
+            FavoriteCampgroundsView.ItemTemplate = CreateCampgroundCardTemplate();
         }
     }
 }
