@@ -30,6 +30,7 @@ namespace Renvedor.Server
             AccountService.Map(app, data);
             FeedbackService.Map(app, data);
             RemoteConfigService.Map(app, data);
+            WeatherService.Map(app, data);
             return app;
         }
 
