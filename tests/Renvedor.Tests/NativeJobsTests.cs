@@ -362,8 +362,8 @@ namespace Renvedor.Tests
 			using App app = Offers();
 			Assert.Contains("Button #btnSearch \"Search Offers\"", app.Screen);
 			Assert.Contains("[0] TextView #OfferCategories_List_Title_TextView \"All Categories\"", app.Screen);
-			Assert.Contains("[2] TextView #OfferCategories_List_Title_TextView \"Outdoor & Recreation\"", app.Screen);
-			Assert.Contains("[4] TextView #OfferCategories_List_Title_TextView \"Shopping\"", app.Screen);
+			Assert.Contains("[1] TextView #OfferCategories_List_Title_TextView \"Dining\"", app.Screen);
+			Assert.Contains("TextView #OfferCategories_List_Title_TextView \"Shopping\"", app.Screen);
 		}
 
 		[Fact]
