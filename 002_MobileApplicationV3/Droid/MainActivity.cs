@@ -1,6 +1,8 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
+using Plugin.Geofence;
+using Renvedor.MobileApplicationV3.Models.Objects.Geofences;
 using Xamarin.Forms.Platform.Android;
 
 namespace Renvedor.MobileApplicationV3.Droid
@@ -17,6 +19,7 @@ namespace Renvedor.MobileApplicationV3.Droid
             Xamarin.Forms.Forms.Init(this, savedInstanceState);
             Xamarin.FormsGoogleMaps.Init(this, savedInstanceState);
             FFImageLoading.Forms.Platform.CachedImageRenderer.Init(true);
+            CrossGeofence.Initialize<CrossGeofenceListener>();
 
             LoadApplication(new App());
         }

@@ -21,7 +21,7 @@ namespace Renvedor.Server
                 var regions = V("sGeofenceType") == "POI" ? Enumerable.Empty<XElement>() : d.CampgroundList
                     .OrderBy(cg => ServerData.Miles(dLat, dLon, (double)cg.Element("latitude"), (double)cg.Element("longitude")))
                     .Take(iSize)
-                    .Select(cg => new XElement("GeofenceLocation", new XElement("UniqueId", (int)cg.Element("id")),
+                    .Select(cg => new XElement("GeofenceLocation", new XElement("UniqueId", (string)cg.Element("alias")),
                         new XElement("Lat", (string)cg.Element("latitude")), new XElement("Lon", (string)cg.Element("longitude")), new XElement("Radius", 1000)));
                 return ServerData.Soap(ServerData.E(Ns, "GetGeofenceLocationsResponse",
                     new XElement("GetGeofenceLocationsResult", new XElement("GeofenceResult", regions))));

@@ -378,10 +378,18 @@ namespace Plugin.Geofence
         void StartMonitoring(IList<GeofenceCircularRegion> regions);
     }
 
-    // No file registers a listener (CrossGeofence.Initialize), so no transition is ever reported: regions are taken and kept by no one.
+    // The head registers its listener (Initialize), which hears that the app started. Nothing starts monitoring in the apps
+    // (GeoFenceUpdateService is never scheduled), so no transition is ever reported: regions are taken and kept by no one.
     public static class CrossGeofence
     {
         public static IGeofence Current { get; } = new Monitor();
+        static IGeofenceListener _listener;
+
+        public static void Initialize<T>() where T : IGeofenceListener, new()
+        {
+            _listener = new T();
+            _listener.OnAppStarted();
+        }
 
         sealed class Monitor : IGeofence
         {

@@ -68,6 +68,12 @@ namespace Renvedor.MobileApplicationV3.Models
             }
         }
 
+        public async Task<Campground> GetCampgroundAsync(string campgroundAlias)
+        {
+            var campground = (await BuildCampgroundsAsync().ConfigureAwait(false)).Values.FirstOrDefault(c => c.Alias == campgroundAlias?.ToLower());
+            return campground == null ? null : await GetCampgroundAsync(campground.CampgroundID).ConfigureAwait(false);
+        }
+
         public async Task<List<Campground>> GetFavoriteCampgrounds(DeviceProfile deviceProfile, ContentProfile contentProfile)
         {
             var campgrounds = new List<Campground>();

@@ -33,7 +33,7 @@ namespace Renvedor.MobileApplicationV3.Services
         public async Task<bool> StartJob()
         {
             var devicePoile = RenvedorApp.Current.GetDeviceProfile();
-            var contentProfile = await RenvedorApp.Current.GetContentProfile();
+            var contentProfile = RenvedorApp.Current.GetContentProfile();
             var dataService = new ContentBLL(devicePoile, contentProfile);
 
             var canUpdateData = false;

@@ -31,7 +31,7 @@ namespace Renvedor.MobileApplicationV3.Models.Objects.Geofences
             {
                 if (result.Transition == GeofenceTransition.Entered)
                 {
-                    var contentProfile = await RenvedorApp.Current.GetContentProfile();
+                    var contentProfile = RenvedorApp.Current.GetContentProfile();
 
                     var campgroundBLL = new CampgroundsBLL(contentProfile);
                     var campground = await campgroundBLL.GetCampgroundAsync(result.RegionId);
