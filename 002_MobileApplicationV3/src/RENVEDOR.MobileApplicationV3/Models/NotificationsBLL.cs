@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using Renvedor.MobileApplicationV3.Models.Factories;
 
 namespace Renvedor.MobileApplicationV3.Models
 {
@@ -81,7 +80,11 @@ namespace Renvedor.MobileApplicationV3.Models
             var campgroundsBLL = new CampgroundsBLL(_contentProfile);
             int events = 0, hotDeals = 0;
 
-            foreach (var campgroundUpdate in XDocument.Load(_contentProfile.CampgroundsUpdatedXmlLocation).Root.Elements("campground").Select(CampgroundUpdateFactory.Construct))
+            var campgroundUpdates = XDocument.Load(_contentProfile.CampgroundsUpdatedXmlLocation).Root.Elements("update")
+                .GroupBy(u => Convert.ToInt32(u.Attribute("campgroundid").Value.Trim()), u => u.Attribute("type").Value.Trim())
+                .Select(g => new CampgroundUpdate { CampgroundID = g.Key, EventsUpdated = g.Contains("Event"), HotDealsUpdated = g.Contains("HotDeal") });
+
+            foreach (var campgroundUpdate in campgroundUpdates)
             {
                 if (!favorites.Exists(f => f.CampgroundID == campgroundUpdate.CampgroundID))
                 {

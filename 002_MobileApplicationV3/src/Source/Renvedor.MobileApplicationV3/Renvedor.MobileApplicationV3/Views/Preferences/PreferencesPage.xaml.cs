@@ -49,8 +49,8 @@ namespace Renvedor.MobileApplicationV3.Views.Preferences
                         CreateRow("Share location", LocationUsageToggleSwitch),
                         CreateRow("Push notifications", pushNotificationSwitch),
                         manageNotificationsButton,
-                        CreateRow("Distance in miles", distanceSwitch),
-                        CreateRow("Temperature in Fahrenheit", temperatureSwitch),
+                        CreateRow("Distance in kilometers", distanceSwitch),
+                        CreateRow("Temperature in Celsius", temperatureSwitch),
                         UpdateDataLabel,
                         updateButton
                     }
