@@ -13,6 +13,7 @@ namespace Renvedor.MobileApplicationV3.Models
         public const string GeofenceServicesBaseUrl = "http://127.0.0.1:5080/GeofenceServices.asmx";
         public const string SearchServicesBaseUrl = "http://127.0.0.1:5080/SearchServices.asmx";
         public const string ReviewServicesBaseUrl = "http://127.0.0.1:5080/ReviewServices.asmx";
+        public const string FeedbackFormsBaseUrl = "http://127.0.0.1:5080/api/v3/forms/";
         public const string ReservationsBaseApiUrl = "http://127.0.0.1:5080/api";
         public const string AccountServicesBaseUrl = "http://127.0.0.1:5080/api";
         public const string ExclusiveSavingsUrl = "http://127.0.0.1:5080/api/exclusivesavings";

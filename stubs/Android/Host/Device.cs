@@ -87,6 +87,8 @@ namespace AndroidHost
 			Directory.CreateDirectory(Path.Combine(DataDirectory, ".device"));
 			Environment.SetEnvironmentVariable("HOME", DataDirectory);
 			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataDirectory);
+			// A phone has a locale: this one's is en-US.
+			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = new System.Globalization.CultureInfo("en-US");
 			var f = DeviceFile("permissions");
 			_hsGranted = new HashSet<string>(File.Exists(f) ? File.ReadAllLines(f) : new string[0]);
 			Current = this;

@@ -36,7 +36,7 @@ namespace Renvedor.MobileApplicationV3.Models
 
 			try
 			{
-				HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "https://" + SubDomain + ".wufoo.com/api/v3/forms/" + Form + "/entries.xml");
+				HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, _baseUrl + Form + "/entries.xml");
                 List<KeyValuePair<string, string>> data = new List<KeyValuePair<string, string>>
 				{
 					new KeyValuePair<string, string>("Field2", email),

@@ -96,7 +96,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
                 var user = await RenvedorApp.Current.GetUser(device, content).ConfigureAwait(false); //-- this can be null;
                 var messageRecipient = (Device.RuntimePlatform == "iOS") ? "ios-app-feedback" : "android-app-feedback";
 
-                var messenger = new FeedbackBLL(RenvedorApp.Current.GetDeviceProfile(), errorLogger: null, string.Empty, "<SERVICES_ACCOUNT_NAME>", "<SERVICES_ACCOUNT_KEY>", messageRecipient);
+                var messenger = new FeedbackBLL(RenvedorApp.Current.GetDeviceProfile(), errorLogger: null, AppSettings.FeedbackFormsBaseUrl, "<SERVICES_ACCOUNT_NAME>", "<SERVICES_ACCOUNT_KEY>", messageRecipient);
 
                 var deviceModel = DeviceInfo.Model;
                 var deviceManufacturer = DeviceInfo.Manufacturer;
