@@ -1,6 +1,8 @@
 using Renvedor.MobileApplicationV3.Droid.Services;
 using Renvedor.MobileApplicationV3.Models;
+using Renvedor.MobileApplicationV3.Views.Shared.LoadingIndicators;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
 [assembly: Xamarin.Forms.Dependency(typeof(LoadingPageServiceDroid))]
 namespace Renvedor.MobileApplicationV3.Droid.Services
@@ -14,14 +16,14 @@ namespace Renvedor.MobileApplicationV3.Droid.Services
             var activity = Xamarin.Essentials.Platform.CurrentActivity;
             _dialog = new Android.App.Dialog(activity);
             _dialog.SetCancelable(false);
-            _dialog.SetContentView(new Android.Widget.ProgressBar(activity));
+            _dialog.SetContentView(Platform.CreateRendererWithContext(loadingIndicatorPage, activity).View);
         }
 
         public void ShowLoadingPage()
         {
             if (_dialog == null)
             {
-                InitLoadingPage(null);
+                InitLoadingPage(new LoadingIndicatorPage());
             }
 
             _dialog.Show();

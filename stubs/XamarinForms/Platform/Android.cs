@@ -136,12 +136,32 @@ namespace Xamarin.Forms.Platform.Android
     public interface IVisualElementRenderer
     {
         void SetElement(VisualElement element);
+        AView View { get; }
+    }
+
+    // The renderer through which a native view shows a page (the pages the apps hand over here).
+    public static class Platform
+    {
+        public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
+        {
+            var renderer = new PageRenderer(context);
+            renderer.SetElement(element);
+            return renderer;
+        }
+    }
+
+    // A page shown in a native view (a dialog's content) draws there as the screen draws pages.
+    public class PageRenderer : VisualElementRenderer<Page>
+    {
+        public PageRenderer(Context context) : base(context) { }
+        internal override void Render(AndroidHost.ScreenWriter w, int depth) => new FormsScreen(FormsApp.Current).Draw(w, Element, depth);
     }
 
     public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup, IVisualElementRenderer where TElement : VisualElement
     {
         protected VisualElementRenderer(Context context) : base(context) { }
         public TElement Element { get; private set; }
+        public AView View => this;
 
         public void SetElement(VisualElement element)
         {
@@ -325,6 +345,7 @@ namespace Xamarin
 
 namespace Xamarin.Essentials
 {
+    // The renderer through which a native view shows a page (the pages the apps hand over here).
     public static class Platform
     {
         public static Activity CurrentActivity { get; private set; }

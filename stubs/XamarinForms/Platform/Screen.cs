@@ -145,7 +145,7 @@ namespace Xamarin.Forms.Platform.Android
             w.Line(depth, type, id, text, flags.ToArray());
         }
 
-        void Draw(ScreenWriter w, Element e, int depth)
+        internal void Draw(ScreenWriter w, Element e, int depth)
         {
             if (e is VisualElement ve && !ve.IsVisible) return;
             Renderers.Attach(e);
