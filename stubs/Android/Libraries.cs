@@ -35,7 +35,7 @@ namespace Android.Gms.Analytics
 		public Tracker NewTracker(string trackingId) => new Tracker(trackingId);
 	}
 
-	// Hits go to the device, which keeps the last ones (Device.AnalyticsHits).
+	// Hits go to the device, which stores them as a phone's hit store does (Device.AnalyticsHits, .device/analytics in its data folder).
 	public class Tracker : Java.Lang.Object
 	{
 		readonly Dictionary<string, string> _dFields = new Dictionary<string, string>();

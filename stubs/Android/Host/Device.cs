@@ -102,7 +102,7 @@ namespace AndroidHost
 		public TimeSpan QuietPeriod { get; set; } = TimeSpan.FromMilliseconds(200);
 		public Location Location { get; private set; }
 		public event Action<Location> LocationChanged;
-		public List<string> AnalyticsHits { get; } = new List<string>();
+		public string[] AnalyticsHits { get { var f = DeviceFile("analytics"); return File.Exists(f) ? File.ReadAllLines(f) : new string[0]; } }
 		public HashSet<string> Topics { get; } = new HashSet<string>();
 		public bool IsRunning => _bLaunched && !_bExited && _lStack.Count > 0;
 		public bool OnUiThread => Thread.CurrentThread == _tUi;
@@ -710,7 +710,7 @@ namespace AndroidHost
 		{
 			string V(string k) => hit.TryGetValue(k, out var v) ? v : null;
 			var text = V("&t") == "event" ? "event " + string.Join(" / ", new[] { V("&ec"), V("&ea"), V("&el") }.Where(x => x != null)) : V("&t") + " " + V("&cd");
-			lock (_oLock) { AnalyticsHits.Add(text); if (AnalyticsHits.Count > 200) AnalyticsHits.RemoveAt(0); }
+			lock (_oLock) File.AppendAllText(DeviceFile("analytics"), text + "\n");
 		}
 
 		// The app's own small key/value store (review prompt counters).
