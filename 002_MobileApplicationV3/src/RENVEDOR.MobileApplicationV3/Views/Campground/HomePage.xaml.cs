@@ -174,6 +174,7 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
                     case Models.Campground.SegmentationTypes.Holiday:
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
+                            slCampgroundType.IsVisible = true;
                             imgSegmentDescription.Source = ImageSource.FromFile("renvedor_logo_tagline_holiday");
                             txtSegmentDescription.Text = AppResources.Campground_Holiday_Description;
                         });
@@ -181,6 +182,7 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
                     case Models.Campground.SegmentationTypes.Resort:
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
+                            slCampgroundType.IsVisible = true;
                             imgSegmentDescription.Source = ImageSource.FromFile("renvedor_logo_tagline_resort");
                             txtSegmentDescription.Text = AppResources.Campground_Resort_Description;
                         });

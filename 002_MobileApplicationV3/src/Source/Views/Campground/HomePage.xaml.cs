@@ -49,6 +49,7 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
         public HomePage(int campgroundId)
         {
             InitializeComponent();
+            MenuCollectionView.ItemTemplate = CreateMenuItemTemplate();
 
             _campgroundId = campgroundId;
             _eventTracker = DependencyService.Get<IEventTracker>();
