@@ -152,6 +152,23 @@ namespace Renvedor.MobileApplicationV3.Models
                     activity.Links.Add(new Link { Text = link.Element("text")?.Value, Url = link.Element("url")?.Value });
                 }
 
+                foreach (var address in item.Elements("addresses").Elements())
+                {
+                    decimal.TryParse(address.Element("latitude")?.Value, out var latitude);
+                    decimal.TryParse(address.Element("longitude")?.Value, out var longitude);
+                    activity.Addresses.Add(new Address
+                    {
+                        Address1 = address.Element("address1")?.Value,
+                        Address2 = address.Element("address2")?.Value,
+                        City = address.Element("city")?.Value,
+                        StateProvinceCode = address.Element("stateprovincecode")?.Value,
+                        PostalCode = address.Element("postalcode")?.Value,
+                        PhoneNumber = address.Element("phonenumber")?.Value,
+                        Latitude = latitude,
+                        Longitude = longitude
+                    });
+                }
+
                 activities.Add(activity);
             }
 
@@ -218,7 +235,7 @@ namespace Renvedor.MobileApplicationV3.Models
                 return new List<Photo>();
             }
 
-            return PhotoFactory.Construct(campgroundElement).GetAwaiter().GetResult().Where(x => x.PhotoAlbumID == photoAlbumId).ToList();
+            return PhotoAlbumFactory.GetPhotosByPhotoAlbum(campgroundElement, photoAlbumId);
         }
 
         private XElement GetCampgroundElement(int campgroundId)
