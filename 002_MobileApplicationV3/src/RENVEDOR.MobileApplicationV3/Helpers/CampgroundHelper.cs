@@ -59,7 +59,7 @@ namespace Renvedor.MobileApplicationV3.Helpers
                 {
                     if (eEvent.EndDateTime.Value.TimeOfDay > eEvent.StartDateTime.Value.TimeOfDay)
                     {
-                        strTime += String.Format(" - {0}", eEvent.EndDateTime.Value.ToString("htt"));
+                        strTime += String.Format(" - {0}", eEvent.EndDateTime.Value.ToString(eEvent.EndDateTime.Value.Minute > 0 ? "h:mmtt" : "htt"));
                     }
                 }
 
