@@ -16,7 +16,11 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
 
         private void configureXaml()
         {
-            Content = new ScrollView { Content = CreateMenuView() };
+            var menus = new StackLayout();
+            menus.SetBinding(BindableLayout.ItemsSourceProperty, nameof(FoodService.Menus));
+            BindableLayout.SetItemTemplate(menus, new DataTemplate(CreateMenuView));
+
+            Content = new ScrollView { Content = menus };
         }
 
         private View CreateMenuSubItemView()
