@@ -29,7 +29,7 @@ namespace Renvedor.Server
             }));
 
             // Sites of the asked classes that are free for every night of the stay (booked = members' reservations).
-            app.MapPost("/api/reservations/search-availability", (HttpContext c, Stay s) =>
+            app.MapPost("/api/reservations/search-availability", (Stay s) =>
             {
                 int iCampgroundID = s.CampgroundId, iNights = Math.Max(1, s.LengthOfStay);
                 DateTime dtIn = DateTime.Parse(s.CheckInDate).Date;
@@ -47,7 +47,7 @@ namespace Renvedor.Server
                         SiteClassId = (int)sc.Attribute("id"), SiteClass = (string)sc.Attribute("name"), IsAvailable = iFree > 0, AvailableCount = Math.Max(0, iFree),
                         ErrorMessage = iFree > 0 ? null : "No sites of this type are available for your dates.",
                         ReserveLinkText = "Reserve " + (string)sc.Attribute("name"),
-                        ReserveLinkUrl = $"{c.Request.Scheme}://{c.Request.Host}/campgrounds/{(string)cg.Element("alias")}/reserve/?checkin={dtIn:yyyy-MM-dd}&nights={iNights}&siteclass={(int)sc.Attribute("id")}"
+                        ReserveLinkUrl = $"/campgrounds/{(string)cg.Element("alias")}/reserve/?checkin={dtIn:yyyy-MM-dd}&nights={iNights}&siteclass={(int)sc.Attribute("id")}"
                     };
                 }).ToList();
                 return Results.Json(new { SearchAvailabilityDetails = details }, Pascal);

@@ -26,7 +26,13 @@ namespace Xamarin.Forms
             if (_watched != null) _watched.CollectionChanged += OnChanged;
             Invalidate();
         }
-        void OnChanged(object s, NotifyCollectionChangedEventArgs e) => Invalidate();
+        // An item replaced in its list gets a new row even when it is the same object, as Xamarin.Forms makes a new view for it.
+        readonly HashSet<object> _replaced = new HashSet<object>(ReferenceEqualityComparer.Instance);
+        void OnChanged(object s, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Replace) foreach (var o in e.OldItems) _replaced.Add(o);
+            Invalidate();
+        }
         public void Invalidate() { _dirty = true; Changed?.Invoke(); }
         public void Reset() { foreach (var r in Rows) _owner.RemoveKid(r.View); Rows = new List<(object, Element)>(); Invalidate(); }
 
@@ -38,7 +44,7 @@ namespace Xamarin.Forms
             var now = new List<(object, Element)>();
             foreach (var item in (items?.Cast<object>() ?? Enumerable.Empty<object>()).ToList())
             {
-                int i = old.FindIndex(r => ReferenceEquals(r.Item, item));
+                int i = _replaced.Contains(item) ? -1 : old.FindIndex(r => ReferenceEquals(r.Item, item));
                 if (i >= 0) { now.Add(old[i]); old.RemoveAt(i); continue; }
                 var content = _template()?.CreateContent() as Element ?? new Label { Text = item?.ToString() };
                 content.BindingContext = item;
@@ -46,6 +52,7 @@ namespace Xamarin.Forms
                 now.Add((item, content));
             }
             foreach (var r in old) _owner.RemoveKid(r.View);
+            _replaced.Clear();
             Rows = now;
             return Rows;
         }
@@ -126,21 +133,29 @@ namespace Xamarin.Forms
         public event EventHandler<ItemsViewScrolledEventArgs> Scrolled;
 
 
-        // Rows are made when shown; each time their number changes the list reports a scroll over all of them, as Android does after a layout.
-        int _shown = -1;
+        // Rows are made when shown; each time their number changes the list reports a scroll, as Android does after a layout: over all
+        // of them, or, in a horizontal list (a phone shows one card of it at a time), over the centred card, the one last scrolled to.
+        int _shown = -1, _scrolledTo;
         internal List<(object Item, Element View)> Rows()
         {
             var rows = _rows.Ensure(ItemsSource);
             if (rows.Count != _shown)
             {
                 _shown = rows.Count;
-                if (rows.Count > 0) UiThread.Post(() => Scrolled?.Invoke(this, new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = 0, CenterItemIndex = _shown / 2, LastVisibleItemIndex = _shown - 1 }));
+                if (rows.Count > 0) UiThread.Post(() =>
+                {
+                    int c = Math.Min(_scrolledTo, _shown - 1);
+                    Scrolled?.Invoke(this, (this as StructuredItemsView)?.ItemsLayout is LinearItemsLayout l && l.Orientation == ItemsLayoutOrientation.Horizontal
+                        ? new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = c, CenterItemIndex = c, LastVisibleItemIndex = c }
+                        : new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = 0, CenterItemIndex = _shown / 2, LastVisibleItemIndex = _shown - 1 });
+                });
             }
             return rows;
         }
 
-        public void ScrollTo(int index, int groupIndex = -1, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
-        public void ScrollTo(object item, object group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
+        public void ScrollTo(int index, int groupIndex = -1, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { _scrolledTo = Math.Max(0, index); }
+        public void ScrollTo(object item, object group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true)
+            => ScrollTo(ItemsSource?.Cast<object>().ToList().IndexOf(item) ?? 0);
         internal virtual void PickRow(int index) { }
 
         // The row of the selected item goes to the Selected visual state, the others to Normal.

@@ -29,21 +29,25 @@ namespace Xamarin.Forms
     // Values set by an active trigger or visual state, and what they replaced.
     sealed class SetterScope
     {
-        readonly List<(BindableProperty P, bool Had, object Old)> _saved = new List<(BindableProperty, bool, object)>();
+        readonly List<(BindableProperty P, bool Had, object Old, object Set)> _saved = new List<(BindableProperty, bool, object, object)>();
         public void Apply(BindableObject target, IEnumerable<Setter> setters)
         {
             foreach (var s in setters)
             {
                 if (s.Property == null) continue;
-                _saved.Add((s.Property, target.IsSet(s.Property), target.GetValue(s.Property)));
+                bool had = target.IsSet(s.Property);
+                object old = target.GetValue(s.Property);
                 var v = s.Value is DynamicResourceValue d ? (ResourceLookup.TryFind(target, d.Key, out var r) ? r : null) : s.Value;
                 if (v is BindingBase b) target.SetBinding(s.Property, b); else target.SetCore(s.Property, v, false);
+                _saved.Add((s.Property, had, old, v is BindingBase ? null : target.GetValue(s.Property)));
             }
         }
+        // As in Xamarin.Forms, a value changed since the setter put its own (by another trigger, say) is not reset.
         public void Undo(BindableObject target)
         {
-            foreach (var (p, had, old) in Enumerable.Reverse(_saved))
+            foreach (var (p, had, old, set) in Enumerable.Reverse(_saved))
             {
+                if (set != null && !Equals(target.GetValue(p), set)) continue;
                 target.RemoveBinding(p);
                 if (had) target.SetCore(p, old, false); else target.ClearValue(p);
             }

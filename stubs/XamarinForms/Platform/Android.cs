@@ -228,7 +228,8 @@ namespace Xamarin.Forms.Material.Android
 
 namespace Xamarin.Forms.GoogleMaps.Android
 {
-    // Keeps a native map in step with the Forms map: pins become markers, camera moves go to the native map and come back when it rests.
+    // Keeps a native map in step with the Forms map: pins become markers, camera moves go to the native map and come back as it moves
+    // (the visible region follows every camera change, as the library's renderer does).
     public class MapRenderer : ViewRenderer<Map, MapView>, IOnMapReadyCallback
     {
         readonly Dictionary<Pin, Marker> _markers = new Dictionary<Pin, Marker>();
@@ -255,7 +256,7 @@ namespace Xamarin.Forms.GoogleMaps.Android
         protected virtual void OnMapReady(GoogleMap nativeMap, Map map)
         {
             NativeMap = nativeMap;
-            nativeMap.CameraIdle += (s, e) =>
+            nativeMap.CameraChange += (s, e) =>
             {
                 var c = nativeMap.CameraPosition;
                 map.SetCamera(new GoogleMaps.CameraPosition(new Position(c.Target.Latitude, c.Target.Longitude), c.Zoom));

@@ -110,6 +110,7 @@ namespace Xamarin.Forms.Platform.Android
             if (e is CheckBox c) f.Add(c.IsChecked ? "checked" : "unchecked");
             if (e is Sharpnado.Tabs.TabItem t && t.IsSelected) f.Add("selected");
             if (e is ActivityIndicator) f.Add("running");
+            if (e is GoogleMaps.Map m && m.MapType != GoogleMaps.MapType.Street) f.Add(m.MapType.ToString().ToLowerInvariant());
             if (e is InputView iv && string.IsNullOrEmpty(iv.Text) && !string.IsNullOrEmpty(iv.Placeholder)) f.Add("hint: " + iv.Placeholder);
             if (e is VisualElement ve && (!ve.IsEnabled || (e is IButtonElement b && b.Command?.CanExecute(b.CommandParameter) == false))) f.Add("disabled");
             return f;
