@@ -49,6 +49,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
             }
 
             searchResult.SearchLocationList = locationList;
+            searchResult.Campgrounds = locationList.SelectMany(x => x.Campgrounds).ToList();
             searchResult.SearchResultType = SetSearchResultType(xSearchResultElement.Element("SearchResultType")!.Value.Trim());
 
             return searchResult;

@@ -25,6 +25,8 @@ namespace Renvedor.MobileApplicationV3.Views.Default
                 nearbyLocations.SetBinding(Label.TextProperty, "SearchData.NearbyLocations");
 
                 var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("RecentSearchItemTappedCommand", BindingMode.OneTime,
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(FindRenvedorPageViewModel))));
                 tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "ID");
 
                 var grid = new Grid
