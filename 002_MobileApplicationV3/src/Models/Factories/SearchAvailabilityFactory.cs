@@ -281,10 +281,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
             return siteClassIds;
         }
 
-        private static int ConvertEquipmentTypeToInt(string equipmentType)
-        {
-            var lowercase = equipmentType.ToLower();
-            var dict = new Dictionary<string, int>
+        public static readonly Dictionary<string, int> EquipmentTypes = new Dictionary<string, int>
             {
                 {"automobile", 1},
                 {"boat", 2},
@@ -304,7 +301,10 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                 {"roof top tent", 22},
             };
 
-            return dict[lowercase];
+        private static int ConvertEquipmentTypeToInt(string equipmentType)
+        {
+            var lowercase = equipmentType.ToLower();
+            return EquipmentTypes[lowercase];
         }
     }
 }

@@ -1,29 +1,14 @@
-using Renvedor.Domain.Config;
-using Renvedor.Domain.Models;
-using Renvedor.MobileApplicationV3.Interfaces;
-using Renvedor.MobileApplicationV3.Models.DataRequest;
 using Renvedor.MobileApplicationV3.Resx;
 using Renvedor.MobileApplicationV3.Services;
-using Renvedor.MobileApplicationV3.Services.Api;
 using Renvedor.MobileApplicationV3.ViewModels;
-using Renvedor.MobileApplicationV3.Views.AccommodationDetailsPages;
-using Renvedor.MobileApplicationV3.Views.LoginPages;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Renvedor.MobileApplicationV3.Views.FindRenvedor
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchAvailabilityPage : ContentPage
     {
-        public SearchAvailabilityPage()
-        {
-            InitializeComponent();
-
-            BindingContext = new SearchPageViewModels();
-        }
-
         private static DataTemplate CreateChildAgeTemplate()
         {
             return new DataTemplate(() =>

@@ -1,3 +1,7 @@
+using System.Globalization;
+using System.Linq;
+using Renvedor.MobileApplicationV3.Models.Factories;
+using Renvedor.MobileApplicationV3.Resx;
 using Xamarin.Forms;
 
 namespace Renvedor.MobileApplicationV3.Views.FindRenvedor
@@ -9,7 +13,11 @@ namespace Renvedor.MobileApplicationV3.Views.FindRenvedor
 
         private void InitializeComponent()
         {
-            EquipmentPicker = new Picker();
+            EquipmentPicker = new Picker
+            {
+                Title = AppResources._equipment,
+                ItemsSource = SearchAvailabilityFactory.EquipmentTypes.Keys.Select(CultureInfo.InvariantCulture.TextInfo.ToTitleCase).ToList()
+            };
             EquipmentLengthEntry = new Entry { Keyboard = Keyboard.Numeric };
             EquipmentLengthEntry.Focused += MyEntry_Focused;
 

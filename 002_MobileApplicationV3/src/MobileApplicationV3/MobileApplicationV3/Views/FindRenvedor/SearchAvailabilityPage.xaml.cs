@@ -20,19 +20,24 @@ namespace Renvedor.MobileApplicationV3.Views.FindRenvedor
             AddTap(checkOutLabel, "CheckInCalendarTappedCommand");
 
             var adultsTitle = new Label { Text = "Adults" };
-            AddTap(adultsTitle, "AdultsTappedCommand");
+            AddTap(adultsTitle, "AdultsTappedCommand", "plus");
             var adultsCount = new Label();
             adultsCount.SetBinding(Label.TextProperty, "AdultsCount");
-            AddTap(adultsCount, "AdultsTappedCommand");
+            AddTap(adultsCount, "AdultsTappedCommand", "plus");
+            var adultsMinus = new Label { Text = "-" };
+            AddTap(adultsMinus, "AdultsTappedCommand", "minus");
 
             var kidsTitle = new Label { Text = "Kids" };
-            AddTap(kidsTitle, "KidsTappedCommand");
+            AddTap(kidsTitle, "KidsTappedCommand", "plus");
             var kidsCount = new Label();
             kidsCount.SetBinding(Label.TextProperty, "ChildrenCount");
-            AddTap(kidsCount, "KidsTappedCommand");
+            AddTap(kidsCount, "KidsTappedCommand", "plus");
+            var kidsMinus = new Label { Text = "-" };
+            AddTap(kidsMinus, "KidsTappedCommand", "minus");
 
             var childrenList = new StackLayout();
             childrenList.SetBinding(BindableLayout.ItemsSourceProperty, "Children");
+            BindableLayout.SetItemTemplate(childrenList, CreateChildAgeTemplate());
 
             var petsCheckBox = new CheckBox();
             petsCheckBox.SetBinding(CheckBox.IsCheckedProperty, "HasPets");
@@ -40,6 +45,7 @@ namespace Renvedor.MobileApplicationV3.Views.FindRenvedor
             EquipmentPicker.SetBinding(Picker.SelectedItemProperty, "EquipmentType");
             var equipmentSelectedBehavior = new EventToCommandBehavior { EventName = "SelectedIndexChanged" };
             equipmentSelectedBehavior.SetBinding(EventToCommandBehavior.CommandProperty, "EquipmentSelectedCommand");
+            equipmentSelectedBehavior.SetBinding(EventToCommandBehavior.CommandParameterProperty, new Binding(nameof(Picker.SelectedItem), source: EquipmentPicker));
             EquipmentPicker.Behaviors.Add(equipmentSelectedBehavior);
 
             EquipmentLengthEntry.SetBinding(VisualElement.IsVisibleProperty, "IsEquipmentLengthVisible");
@@ -69,10 +75,12 @@ namespace Renvedor.MobileApplicationV3.Views.FindRenvedor
                 {
                     checkInLabel,
                     checkOutLabel,
-                    new StackLayout { Orientation = StackOrientation.Horizontal, Children = { adultsTitle, adultsCount } },
-                    new StackLayout { Orientation = StackOrientation.Horizontal, Children = { kidsTitle, kidsCount } },
+                    new StackLayout { Orientation = StackOrientation.Horizontal, Children = { adultsTitle, adultsCount, adultsMinus } },
+                    new StackLayout { Orientation = StackOrientation.Horizontal, Children = { kidsTitle, kidsCount, kidsMinus } },
                     childrenList,
                     CreateOption("Pets", petsCheckBox),
+                    EquipmentPicker,
+                    EquipmentLengthEntry,
                     CreateOption("Slideouts", slideoutsCheckBox),
                     CreateOption("RV Sites", rvSitesCheckBox),
                     CreateOption("Cabins & Lodging", cabinLodgingCheckBox),
@@ -82,9 +90,9 @@ namespace Renvedor.MobileApplicationV3.Views.FindRenvedor
             };
         }
 
-        private static void AddTap(View view, string commandPath)
+        private static void AddTap(View view, string commandPath, string commandParameter = null)
         {
-            var tap = new TapGestureRecognizer();
+            var tap = new TapGestureRecognizer { CommandParameter = commandParameter };
             tap.SetBinding(TapGestureRecognizer.CommandProperty, commandPath);
             view.GestureRecognizers.Add(tap);
         }
