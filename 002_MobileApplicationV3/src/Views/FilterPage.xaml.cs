@@ -18,10 +18,9 @@ namespace Renvedor.MobileApplicationV3.Views
                 };
 
                 var tap = new TapGestureRecognizer();
-                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("AmenityCommand",
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("AmenitiesCommand",
                     source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(FilterPageViewModel))));
-                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding(".",
-                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(FilterPageViewModel))));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 container.GestureRecognizers.Add(tap);
 
                 var rows = new Grid

@@ -7,6 +7,9 @@ namespace Renvedor.MobileApplicationV3.Helpers
 {
     public static class FilterHelper
     {
+        // A filter without dates holds 1900-01-01, as CampgroundFilterBLL and SavedFilter read it.
+        static readonly DateTime NoDate = new DateTime(1900, 1, 1);
+
         public static CampgroundFilter SetCampgroundFilter(IEnumerable<AccommodationFilter> accommodationFilters, IEnumerable<AmenityFilter> amenityFilters, IEnumerable<SegmentationFilter> segmentationFilters, bool openAllYear, bool openNow)
         {
             return new CampgroundFilter
@@ -15,7 +18,9 @@ namespace Renvedor.MobileApplicationV3.Helpers
                 Amenities = amenityFilters?.Where(x => x.AmenitySelected).Select(x => x.Amenity).ToList() ?? new List<Amenity>(),
                 Segmentations = segmentationFilters?.Where(x => x.SegmentationSelected).Select(x => x.Segmentation).ToList() ?? new List<Campground.SegmentationTypes>(),
                 OpenAllYear = openAllYear,
-                OpenNow = openNow
+                OpenNow = openNow,
+                StartDate = NoDate,
+                EndDate = NoDate
             };
         }
 
@@ -36,7 +41,7 @@ namespace Renvedor.MobileApplicationV3.Helpers
                     && (campgroundFilter.Segmentations == null || campgroundFilter.Segmentations.Count == 0)
                     && !campgroundFilter.OpenAllYear
                     && !campgroundFilter.OpenNow
-                    && campgroundFilter.StartDate == DateTime.MinValue
+                    && campgroundFilter.StartDate == NoDate
                     && string.IsNullOrEmpty(campgroundFilter.CampgroundSeason));
         }
     }

@@ -64,6 +64,16 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             }
         }
 
+        public int CampgroundSeason
+        {
+            get => CampgroundSeasons.IndexOf(CampgroundSeasonValue);
+            set
+            {
+                if (value >= 0)
+                    CampgroundSeasonValue = CampgroundSeasons[value];
+            }
+        }
+
         DateTime _minCloseDateTimePickerValue = DateTime.Now;
 
         public DateTime MinCloseDateTimePickerValue

@@ -15,11 +15,9 @@ namespace Renvedor.MobileApplicationV3.Views
             {
                 var tapGesture = new TapGestureRecognizer();
                 tapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
-                    new Binding("AccomodationCommand",
+                    new Binding("AccommodationCommand",
                         source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(FilterPageViewModel))));
-                tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty,
-                    new Binding(".",
-                        source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(FilterPageViewModel))));
+                tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
 
                 var nameLabel = new Label
                 {

@@ -110,6 +110,8 @@ namespace Renvedor.MobileApplicationV3.Views.Default
             {
                 _findARenvedorViewPageViewModel.IsConnected = false;
             }
+
+            _findARenvedorViewPageViewModel.CampgroundFilter = RenvedorApp.Current.CampgroundFilter;
         }
 
         private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)

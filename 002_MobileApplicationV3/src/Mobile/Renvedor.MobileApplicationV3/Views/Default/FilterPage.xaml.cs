@@ -42,6 +42,10 @@ namespace Renvedor.MobileApplicationV3.Views
             BindableLayout.SetItemsSource(slAmenities, _filterPageViewModel.AmenityFilters);
             BindableLayout.SetItemsSource(slSegmentations, _filterPageViewModel.SegementationFilters);
             BindableLayout.SetItemsSource(slSavedFilters, _filterPageViewModel.SavedFilters);
+            BindableLayout.SetItemTemplate(slSiteTypes, CreateAccommodationTemplate());
+            BindableLayout.SetItemTemplate(slAmenities, CreateAmenityFilterTemplate());
+            BindableLayout.SetItemTemplate(slSegmentations, new DataTemplate(new au { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(slSavedFilters, new DataTemplate(new SavedFilterTemplate().LoadDataTemplate));
 
             var pageName = "default_" + this.GetType().Name;
             var userId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);

@@ -16,11 +16,9 @@ namespace Renvedor.MobileApplicationV3.Views {
 
 			var tapGestureRecognizer = new TapGestureRecognizer();
 			tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty,
-				new Binding("SegementationCommand",
+				new Binding("SegmentationCommand",
 					source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(FilterPageViewModel))));
-			tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty,
-				new Binding(".",
-					source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(FilterPageViewModel))));
+			tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
 			rowGrid.GestureRecognizers.Add(tapGestureRecognizer);
 
 			var layoutGrid = new Grid

@@ -1,0 +1,10 @@
+namespace Renvedor.MobileApplicationV3.Views
+{
+    public partial class FilterPage
+    {
+        private sealed partial class au
+        {
+            internal object[] parentValues;
+        }
+    }
+}
