@@ -534,6 +534,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                 var distanceType = await RenvedorApp.Current.Preferences.DistanceType();
 
                 var matchingLocationPosition = new Position(Convert.ToDouble(location.SearchData.Latitude), Convert.ToDouble(location.SearchData.Longitude));
+                MapPosition = matchingLocationPosition;
                 
                 var recentSearchFactory = new RecentSearchFactory();
                 
@@ -687,6 +688,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                     newRecentSearch.SearchData.NearbyLocations = searchResult.SearchLocationList[0].Campgrounds.Count;
                     newRecentSearch.SearchData.Latitude = Convert.ToString(searchResult.SearchLocationList[0].Latitude);
                     newRecentSearch.SearchData.Longitude = Convert.ToString(searchResult.SearchLocationList[0].Longitude);
+                    MapPosition = new Position(searchResult.SearchLocationList[0].Latitude, searchResult.SearchLocationList[0].Longitude);
                 }
                 else if (searchResult.SearchLocationList == null && searchResult.Campgrounds?.Count > 0)
                 {
@@ -1041,6 +1043,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                         });
 
                         var position = new Position(Convert.ToDouble(selectedRecentlySearchedItem.SearchData.Latitude), Convert.ToDouble(selectedRecentlySearchedItem.SearchData.Longitude));
+                        MapPosition = position;
                         List<CampgroundListItemViewModel> campgroundListItemViewModels = await CampgroundsBLL.GetNearbyCampgroundsViewModelAsync(position);
 
                         campgroundListItemViewModels = campgroundListItemViewModels
@@ -1130,6 +1133,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                 var contentProfile = RenvedorApp.Current.GetContentProfile();
 
                 var position = new Position(Convert.ToDouble(findARenvedorListItemViewModel.SearchData.Latitude), Convert.ToDouble(findARenvedorListItemViewModel.SearchData.Longitude));
+                MapPosition = position;
                 List<CampgroundListItemViewModel> campgroundListItemViewModels = await CampgroundsBLL.GetNearbyCampgroundsViewModelAsync(position);
 
                 MainThread.BeginInvokeOnMainThread(() =>

@@ -403,6 +403,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 
             btnStreet = new Button
             {
+                StyleId = "btnStreet",
                 BackgroundColor = Color.Gray,
                 BorderColor = Color.White,
                 FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Button)),
@@ -416,6 +417,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 
             btnSatellite = new Button
             {
+                StyleId = "btnSatellite",
                 BackgroundColor = Color.White,
                 BorderColor = Color.White,
                 FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Button)),
@@ -428,6 +430,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 
             btnHybrid = new Button
             {
+                StyleId = "btnHybrid",
                 BackgroundColor = Color.White,
                 BorderColor = Color.White,
                 FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Button)),
@@ -440,6 +443,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 
             btnTerrain = new Button
             {
+                StyleId = "btnTerrain",
                 BackgroundColor = Color.White,
                 BorderColor = Color.White,
                 FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Button)),

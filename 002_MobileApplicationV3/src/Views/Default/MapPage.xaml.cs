@@ -236,7 +236,13 @@ namespace Renvedor.MobileApplicationV3.Views.Default
         {
             if (_campgroundId != 0)
             {
-                map.SelectedPin = map.Pins.FirstOrDefault(x => x.Label == Convert.ToString(_campgroundId));
+                var currentPin = map.Pins.FirstOrDefault(x => x.Label == Convert.ToString(_campgroundId));
+                if (currentPin == null)
+                {
+                    currentPin = CreatePin(_campgroundId);
+                    map.Pins.Add(currentPin);
+                }
+                map.SelectedPin = currentPin;
                 OnPinClicked();
             }
             MainThread.BeginInvokeOnMainThread(() => {
