@@ -61,8 +61,9 @@ namespace Renvedor.Tests
 			app.Run("tap SEARCH AVAILABILITY");
 			DateTime checkIn = DateTime.Today.AddDays(30);
 			app.Run("tap Check In");
-			app.Run("type \"01/01/0001\" " + checkIn.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
-			app.Run("type \"01/01/0001\" " + checkIn.AddDays(3).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
+			// The popup's check-in and check-out fields show the year 1 until a date is chosen.
+			app.Run("type 0001 " + checkIn.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
+			app.Run("type 0001 " + checkIn.AddDays(3).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
 			app.Run("tap OK");
 			app.Run("tap Adults");
 			string screen = app.Run("tap Kids");
