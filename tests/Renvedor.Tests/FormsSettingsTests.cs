@@ -121,7 +121,7 @@ namespace Renvedor.Tests
 		public void TheLoadingPageIsGoneAfterSignInAndAFeedbackSend()
 		{
 			using App app = AsMember();
-			Assert.Contains("== FindRenvedorPage", app.Screen);
+			Assert.Contains("== HomePage", app.Screen);
 			Assert.DoesNotContain("-- dialog", app.Screen);
 			app.Run("menu App Feedback");
 			app.Run("type FeedbackEmail jane.camper@example.com");
