@@ -31,6 +31,7 @@ namespace Renvedor.Server
             FeedbackService.Map(app, data);
             RemoteConfigService.Map(app, data);
             WeatherService.Map(app, data);
+            ImageService.Map(app);
             return app;
         }
 

@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace Renvedor.Tests
@@ -57,6 +58,8 @@ namespace Renvedor.Tests
 			Assert.Contains("-- popup PopupPage \"Photos\"", screen);
 			Assert.Contains("[0] Label \"Aspen Ridge Renvedor Journey Site Map\"", screen);
 			Assert.Contains("/aspen-ridge/sitemap/sitemap.jpg?width=", screen);
+			// Issue 14: Share downloads the photo from the server and hands the file to the share sheet.
+			Assert.Contains("-- opened: share:file://" + Path.Combine(app.DataDirectory, "sitemap.jpg"), app.Run("tap Share"));
 		}
 
 		[Fact]
@@ -168,6 +171,7 @@ namespace Renvedor.Tests
 			app.Run("back");
 			Assert.Contains("[3] CachedImage \"http://127.0.0.1:5080/content/campgrounds/aspen-ridge/photos/elk.jpg", app.Run("tap All Photos"));
 			Assert.Contains("[3] Label \"Elk in the meadow\" [selected]", app.Run("pick cvPhotos 3"));
+			Assert.Contains("-- opened: share:file://" + Path.Combine(app.DataDirectory, "elk.jpg"), app.Run("tap Share"));
 		}
 
 		[Fact]

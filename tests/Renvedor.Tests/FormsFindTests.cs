@@ -76,7 +76,8 @@ namespace Renvedor.Tests
 			Assert.Contains("== FindRenvedorPage", app.Run("tap Apply"));
 			screen = app.Run("type CustomEntry Colorado Springs\\n");
 			Assert.Contains("SearchAvailabilityCard", screen);
-			Assert.Contains("Button \"RV Sites\"", screen);
+			// Issue 14: with two results the second card (Aspen Ridge) gets its sites too.
+			Assert.Contains("Button \"RV Sites\"", screen.Substring(screen.IndexOf("Aspen Ridge Renvedor Journey")));
 			screen = app.Run("tap RV Sites");
 			Assert.Contains("== ReservePage", screen);
 			Assert.Contains("/campgrounds/pikes-peak-meadows/reserve/?checkin=" + checkIn.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "&nights=3&siteclass=2", screen);

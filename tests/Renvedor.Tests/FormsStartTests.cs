@@ -102,5 +102,24 @@ namespace Renvedor.Tests
 			Assert.Contains("== AboutPage", about);
 			Assert.DoesNotContain("-- flyout", about);
 		}
+
+		// Issue 14: the menu marks what shows, so the item of a page popped by Back, or of a tab left, opens again.
+		[Fact]
+		public void TheSideMenuOpensAPageAgainAfterBackAndAfterATabChange()
+		{
+			using App app = ToSignIn();
+			app.Run("tap Continue as Guest");
+			app.Run("drawer");
+			app.Run("tap Rewards");
+			app.Run("back");
+			app.Run("drawer");
+			Assert.Contains("== RewardsVkrLogin", app.Run("tap Rewards"));
+			app.Run("back");
+			app.Run("drawer");
+			app.Run("tap MenuPage_MyStuff_Item");
+			app.Run("tap Home");
+			app.Run("drawer");
+			Assert.Contains("== MyStuffPage", app.Run("tap MenuPage_MyStuff_Item"));
+		}
 	}
 }

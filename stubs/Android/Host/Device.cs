@@ -87,6 +87,8 @@ namespace AndroidHost
 			Directory.CreateDirectory(Path.Combine(DataDirectory, ".device"));
 			Environment.SetEnvironmentVariable("HOME", DataDirectory);
 			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataDirectory);
+			// As on Android, local application data is the app's own files folder.
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataDirectory);
 			// A phone has a locale: this one's is en-US.
 			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = new System.Globalization.CultureInfo("en-US");
 			var f = DeviceFile("permissions");

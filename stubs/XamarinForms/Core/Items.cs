@@ -16,6 +16,7 @@ namespace Xamarin.Forms
         INotifyCollectionChanged _watched;
         bool _dirty = true;
         internal List<(object Item, Element View)> Rows = new List<(object, Element)>();
+        internal bool Bound;
         internal event Action Changed;
         public ItemRows(Element owner, Func<DataTemplate> template) { _owner = owner; _template = template; }
 
@@ -50,6 +51,7 @@ namespace Xamarin.Forms
                 content.BindingContext = item;
                 _owner.AddKid(content);
                 now.Add((item, content));
+                Bound = true;
             }
             foreach (var r in old) _owner.RemoveKid(r.View);
             _replaced.Clear();
@@ -133,15 +135,17 @@ namespace Xamarin.Forms
         public event EventHandler<ItemsViewScrolledEventArgs> Scrolled;
 
 
-        // Rows are made when shown; each time their number changes the list reports a scroll, as Android does after a layout: over all
-        // of them, or, in a horizontal list (a phone shows one card of it at a time), over the centred card, the one last scrolled to.
+        // Rows are made when shown; each time their number changes or new items get rows the list reports a scroll, as Android does
+        // after a layout: over all of them, or, in a horizontal list (a phone shows one card of it at a time), over the centred card,
+        // the one last scrolled to.
         int _shown = -1, _scrolledTo;
         internal List<(object Item, Element View)> Rows()
         {
             var rows = _rows.Ensure(ItemsSource);
-            if (rows.Count != _shown)
+            if (rows.Count != _shown || _rows.Bound)
             {
                 _shown = rows.Count;
+                _rows.Bound = false;
                 if (rows.Count > 0) UiThread.Post(() =>
                 {
                     int c = Math.Min(_scrolledTo, _shown - 1);

@@ -919,7 +919,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
 
             }
 
-            LastSeenResultItem = 1;
+            LastSeenResultItem = 0;
 
             if (SearchBarText != null)
             {
@@ -1205,7 +1205,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                 AutoSuggestionListView.Clear();
                 RecentSearches.Clear();
 
-                LastSeenResultItem = 1;
+                LastSeenResultItem = 0;
 
                 foreach (var result in recentSearchResults)
                 {

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -78,13 +79,12 @@ namespace Renvedor.MobileApplicationV3
 
             if (pushedPage != null)
             {
-                // The page opens on top of the home tabs; a tab it chooses (the rewards' reservations) shows, and the menu marks Home.
+                // The page opens on top of the home tabs; a tab it chooses (the rewards' reservations) shows.
                 page.PropertyChanged += async (sender, e) =>
                 {
                     if (e.PropertyName == nameof(TabbedPage.CurrentPage) && Detail.Navigation.NavigationStack.Count > 1)
                     {
                         await Detail.Navigation.PopAsync();
-                        ((MenuPage)Flyout).SetMenuItem(MenuItemType.Home);
                     }
                 };
                 await Detail.Navigation.PushAsync(pushedPage);
@@ -101,7 +101,23 @@ namespace Renvedor.MobileApplicationV3
             if (propertyName == nameof(Detail) && Flyout is MenuPage menuPage)
             {
                 menuPage.SetMenuItem(MenuItemType.Home);
+
+                // Over the home tabs the menu marks the tab that shows: once it is picked, and once a page pushed over the tabs is popped.
+                if (Detail is NavigationPage navigationPage && navigationPage.RootPage is HomeTabbedPage tabs)
+                {
+                    PropertyChangedEventHandler markTab = (sender, e) =>
+                    {
+                        if (e.PropertyName == nameof(NavigationPage.CurrentPage) && navigationPage.CurrentPage == tabs)
+                        {
+                            menuPage.SetMenuItem(TabItems[tabs.Children.IndexOf(tabs.CurrentPage)]);
+                        }
+                    };
+                    tabs.PropertyChanged += markTab;
+                    navigationPage.PropertyChanged += markTab;
+                }
             }
         }
+
+        static readonly MenuItemType[] TabItems = { MenuItemType.Home, MenuItemType.FindARenvedor, MenuItemType.Stays, MenuItemType.MyStuff };
     }
 }
