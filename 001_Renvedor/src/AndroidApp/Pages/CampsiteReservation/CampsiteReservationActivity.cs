@@ -160,6 +160,17 @@ namespace Renvedor.Mobile.AL.Campground
 
     internal void UpdateItems(List<Amenity> lList)
     {
+        List<Amenity> lOldList = _lList;
+        bool[] aOldChecked = _aListPostionsChecked;
+        _aListPostionsChecked = new bool[lList != null ? lList.Count : 0];
+        for (int iIndex = 0; iIndex < _aListPostionsChecked.Length; iIndex++)
+        {
+            Amenity aAmenity = lList[iIndex];
+            int iOldIndex = (lOldList != null) ? lOldList.FindIndex(a => a.Name == aAmenity.Name) : -1;
+            _aListPostionsChecked[iIndex] = (iOldIndex >= 0 && iOldIndex < aOldChecked.Length)
+                ? aOldChecked[iOldIndex]
+                : ((_lListChecked != null) ? _lListChecked.Exists(a => a.Name == aAmenity.Name) : false);
+        }
         _lList = lList;
     }
   }
