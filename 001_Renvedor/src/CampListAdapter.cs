@@ -363,6 +363,10 @@ namespace Renvedor.Mobile.AL.Campground
                             }
                         }
                     }
+                    else
+                    {
+                        civHolder.tvDistance.Visibility = ViewStates.Gone;
+                    }
                 }
             }
 
