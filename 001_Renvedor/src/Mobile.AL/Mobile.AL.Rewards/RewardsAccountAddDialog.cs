@@ -208,7 +208,7 @@ namespace Renvedor.Mobile.AL.Rewards
 
 											try
 											{
-												((AndroidApp.App)Renvedor.AndroidApp.App.Current).AnalyticsTracker.Send(new global::Android.Gms.Analytics.HitBuilders.EventBuilder().SetCategory("Value Kard Rewards").SetAction("Button Click: Login: " + sLogin.ToUpper()).SetLabel("Rewards Screen").Build());
+												((AndroidApp.App)Renvedor.AndroidApp.App.Current).AnalyticsTracker.Send(new global::Android.Gms.Analytics.HitBuilders.EventBuilder().SetCategory("Value Kard Rewards").SetAction("Button Click: Login").SetLabel("Rewards Screen").Build());
 											}
 											catch (Exception)
 											{
@@ -381,6 +381,7 @@ namespace Renvedor.Mobile.AL.Rewards
 									{
 										((Activity)this.Activity).RunOnUiThread (new Action (() => 
 											{
+												btnAdd.Enabled = true;
 												tvErrorMessage.Text = GetString (Resource.String.rw_login_error);
 												tvErrorMessage.Visibility = ViewStates.Visible;
 											}));
@@ -393,6 +394,7 @@ namespace Renvedor.Mobile.AL.Rewards
 								{
 									((Activity)this.Activity).RunOnUiThread (new Action (() => 
 										{
+											btnAdd.Enabled = true;
 											tvErrorMessage.Text = GetString (Resource.String.profile_connection_needed);
 											tvErrorMessage.Visibility = ViewStates.Visible;
 										}));
