@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 namespace Renvedor.Mobile.Models
 {
-    [XmlRootAttribute(ElementName = "obvetia:coupons")]
+    [XmlRootAttribute(ElementName = "coupons", Namespace = "http://obvetia.com/")]
     [XmlTypeAttribute(Namespace = "http://obvetia.com/")]
     public class ObveTiaMaster
     {
