@@ -66,7 +66,7 @@ namespace Renvedor.Mobile.Models
                 }
                 else
                 {
-                    coupons = svc.GetCoupons(_dpProfile.ObveTiaApiKey, sVKRNumber, dLatitude.Value, dLongitude.Value, iDistance.Value, sCategory, sOfferType, sSearchTerm, sSearchLocation, iStartPage, iPageSize);
+                    coupons = svc.GetCoupons(_dpProfile.ObveTiaApiKey, sVKRNumber, dLatitude.Value, dLongitude.Value, iDistance, sCategory, sOfferType, sSearchTerm, sSearchLocation, iStartPage, iPageSize);
                 }
                 if (coupons != null)
                 {
@@ -88,7 +88,7 @@ namespace Renvedor.Mobile.Models
                 }
                 else
                 {
-                    merchants = svc.GetMerchants(_dpProfile.ObveTiaApiKey, sVKRNumber, dLatitude.Value, dLongitude.Value, iDistance.Value, sCategory, sOfferType, sSearchTerm, sSearchLocation, iStartPage, iPageSize, dtDistanceType.ToString());
+                    merchants = svc.GetMerchants(_dpProfile.ObveTiaApiKey, sVKRNumber, dLatitude.Value, dLongitude.Value, (iDistance.HasValue ? iDistance.Value : 50), sCategory, sOfferType, sSearchTerm, sSearchLocation, iStartPage, iPageSize, dtDistanceType.ToString());
                 }
                 
                 if (merchants != null)
