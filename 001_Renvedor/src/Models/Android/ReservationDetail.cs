@@ -23,7 +23,7 @@ namespace Renvedor.Mobile.Models
         public  string CampgroundID
         {
             get { return _sCampgroundID; }
-            set { if (value.Contains("-")) _sCampgroundID = value.Substring(0, value.IndexOf("-")); else _sCampgroundID = value; }
+            set { if (value != null && value.Contains("-")) _sCampgroundID = value.Substring(0, value.IndexOf("-")); else _sCampgroundID = value; }
         }
     }
 }
