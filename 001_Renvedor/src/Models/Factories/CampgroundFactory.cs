@@ -70,7 +70,7 @@ namespace Renvedor.Mobile.Models.Factories
             campground.WebsiteUrl = xeGeneralInfo.Element("website").Element("url").Value.Trim();
             if (string.IsNullOrEmpty(campground.WebsiteUrl) == false)
             {
-                campground.WebsiteUrl = (!campground.WebsiteUrl.Contains("http://")) ? "http://" + campground.WebsiteUrl : campground.WebsiteUrl;
+                campground.WebsiteUrl = (!campground.WebsiteUrl.Contains("http://") && !campground.WebsiteUrl.Contains("https://")) ? "http://" + campground.WebsiteUrl : campground.WebsiteUrl;
             }
             if(xeGeneralInfo.Element("website").Elements("external").Any())
             {
@@ -256,7 +256,7 @@ namespace Renvedor.Mobile.Models.Factories
                     award = new Award();
                     award.Type = xe.Name.ToString();
                     award.AwardUrl = "/content/images/" + xe.Value.Trim();
-                    year = Convert.ToInt32(Regex.Match(award.AwardUrl, "\\d{4}", RegexOptions.RightToLeft).Value);
+                    int.TryParse(Regex.Match(award.AwardUrl, "\\d{4}", RegexOptions.RightToLeft).Value, out year);
 
                     if (year != 0)
                     {
@@ -421,15 +421,15 @@ namespace Renvedor.Mobile.Models.Factories
             amenities.KampingKitchen = IsPresent(xeAmenities.Elements("kampingkitchen").Any() ? xeAmenities.Element("kampingkitchen").Value.Trim() : string.Empty);
             sValue = xeAmenities.Elements("lpgas").Any() ? xeAmenities.Element("lpgas").Value.Trim() : string.Empty;
             amenities.LpGas = GetAmenityValue(sValue);
-            amenities.MaxAmp = Convert.ToInt32(xeAmenities.Elements("maxamp").Any() ? xeAmenities.Element("maxamp").Value.Trim() : string.Empty);
-            amenities.MaxLength = Convert.ToInt32(xeAmenities.Elements("maxlength").Any() ? xeAmenities.Element("maxlength").Value.Trim() : string.Empty);
+            amenities.MaxAmp = Convert.ToInt32(xeAmenities.Elements("maxamp").Any() ? xeAmenities.Element("maxamp").Value.Trim() : null);
+            amenities.MaxLength = Convert.ToInt32(xeAmenities.Elements("maxlength").Any() ? xeAmenities.Element("maxlength").Value.Trim() : null);
             sValue = xeAmenities.Elements("minigolf").Any() ? xeAmenities.Element("minigolf").Value.Trim() : string.Empty;
             amenities.MiniGolf = GetAmenityValue(sValue);
             amenities.Pavilion = IsPresent(xeAmenities.Elements("pavilion").Any() ? xeAmenities.Element("pavilion").Value.Trim() : string.Empty);
             amenities.Pool = IsPresent(xeAmenities.Elements("pool").Any() ? xeAmenities.Element("pool").Value.Trim() : string.Empty);
-            amenities.PoolCloseDate = Convert.ToDateTime(xeAmenities.Elements("poolclosedate").Any() ? xeAmenities.Element("poolclosedate").Value.Trim() : string.Empty, dtUsDtFormatProvider);
+            amenities.PoolCloseDate = Convert.ToDateTime(xeAmenities.Elements("poolclosedate").Any() ? xeAmenities.Element("poolclosedate").Value.Trim() : null, dtUsDtFormatProvider);
             amenities.PoolOpenAllYear = IsPresent(xeAmenities.Elements("poolopenallyear").Any() ? xeAmenities.Element("poolopenallyear").Value.Trim() : string.Empty);
-            amenities.PoolOpenDate = Convert.ToDateTime(xeAmenities.Elements("poolopendate").Any() ? xeAmenities.Element("poolopendate").Value.Trim() : string.Empty, dtUsDtFormatProvider);
+            amenities.PoolOpenDate = Convert.ToDateTime(xeAmenities.Elements("poolopendate").Any() ? xeAmenities.Element("poolopendate").Value.Trim() : null, dtUsDtFormatProvider);
             amenities.RvRental = IsPresent(xeAmenities.Elements("rvrental").Any() ? xeAmenities.Element("rvrental").Value.Trim() : string.Empty);
             sValue = xeAmenities.Elements("snackbarfood").Any() ? xeAmenities.Element("snackbarfood").Value.Trim() : string.Empty;
             amenities.SnackbarFood = GetAmenityValue(sValue);
