@@ -19,7 +19,9 @@ namespace Renvedor.Mobile.Models.Factories
             {
                 string sCampgroundAlias = xeCampground.Element("generalinfo").Element("alias").Value.Trim();
                 string sWebsiteUrl = xeCampground.Element("generalinfo").Element("website").Element("url").Value.Trim();
-                @event = Construct(xeCampground.Element("events").Elements("item").Where(e => e.Element("id").Value == sEventID).FirstOrDefault(), sCampgroundAlias, sWebsiteUrl);
+                var xeEvent = xeCampground.Element("events").Elements("item").Where(e => e.Element("id").Value == sEventID).FirstOrDefault();
+                if (xeEvent != null)
+                    @event = Construct(xeEvent, sCampgroundAlias, sWebsiteUrl);
             }
             return @event;
         }
