@@ -76,7 +76,8 @@ namespace Renvedor.AndroidApp
                     nextActivity = new Intent(this, typeof(MainActivity));
                     nextActivity.PutExtra("LoadType", _sLoadType);
                 }
-                StartActivity(nextActivity);
+                if (GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(this.ApplicationContext) == 0)
+                    StartActivity(nextActivity);
             }
         }
 
@@ -96,9 +97,10 @@ namespace Renvedor.AndroidApp
                 else
                 {
                     nextActivity = new Intent(this, typeof(MainActivity));
-                    nextActivity.PutExtra("LoadType", "HOME");
+                    nextActivity.PutExtra("LoadType", _sLoadType);
                 }
-                StartActivity(nextActivity);
+                if (GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(this.ApplicationContext) == 0)
+                    StartActivity(nextActivity);
         }
 
         public void CheckGooglePlayServicesAvailability()
