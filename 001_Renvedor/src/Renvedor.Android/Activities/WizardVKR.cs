@@ -186,6 +186,7 @@ namespace Renvedor.AndroidApp
                                         {
                                             RunOnUiThread(() =>
                                             {
+                                                btnAdd.Enabled = true;
                                                 tvErrorMessage.Text = GetString(Resource.String.wizardVKR_ServerException);
                                                 tvErrorMessage.Visibility = ViewStates.Visible;
                                             });
@@ -195,6 +196,7 @@ namespace Renvedor.AndroidApp
                                     {
                                         RunOnUiThread(() =>
                                         {
+                                            btnAdd.Enabled = true;
                                             tvErrorMessage.Text = GetString(Resource.String.wizardVKR_ServerException);
                                             tvErrorMessage.Visibility = ViewStates.Visible;
                                         });
