@@ -37,7 +37,7 @@ namespace Renvedor.Mobile.AL.Offers
         {
             View vRow = vConvertView;
             OfferMerchantListViewHolder vhViewHolder = null;
-            var dt = DistanceType.Miles;
+            var dt = _dtDistanceType;
 
 
             var oMerchant = _lList[iPosition];
@@ -70,6 +70,10 @@ namespace Renvedor.Mobile.AL.Offers
                     {
                         var deviceProfile = new DeviceProfileFactory().Construct();
                         vhViewHolder.ivImageView.SetUrlDrawable("https://media.example/content/coupons/merchants/" + oMerchant.MerchantLogoUrl, Resource.Drawable.no_APhoto_generic, 1000 * 60 * 60 * 24);
+                    }
+                    else
+                    {
+                        vhViewHolder.ivImageView.SetImageResource(Resource.Drawable.no_APhoto_generic);
                     }
                 }
 
