@@ -48,6 +48,7 @@ namespace Android.Views
 		public View(Context context) { Context = context; }
 
 		public Context Context { get; }
+		public IViewParent Parent => ParentGroup;
 		public int Id { get; set; } = NoId;
 		public ViewStates Visibility { get; set; }
 		public bool Enabled { get; set; } = true;
@@ -124,7 +125,9 @@ namespace Android.Views
 		public class KeyEventArgs : EventArgs { public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; } public bool Handled { get; set; } public Keycode KeyCode { get; } public KeyEvent Event { get; } }
 	}
 
-	public class ViewGroup : View
+	public interface IViewParent { }
+
+	public class ViewGroup : View, IViewParent
 	{
 		readonly List<View> _lChildren = new List<View>();
 		public ViewGroup(Context context) : base(context) { }

@@ -60,24 +60,24 @@ namespace Renvedor.AndroidApp
                             _wvWebView.LoadUrl(_sUrl);
                         });
                 }
-            }
-            _wvWebView.SetWebViewClient(new CampReserveWebViewClient());
+                _wvWebView.SetWebViewClient(new CampReserveWebViewClient());
 
-            _wvWebView.KeyPress += (sender, keEventArgs) =>
-            {
-                keEventArgs.Handled = false;
-                if (keEventArgs.Event.Action == KeyEventActions.Down && keEventArgs.KeyCode == Keycode.Back)
+                _wvWebView.KeyPress += (sender, keEventArgs) =>
                 {
-                    if (_wvWebView != null)
+                    keEventArgs.Handled = false;
+                    if (keEventArgs.Event.Action == KeyEventActions.Down && keEventArgs.KeyCode == Keycode.Back)
                     {
-                        if (_wvWebView.CanGoBack())
+                        if (_wvWebView != null)
                         {
-                            _wvWebView.GoBack();
-                            keEventArgs.Handled = true;
+                            if (_wvWebView.CanGoBack())
+                            {
+                                _wvWebView.GoBack();
+                                keEventArgs.Handled = true;
+                            }
                         }
                     }
-                }
-            };
+                };
+            }
 
             _flWebViewPlaceholder.AddView(_wvWebView);
         }
@@ -203,6 +203,10 @@ namespace Renvedor.AndroidApp
         {
             base.OnResume();
             Activity.SetTitle(Resource.String.CAMPGROUND_RESERVE_FRAGMENT);
+            if (_wvWebView != null && _wvWebView.Parent == null)
+            {
+                _flWebViewPlaceholder.AddView(_wvWebView);
+            }
         }
         public override View OnCreateView(LayoutInflater iInflater, ViewGroup vgContainer, Bundle bSavedInstanceState)
         {
