@@ -15,7 +15,7 @@ namespace Renvedor.Mobile.AL.Helpers
 
 		public static int ConvertDPToPixels(Context cContext, int fDp)
 		{
-			int iDp = (fDp) * (int) (cContext.Resources.DisplayMetrics.Xdpi / Convert.ToDouble(DisplayMetricsDensity.Default));
+			int iDp = (int) ((fDp) * (cContext.Resources.DisplayMetrics.Xdpi / Convert.ToDouble(DisplayMetricsDensity.Default)));
 			return iDp;
 		}
 	}
