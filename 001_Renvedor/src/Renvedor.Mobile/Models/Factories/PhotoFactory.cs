@@ -20,7 +20,7 @@ namespace Renvedor.Mobile.Models.Factories
 
                 string sCampgroundID = xeCampground.Element("generalinfo").Element("alias").Value.Trim();
                 string sPresentationUrl = xeCampground.Element("generalinfo").Element("website").Element("url").Value.Trim();
-                var x = from p in xeCampground.Elements("photoalbums").Elements("photoalbum").FirstOrDefault(pa => pa.Element("name").Value.Trim() == "Our RENVEDOR").Elements("photos").Elements("photo")
+                var x = from p in xeCampground.Elements("photoalbums").Elements("photoalbum").Where(pa => pa.Element("name").Value.Trim() == "Our RENVEDOR").Take(1).Elements("photos").Elements("photo")
                         select new Photo
                         {
                             Title = p.Element("title").Value.Trim(),
@@ -39,7 +39,7 @@ namespace Renvedor.Mobile.Models.Factories
             Photo oPhoto = new Photo();
             if (xeCampground.Elements("photoalbums").Any() && xeCampground.Elements("photoalbums").Elements("photoalbum").Any() && xeCampground.Elements("photoalbums").Elements("photoalbum").Elements("photos").Any() && xeCampground.Elements("photoalbums").Elements("photoalbum").Elements("photos").Elements("photo").Any())
             {    
-                string sCampgroundID = xeCampground.Element("generalinfo").Element("id").Value.Trim();
+                string sCampgroundID = CampgroundsBLL.GetContentPath(xeCampground.Element("generalinfo").Element("website").Element("url").Value.Trim(), xeCampground.Element("generalinfo").Element("alias").Value.Trim());
                 oPhoto = xeCampground.Elements("photoalbums").Elements("photoalbum").Elements("photos").Elements("photo").Where(x => x.Element("url").Value.ToLower().Equals(sPhotoUrl.ToLower())).Select(x => new Photo
                                                                                                                                                                    {
                                                                                                                                                                         Title = x.Element("title").Value.Trim(),
