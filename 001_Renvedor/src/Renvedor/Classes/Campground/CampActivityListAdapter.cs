@@ -80,6 +80,8 @@ namespace Renvedor.Mobile.AL.Campground
                 TextView tvLocation = (TextView)vwCell.FindViewById (Resource.Id.tvLocation);
 				if (tvLocation != null && item.Addresses != null && item.Addresses.Count > 0 && !string.IsNullOrEmpty(item.Addresses[0].City) && !string.IsNullOrEmpty(item.Addresses[0].StateProvinceCode)) {
 					tvLocation.Text = item.Addresses[0].City + (string.IsNullOrEmpty(item.Addresses[0].StateProvinceCode) ? "" : ", ") + item.Addresses[0].StateProvinceCode;
+				} else if (tvLocation != null) {
+					tvLocation.Text = "";
 				}
 
                 TextView tvTime = (TextView)vwCell.FindViewById (Resource.Id.tvTime);
