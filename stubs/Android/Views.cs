@@ -72,7 +72,8 @@ namespace Android.Views
 		public void SetBackgroundColor(Color color) { }
 		public void SetBackgroundResource(int resid) => Background = resid == 0 ? null : Drawable.FromResource(resid);
 		public void SetBackgroundDrawable(Drawable d) => Background = d;
-		public void SetPadding(int left, int top, int right, int bottom) { }
+		public int PaddingLeft { get; private set; } public int PaddingTop { get; private set; } public int PaddingRight { get; private set; } public int PaddingBottom { get; private set; }
+		public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
 		public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
 		public bool RequestFocus() { IsFocused = true; return true; }
 		public bool RequestFocus(FocusSearchDirection direction) => RequestFocus();

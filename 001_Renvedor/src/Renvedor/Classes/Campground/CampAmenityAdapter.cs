@@ -16,6 +16,7 @@ namespace Renvedor.Mobile.AL.Campground
 		Context _cContext;
 		LayoutInflater _liInflater;
         List<CampAmenityItem> _caItems;
+        int[] _iImagePadding;
 
 		#region Constructor(s)
 		public CampAmenityAdapter(Context cContext, List<CampAmenityItem> caItems)
@@ -45,7 +46,14 @@ namespace Renvedor.Mobile.AL.Campground
 
                 TextView tvImage = (TextView)vwCell.FindViewById (Resource.Id.tvImage);
                 if (tvImage != null) {
+                    if (this._iImagePadding == null && vConvertView == null) {
+                        this._iImagePadding = new int[] { tvImage.PaddingLeft, tvImage.PaddingTop, tvImage.PaddingRight, tvImage.PaddingBottom };
+                    }
+                    if (this._iImagePadding != null) {
+                        tvImage.SetPadding(this._iImagePadding[0], this._iImagePadding[1], this._iImagePadding[2], this._iImagePadding[3]);
+                    }
                     tvImage.SetBackgroundResource(item.DrawableResource);
+                    tvImage.Text = String.Empty;
                     if(!String.IsNullOrEmpty(item.AdditionalText)) {
                         tvImage.Text = item.AdditionalText;
                         if(item.Text == "Max Amp") {
