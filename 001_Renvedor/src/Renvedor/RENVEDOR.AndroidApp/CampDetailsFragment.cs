@@ -1030,6 +1030,9 @@ namespace Renvedor.AndroidApp
             {
                 case SHARE_ACTION:
                     
+                    if (_cCampground == null)
+                        break;
+
                     string sMessage;
                     
                     sMessage = "https://campgrounds-directory.example/campgrounds/" + _cCampground.Alias;
