@@ -338,6 +338,20 @@ namespace Renvedor.Mobile.AL.Rewards
                                     });
                                 }
                             }
+                            finally
+                            {
+                                if (Activity != null)
+                                {
+                                    Activity.RunOnUiThread(() =>
+                                    {
+                                        btnAdd.Enabled = true;
+                                        if (pbProgressBar != null)
+                                        {
+                                            pbProgressBar.Visibility = ViewStates.Gone;
+                                        }
+                                    });
+                                }
+                            }
                         }
                         else
                         {
@@ -346,6 +360,7 @@ namespace Renvedor.Mobile.AL.Rewards
                             {
                                 Activity.RunOnUiThread(() =>
                                 {
+                                    btnAdd.Enabled = true;
                                     tvErrorMessage.Text = GetString(Resource.String.AccountLogin_ErrorMessage_NoConnection);
                                     tvErrorMessage.Visibility = ViewStates.Visible;
                                 });
