@@ -43,6 +43,7 @@ namespace Renvedor.Mobile.AL.Rewards
                         bCacheImage = true;
                         oRewardsCardBitmap.RewardsBitmap.Recycle();
                         RewardCards.Remove(sMembershipNumber);
+                        oRewardsCardBitmap = null;
                     }
                     else
                     {
