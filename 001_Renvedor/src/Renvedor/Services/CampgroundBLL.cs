@@ -211,7 +211,7 @@ namespace Renvedor.Mobile.Models
             var pbllBLL = new PreferencesBLL(_cpProfile);
             var cfFilter = pbllBLL.GetCampgroundFilter(iFilterID);
 
-            return GetCampgrounds(cfFilter);
+            return GetCampgrounds(bIncludeAllData, cfFilter);
         }
 
         public List<Campground> GetCampgrounds(bool bIncludeAllData, CampgroundFilter cfFilter)
@@ -257,7 +257,9 @@ namespace Renvedor.Mobile.Models
                     foreach (XElement xCampground in GetCampgroundsXmlFile().Elements("campgrounds").Elements("campground").Select(x => x))
                     {
                         iCampgroundID = Convert.ToInt32(xCampground.Element("id").Value.Trim());
-                        dict.Add(iCampgroundID, this.GetCampground(iCampgroundID));
+                        Campground cFullCampground = this.GetCampground(iCampgroundID);
+                        if (cFullCampground != null)
+                            dict.Add(iCampgroundID, cFullCampground);
                     }
 
                     this.PopulateReviews(dict.Values.ToList());
@@ -676,7 +678,7 @@ namespace Renvedor.Mobile.Models
 
         public List<Event> GetCampgroundEventsFeed(int iCampgroundID, DateTime? dtStart, DateTime? dtEnd, Event.CategoryTypes? category)
         {
-            List<Event> lEvents = null;
+            List<Event> lEvents = new List<Event>();
 
             // build the file name to be a string of numbers 5 digits long (5 zeros padded on the left).
             String sCampgroundID = iCampgroundID.ToString("D5");
@@ -1041,7 +1043,8 @@ namespace Renvedor.Mobile.Models
 
         public IntroSummary GetCampgroundIntroSummary(int iCampgroundID, IntroSummary.SummaryTypes stSummaryType)
         {
-            return GetCampgroundIntroSummary(iCampgroundID).Find(x => x.SummaryType == stSummaryType);
+            List<IntroSummary> lIntroSummaries = GetCampgroundIntroSummary(iCampgroundID);
+            return lIntroSummaries == null ? null : lIntroSummaries.Find(x => x.SummaryType == stSummaryType);
         }
 
         public List<PhotoAlbum> GetCampgroundPhotoAlbums(int iCampgroundID)
