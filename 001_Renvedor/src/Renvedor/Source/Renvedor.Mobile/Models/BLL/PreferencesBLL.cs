@@ -487,9 +487,10 @@ namespace Renvedor.Mobile.Models
                     vkrAccount.PrimaryInformationData = Helpers.SerializationHelper.SerializeObject<PrimaryInformation>(vkrAccount.PrimaryInformation);
                 }
 
-                if (vkrAccount.RecentReservations != null && vkrAccount.RecentReservations.Count > 0)
+                if ((vkrAccount.RecentReservations != null && vkrAccount.RecentReservations.Count > 0) || (vkrAccount.CancelledReservations != null && vkrAccount.CancelledReservations.Count() > 0))
                 {
-                    vkrAccount.RecentReservationsData = Helpers.SerializationHelper.SerializeObject<List<ReservationDetail>>(vkrAccount.RecentReservations);
+                    var allReservations = (vkrAccount.RecentReservations ?? Enumerable.Empty<ReservationDetail>()).Concat(vkrAccount.CancelledReservations ?? Enumerable.Empty<ReservationDetail>()).ToList();
+                    vkrAccount.RecentReservationsData = Helpers.SerializationHelper.SerializeObject<List<ReservationDetail>>(allReservations);
                 }
 
                 if (vkrAccount.UpcomingReservations != null && vkrAccount.UpcomingReservations.Count > 0)
@@ -580,10 +581,18 @@ namespace Renvedor.Mobile.Models
                 {
                     fFilter.AccomodationsData = Helpers.SerializationHelper.SerializeObject<List<Accomodation>>(fFilter.Accomodations);
                 }
+                else
+                {
+                    fFilter.AccomodationsData = null;
+                }
 
                 if (fFilter.Amenities != null && fFilter.Amenities.Count > 0)
                 {
                     fFilter.AmenitiesData = Helpers.SerializationHelper.SerializeObject<List<Amenity>>(fFilter.Amenities);
+                }
+                else
+                {
+                    fFilter.AmenitiesData = null;
                 }
 
                 Update<CampgroundFilter>(fFilter);
