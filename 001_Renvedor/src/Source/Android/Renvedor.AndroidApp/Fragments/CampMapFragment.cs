@@ -348,6 +348,11 @@ namespace Renvedor.AndroidApp
 		
 		public void OnFilterChanged()
 		{
+			if (_cCampgrounds == null)
+			{
+				return;
+			}
+
 			if (App.Current.CampgroundFilter != null)
 			{
 				CampgroundFilterBLL cfbFilterBLL = new CampgroundFilterBLL(new ContentProfileFactory().Construct());
@@ -438,6 +443,12 @@ namespace Renvedor.AndroidApp
 			Activity.SetTitle(Resource.String.MenuMap);
 
 			_mvMapView.OnResume();
+
+			if (_gmMap != null)
+			{
+				SetUpMapIfNeeded();
+				AddMarkersToMap();
+			}
 
 			if (_llPreviousLocation != null && Activity != null && _gmMap != null)
 			{
@@ -563,6 +574,11 @@ namespace Renvedor.AndroidApp
 				{
 					_gmMap.MyLocationEnabled = true;
 				}
+				_gmMap.MyLocationChange -= MapOnMyLocationChange;
+				_gmMap.MarkerDragStart -= MapOnMarkerDragStart;
+				_gmMap.MarkerDragEnd -= MapOnMarkerDragEnd;
+				_gmMap.CameraChange -= MapOnCameraChange;
+				_gmMap.InfoWindowClick -= InfoWindowClick;
 				_gmMap.MyLocationChange += MapOnMyLocationChange;
 				_gmMap.MarkerDragStart += MapOnMarkerDragStart;
 				_gmMap.MarkerDragEnd += MapOnMarkerDragEnd;
@@ -775,6 +791,16 @@ namespace Renvedor.AndroidApp
 				_gmMap.SetInfoWindowAdapter(new CampgroundInfoWindowAdapter());
 			}
 
+			foreach (Marker mExisting in _dVisibleMarkers.Values)
+			{
+				try
+				{
+					mExisting.Remove();
+				}
+				catch (Exception)
+				{
+				}
+			}
 			_dVisibleMarkers = new Dictionary<int, Marker>();
 			try
 			{
