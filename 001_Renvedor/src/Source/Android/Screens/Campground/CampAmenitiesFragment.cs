@@ -89,10 +89,10 @@ namespace Renvedor.AndroidApp
             GridView gvList = (GridView)oView.FindViewById(Resource.Id.gvAmenities);
             if (gvList != null)
             {
-                CampAmenityAdapter      oAdapter    = new CampAmenityAdapter(Activity, this._lList);
+                CampAmenityAdapter      oAdapter    = new CampAmenityAdapter(Activity, this._lList ?? new List<CampAmenityItem>());
                 this._oAdapter.AddSection("Amenities", oAdapter);
 
-                if (this._lListAdditional.Count > 0)
+                if (this._lListAdditional != null && this._lListAdditional.Count > 0)
                 {
                     CampAmenityAdditionalAdapter       oAdapterAdditional    = new CampAmenityAdditionalAdapter(Activity, this._lListAdditional);
                     this._oAdapter.AddSection("Additional Amenities", oAdapterAdditional);
@@ -101,7 +101,7 @@ namespace Renvedor.AndroidApp
                 gvList.Adapter    = this._oAdapter;
             }
             
-            AnalyticsScreenName = "Amenities: " + this._cCampground.Alias;
+            AnalyticsScreenName = "Amenities: " + (this._cCampground != null ? this._cCampground.Alias : "");
 
             return oView;
         }
