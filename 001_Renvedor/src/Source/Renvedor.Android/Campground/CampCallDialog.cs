@@ -96,6 +96,8 @@ namespace Renvedor.Mobile.AL.Campground
 						};
 					}
 				}
+			}
+			if (!String.IsNullOrEmpty(_sInformation)) {
 				TextView tvInformation = vView.FindViewById<TextView>(Resource.Id.call_diaglog_info_btn);
 				if (tvInformation != null) {
 					tvInformation.Text = _sInformation;
