@@ -56,6 +56,8 @@ namespace Renvedor.Mobile.AL.Campground
 				TextView tvLocation = vView.FindViewById<TextView>(Resource.Id.campground_article_date);
 				if (tvLocation != null && oItem.Addresses != null && oItem.Addresses.Count > 0) {
 					tvLocation.Text = oItem.Addresses[0].City + ((String.IsNullOrEmpty(oItem.Addresses[0].StateProvinceCode)) ? "" : ", ") + oItem.Addresses[0].StateProvinceCode;
+				} else if (tvLocation != null) {
+					tvLocation.Text = "";
 				}
 			}
 
@@ -129,6 +131,8 @@ namespace Renvedor.Mobile.AL.Campground
 				TextView tvLocation = vView.FindViewById<TextView>(Resource.Id.campground_article_location);
 				if (tvLocation != null && oItem.Addresses != null && oItem.Addresses.Count > 0 && !String.IsNullOrEmpty(oItem.Addresses[0].City) && !String.IsNullOrEmpty(oItem.Addresses[0].StateProvinceCode)) {
 					tvLocation.Text = oItem.Addresses[0].City + ", " + oItem.Addresses[0].StateProvinceCode;
+				} else if (tvLocation != null) {
+					tvLocation.Text = "";
 				}
 				TextView tvDate = vView.FindViewById<TextView>(Resource.Id.campground_article_date);
 				if (tvDate != null) {
