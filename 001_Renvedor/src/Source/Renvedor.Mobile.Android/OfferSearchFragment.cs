@@ -119,13 +119,12 @@ namespace Renvedor.AndroidApp
 
 							if (mMerchants != null && mMerchants.MerchantList != null)
 							{
-								_oAdapter.UpdateItems(mMerchants.MerchantList);
-								_lList = mMerchants.MerchantList;
-
 								if (Activity != null)
 								{
 									Activity.RunOnUiThread(() =>
 									{
+										_oAdapter.UpdateItems(mMerchants.MerchantList);
+										_lList = mMerchants.MerchantList;
 										_oAdapter.NotifyDataSetChanged();
 									});
 
@@ -156,10 +155,22 @@ namespace Renvedor.AndroidApp
 						}
 						catch (Exception ex)
 						{
+							Console.WriteLine(ex);
+
 							if (Activity != null)
 							{
 								Activity.RunOnUiThread(() =>
 								{
+									if (_pbProgressBar != null)
+									{
+										_pbProgressBar.Visibility = ViewStates.Gone;
+									}
+
+									if (_tvEmpty != null)
+									{
+										_tvEmpty.Visibility = ViewStates.Visible;
+										_tvEmpty.Text = _sNoResultsText;
+									}
 								});
 							}
 						}
