@@ -72,14 +72,13 @@ namespace Renvedor.AndroidApp
 														{
 																cCategories.CategoryList.Insert(0, new Category { CategoryID = 0, SubCategories = null, Title = "All Categories" });
 
-																_oAdapter.UpdateItems(cCategories.CategoryList);
-
 																_lList = cCategories.CategoryList;
 
 																if (Activity != null)
 																{
 																		Activity.RunOnUiThread(() =>
 																		{
+																				_oAdapter.UpdateItems(cCategories.CategoryList);
 																				_oAdapter.NotifyDataSetChanged();
 																		});
 
@@ -111,6 +110,15 @@ namespace Renvedor.AndroidApp
 														{
 																Activity.RunOnUiThread(() =>
 																{
+																		if (_pbProgressBar != null)
+																		{
+																				_pbProgressBar.Visibility = ViewStates.Gone;
+																		}
+
+																		if (_tvEmpty != null)
+																		{
+																				_tvEmpty.Visibility = ViewStates.Visible;
+																		}
 																});
 														}
 												}
@@ -148,10 +156,10 @@ namespace Renvedor.AndroidApp
 				{
 						base.OnCreate(bSavedInstanceState);
 
-						InitializeData();
-
 						_oAdapter = new OfferCategoryListAdapter(Activity, _lList);
 						ListAdapter = _oAdapter;
+
+						InitializeData();
 				}
 
 				#endregion
