@@ -96,6 +96,10 @@ namespace Renvedor.Mobile.AL.Offers
                         var dProfile = new DeviceProfileFactory().Construct();
                         offerHolder.ivImageView.SetUrlDrawable("https://merchants.example/content/coupons/merchants/" + pItem.MerchantLogoUrl, Resource.Drawable.no_image, 86400000);
                     }
+                    else
+                    {
+                        offerHolder.ivImageView.SetImageResource(Resource.Drawable.no_image);
+                    }
                 }
 
 
@@ -132,6 +136,16 @@ namespace Renvedor.Mobile.AL.Offers
                 if ((offerHolder.tvDistance != null) && (pItem.CouponLocations.Count > 0) && (pItem.CouponLocations[0].Distance > 0))
                 {
                     offerHolder.tvDistance.Visibility = ViewStates.Visible;
+
+                    if (offerHolder.ivDistance != null)
+                    {
+                        offerHolder.ivDistance.Visibility = ViewStates.Visible;
+                    }
+
+                    if (offerHolder.flDistance != null)
+                    {
+                        offerHolder.flDistance.Visibility = ViewStates.Visible;
+                    }
 
                     if (Convert.ToInt32(pItem.CouponLocations[0].Distance) == 0)
                     {
