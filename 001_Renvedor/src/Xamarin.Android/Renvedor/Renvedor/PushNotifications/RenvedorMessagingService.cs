@@ -16,7 +16,7 @@ namespace Renvedor.Mobile.AL.PushNotifications
         {
             if (rmMessage.GetNotification() != null)
             {
-                var sDeepLink = rmMessage.Data["deep-link"];
+                var sDeepLink = rmMessage.Data.ContainsKey("deep-link") ? rmMessage.Data["deep-link"] : null;
                 PushNotifications.HandleMessage(this, rmMessage.GetNotification().Title, rmMessage.GetNotification().Body, sDeepLink);
             }
             else
@@ -30,9 +30,9 @@ namespace Renvedor.Mobile.AL.PushNotifications
 
                     }
 
-                    var sTitle = rmMessage.Data["title"];
-                    var sBody = rmMessage.Data["body"];
-                    var sDeepLink = rmMessage.Data["deep-link"];
+                    var sTitle = rmMessage.Data.ContainsKey("title") ? rmMessage.Data["title"] : null;
+                    var sBody = rmMessage.Data.ContainsKey("body") ? rmMessage.Data["body"] : null;
+                    var sDeepLink = rmMessage.Data.ContainsKey("deep-link") ? rmMessage.Data["deep-link"] : null;
                     PushNotifications.HandleMessage(this, sTitle, sBody, sDeepLink);
                 }
             }
