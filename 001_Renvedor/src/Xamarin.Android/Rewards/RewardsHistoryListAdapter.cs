@@ -59,7 +59,7 @@ namespace Renvedor.Mobile.AL.Rewards
 
 				#region Check If Campground
 				if(_lCampgrounds!=null && _lCampgrounds.Count>0){
-					_cCampground = _lCampgrounds.Find(c=> Convert.ToInt32(c.CampgroundID) == Convert.ToInt32(oObject.CampgroundID));	
+					_cCampground = _lCampgrounds.Find(c=> Convert.ToInt32(c.CampgroundID) == ((!string.IsNullOrEmpty(oObject.CampgroundID))? Convert.ToInt32(oObject.CampgroundID):0));
 				}
 				#endregion
 
@@ -103,7 +103,7 @@ namespace Renvedor.Mobile.AL.Rewards
 
 					#region Reserve Button
 					if(vhHolder.btnReserve!=null){
-						if(_cCampground!=null){
+						if(_lCampgrounds!=null){
 							vhHolder.btnReserve.Visibility=ViewStates.Visible;
 							vhHolder.btnReserve.Click+= delegate(object sender, EventArgs e) {
 								ImageButton iButton = sender as ImageButton;
@@ -139,6 +139,7 @@ namespace Renvedor.Mobile.AL.Rewards
 				}
 					
 				if(vhHolder.btnReserve!=null){
+					vhHolder.btnReserve.Visibility = (_cCampground!=null)? ViewStates.Visible : ViewStates.Gone;
 					vhHolder.btnReserve.SetTag(Resource.Id.btnRewardHistoryListItemReserve,new ReservationDetailListPostion{
 						Position = iPosition,
 						ExternalReference = oObject.ExternalRef,
@@ -171,6 +172,9 @@ namespace Renvedor.Mobile.AL.Rewards
 						vhHolder.tvLocation.Text = _cCampground.City + ", " + _cCampground.StateProvinceCode;
 					}
 				}else{
+					if(vhHolder.ivImageView!=null){
+						vhHolder.ivImageView.SetImageDrawable(_cContext.Resources.GetDrawable(Resource.Drawable.renvedor_left_arrow));
+					}
 					vhHolder.tvLocation.Visibility = ViewStates.Gone;
 				}
 
