@@ -101,8 +101,8 @@ namespace Renvedor.AndroidApp
                 _vAccount = _lAccounts[0];
             }
 
-            double dLatitude = App.Current.LocationService.Location.Latitude;
-            double dLongitude = App.Current.LocationService.Location.Longitude;
+            double dLatitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+            double dLongitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
             string sCardNumber = (_lAccounts != null && _lAccounts.Count > 0 ? _lAccounts[0].CardNumber : null);
 
 
@@ -133,7 +133,7 @@ namespace Renvedor.AndroidApp
             ListView _listNavigationView = _vView.FindViewById<ListView>(Android.Resource.Id.List);
             Android.Widget.Spinner sSpinner = _vView.FindViewById<Android.Widget.Spinner>(Resource.Id.OfferDetailsFragment_SpinnerVkrKard);
 
-            if (_lAccounts.Count > 1)
+            if (_lAccounts != null && _lAccounts.Count > 1)
             {
                 sSpinner.Visibility = ViewStates.Visible;
                 sSpinner.ItemSelected += SVkrAccountSpinner_ItemSelected;
@@ -242,12 +242,12 @@ namespace Renvedor.AndroidApp
 
             if (_tvLocationLabel != null)
             {
-                if (_cCoupon.CouponLocations.Count == 1)
+                if (_cCoupon.CouponLocations != null && _cCoupon.CouponLocations.Count == 1)
                 {
                     _tvLocationLabel.Visibility = ViewStates.Visible;
                     _tvLocationLabel.Text = "Redeemable at the following location:";
                 }
-                else if (_cCoupon.CouponLocations.Count > 1)
+                else if (_cCoupon.CouponLocations != null && _cCoupon.CouponLocations.Count > 1)
                 {
                     _tvLocationLabel.Visibility = ViewStates.Visible;
                     _tvLocationLabel.Text = "Redeemable at these " + _cCoupon.CouponLocations.Count + " locations:";
@@ -261,7 +261,7 @@ namespace Renvedor.AndroidApp
 
            LinearLayout layout_container = _vView.FindViewById<LinearLayout>(Resource.Id.offerdetailsfragment_listnavigation_container);
 
-           if (layout_container != null)
+           if (layout_container != null && _cCoupon.CouponLocations != null)
            {
                foreach (Location lLocation in _cCoupon.CouponLocations)
                {
@@ -352,7 +352,7 @@ namespace Renvedor.AndroidApp
                             }
                         }
 
-                        if (_btnRedeemType != null)
+                        if (_btnRedeemType != null && _cCoupon != null)
                         {
                             if ((_cCoupon.NumberOfCoupons - _cCoupon.NumberOfRedemptions) <= 0)
                             {
@@ -458,18 +458,24 @@ namespace Renvedor.AndroidApp
                             }
                             else
                             {
-                                this.Activity.RunOnUiThread(() =>
+                                if (this.Activity != null)
                                 {
-                                    Toast.MakeText(Activity, rRedemption.ErrorMessage, ToastLength.Long).Show();
-                                });
+                                    this.Activity.RunOnUiThread(() =>
+                                    {
+                                        Toast.MakeText(Activity, rRedemption.ErrorMessage, ToastLength.Long).Show();
+                                    });
+                                }
                             }
                         }
                         else
                         {
-                            this.Activity.RunOnUiThread(() =>
+                            if (this.Activity != null)
                             {
-                                Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemMobileOffer_Error_Failed), ToastLength.Long).Show();
-                            });
+                                this.Activity.RunOnUiThread(() =>
+                                {
+                                    Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemMobileOffer_Error_Failed), ToastLength.Long).Show();
+                                });
+                            }
                         }
                     }
                     else
@@ -558,25 +564,34 @@ namespace Renvedor.AndroidApp
                         {
                             if (rRedemption.Status == true)
                             {
-                                this.Activity.RunOnUiThread(() =>
+                                if (this.Activity != null)
                                 {
-                                    Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemEmailOffer_Success), ToastLength.Long).Show();
-                                });
+                                    this.Activity.RunOnUiThread(() =>
+                                    {
+                                        Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemEmailOffer_Success), ToastLength.Long).Show();
+                                    });
+                                }
                             }
                             else
                             {
-                                this.Activity.RunOnUiThread(() =>
+                                if (this.Activity != null)
                                 {
-                                    Toast.MakeText(Activity, rRedemption.ErrorMessage, ToastLength.Long).Show();
-                                });
+                                    this.Activity.RunOnUiThread(() =>
+                                    {
+                                        Toast.MakeText(Activity, rRedemption.ErrorMessage, ToastLength.Long).Show();
+                                    });
+                                }
                             }
                         }
                         else
                         {
-                            this.Activity.RunOnUiThread(() =>
+                            if (this.Activity != null)
                             {
-                                Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemEmailOffer_Error_Failed), ToastLength.Long).Show();
-                            });
+                                this.Activity.RunOnUiThread(() =>
+                                {
+                                    Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemEmailOffer_Error_Failed), ToastLength.Long).Show();
+                                });
+                            }
                         }
                     }
                     else
