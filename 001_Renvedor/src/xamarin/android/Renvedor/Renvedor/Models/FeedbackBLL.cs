@@ -60,9 +60,9 @@ namespace Renvedor.Mobile.Models
                     formatOptions.Add(new KeyValuePair<string, string>("Field22", vkr));
                 }
 
-                LocalHttpClient.BaseAddress = new Uri(string.Format(AppSettings.FeedbackBaseUrl, SubDomain));
+                Uri baseAddress = new Uri(string.Format(AppSettings.FeedbackBaseUrl, SubDomain));
 
-                var request = new HttpRequestMessage(HttpMethod.Post, string.Format("/api/v3/forms/{0}/entries.xml", Form));
+                var request = new HttpRequestMessage(HttpMethod.Post, new Uri(baseAddress, string.Format("/api/v3/forms/{0}/entries.xml", Form)));
                 UTF8Encoding encoding = new UTF8Encoding();
                 byte[] bytes = encoding.GetBytes(string.Format("{0}:awesome", Key));
 
@@ -136,12 +136,12 @@ namespace Renvedor.Mobile.Models
             req.Credentials = new NetworkCredential(Key, "awesome");
             req.ContentType = "application/x-www-form-urlencoded";
             req.ContentLength = byteData.Length;
-            using (Stream postReqStream = req.GetRequestStream())
-            {
-                postReqStream.Write(byteData, 0, byteData.Length);
-            }
             try
             {
+                using (Stream postReqStream = req.GetRequestStream())
+                {
+                    postReqStream.Write(byteData, 0, byteData.Length);
+                }
                 using (WebResponse resp = req.GetResponse())
                 {
                     using (StreamReader streamReader = new StreamReader(resp.GetResponseStream()))
