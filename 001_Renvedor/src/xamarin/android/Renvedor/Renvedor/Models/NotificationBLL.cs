@@ -226,6 +226,7 @@ namespace Renvedor.Mobile.Models
                     if (lFavoriteCampgrounds.Find(c => c.CampgroundID == cuUpdate.CampgroundID) != null)
                     {
                         Campground cCampground = cbll.GetCampground(cuUpdate.CampgroundID);
+                        if (cCampground == null) continue;
 
                         if (cuUpdate.EventsUpdated && cCampground.EventCount > 0)
                         {
