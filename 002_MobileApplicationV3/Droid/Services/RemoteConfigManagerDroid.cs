@@ -27,7 +27,7 @@ namespace Renvedor.MobileApplicationV3.Droid.Services
 
         public T Get<T>(string key)
         {
-            return (T)Convert.ChangeType(FirebaseRemoteConfig.Instance.GetString(key), typeof(T));
+            return (T)Convert.ChangeType(FirebaseRemoteConfig.Instance.GetString(key), typeof(T), System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
