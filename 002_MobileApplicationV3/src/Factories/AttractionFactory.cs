@@ -1,6 +1,7 @@
 using Renvedor.MobileApplicationV3.Helpers;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -61,9 +62,9 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                             a.PostalCode = address.Element("postalcode").Value;
                             a.PhoneNumber = address.Element("phonenumber").Value;
                             decimal lat;
-                            decimal.TryParse(address.Element("latitude").Value, out lat);
+                            decimal.TryParse(address.Element("latitude").Value, NumberStyles.Number, CultureInfo.InvariantCulture, out lat);
                             decimal lon;
-                            decimal.TryParse(address.Element("longitude").Value, out lon);
+                            decimal.TryParse(address.Element("longitude").Value, NumberStyles.Number, CultureInfo.InvariantCulture, out lon);
                             a.Latitude = lat;
                             a.Longitude = lon;
                             attraction.Addresses.Add(a);
