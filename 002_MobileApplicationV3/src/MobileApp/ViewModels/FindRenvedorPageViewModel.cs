@@ -806,11 +806,13 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                         RecentSearches.Clear();
                     });
 
-                    _tokenSource = new CancellationTokenSource();
-                    _token = _tokenSource.Token;
+                    _tokenSource?.Cancel();
+                    var tokenSource = new CancellationTokenSource();
+                    _tokenSource = tokenSource;
+                    _token = tokenSource.Token;
                     try
                     {
-                        await GetAutoSuggest(searchText, _token);                          
+                        await GetAutoSuggest(searchText, tokenSource.Token);                          
                     }
                     catch
                     {
@@ -818,7 +820,9 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                     }
                     finally
                     {                        
-                        _tokenSource.Dispose();
+                        if (_tokenSource == tokenSource)
+                            _tokenSource = null;
+                        tokenSource.Dispose();
                     }
                 }
                 else
