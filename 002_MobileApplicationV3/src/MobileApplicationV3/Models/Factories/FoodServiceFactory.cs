@@ -2,6 +2,7 @@ using Renvedor.MobileApplicationV3.Models.Objects.Campgrounds;
 using Renvedor.MobileApplicationV3.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Xamarin.CommunityToolkit.Extensions;
@@ -54,7 +55,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                                     foodServiceMenuItem.Title = xeMenuItem.Element("title").Value;
                                     foodServiceMenuItem.Description = xeMenuItem.Element("description").Value;
 
-                                    foodServiceMenuItem.Price = Convert.ToDecimal(xeMenuItem.Element("price").Value);
+                                    foodServiceMenuItem.Price = Convert.ToDecimal(xeMenuItem.Element("price").Value, CultureInfo.InvariantCulture);
 
                                     foodServiceMenuItem.OrderNum = Convert.ToInt16(xeMenuItem.Element("order").Value);
 
