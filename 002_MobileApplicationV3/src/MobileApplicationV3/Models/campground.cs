@@ -140,7 +140,7 @@ namespace Renvedor.MobileApplicationV3.Models
                 {
                     accommodationsHashSet = AccommodationFactory.ConstructAccomodations(bitwise);
                 }
-                else
+                else if (Accomodations != null)
                 {
                     var accommodationsList = Accomodations.Split(',');
                     foreach (var accommodation in accommodationsList)
@@ -227,7 +227,7 @@ namespace Renvedor.MobileApplicationV3.Models
                         return AmenitiesFactory.ConvertAmenitiesToHash(amenities);
                     }
                 }
-                else
+                else if (Amenities != null)
                 {
                     HashSet<string> ams = new HashSet<string>();
                     var amenitiesList = Amenities.Split(',');
