@@ -21,7 +21,7 @@ namespace Renvedor.MobileApplicationV3.Views.ContentViews
 
         public event Button_Clicked NavigateClicked;
         public event Button_Clicked FavoriteClicked;
-        public bool IsMapPage { get; set; }
+        public bool IsMapPage { get => (bool)GetValue(IsMapPageProperty); set => SetValue(IsMapPageProperty, value); }
         private static void IsMapPagePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var card = (SearchAvailabilityCard)bindable;
