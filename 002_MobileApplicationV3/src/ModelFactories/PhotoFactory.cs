@@ -19,7 +19,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
             {
                 var campgroundAlias = campgroundElement.Element("generalinfo").Element("alias").Value.Trim();
                 var campgroundUrl = campgroundElement.Element("generalinfo").Element("website").Element("url").Value.Trim();
-                foreach (var photo in campgroundElement.Elements("photoalbums").Elements("photoalbum").FirstOrDefault(pa => pa.Element("name").Value.Trim() == "Our RENVEDOR").Elements("photos").Elements("photo"))
+                foreach (var photo in campgroundElement.Elements("photoalbums").Elements("photoalbum").Where(pa => pa.Element("name").Value.Trim() == "Our RENVEDOR").Take(1).Elements("photos").Elements("photo"))
                 {
                     var photoToAdd = new Photo();
 
@@ -57,7 +57,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                         return new Photo()
                         {
                             Title = x.Element("title").Value.Trim(),
-                            Url = GetNewImagePath(campgroundId, x.Element("url").Value.Trim()),
+                            Url = GetNewImagePath(CampgroundsBLL.GetContentPath(campgroundElement.Element("generalinfo").Element("website").Element("url").Value.Trim(), campgroundElement.Element("generalinfo").Element("alias").Value.Trim()), x.Element("url").Value.Trim()),
                             Description = x.Element("description").Value.Trim(),
                             FileName = x.Element("url").Value.Trim()
                         };
