@@ -48,7 +48,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                         return new Video()
                         {
                             Title = x.Element("title").Value.Trim(),
-                            Thumbnail = GetNewImagePath(campgroundAlias, x.Element("thumbnail").Value.Trim()),
+                            Thumbnail = x.Element("thumbnail") != null && string.IsNullOrEmpty(x.Element("thumbnail").Value) == false ? GetNewImagePath(campgroundAlias, x.Element("thumbnail").Value.Trim()) : null,
                             VideoLink = x.Element("videolink").Value.Trim()
                         };
                     }).SingleOrDefault();
