@@ -18,8 +18,12 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
             {
                 string alias = campgroundElement.Element("generalinfo").Element("alias").Value.Trim();
                 string websiteUrl = campgroundElement.Element("generalinfo").Element("website").Element("url").Value.Trim();
-                campgroundEvent = Construct(campgroundElement.Element("events").Elements("item").Where(
-                    e => e.Element("id").Value == eventId).FirstOrDefault(), alias, websiteUrl);
+                XElement eventElement = campgroundElement.Element("events").Elements("item").Where(
+                    e => e.Element("id").Value == eventId).FirstOrDefault();
+                if (eventElement != null)
+                {
+                    campgroundEvent = Construct(eventElement, alias, websiteUrl);
+                }
             }
 
             return campgroundEvent;
@@ -180,9 +184,9 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                     address.PostalCode = addressElement.Element("postalcode").Value;
                     address.PhoneNumber = addressElement.Element("phonenumber").Value;
                     decimal latitude;
-                    decimal.TryParse(addressElement.Element("latitude").Value, out latitude);
+                    decimal.TryParse(addressElement.Element("latitude").Value, NumberStyles.Number, CultureInfo.InvariantCulture, out latitude);
                     decimal longitude;
-                    decimal.TryParse(addressElement.Element("longitude").Value, out longitude);
+                    decimal.TryParse(addressElement.Element("longitude").Value, NumberStyles.Number, CultureInfo.InvariantCulture, out longitude);
                     address.Latitude = latitude;
                     address.Longitude = longitude;
                     campgroundEvent.Addresses.Add(address);
