@@ -267,7 +267,9 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                         }
                     }
                     catch (Exception)
-                    {}
+                    {
+                        ReservationDetailsViewModels.Add(ConstructNonValidCampground(rd, deviceProfile));
+                    }
                 }
             }
 
