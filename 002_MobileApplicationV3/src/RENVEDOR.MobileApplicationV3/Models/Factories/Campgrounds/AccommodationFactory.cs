@@ -80,22 +80,22 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
 		{
 			HashSet<string> result = new HashSet<string>();
 
-			if (accommodationInt - Convert.ToInt32(Campground.AccommodationFlags.CabinsLodging) >= 0)
+			if ((accommodationInt & Convert.ToInt32(Campground.AccommodationFlags.CabinsLodging)) != 0)
 			{
 				accommodationInt -= Convert.ToInt32(Campground.AccommodationFlags.CabinsLodging);
 				result.Add("K");
 			}
-			else if (accommodationInt - Convert.ToInt32(Campground.AccommodationFlags.RVSite) >= 0)
+			if ((accommodationInt & Convert.ToInt32(Campground.AccommodationFlags.RVSite)) != 0)
 			{
 				accommodationInt -= Convert.ToInt32(Campground.AccommodationFlags.RVSite);
 				result.Add("R");
 			}
-			else if (accommodationInt - Convert.ToInt32(Campground.AccommodationFlags.TentSite) >= 0)
+			if ((accommodationInt & Convert.ToInt32(Campground.AccommodationFlags.TentSite)) != 0)
 			{
 				accommodationInt -= Convert.ToInt32(Campground.AccommodationFlags.TentSite);
 				result.Add("T");
 			}
-			else if (accommodationInt - Convert.ToInt32(Campground.AccommodationFlags.Unique) >= 0)
+			if ((accommodationInt & Convert.ToInt32(Campground.AccommodationFlags.Unique)) != 0)
 			{
 				accommodationInt -= Convert.ToInt32(Campground.AccommodationFlags.Unique);
 				result.Add("S");
