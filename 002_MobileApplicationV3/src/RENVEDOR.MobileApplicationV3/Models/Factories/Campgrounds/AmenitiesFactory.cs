@@ -141,7 +141,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
         public static Amenities ConstructAmenities(int amenityInt)
         {
             Amenities amenity = new Amenities();
-            if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Dogpark) >0) {
+            if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Dogpark) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Dogpark);
                 amenity.DogPark = true;
             }
