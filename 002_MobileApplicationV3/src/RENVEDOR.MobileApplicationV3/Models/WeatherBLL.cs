@@ -40,7 +40,7 @@ namespace Renvedor.MobileApplicationV3.Models
             try
             {
                 var unit = await RenvedorApp.Current.Preferences.PreferredTemperatureUnit().ConfigureAwait(false);
-                var request = $"{AppSettings.WeatherServicesBaseUrl}/forecast?latitude={campground.Latitude}&longitude={campground.Longitude}&startDate={DateTime.Today:yyyy-MM-dd}&days={ForecastDays}&unit={unit}";
+                var request = FormattableString.Invariant($"{AppSettings.WeatherServicesBaseUrl}/forecast?latitude={campground.Latitude}&longitude={campground.Longitude}&startDate={DateTime.Today:yyyy-MM-dd}&days={ForecastDays}&unit={unit}");
                 var httpResponse = await new BaseClient(_deviceProfile, null).GetAsync(request).ConfigureAwait(false);
                 if (httpResponse?.IsSuccessStatusCode != true)
                 {
