@@ -232,7 +232,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                     {
                         MainThread.BeginInvokeOnMainThread(async () =>
                         {
-                            await Application.Current.MainPage.DisplayAlert(AppResources._login_error_title, loginResult.ErrorMessage, AppResources._okay);
+                            await Application.Current.MainPage.DisplayAlert(AppResources._login_error_title, loginResult?.ErrorMessage ?? AppResources._internet_error_try_again, AppResources._okay);
                         });
                     }
                 }
