@@ -58,7 +58,8 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                 {
                     _campgroundSeasonValue = value;
                     int dateIndex = CampgroundSeasons.IndexOf(value);
-                    SetDatePicker(dateIndex);
+                    if (dateIndex >= 0)
+                        SetDatePicker(dateIndex);
                     OnPropertyChanged();
                 }
             }
