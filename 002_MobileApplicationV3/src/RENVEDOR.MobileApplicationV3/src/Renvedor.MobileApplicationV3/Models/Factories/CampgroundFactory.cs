@@ -57,7 +57,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
 			campground.WebsiteUrl = campgroundSectionElement.Element("website").Element("url").Value.Trim();
 			if (!string.IsNullOrEmpty(campground.WebsiteUrl))
 			{
-				campground.WebsiteUrl = !campground.WebsiteUrl.Contains("http://") ? "http://" + campground.WebsiteUrl : campground.WebsiteUrl;
+				campground.WebsiteUrl = !campground.WebsiteUrl.Contains("http://") && !campground.WebsiteUrl.Contains("https://") ? "http://" + campground.WebsiteUrl : campground.WebsiteUrl;
 			}
 
 			//External Website Url
@@ -66,7 +66,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
 				campground.ExternalWebsiteUrl = campgroundSectionElement.Element("website").Element("external").Value.Trim();
 				if (!string.IsNullOrEmpty(campground.ExternalWebsiteUrl))
 				{
-					campground.ExternalWebsiteUrl = !campground.ExternalWebsiteUrl.Contains("http://") ? "http://" + campground.ExternalWebsiteUrl : campground.ExternalWebsiteUrl;
+					campground.ExternalWebsiteUrl = !campground.ExternalWebsiteUrl.Contains("http://") && !campground.ExternalWebsiteUrl.Contains("https://") ? "http://" + campground.ExternalWebsiteUrl : campground.ExternalWebsiteUrl;
 				}
 			}
 
@@ -422,7 +422,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
 									var foodServiceMenuItem = new FoodServiceMenuItem();
 									foodServiceMenuItem.Title = foodServiceMenuItemElement.Element("title").Value;
 									foodServiceMenuItem.Description = foodServiceMenuItemElement.Element("description").Value;
-									foodServiceMenuItem.Price = Convert.ToDecimal(foodServiceMenuItemElement.Element("price").Value);
+									foodServiceMenuItem.Price = Convert.ToDecimal(foodServiceMenuItemElement.Element("price").Value, _usNumberFormatProvider);
 									foodServiceMenuItem.OrderNum = Convert.ToInt16(foodServiceMenuItemElement.Element("order").Value);
 									foodServiceMenuItem.Category = (FoodServiceMenuItem.FoodServiceMenuCategories)Enum.Parse(typeof(FoodServiceMenuItem.FoodServiceMenuCategories), foodServiceMenuItemElement.Element("category").Value);
 										foodServiceMenuItem.SubItems = new List<FoodServiceMenuSubItem>();
@@ -560,7 +560,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                     post.DateAdded = dateAdded;
 
                     //Get documents
-                    if (item.Element("documents").Elements("document")?.Any() ?? false)
+                    if (item.Element("documents")?.Elements("document")?.Any() ?? false)
                     {
                         post.Documents = ConstructDocuments(item);
                     }
@@ -719,8 +719,8 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
 			element = amenityElement.Elements("lpgas").Any() ? amenityElement.Element("lpgas").Value.Trim() : string.Empty;
 			amenities.LpGas = GetAmenityValue(element);
 
-			amenities.MaxAmp = Convert.ToInt32(amenityElement.Elements("maxamp").Any() ? amenityElement.Element("maxamp").Value.Trim() : string.Empty);
-			amenities.MaxLength = Convert.ToInt32(amenityElement.Elements("maxlength").Any() ? amenityElement.Element("maxlength").Value.Trim() : string.Empty);
+			amenities.MaxAmp = Convert.ToInt32(amenityElement.Elements("maxamp").Any() ? amenityElement.Element("maxamp").Value.Trim() : null);
+			amenities.MaxLength = Convert.ToInt32(amenityElement.Elements("maxlength").Any() ? amenityElement.Element("maxlength").Value.Trim() : null);
 
 			element = amenityElement.Elements("minigolf").Any() ? amenityElement.Element("minigolf").Value.Trim() : string.Empty;
 			amenities.MiniGolf = GetAmenityValue(element);
@@ -729,9 +729,9 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
 
 			amenities.Pool = IsPresent(amenityElement.Elements("pool").Any() ? amenityElement.Element("pool").Value.Trim() : string.Empty);
 
-			amenities.PoolCloseDate = Convert.ToDateTime(amenityElement.Elements("poolclosedate").Any() ? amenityElement.Element("poolclosedate").Value.Trim() : string.Empty, usDateFormat);
+			amenities.PoolCloseDate = Convert.ToDateTime(amenityElement.Elements("poolclosedate").Any() ? amenityElement.Element("poolclosedate").Value.Trim() : null, usDateFormat);
 			amenities.PoolOpenAllYear = IsPresent(amenityElement.Elements("poolopenallyear").Any() ? amenityElement.Element("poolopenallyear").Value.Trim() : string.Empty);
-			amenities.PoolOpenDate = Convert.ToDateTime(amenityElement.Elements("poolopendate").Any() ? amenityElement.Element("poolopendate").Value.Trim() : string.Empty, usDateFormat);
+			amenities.PoolOpenDate = Convert.ToDateTime(amenityElement.Elements("poolopendate").Any() ? amenityElement.Element("poolopendate").Value.Trim() : null, usDateFormat);
 
 			amenities.RvRental = IsPresent(amenityElement.Elements("rvrental").Any() ? amenityElement.Element("rvrental").Value.Trim() : string.Empty);
 
