@@ -208,7 +208,10 @@ namespace Renvedor.MobileApplicationV3.Models
                         openNow = true;
                     }
                 }
-                match = openNow;
+                if (!openNow)
+                {
+                    return false;
+                }
             }
 
             DateTime dateTime1990 = new DateTime(1900, 1, 1, 0, 0, 0);
