@@ -58,8 +58,8 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
 
             if (!bDataBinded)
             {
-                this.DefaultDataBindAsync(_campgroundId).FireAndForgetSafeAsync(null);
                 bDataBinded = true;
+                this.DefaultDataBindAsync(_campgroundId).FireAndForgetSafeAsync(null);
             }
 
             string eventName = "campground_" + this.GetType().Name;
@@ -194,9 +194,16 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
                 });
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                System.Diagnostics.Debug.WriteLine(ex);
+                AttractionItems = new List<AttractionViewModel>();
+                RecreationItems = new List<ActivityViewModel>();
+                EventItems = new List<EventViewModel>();
+                HasAttractionItems = false;
+                HasRecreationItems = false;
+                HasEventItems = false;
+                bDataBinded = false;
             }
         }
         private static int GetDisplayPhotoHeight(int calculatedPhotoHeight)
