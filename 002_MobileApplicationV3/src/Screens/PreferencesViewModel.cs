@@ -313,6 +313,33 @@ namespace Renvedor.MobileApplicationV3.ViewModels
 
                         await RenvedorApp.Current.Preferences.DateLastShownGPSTrackingPrompt(DateTime.Now);
                     }
+                    else
+                    {
+                        PermissionStatus locationStatus = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
+                        if (locationStatus != PermissionStatus.Granted && DeviceInfo.Platform != DevicePlatform.iOS)
+                        {
+                            locationStatus = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
+                        }
+
+                        if (locationStatus == PermissionStatus.Granted)
+                        {
+                            await RenvedorApp.Current.Preferences.LocationUsageEnabled(true);
+                            var deviceProfile = RenvedorApp.Current.GetDeviceProfile();
+                            var contentProfile = RenvedorApp.Current.GetContentProfile();
+                            await RenvedorApp.Current.AttemptToUpdateLocationAsync(deviceProfile, contentProfile, true);
+                        }
+                        else
+                        {
+                            if (DeviceInfo.Platform == DevicePlatform.iOS)
+                            {
+                                MainThread.BeginInvokeOnMainThread(async () =>
+                                {
+                                    await Application.Current.MainPage.DisplayAlert(AppResources.Preferences_Location_Enable_Title, AppResources.Preferences_Location_Enable_Message, AppResources._ok);
+                                });
+                            }
+                            IsShareLocationToggled = false;
+                        }
+                    }
                 }
                 catch (FeatureNotSupportedException)
                 {
