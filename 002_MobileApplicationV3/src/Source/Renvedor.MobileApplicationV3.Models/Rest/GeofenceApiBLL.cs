@@ -1,6 +1,7 @@
 using Renvedor.MobileApplicationV3.Models.Rest;
 using Renvedor.MobileApplicationV3.Models.Rest.Response.Geofence;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -34,8 +35,8 @@ namespace Renvedor.MobileApplicationV3.Models
 				<GetGeofenceLocations xmlns=""http://api.renvedor.com/"">
 				  <sApiKey>{AppSettings.ApiKey}</sApiKey>
 				  <sGeofenceType>{geofenceType.ToString()}</sGeofenceType>
-				  <dLatitude>{latitude}</dLatitude>
-				  <dLongitude>{longitude}</dLongitude>
+				  <dLatitude>{latitude.ToString(CultureInfo.InvariantCulture)}</dLatitude>
+				  <dLongitude>{longitude.ToString(CultureInfo.InvariantCulture)}</dLongitude>
 				  <iListSize>{listSize}</iListSize>
 				</GetGeofenceLocations>
 			  </soap:Body>
