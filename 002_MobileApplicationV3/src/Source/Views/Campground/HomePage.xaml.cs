@@ -2,6 +2,7 @@ using SkiaSharp.Extended.UI.Controls;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -253,8 +254,8 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
         private ImageSource GetStaticMapImage(decimal lat, decimal lng)
         {
             string mapUri = "https://maps.googleapis.com/maps/api/staticmap?center="
-                + lat.ToString() + "," + lng.ToString() + "&zoom=10&size=400x400&markers=color:red%7C"
-                + lat.ToString() + "," + lng.ToString() + "&key=" + AppSettings.GoogleStaticMapsKey;
+                + lat.ToString(CultureInfo.InvariantCulture) + "," + lng.ToString(CultureInfo.InvariantCulture) + "&zoom=10&size=400x400&markers=color:red%7C"
+                + lat.ToString(CultureInfo.InvariantCulture) + "," + lng.ToString(CultureInfo.InvariantCulture) + "&key=" + AppSettings.GoogleStaticMapsKey;
 
             return ImageSource.FromUri(new Uri(mapUri));
         }
