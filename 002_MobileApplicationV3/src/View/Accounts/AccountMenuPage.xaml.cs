@@ -201,6 +201,7 @@ namespace Renvedor.MobileApplicationV3.Views.Accounts
 
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
+                    LogoutButton.IsEnabled = true;
                     await DisplayAlert("Login Error!", "There was an error while trying to log out.", "Close");
                 });
             }
