@@ -172,7 +172,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
                     _equipmentLength = value;
                     if (IsEquipmentLengthVisible)
                     {
-                        HasEquipmentLengthError = string.IsNullOrEmpty(value) || Convert.ToInt32(value) == 0;
+                        HasEquipmentLengthError = string.IsNullOrEmpty(value) || !int.TryParse(value, out int length) || length == 0;
                     }
 
                     OnPropertyChanged(nameof(EquipmentLength));
@@ -357,7 +357,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             Calendar.HasCheckOutDateError = Calendar.CheckOutDisplayText.Equals("Check Out");
             Calendar.HasCheckInDateError = Calendar.CheckInDisplayText.Equals("Check In");
             EquipmentLength = IsEquipmentLengthVisible ? EquipmentLength : "0";
-            HasEquipmentLengthError = IsEquipmentLengthVisible ? string.IsNullOrEmpty(EquipmentLength) || Convert.ToInt32(EquipmentLength) == 0 : false;
+            HasEquipmentLengthError = IsEquipmentLengthVisible ? string.IsNullOrEmpty(EquipmentLength) || !int.TryParse(EquipmentLength, out int length) || length == 0 : false;
 
             if (Calendar.HasCheckInDateError || Calendar.HasCheckOutDateError)
             {
