@@ -97,11 +97,14 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
         }
         private void Share_Clicked(object sender, EventArgs e)
         {
+            var currentCampground = campground;
+            if (currentCampground == null)
+                return;
             MainThread.BeginInvokeOnMainThread(async () =>
             {
                 await Xamarin.Essentials.Share.RequestAsync(new ShareTextRequest()
                 {
-                    Uri = $"{AppSettings.BaseImageUrl}/campgrounds/{campground.Alias}/general-information/"
+                    Uri = $"{AppSettings.BaseImageUrl}/campgrounds/{currentCampground.Alias}/general-information/"
                 });
 
             });
