@@ -257,6 +257,11 @@ namespace Renvedor.MobileApplicationV3.Views.ContentViews
                             }
                             catch (Exception)
                             {
+                                MainThread.BeginInvokeOnMainThread(() =>
+                                {
+                                    UpdatingContentIndicator.IsVisible = false;
+                                });
+
                                 RenvedorApp.Current.MessageManager.ShortAlert("Sorry, there was an error while trying to update the data.");
                             }
                         });
