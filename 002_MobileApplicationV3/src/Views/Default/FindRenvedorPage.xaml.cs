@@ -101,7 +101,7 @@ namespace Renvedor.MobileApplicationV3.Views.Default
 
             Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
 
-            if (Connectivity.ConnectionProfiles.Contains(ConnectionProfile.Ethernet) ||
+            if (Connectivity.ConnectionProfiles.Contains(ConnectionProfile.Ethernet) || Connectivity.ConnectionProfiles.Contains(ConnectionProfile.Cellular) ||
                 Connectivity.ConnectionProfiles.Contains(ConnectionProfile.WiFi))
             {
                 _findARenvedorViewPageViewModel.IsConnected = true;
