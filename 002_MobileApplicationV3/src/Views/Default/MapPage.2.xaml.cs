@@ -97,12 +97,6 @@ namespace Renvedor.MobileApplicationV3.Views.Default
                 {
                     tmpItem.IsFavorite = !tmpItem.IsFavorite;
                 }
-
-                tmpItem = _overlayCampgrounds.FirstOrDefault(x => x.CampgroundID == campgroundId);
-                if (tmpItem != null)
-                {
-                    tmpItem.IsFavorite = !tmpItem.IsFavorite;
-                }
             }
         }
 
