@@ -240,10 +240,16 @@ namespace Renvedor.MobileApplicationV3.Views.Default
                 if (currentPin == null)
                 {
                     currentPin = CreatePin(_campgroundId);
-                    map.Pins.Add(currentPin);
+                    if (currentPin != null)
+                    {
+                        map.Pins.Add(currentPin);
+                    }
                 }
-                map.SelectedPin = currentPin;
-                OnPinClicked();
+                if (currentPin != null)
+                {
+                    map.SelectedPin = currentPin;
+                    OnPinClicked();
+                }
             }
             MainThread.BeginInvokeOnMainThread(() => {
                 LoadingIndicator.IsVisible = false;
