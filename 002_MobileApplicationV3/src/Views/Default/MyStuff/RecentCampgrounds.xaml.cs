@@ -185,6 +185,8 @@ namespace Renvedor.MobileApplicationV3.Views.Default.MyStuff
             {
                 var bll = new CampgroundsBLL(RenvedorApp.Current.GetContentProfile());
                 var campground = await bll.GetCampgroundAsync(campgroundId, false).ConfigureAwait(false);
+                if (campground == null)
+                    return;
 
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
