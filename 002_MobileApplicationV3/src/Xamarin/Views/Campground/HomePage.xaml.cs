@@ -150,6 +150,7 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
             }
             catch (Exception)
             {
+                MainThread.BeginInvokeOnMainThread(async () => await DisplayAlert(AppResources.Campground_Subscribe_Title, "There was an issue when trying to update your notification preferences.", "OK"));
             }
         }
 
