@@ -687,7 +687,7 @@ namespace Renvedor.MobileApplicationV3.Models
                 existingFavoriteCampground.IsActive = true;
                 existingFavoriteCampground.DateAdded = DateTime.Now.ToString();
                 var databaseConnection = await GetDatabaseConnectionAsync<FavoriteCampground>().ConfigureAwait(false);
-                await AttemptAndRetry(() => databaseConnection.UpdateAsync(campground)).ConfigureAwait(false);
+                await AttemptAndRetry(() => databaseConnection.UpdateAsync(existingFavoriteCampground)).ConfigureAwait(false);
             }
         }
 
@@ -1168,7 +1168,8 @@ namespace Renvedor.MobileApplicationV3.Models
             {
                 if (!string.IsNullOrWhiteSpace(notification.Title) && !string.IsNullOrWhiteSpace(notification.Message))
                 {
-                    notificationID = await AttemptAndRetry(() => databaseConnection.InsertAsync(notification)).ConfigureAwait(false);
+                    await AttemptAndRetry(() => databaseConnection.InsertAsync(notification)).ConfigureAwait(false);
+                    notificationID = notification.ID;
                 }
             }
 
