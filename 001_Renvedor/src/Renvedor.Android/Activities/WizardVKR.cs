@@ -67,7 +67,7 @@ namespace Renvedor.AndroidApp
                                                         { 
                                                             App.Current.AnalyticsTracker.Send(new Android.Gms.Analytics.HitBuilders.EventBuilder()
                                                                                    .SetCategory("Wizard")
-                                                                                   .SetAction("Button Click: Login: " + sAccountNumber.ToUpper())
+                                                                                   .SetAction("Button Click: Login")
                                                                                    .SetLabel("Wizard VKR Screen")
                                                                                    .Build());
                                                         }
