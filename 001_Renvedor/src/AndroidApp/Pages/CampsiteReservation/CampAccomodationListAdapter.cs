@@ -36,7 +36,7 @@ namespace Renvedor.Mobile.AL.Campground
 
     public void UpdateAccounts(List<Accomodation> lList)
     { 
-      _lList = lList;
+      UpdateItems(lList);
     }
 
     // create a new or reuse an old row for getView 

@@ -35,7 +35,7 @@ namespace Renvedor.Mobile.AL.Campground
 
     public void UpdateAccounts(List<Amenity> lList)
     { 
-      _lList = lList;
+      UpdateItems(lList);
     }
    
     public override View GetView(int iPosition, View vConvertView, ViewGroup vgParent) 
