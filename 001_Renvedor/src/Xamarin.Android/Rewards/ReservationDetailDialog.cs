@@ -53,7 +53,7 @@ namespace Renvedor.Mobile.AL.Rewards
 					}
 			}
 
-			if(_oObject!=null){
+			if(_oObject!=null && !string.IsNullOrEmpty(_oObject.CampgroundID)){
 				CampgroundsBLL cBLL = new CampgroundsBLL(new ContentProfileFactory().Construct());
 				_cCampground = cBLL.GetCampground(Convert.ToInt32(_oObject.CampgroundID));
 			}

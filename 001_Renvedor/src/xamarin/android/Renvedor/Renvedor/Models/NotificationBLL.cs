@@ -102,7 +102,7 @@ namespace Renvedor.Mobile.Models
 
                     foreach (ReservationDetail rdCampground in lUpComing)
                     {
-                        if (lCampgrounds.Exists(r => (Convert.ToInt32(r.CampgroundID) == Convert.ToInt32(rdCampground.CampgroundID))))
+                        if (!String.IsNullOrEmpty(rdCampground.CampgroundID) && lCampgrounds.Exists(r => (Convert.ToInt32(r.CampgroundID) == Convert.ToInt32(rdCampground.CampgroundID))))
                         {
                             cUpComing = cbll.GetCampground(Convert.ToInt32(rdCampground.CampgroundID));
 
@@ -170,7 +170,7 @@ namespace Renvedor.Mobile.Models
                     {
                         foreach (int iCamgproundID in lCampgroundsUpdated)
                         {
-                            if (lUpComing.Exists(r => (Convert.ToInt32(r.CampgroundID) == iCamgproundID)))
+                            if (lUpComing.Exists(r => !String.IsNullOrEmpty(r.CampgroundID) && (Convert.ToInt32(r.CampgroundID) == iCamgproundID)))
                             {
                                 cUpComing = cbll.GetCampground(iCamgproundID);
 
