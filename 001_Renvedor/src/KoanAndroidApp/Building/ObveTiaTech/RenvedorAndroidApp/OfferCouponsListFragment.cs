@@ -96,8 +96,8 @@ namespace Renvedor.AndroidApp
 
                             Renvedor.Mobile.Models.ObveTiaBLL sabObveTiaBLL = new Renvedor.Mobile.Models.ObveTiaBLL(new Renvedor.Mobile.AL.Factories.DeviceProfileFactory());
 
-                            double dLatitude = App.Current.LocationService.Location.Latitude;
-                            double dLongitude = App.Current.LocationService.Location.Longitude;
+                            double dLatitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+                            double dLongitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
                             Renvedor.Mobile.Models.Coupons cCoupons =
                                 sabObveTiaBLL.GetAssociatedCoupons(
@@ -114,13 +114,12 @@ namespace Renvedor.AndroidApp
 
                             if (cCoupons != null && cCoupons.CouponList != null)
                             {
-                                _oAdapter.UpdateItems(cCoupons.CouponList);
-                                _lList = cCoupons.CouponList;
-
                                 if (Activity != null)
                                 {
                                     Activity.RunOnUiThread(() =>
                                     {
+                                        _oAdapter.UpdateItems(cCoupons.CouponList);
+                                        _lList = cCoupons.CouponList;
                                         _oAdapter.NotifyDataSetChanged();
                                     });
 
@@ -151,6 +150,14 @@ namespace Renvedor.AndroidApp
                             {
                                 Activity.RunOnUiThread(() =>
                                 {
+                                    if (_pbProgressBar != null)
+                                        _pbProgressBar.Visibility = Android.Views.ViewStates.Gone;
+
+                                    if (_tvEmpty != null)
+                                    {
+                                        _tvEmpty.Visibility = Android.Views.ViewStates.Visible;
+                                        _tvEmpty.Text = _sNoResultsText;
+                                    }
                                 });
                             }
                         }
