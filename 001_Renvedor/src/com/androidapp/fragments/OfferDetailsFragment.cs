@@ -320,8 +320,8 @@ namespace Renvedor.AndroidApp
                 _vAccount = _lAccounts[0];
             }
 
-            double dLat = App.Current.LocationService.Location.Latitude;
-            double dLong = App.Current.LocationService.Location.Longitude;
+            double dLat = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+            double dLong = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
 
             Thread threadRefreshMpid = new Thread(() =>
@@ -394,8 +394,8 @@ namespace Renvedor.AndroidApp
             {
                 Thread threadRedemption = new Thread(() =>
                 {
-                    double dLat = App.Current.LocationService.Location.Latitude;
-                    double dLong = App.Current.LocationService.Location.Longitude;
+                    double dLat = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+                    double dLong = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
                     ObveTiaBLL bll = new ObveTiaBLL(new DeviceProfileFactory());
 
@@ -520,8 +520,8 @@ namespace Renvedor.AndroidApp
             {
                 Thread threadRedemption = new Thread(() =>
                 {
-                    double dLat = App.Current.LocationService.Location.Latitude;
-                    double dLong = App.Current.LocationService.Location.Longitude;
+                    double dLat = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+                    double dLong = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
                     ObveTiaBLL bll = new ObveTiaBLL(new DeviceProfileFactory());
 
