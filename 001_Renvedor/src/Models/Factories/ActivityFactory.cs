@@ -92,8 +92,8 @@ namespace Renvedor.Mobile.Models.Factories
                             add.PostalCode = ad.Element("postalcode").Value;
                             add.PhoneNumber = ad.Element("phonenumber").Value;
 
-                            decimal.TryParse(ad.Element("latitude").Value, out lat);
-                            decimal.TryParse(ad.Element("longitude").Value, out longitude);
+                            decimal.TryParse(ad.Element("latitude").Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out lat);
+                            decimal.TryParse(ad.Element("longitude").Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out longitude);
 
                             add.Latitude = lat;
                             add.Longitude = longitude;

@@ -160,8 +160,8 @@ namespace Renvedor.MobileApplicationV3.Models
 
                 foreach (var address in item.Elements("addresses").Elements())
                 {
-                    decimal.TryParse(address.Element("latitude")?.Value, out var latitude);
-                    decimal.TryParse(address.Element("longitude")?.Value, out var longitude);
+                    decimal.TryParse(address.Element("latitude")?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out var latitude);
+                    decimal.TryParse(address.Element("longitude")?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out var longitude);
                     activity.Addresses.Add(new Address
                     {
                         Address1 = address.Element("address1")?.Value,

@@ -151,8 +151,8 @@ namespace Renvedor.Mobile.Models.Factories
                 {
                     decimal dLatitude = 0;
                     decimal dLongitude = 0;
-                    System.Decimal.TryParse(xeAddresses.Element("latitude").Value, out dLatitude);
-                    System.Decimal.TryParse(xeAddresses.Element("longitude").Value, out dLongitude);
+                    System.Decimal.TryParse(xeAddresses.Element("latitude").Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dLatitude);
+                    System.Decimal.TryParse(xeAddresses.Element("longitude").Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dLongitude);
 
                     var a = new Address();
                     a.Address1 = xeAddresses.Element("address1").Value;

@@ -74,8 +74,8 @@ namespace Renvedor.Mobile.Models.Factories
                             a.StateProvinceCode = addr.Element("stateprovincecode").Value;
                             a.PostalCode = addr.Element("postalcode").Value;
                             a.PhoneNumber = addr.Element("phonenumber").Value;
-                            decimal.TryParse(addr.Element("latitude").Value, out lat);
-                            decimal.TryParse(addr.Element("longitude").Value, out lng);
+                            decimal.TryParse(addr.Element("latitude").Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out lat);
+                            decimal.TryParse(addr.Element("longitude").Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out lng);
                             a.Latitude = lat;
                             a.Longitude = lng;
 
