@@ -75,7 +75,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
                                             FoodServiceMenuSubItem foodServiceMenuSubItem = new FoodServiceMenuSubItem();
 
                                             foodServiceMenuSubItem.Title = xeSubItem.Element("title").Value;
-                                            foodServiceMenuSubItem.Price = Convert.ToDecimal(xeSubItem.Element("price").Value);
+                                            foodServiceMenuSubItem.Price = Convert.ToDecimal(xeSubItem.Element("price").Value, CultureInfo.InvariantCulture);
                                             foodServiceMenuSubItem.OrderNum = Convert.ToInt16(xeSubItem.Element("order").Value);
 
                                             foodServiceMenuItem.SubItems.Add(foodServiceMenuSubItem);

@@ -433,7 +433,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
 											var menuItem = new FoodServiceMenuSubItem
 											{
 												Title = !string.IsNullOrEmpty(subItem.Element("title")?.Value) ? subItem.Element("title")?.Value : string.Empty,
-												Price = !string.IsNullOrEmpty(subItem.Element("price")?.Value) ? decimal.TryParse(subItem.Element("price").Value, out decimal parsedPrice) ? parsedPrice : decimal.Zero : decimal.Zero,
+												Price = !string.IsNullOrEmpty(subItem.Element("price")?.Value) ? decimal.TryParse(subItem.Element("price").Value, NumberStyles.Number, _usNumberFormatProvider, out decimal parsedPrice) ? parsedPrice : decimal.Zero : decimal.Zero,
 												OrderNum = !string.IsNullOrEmpty(subItem.Element("order")?.Value) ? int.TryParse(subItem.Element("order").Value, out int parsedOrderNum) ? parsedOrderNum : default : default,
 											};
 											foodServiceMenuItem.SubItems.Add(menuItem);
