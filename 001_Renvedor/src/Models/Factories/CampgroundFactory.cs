@@ -77,7 +77,7 @@ namespace Renvedor.Mobile.Models.Factories
                 campground.ExternalWebsiteUrl = xeGeneralInfo.Element("website").Element("external").Value.Trim();
                 if (string.IsNullOrEmpty(campground.ExternalWebsiteUrl) == false)
                 {
-                    campground.ExternalWebsiteUrl = (!campground.ExternalWebsiteUrl.Contains("http://")) ? "http://" + campground.ExternalWebsiteUrl : campground.ExternalWebsiteUrl;
+                    campground.ExternalWebsiteUrl = (!campground.ExternalWebsiteUrl.Contains("http://") && !campground.ExternalWebsiteUrl.Contains("https://")) ? "http://" + campground.ExternalWebsiteUrl : campground.ExternalWebsiteUrl;
                 }
             }
 
