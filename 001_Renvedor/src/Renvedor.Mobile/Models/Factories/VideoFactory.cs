@@ -44,7 +44,7 @@ namespace Renvedor.Mobile.Models.Factories
                 oVideo = xeCampground.Elements("videos").Elements("video").Where(x => x.Element("url").Value.ToLower().Equals(sVideoUrl.ToLower())).Select(x => new Video
                                                                                                                                                                    {
                                                                                                                                                                        Title = x.Element("title").Value.Trim(),
-                                                                                                                                                                       Thumbnail = GetNewImagePath(sCampgroundAlias, x.Element("thumbnail").Value.Trim()),
+                                                                                                                                                                       Thumbnail = x.Element("thumbnail") != null && !string.IsNullOrEmpty(x.Element("thumbnail").Value) ? GetNewImagePath(sCampgroundAlias, x.Element("thumbnail").Value.Trim()) : null,
                                                                                                                                                                        VideoLink = x.Element("videolink").Value.Trim()
                                                                                                                                                                    }).SingleOrDefault();
             }
