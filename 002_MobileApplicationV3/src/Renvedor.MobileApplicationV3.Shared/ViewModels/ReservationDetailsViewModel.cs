@@ -215,7 +215,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             get => this._campgroundId;
             set
             {
-                if (value.Contains("-"))
+                if (value != null && value.Contains("-"))
                 {
                     this._campgroundId = value.Substring(0, value.IndexOf("-"));
                 }
