@@ -21,8 +21,8 @@ namespace Renvedor.MobileApplicationV3.Views.Shared {
             BindableProperty.Create("IsMapPage", typeof(bool), typeof(HomeCampgroundCard), default(bool), defaultBindingMode: BindingMode.TwoWay, propertyChanged: IsMapPagePropertyChanged);
 
         public bool IsMapPage {
-            get;
-            set;
+            get { return (bool)GetValue(IsMapPageProperty); }
+            set { SetValue(IsMapPageProperty, value); }
         }
         private static void IsMapPagePropertyChanged(BindableObject bindable, object oldValue, object newValue) {
             HomeCampgroundCard currentControl = (HomeCampgroundCard)bindable;
