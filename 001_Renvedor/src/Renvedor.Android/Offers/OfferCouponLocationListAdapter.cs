@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Cryptography;
 using Android.Content;
 using Android.Graphics;
@@ -76,8 +77,8 @@ namespace Renvedor.Mobile.AL.Offers
                     }
                     else
                     {
-                        sLat = App.Current.LocationService.Location.Latitude.ToString();
-                        sLong = App.Current.LocationService.Location.Longitude.ToString();
+                        sLat = App.Current.LocationService.Location.Latitude.ToString(CultureInfo.InvariantCulture);
+                        sLong = App.Current.LocationService.Location.Longitude.ToString(CultureInfo.InvariantCulture);
                     }
                     if (vhViewHolder.btnNavigatge != null)
                     {
@@ -92,7 +93,7 @@ namespace Renvedor.Mobile.AL.Offers
                                     if (oLocationID != null)
                                     {
                                         var oCoupon = _lList[oLocationID.Position];
-                                        string url = ("http://maps.google.com/maps?saddr=" + sLat + "," + sLong + "&daddr=" + oCoupon.Latitude + "," + oCoupon.Longitude);
+                                        string url = ("http://maps.google.com/maps?saddr=" + sLat + "," + sLong + "&daddr=" + oCoupon.Latitude.ToString(CultureInfo.InvariantCulture) + "," + oCoupon.Longitude.ToString(CultureInfo.InvariantCulture));
                                         Intent iLaunchNav = new Intent(Intent.ActionView, Uri.Parse(url));
                                         iLaunchNav.SetClassName("com.google.android.apps.maps", "com.google.android.maps.MapsActivity");
                                         _cContext.StartActivity(iLaunchNav);
@@ -216,7 +217,7 @@ namespace Renvedor.Mobile.AL.Offers
 
                 if (vhViewHolder.ivNavigationMap != null)
                 {
-                    vhViewHolder.ivNavigationMap.SetUrlDrawable("https://maps.googleapis.com/maps/api/staticmap?center=" + oOffer.Latitude + "," + oOffer.Longitude + "&zoom=14&size=300x300");
+                    vhViewHolder.ivNavigationMap.SetUrlDrawable("https://maps.googleapis.com/maps/api/staticmap?center=" + oOffer.Latitude.ToString(CultureInfo.InvariantCulture) + "," + oOffer.Longitude.ToString(CultureInfo.InvariantCulture) + "&zoom=14&size=300x300");
                 }
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -722,8 +723,8 @@ namespace Renvedor.AndroidApp
                 }
                 else
                 {
-                    sLatitude = App.Current.LocationService.Location.Latitude.ToString();
-                    sLongitude = App.Current.LocationService.Location.Longitude.ToString();
+                    sLatitude = App.Current.LocationService.Location.Latitude.ToString(CultureInfo.InvariantCulture);
+                    sLongitude = App.Current.LocationService.Location.Longitude.ToString(CultureInfo.InvariantCulture);
                 }
 
                 if (oViewHolder.btnNavigatge != null)
@@ -735,7 +736,7 @@ namespace Renvedor.AndroidApp
                         {
                             if (sender is Button)
                             {
-                                string sUrl = "http://maps.google.com/maps?saddr=" + sLatitude + "," + sLongitude + "&daddr=" + lLocation.Latitude + "," + lLocation.Longitude;
+                                string sUrl = "http://maps.google.com/maps?saddr=" + sLatitude + "," + sLongitude + "&daddr=" + lLocation.Latitude.ToString(CultureInfo.InvariantCulture) + "," + lLocation.Longitude.ToString(CultureInfo.InvariantCulture);
 
                                 Intent idirectionIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(sUrl));
                                 idirectionIntent.SetClassName("com.google.android.apps.maps", "com.google.android.maps.MapsActivity");
@@ -840,8 +841,8 @@ namespace Renvedor.AndroidApp
 
                 if (oViewHolder.ivNavigationMap != null)
                 {
-                    string sMarkerSettings = "&markers=color:blue%7Clabel:%20%7C" + lLocation.Latitude + "," + lLocation.Longitude;
-                    oViewHolder.ivNavigationMap.SetUrlDrawable("https://maps.googleapis.com/maps/api/staticmap?center=" + lLocation.Latitude + "," + lLocation.Longitude + "&zoom=14&size=300x300" + sMarkerSettings);
+                    string sMarkerSettings = "&markers=color:blue%7Clabel:%20%7C" + lLocation.Latitude.ToString(CultureInfo.InvariantCulture) + "," + lLocation.Longitude.ToString(CultureInfo.InvariantCulture);
+                    oViewHolder.ivNavigationMap.SetUrlDrawable("https://maps.googleapis.com/maps/api/staticmap?center=" + lLocation.Latitude.ToString(CultureInfo.InvariantCulture) + "," + lLocation.Longitude.ToString(CultureInfo.InvariantCulture) + "&zoom=14&size=300x300" + sMarkerSettings);
                 }
 
                 string sSuffix = (dtCurrentDistanceType == DistanceType.Kilometers) ? "kms" : "miles";
