@@ -53,8 +53,8 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
             base.OnAppearing();
             if (!bDataBinded)
             {
-                DefaultDataBindAsync(_campgroundId).FireAndForgetSafeAsync();
                 bDataBinded = true;
+                DefaultDataBindAsync(_campgroundId).FireAndForgetSafeAsync();
             }
             var eventName = $"campground_{GetType().Name}";
             var logonId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);
@@ -117,6 +117,10 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
             }
             catch (Exception)
             {
+                AllEventItems.Clear();
+                HasCampgroundItems = false;
+                HasLocalItems = false;
+                bDataBinded = false;
             }
         }
 

@@ -61,9 +61,9 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
 
             if (!isDataBound)
             {
-                DefaultDataBindAsync(_campgroundId).FireAndForgetSafeAsync();
-
                 isDataBound = true;
+
+                DefaultDataBindAsync(_campgroundId).FireAndForgetSafeAsync();
             }
 
             string itemName = "campground_" + this.GetType().Name;
@@ -149,6 +149,10 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
             catch (Exception)
             {
                 //suppress exceptions for this page so the user does not see errors
+                AllRecreationItems.Clear();
+                HasCampgroundItems = false;
+                HasLocalItems = false;
+                isDataBound = false;
             }
         }
 
