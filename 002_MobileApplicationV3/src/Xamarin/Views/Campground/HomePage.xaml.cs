@@ -357,6 +357,8 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
 
         void Share_Clicked(object sender, System.EventArgs e)
         {
+            if (_campground == null)
+                return;
             MainThread.BeginInvokeOnMainThread(async () => await Share.RequestAsync(new ShareTextRequest
             {
                 Uri = string.Format("{0}/campgrounds/{1}/", AppSettings.BaseImageUrl, _campground.Alias)

@@ -259,6 +259,8 @@ namespace Renvedor.MobileApplicationV3.Views.Campground {
 
         private async void Share_Clicked(object sender, EventArgs e)
         {
+            if (_campground == null)
+                return;
             await Share.RequestAsync(new ShareTextRequest
             {
                 Uri = $"{Models.AppSettings.BaseImageUrl}/campgrounds/{_campground.Alias}/amenities/"
