@@ -72,6 +72,8 @@ namespace Renvedor.Tests
 			Assert.Contains("-- toast: Please select your equipment type.", app.Run("tap Apply"));
 
 			app.Run("pick Equipment 3");
+			app.Run("type Entry 32.5");
+			Assert.Contains("-- toast: Please enter your equipment length.", app.Run("tap Apply"));
 			app.Run("type Entry 32");
 			Assert.Contains("== FindRenvedorPage", app.Run("tap Apply"));
 			screen = app.Run("type CustomEntry Colorado Springs\\n");

@@ -57,6 +57,19 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
+		public void ShareLocationRefusedInTheWizardIsAskedForAgainFromThePreferences()
+		{
+			using App app = App.Forms();
+			app.Run("tap AgreeButton");
+			app.Run("check Share Location");
+			app.Run("deny");
+			app.Run("tap Continue");
+			app.Run("tap Continue as Guest");
+			app.Run("menu Preferences");
+			Assert.Contains("-- permission: ACCESS_COARSE_LOCATION, ACCESS_FINE_LOCATION", app.Run("check Share location"));
+		}
+
+		[Fact]
 		public void TheDistanceRowSwitchesToTheKilometersTheListsShow()
 		{
 			using App app = AsGuest();

@@ -88,6 +88,7 @@ namespace Renvedor.Tests
 			string screen = app.Run("tap btnAdd");
 			Assert.Contains("Button #btn_home_registered_rewards_account", screen);
 			Assert.Contains("-- toast: Account Added", screen);
+			Assert.DoesNotContain("7001234", File.ReadAllText(Path.Combine(app.DataDirectory, ".device", "analytics")));
 		}
 
 		[Fact]
@@ -129,6 +130,8 @@ namespace Renvedor.Tests
 			string screen = app.Run("tap Fall sale");
 			Assert.Contains("TextView #Notify_Single_List_Title_TextView \"Fall sale\"", screen);
 			Assert.DoesNotContain("Blank one", screen);
+			Assert.Contains("-- notification: Gate code changed | The new gate code is 4821", app.Run("push title=Gate code changed;body=The new gate code is 4821"));
+			Assert.Contains("TextView #Notify_Single_List_Title_TextView \"Gate code changed\"", app.Run("tap Gate code changed"));
 		}
 
 		#endregion
@@ -302,6 +305,7 @@ namespace Renvedor.Tests
 			string screen = app.Run("tap rewards_add_accountbtn");
 			Assert.Contains("TextView #accounts_number \"7005678\"", screen);
 			Assert.DoesNotContain("-- dialog", screen);
+			Assert.DoesNotContain("7005678", File.ReadAllText(Path.Combine(app.DataDirectory, ".device", "analytics")));
 		}
 
 		[Fact]
@@ -381,6 +385,19 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
+		public void N42_MerchantDistancesFollowTheMetricUnits()
+		{
+			using App app = Home(member: true);
+			app.Run("drawer");
+			app.Run("tap Settings");
+			app.Run("pick Units_spinner 1");
+			app.Run("back");
+			app.Run("gps 40.40 -105.50");
+			app.Run("tap btn_home_offers");
+			Assert.Contains("TextView #tvDistance \"About 3 kms away.\"", app.Run("tap Dining"));
+		}
+
+		[Fact]
 		public void N43_AMerchantsCouponsAreListed()
 		{
 			using App app = Offers("40.40 -105.50");
@@ -403,6 +420,15 @@ namespace Renvedor.Tests
 			Assert.Contains("\"Redeemable at these 2 locations:\"", screen);
 			Assert.Contains("TextView #OffersDetailsLocationsListAdapter_tvLocationDistance \"More than 100 miles away.\"", screen);
 			Assert.Contains("-- opened: http://maps.google.com/maps?saddr=40.4,-105.5&daddr=40.377,-105.523", app.Run("tap OffersDetailsLocationsListAdapter_btnNavigate"));
+		}
+
+		[Fact]
+		public void N44_AnOfferOpensBeforeTheLocationIsKnown()
+		{
+			using App app = Offers();
+			app.Run("tap All Categories");
+			Assert.Contains("TextView #Coupons_List_Offer_TextView \"20% off any tent\"", app.Run("tap Trailhead Outfitters"));
+			Assert.Contains("TextView #OfferDetailsFragment_tvValidUntil \"Valid Thru 12/31/2039 | ", app.Run("tap 20% off any tent"));
 		}
 
 		#endregion

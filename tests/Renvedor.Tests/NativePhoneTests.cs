@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using SQLite;
 using Xunit;
 
 namespace Renvedor.Tests
@@ -59,6 +60,17 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
+		public void TheMapKeepsOneMarkerACampgroundAfterAnotherScreen()
+		{
+			using App app = ToHome();
+			app.Run("gps 40.38 -105.52");
+			app.Run("menu Map");
+			app.Run("start MainActivity LoadType=SETTINGS");
+			string screen = app.Run("back");
+			Assert.Single(screen.Split('\n'), line => line.Contains("Marker \"Aspen Ridge Renvedor Journey\""));
+		}
+
+		[Fact]
 		public void LocationServicesTurnedOffGetTheAdviceOnce()
 		{
 			string dataFolder = App.NewDataFolder();
@@ -96,6 +108,16 @@ namespace Renvedor.Tests
 			using App app = ToAspenRidge();
 			Assert.Contains("-- menu: Map | Share", app.Screen);
 			Assert.Contains("-- opened: send text/plain: https://campgrounds-directory.example/campgrounds/aspen-ridge", app.Run("menu Share"));
+		}
+
+		[Fact]
+		public void ShareBeforeACampgroundIsChosenDoesNothing()
+		{
+			using App app = ToHome(null, "--screen", "large");
+			app.Run("start MainActivity LoadType=SEARCH");
+			string screen = app.Run("menu Share");
+			Assert.Contains("TextView \"Select a campground to see its details.\"", screen);
+			Assert.DoesNotContain("-- error", screen);
 		}
 
 		[Fact]
@@ -145,6 +167,8 @@ namespace Renvedor.Tests
 			Assert.Contains("ImageView #imgRedeemBuilding", screen);
 			Assert.Contains("TextView #txtName \"Jane Camper\"", screen);
 			Assert.DoesNotContain("-- error", screen);
+			using SQLiteConnection c = new SQLiteConnection(Path.Combine(app.DataDirectory, "AppData", "sqlite.db"));
+			Assert.Contains("<Status>Cancelled</Status>", c.ExecuteScalar<string>("select RecentReservationsData from VkrAccount"));
 		}
 
 		static App ToFeedback()
