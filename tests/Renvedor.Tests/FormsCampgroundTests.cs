@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 9: the Forms app's campground home and its sections (F18-F37), each reached from the side menu's map list.
+	// The Forms app's campground home and its sections, each reached from the side menu's map list.
 	[Collection("device")]
 	public class FormsCampgroundTests
 	{
@@ -29,7 +29,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F18_TheHomeShowsItsSectionsBadgeAndMenu()
+		public void TheHomeShowsItsSectionsBadgeAndMenu()
 		{
 			using App app = OpenCampground("Lake George");
 			string screen = app.Screen;
@@ -42,7 +42,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F18_SubscribingStoresThePreferenceOnTheServer()
+		public void SubscribingStoresThePreferenceOnTheServer()
 		{
 			using App app = OpenCampground("Estes Park");
 			Assert.Contains("-- dialog \"Campground Notifications\": \"Receive notifications from Aspen Ridge Renvedor Journey?\"", app.Run("tap FrameSubscribe"));
@@ -51,19 +51,19 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F18_TheSiteMapOpensInThePhotoBrowser()
+		public void TheSiteMapOpensInThePhotoBrowser()
 		{
 			using App app = OpenCampground("Estes Park");
 			string screen = app.Run("tap MAP");
 			Assert.Contains("-- popup PopupPage \"Photos\"", screen);
 			Assert.Contains("[0] Label \"Aspen Ridge Renvedor Journey Site Map\"", screen);
 			Assert.Contains("/aspen-ridge/sitemap/sitemap.jpg?width=", screen);
-			// Issue 14: Share downloads the photo from the server and hands the file to the share sheet.
+			// Share downloads the photo from the server and hands the file to the share sheet.
 			Assert.Contains("-- opened: share:file://" + Path.Combine(app.DataDirectory, "sitemap.jpg"), app.Run("tap Share"));
 		}
 
 		[Fact]
-		public void F19_AMembersBookingCarriesTheCardAndBackAsksFirst()
+		public void AMembersBookingCarriesTheCardAndBackAsksFirst()
 		{
 			using App app = OpenCampground("Estes Park", member: true);
 			string screen = app.Run("tap Reservations");
@@ -74,7 +74,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F20_CallOpensTheDialer()
+		public void CallOpensTheDialer()
 		{
 			using App app = OpenCampground("Estes Park");
 			Assert.Contains("#txtReservationPhone \"800-555-0142\"", app.Run("tap U+F095"));
@@ -82,7 +82,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F21_EmailOpensTheMailApp()
+		public void EmailOpensTheMailApp()
 		{
 			using App app = OpenCampground("Estes Park");
 			Assert.Contains("-- popup EmailPopup", app.Run("tap Email"));
@@ -90,7 +90,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F22_DirectionsShowTheWayAndNavigate()
+		public void DirectionsShowTheWayAndNavigate()
 		{
 			using App app = OpenCampground("Estes Park");
 			Assert.Contains("#lDrivingDirections \"From US 34 in Estes Park take Fall River Road west", app.Run("tap Navigate"));
@@ -98,14 +98,14 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F23_TheAlertShowsItsText()
+		public void TheAlertShowsItsText()
 		{
 			using App app = OpenCampground("Moab");
 			Assert.Contains("#displayTextLabel \"Flash flood watch: the wash road to sites 60-72 may close without notice.\"", app.Run("tap Alert"));
 		}
 
 		[Fact]
-		public void F24_TheSpecialConditionOpens()
+		public void TheSpecialConditionOpens()
 		{
 			using App app = OpenCampground("Estes Park");
 			string screen = app.Run("tap Safety UPDATE");
@@ -114,7 +114,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F25_AHotDealsBookingCarriesItsCode()
+		public void AHotDealsBookingCarriesItsCode()
 		{
 			using App app = OpenCampground("Estes Park");
 			Assert.Contains("Label \"Rewards Member Breakfast\"", app.Run("tap HOT DEALS"));
@@ -122,7 +122,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F26_AmenitiesListTheCommonAndAdditionalOnes()
+		public void AmenitiesListTheCommonAndAdditionalOnes()
 		{
 			using App app = OpenCampground("Estes Park");
 			string screen = app.Run("tap AMENITIES");
@@ -131,7 +131,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F27_ALocalActivityShowsItsAddressAndPhone()
+		public void ALocalActivityShowsItsAddressAndPhone()
 		{
 			using App app = OpenCampground("Estes Park");
 			Assert.Contains("Label \"Fly Fishing\"", app.Run("tap RECREATION"));
@@ -142,7 +142,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F28_EventsShowTheirTimesWithMinutes()
+		public void EventsShowTheirTimesWithMinutes()
 		{
 			using App app = OpenCampground("Estes Park");
 			Assert.Contains("Label \"May 1, 2024, Every Weekend @ 7:30pm - 8:30pm\"", app.Run("tap EVENTS"));
@@ -151,7 +151,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F29_TheLocalAreaOpensAnAttraction()
+		public void TheLocalAreaOpensAnAttraction()
 		{
 			using App app = OpenCampground("Estes Park");
 			app.Run("tap LOCAL EVENTS");
@@ -161,7 +161,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F30_EachAlbumShowsItsPhotosAndAPhotoOpensTheBrowser()
+		public void EachAlbumShowsItsPhotosAndAPhotoOpensTheBrowser()
 		{
 			using App app = OpenCampground("Estes Park");
 			app.Run("tap PHOTOS");
@@ -175,7 +175,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F31_AVenueShowsItsMenu()
+		public void AVenueShowsItsMenu()
 		{
 			using App app = OpenCampground("Estes Park");
 			app.Run("tap FOOD");
@@ -187,7 +187,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F32_GeneralInformationShowsTheItemsAndTheHosts()
+		public void GeneralInformationShowsTheItemsAndTheHosts()
 		{
 			using App app = OpenCampground("Estes Park");
 			string screen = app.Run("tap GENERAL INFO");
@@ -196,7 +196,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F33_GroupsShowTheirPitchAndServices()
+		public void GroupsShowTheirPitchAndServices()
 		{
 			using App app = OpenCampground("Estes Park");
 			string screen = app.Run("tap GROUPS");
@@ -205,7 +205,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F34_ExtendedStaysShowTheirSpecials()
+		public void ExtendedStaysShowTheirSpecials()
 		{
 			using App app = OpenCampground("Estes Park");
 			string screen = app.Run("tap EXTENDED STAYS");
@@ -214,7 +214,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F35_ABlogPostOpens()
+		public void ABlogPostOpens()
 		{
 			using App app = OpenCampground("Estes Park");
 			app.Run("tap BLOG");
@@ -222,7 +222,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F36_ReviewsByTypeWithTheEmptyTabsText()
+		public void ReviewsByTypeWithTheEmptyTabsText()
 		{
 			using App app = OpenCampground("Moab");
 			string all = app.Run("tap Read More");
@@ -235,7 +235,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F37_TheBrandLogoExplainsTheSegments()
+		public void TheBrandLogoExplainsTheSegments()
 		{
 			using App app = OpenCampground("Estes Park");
 			string screen = app.Run("tap imgBrandSegment");

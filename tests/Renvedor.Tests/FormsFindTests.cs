@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 8: the Forms app's find a campground, search availability, filters and saved filters, and the map (F14-F17).
+	// The Forms app's find a campground, search availability, filters and saved filters, and the map.
 	[Collection("device")]
 	public class FormsFindTests
 	{
@@ -78,7 +78,7 @@ namespace Renvedor.Tests
 			Assert.Contains("== FindRenvedorPage", app.Run("tap Apply"));
 			screen = app.Run("type CustomEntry Colorado Springs\\n");
 			Assert.Contains("SearchAvailabilityCard", screen);
-			// Issue 14: with two results the second card (Aspen Ridge) gets its sites too.
+			// With two results the second card (Aspen Ridge) gets its sites too.
 			Assert.Contains("Button \"RV Sites\"", screen.Substring(screen.IndexOf("Aspen Ridge Renvedor Journey")));
 			screen = app.Run("tap RV Sites");
 			Assert.Contains("== ReservePage", screen);

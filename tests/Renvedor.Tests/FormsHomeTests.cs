@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 7: the Forms app's home dashboard, its prompts and cards, and the weather (F7-F13, F60).
+	// The Forms app's home dashboard, its prompts and cards, the weather and the review prompt.
 	[Collection("device")]
 	public class FormsHomeTests
 	{

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 10: the Forms app's My Stuff, reservations, rewards and the account (F38-F53), as a guest, as Jane and as the MFA member.
+	// The Forms app's My Stuff, reservations, rewards and the account, as a guest, as Jane and as the MFA member.
 	[Collection("device")]
 	public class FormsMyStuffTests
 	{
@@ -39,7 +39,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F38_MyStuffReachesTheReservationsFromTheTabAndFromTheSideMenu()
+		public void MyStuffReachesTheReservationsFromTheTabAndFromTheSideMenu()
 		{
 			using App app = Jane();
 			app.Run("tap My Stuff");
@@ -51,7 +51,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F39_RecentlyViewedShowsTheDistance()
+		public void RecentlyViewedShowsTheDistance()
 		{
 			using App app = Jane();
 			app.Run("menu My Stuff");
@@ -65,7 +65,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F40_FavouritesComeNearestFirstWithTheirDistances()
+		public void FavouritesComeNearestFirstWithTheirDistances()
 		{
 			using App app = Jane("gps 40.76 -111.89", "tap AgreeButton", "check Share Location", "allow");
 			app.Run("menu My Stuff");
@@ -74,7 +74,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F41_MyReservationsSplitsTheStaysByTab()
+		public void MyReservationsSplitsTheStaysByTab()
 		{
 			using App app = Jane();
 			Assert.Contains("Label \"Aspen Ridge Renvedor Journey\"", app.Run("tap My Reservations"));
@@ -82,7 +82,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F42_ReservationDetailsShowTheStayAndItsActions()
+		public void ReservationDetailsShowTheStayAndItsActions()
 		{
 			using App app = Jane();
 			app.Run("tap My Reservations");
@@ -100,7 +100,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F43_PointHistoryOpensTheReservationsAndACurrentCardHasNoRenew()
+		public void PointHistoryOpensTheReservationsAndACurrentCardHasNoRenew()
 		{
 			using App app = Jane();
 			string screen = app.Run("menu Rewards");
@@ -113,7 +113,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F43_AnExpiredCardRenews()
+		public void AnExpiredCardRenews()
 		{
 			using App app = MfaMember();
 			app.Run("menu Rewards");
@@ -121,14 +121,14 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F44_TheRewardsSignUpShowsThePrice()
+		public void TheRewardsSignUpShowsThePrice()
 		{
 			using App app = Guest();
 			Assert.Contains("Label \"Join Renvedor Rewards for $33 and start saving.\"", app.Run("menu Rewards"));
 		}
 
 		[Fact]
-		public void F45_WhatsNewOpensThePartnersSavings()
+		public void WhatsNewOpensThePartnersSavings()
 		{
 			using App app = Jane();
 			app.Run("menu Rewards");
@@ -137,7 +137,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F46_RedeemPointsExplainsEarningAndRedeeming()
+		public void RedeemPointsExplainsEarningAndRedeeming()
 		{
 			using App app = Jane();
 			app.Run("menu Rewards");
@@ -146,7 +146,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F49_TheAccountMenuOpensAgainAfterSigningOut()
+		public void TheAccountMenuOpensAgainAfterSigningOut()
 		{
 			using App app = Jane();
 			Assert.Contains("Label \"Welcome, Jane\"", app.Run("menu Account"));
@@ -155,7 +155,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F50_TheAvatarChooserMarksTheCurrentAvatar()
+		public void TheAvatarChooserMarksTheCurrentAvatar()
 		{
 			using App app = Jane();
 			app.Run("menu Account");
@@ -166,7 +166,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F51_SignInFromTheAccountRefusesAWrongPassword()
+		public void SignInFromTheAccountRefusesAWrongPassword()
 		{
 			using App app = Guest();
 			app.Run("menu Account");
@@ -180,7 +180,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F52_MfaShowsCamperServicesAndSignsInWithTheCode()
+		public void MfaShowsCamperServicesAndSignsInWithTheCode()
 		{
 			using App app = SignedIn("mfa.user@example.com", "Secure#22");
 			Assert.Contains("Label #CamperServicesNumber \"Need help signing in? Call Camper Services at 1-800-555-0199.\"", app.Screen);
@@ -191,7 +191,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void F53_AccountWebPagesLoadAndCloseByBackOrTheCloseMark()
+		public void AccountWebPagesLoadAndCloseByBackOrTheCloseMark()
 		{
 			using App app = Guest();
 			app.Run("menu Account");

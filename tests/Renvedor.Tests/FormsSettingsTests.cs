@@ -3,8 +3,8 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 11: the Forms app's notifications, settings, preferences, content update, feedback, about, the loading overlay,
-	// analytics and the head's notification permission (F54-F57, F59, F61, F62, F64, F65, H1), reached through the side menu.
+	// The Forms app's notifications, settings, preferences, content update, feedback, about, the loading overlay,
+	// analytics and the head's notification permission, reached through the side menu.
 	[Collection("device")]
 	public class FormsSettingsTests
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 3: the Forms app from its Android head through the first-run wizard to the home tab container (F1-F6).
+	// The Forms app from its Android head through the first-run wizard to the home tab container.
 	[Collection("device")]
 	public class FormsStartTests
 	{
@@ -103,7 +103,7 @@ namespace Renvedor.Tests
 			Assert.DoesNotContain("-- flyout", about);
 		}
 
-		// Issue 14: the menu marks what shows, so the item of a page popped by Back, or of a tab left, opens again.
+		// The menu marks what shows, so the item of a page popped by Back, or of a tab left, opens again.
 		[Fact]
 		public void TheSideMenuOpensAPageAgainAfterBackAndAfterATabChange()
 		{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 6: the native jobs that work, each run from the launcher on the device against the server stand-in.
+	// The native jobs, each run from the launcher on the device against the server stand-in.
 	[Collection("device")]
 	public class NativeJobsTests
 	{
@@ -64,7 +64,7 @@ namespace Renvedor.Tests
 		#region Start, home and push
 
 		[Fact]
-		public void N2_ATappedPushOpensTheInboxWithIt()
+		public void ATappedPushOpensTheInboxWithIt()
 		{
 			using App app = Home();
 			app.Run("back");
@@ -77,7 +77,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N7_TheWizardLogsInARewardsAccount()
+		public void TheWizardLogsInARewardsAccount()
 		{
 			using App app = ToRewardsStep();
 			Assert.Contains("\"Please enter your card number and password.\"", app.Run("tap btnAdd"));
@@ -92,7 +92,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N10_TheSecondStartRegistersTheDeviceForPush()
+		public void TheSecondStartRegistersTheDeviceForPush()
 		{
 			string dataFolder = App.NewDataFolder();
 			using (SQLiteConnection c = new SQLiteConnection(Path.Combine(_sGuest.Value, "AppData", "sqlite.db")))
@@ -106,7 +106,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N12_HomeCountsNewNotificationsAndOpensItsScreens()
+		public void HomeCountsNewNotificationsAndOpensItsScreens()
 		{
 			using App app = Home();
 			Assert.Contains("Button #btn_home_notifications \"Notifications\"", app.Screen);
@@ -122,7 +122,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N48_APushIsPostedAndStored()
+		public void APushIsPostedAndStored()
 		{
 			using App app = Home();
 			Assert.Contains("-- notification: Fall sale | 20 percent off", app.Run("push title=Fall sale;body=20 percent off;deep-link=https://renvedor.com/deals"));
@@ -139,7 +139,7 @@ namespace Renvedor.Tests
 		#region Campground lists
 
 		[Fact]
-		public void N13_NearbyListsCampgroundsByDistanceOnceTheLocationIsKnown()
+		public void NearbyListsCampgroundsByDistanceOnceTheLocationIsKnown()
 		{
 			using App app = Home();
 			app.Run("drawer");
@@ -153,7 +153,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N15_RecentlyViewedListsTheLatestFirst()
+		public void RecentlyViewedListsTheLatestFirst()
 		{
 			using App app = Home();
 			app.Run("drawer");
@@ -174,7 +174,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N16_FavoritesFollowTheLongPress()
+		public void FavoritesFollowTheLongPress()
 		{
 			using App app = Home();
 			app.Run("drawer");
@@ -195,7 +195,7 @@ namespace Renvedor.Tests
 		#region Campground details
 
 		[Fact]
-		public void N22_PhotosOpenAnAlbumAndAPicture()
+		public void PhotosOpenAnAlbumAndAPicture()
 		{
 			using App app = Details("Aspen");
 			string albums = app.Run("tap detailsPhotosBtn");
@@ -206,7 +206,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N23_ActivitiesAreSplitIntoCampgroundAndLocal()
+		public void ActivitiesAreSplitIntoCampgroundAndLocal()
 		{
 			using App app = Details("Aspen");
 			string campground = app.Run("tap detailsActivityCampgroundBtn");
@@ -221,7 +221,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N25_AttractionsOpenInADialog()
+		public void AttractionsOpenInADialog()
 		{
 			using App app = Details("Aspen");
 			Assert.Contains("TextView #campground_article_title \"Rocky Mountain National Park\"", app.Run("tap detailsAttractionsBtn"));
@@ -229,7 +229,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N26_AHotDealReservesWithItsCode()
+		public void AHotDealReservesWithItsCode()
 		{
 			using App app = Details("Aspen");
 			Assert.Contains("TextView #tvTime \"Use Code: *V\"", app.Run("tap detailsHotDealsBtn"));
@@ -239,7 +239,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N27_NewsOpensInADialog()
+		public void NewsOpensInADialog()
 		{
 			using App app = Details("Aspen");
 			Assert.Contains("\"New riverside sites\"", app.Run("tap detailsNewsBtn"));
@@ -247,7 +247,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N28_GeneralInformationOpensInADialog()
+		public void GeneralInformationOpensInADialog()
 		{
 			using App app = Details("Aspen");
 			Assert.Contains("\"Quiet hours\"", app.Run("tap detailsGeneralBtn"));
@@ -255,7 +255,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N29_AmenitiesShowTheirChargesAndTheAdditionalOnes()
+		public void AmenitiesShowTheirChargesAndTheAdditionalOnes()
 		{
 			using App app = Details("Aspen");
 			string screen = app.Run("tap detailsAmenitiesBtn");
@@ -266,7 +266,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N30_ReviewsAreFilteredBySiteType()
+		public void ReviewsAreFilteredBySiteType()
 		{
 			using App app = Details("Canyon");
 			Assert.Contains("\"Windy at night, stake your tent well.\"", app.Run("tap detailsReviewsBtn"));
@@ -277,7 +277,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N31_TheReservationPageCarriesTheMembersCard()
+		public void TheReservationPageCarriesTheMembersCard()
 		{
 			using App app = Details("Aspen", member: true);
 			string screen = app.Run("tap detailsReserveBtn");
@@ -290,7 +290,7 @@ namespace Renvedor.Tests
 		#region Rewards and offers
 
 		[Fact]
-		public void N33_AnAccountIsAddedOnceWithTheRightPassword()
+		public void AnAccountIsAddedOnceWithTheRightPassword()
 		{
 			using App app = Home(member: true);
 			app.Run("tap btn_home_registered_rewards_account");
@@ -309,7 +309,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N34_AStoredPasswordIsUpdated()
+		public void AStoredPasswordIsUpdated()
 		{
 			using App app = Home(member: true);
 			app.Run("tap btn_home_registered_rewards_account");
@@ -322,7 +322,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N35_TheSummaryShowsTheMembersPoints()
+		public void TheSummaryShowsTheMembersPoints()
 		{
 			using App app = Home(member: true);
 			app.Run("tap btn_home_registered_rewards_account");
@@ -334,7 +334,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N37_TheCardShowsItsFrontAndBack()
+		public void TheCardShowsItsFrontAndBack()
 		{
 			using App app = Home(member: true);
 			app.Run("tap btn_home_registered_rewards_account");
@@ -346,7 +346,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N39_OffersWithoutAnAccountAddOne()
+		public void OffersWithoutAnAccountAddOne()
 		{
 			using App app = Home();
 			app.Run("tap btn_home_offers");
@@ -361,7 +361,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N40_TheCategoriesAreTheServicesAfterAll()
+		public void TheCategoriesAreTheServicesAfterAll()
 		{
 			using App app = Offers();
 			Assert.Contains("Button #btnSearch \"Search Offers\"", app.Screen);
@@ -371,7 +371,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N42_MerchantsAreThoseOfTheCategoryNearby()
+		public void MerchantsAreThoseOfTheCategoryNearby()
 		{
 			using App app = Offers("40.40 -105.50");
 			string dining = app.Run("tap Dining");
@@ -385,7 +385,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N42_MerchantDistancesFollowTheMetricUnits()
+		public void MerchantDistancesFollowTheMetricUnits()
 		{
 			using App app = Home(member: true);
 			app.Run("drawer");
@@ -398,7 +398,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N43_AMerchantsCouponsAreListed()
+		public void AMerchantsCouponsAreListed()
 		{
 			using App app = Offers("40.40 -105.50");
 			app.Run("tap All Categories");
@@ -410,7 +410,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N44_AnOffersDetailsShowItsLocations()
+		public void AnOffersDetailsShowItsLocations()
 		{
 			using App app = Offers("40.40 -105.50");
 			app.Run("tap All Categories");
@@ -423,7 +423,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N44_AnOfferOpensBeforeTheLocationIsKnown()
+		public void AnOfferOpensBeforeTheLocationIsKnown()
 		{
 			using App app = Offers();
 			app.Run("tap All Categories");
@@ -436,7 +436,7 @@ namespace Renvedor.Tests
 		#region Notifications, settings and about
 
 		[Fact]
-		public void N46_TheInboxOpensAndDeletesMessages()
+		public void TheInboxOpensAndDeletesMessages()
 		{
 			using App app = Home();
 			app.Run("push title=Fall sale;body=20 percent off;deep-link=https://renvedor.com/deals");
@@ -450,7 +450,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N47_AnUpdateRaisesAlertAndFavoriteNotifications()
+		public void AnUpdateRaisesAlertAndFavoriteNotifications()
 		{
 			using App app = Home(member: true);
 			app.Run("gps 40.38 -105.52");
@@ -469,7 +469,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N49_SettingsAreKeptAndUnitsChangeTheDistances()
+		public void SettingsAreKeptAndUnitsChangeTheDistances()
 		{
 			string dataFolder = App.NewDataFolder();
 			using (App app = Home(dataFolder: dataFolder))
@@ -492,7 +492,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N50_AnUpdateBringsTheServersRevision()
+		public void AnUpdateBringsTheServersRevision()
 		{
 			using App app = Home();
 			app.Run("drawer");
@@ -502,7 +502,7 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void N51_AboutShowsTheVersionAndTheLegalLinks()
+		public void AboutShowsTheVersionAndTheLegalLinks()
 		{
 			using App app = Home();
 			app.Run("drawer");

@@ -5,7 +5,8 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 6: the native jobs that need a part of the phone (N8 search key and dual pane, N9, N11, N19-N21, N38, N45, N52, N53).
+	// The native jobs that need a part of the phone: search key, dual pane, the map, location services, review prompt, details menu,
+	// call, site map, launch types, redemption and the feedback form.
 	[Collection("device")]
 	public class NativePhoneTests
 	{

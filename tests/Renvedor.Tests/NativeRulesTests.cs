@@ -3,7 +3,8 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 6: the native jobs that gave a wrong result through a plain slip or the server's data (N14, N17, N18, N24, N32, N36, N41).
+	// The native jobs that gave a wrong result through a plain slip or the server's data: offline search, the map's info window,
+	// the filter, event times, account deletion, reservation history and offer search.
 	[Collection("device")]
 	public class NativeRulesTests
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 2: the native app from its launcher through the first-run wizard to the main shell (N1, N3-N6, N8, N12, N54).
+	// The native app from its launcher through the first-run wizard to the main shell.
 	[Collection("device")]
 	public class NativeStartTests
 	{
