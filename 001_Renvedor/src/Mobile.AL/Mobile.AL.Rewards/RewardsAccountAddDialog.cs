@@ -14,7 +14,6 @@ using Renvedor.Mobile.Models;
 using Renvedor.Mobile.AL.Campground;
 using Firebase.Messaging;
 using Renvedor.Mobile.AL.Factories;
-using Activity = Android.App.Activity;
 
 namespace Renvedor.Mobile.AL.Rewards
 {
@@ -175,7 +174,7 @@ namespace Renvedor.Mobile.AL.Rewards
 				if (this.Activity != null)
 				{
 					// Run on UI thread
-					((Activity)this.Activity).RunOnUiThread (new Action (() => 
+					this.Activity.RunOnUiThread (new Action (() => 
 						{			
 							tvErrorMessage.Visibility = ViewStates.Gone;
 							btnAdd.Enabled = false;
@@ -230,7 +229,7 @@ namespace Renvedor.Mobile.AL.Rewards
 													if (this.Activity != null)
 													{
 														// Run on UI thread
-														((Activity)this.Activity).RunOnUiThread (new Action (() => 
+														this.Activity.RunOnUiThread (new Action (() => 
 															{
 
 																tvErrorMessage.Text = GetString (Resource.String.rw_account_already_exists);
@@ -244,7 +243,7 @@ namespace Renvedor.Mobile.AL.Rewards
 													if (this.Activity != null)
 													{
 														// Run on UI thread
-														((Activity)this.Activity).RunOnUiThread (new Action (() => 
+														this.Activity.RunOnUiThread (new Action (() => 
 															{
 
 																// Show progress
@@ -308,7 +307,7 @@ namespace Renvedor.Mobile.AL.Rewards
 																	if (this.Activity != null)
 																	{
 																		// Run on UI thread
-																		((Activity)this.Activity).RunOnUiThread (new Action (() => 
+																		this.Activity.RunOnUiThread (new Action (() => 
 																			{
 
 																				tvErrorMessage.Text = GetString (Resource.String.rw_add_tracking_off);
@@ -322,7 +321,7 @@ namespace Renvedor.Mobile.AL.Rewards
 															if (this.Activity != null)
 															{
 																// Run on UI thread
-																((Activity)this.Activity).RunOnUiThread (new Action (() => 
+																this.Activity.RunOnUiThread (new Action (() => 
 																	{
 
 																		tvErrorMessage.Text = vmrResult.ErrorMessage;
@@ -337,7 +336,7 @@ namespace Renvedor.Mobile.AL.Rewards
 														if (this.Activity != null)
 														{
 															// Run on UI thread
-															((Activity)this.Activity).RunOnUiThread (new Action (() => 
+															this.Activity.RunOnUiThread (new Action (() => 
 															{
 
 																tvErrorMessage.Text = GetString (Resource.String.rw_login_error);
@@ -351,7 +350,7 @@ namespace Renvedor.Mobile.AL.Rewards
 											{
 												if (this.Activity != null)
 												{
-													((Activity)this.Activity).RunOnUiThread (new Action (() => 
+													this.Activity.RunOnUiThread (new Action (() => 
 														{
 															tvErrorMessage.Text = GetString (Resource.String.login_profile_not_complete);
 															tvErrorMessage.Visibility = ViewStates.Visible;
@@ -362,7 +361,7 @@ namespace Renvedor.Mobile.AL.Rewards
 											// Re-enable the button and hide progress
 											if (this.Activity != null)
 											{
-												((Activity)this.Activity).RunOnUiThread (new Action (() => 
+												this.Activity.RunOnUiThread (new Action (() => 
 												{
 
 													if (pbProgressBar != null)
@@ -379,7 +378,7 @@ namespace Renvedor.Mobile.AL.Rewards
 								{
 									if (this.Activity != null)
 									{
-										((Activity)this.Activity).RunOnUiThread (new Action (() => 
+										this.Activity.RunOnUiThread (new Action (() => 
 											{
 												btnAdd.Enabled = true;
 												tvErrorMessage.Text = GetString (Resource.String.rw_login_error);
@@ -392,7 +391,7 @@ namespace Renvedor.Mobile.AL.Rewards
 							{
 								if (this.Activity != null)
 								{
-									((Activity)this.Activity).RunOnUiThread (new Action (() => 
+									this.Activity.RunOnUiThread (new Action (() => 
 										{
 											btnAdd.Enabled = true;
 											tvErrorMessage.Text = GetString (Resource.String.profile_connection_needed);
@@ -407,7 +406,7 @@ namespace Renvedor.Mobile.AL.Rewards
 					if (this.Activity != null) 
 					{
 						// Run on UI thread
-						((Activity)this.Activity).RunOnUiThread (new Action (() => 
+						this.Activity.RunOnUiThread (new Action (() => 
 							{	
 								btnAdd.Enabled = true;
 								tvErrorMessage.Text = GetString (Resource.String.rw_login_error);

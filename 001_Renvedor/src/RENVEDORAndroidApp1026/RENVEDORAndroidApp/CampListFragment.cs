@@ -27,7 +27,6 @@ using Renvedor.Mobile.Business;
 
 using Fragment = Android.Support.V4.App.Fragment;
 using FragmentTransaction = Android.Support.V4.App.FragmentTransaction;
-using Activity = Android.App.Activity;
 
 namespace Renvedor.AndroidApp
 {
@@ -640,7 +639,7 @@ namespace Renvedor.AndroidApp
         public override Android.Views.View OnCreateView(LayoutInflater iInflater, ViewGroup vgContainer, Bundle bSavedInstanceState)
         {
             View vView = iInflater.Inflate(Resource.Layout.FragmentCampList, vgContainer, false);
-            View vTemp = ((Activity)this.Activity).FindViewById(Resource.Id.SecondaryFrame);
+            View vTemp = this.Activity.FindViewById(Resource.Id.SecondaryFrame);
             this.IsDualPane = ((vTemp != null) && (vTemp.Visibility == ViewStates.Visible));
            
             this._tvEmpty = vView.FindViewById<TextView>(Resource.Id.tvEmpty);

@@ -9,7 +9,6 @@ using Renvedor.Mobile.AL.Campground;
 using Android.Util;
 using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.AL.Services;
-using Activity = Android.App.Activity;
 
 namespace Renvedor.Mobile.AL.Data
 {
@@ -71,7 +70,7 @@ namespace Renvedor.Mobile.AL.Data
 				{
 					if (Activity != null)
 					{
-						((Activity)Activity).RunOnUiThread(() =>
+						Activity.RunOnUiThread(() =>
 						{
 							if (_pbProgressBar != null)
 							{
@@ -99,7 +98,7 @@ namespace Renvedor.Mobile.AL.Data
 							{
 								if (Activity != null)
 								{
-									((Activity)Activity).RunOnUiThread(() =>
+									Activity.RunOnUiThread(() =>
 									{
 										if (_pbProgressBar != null)
 										{
@@ -122,7 +121,7 @@ namespace Renvedor.Mobile.AL.Data
 
 								if (Activity != null)
 								{
-									((Activity)Activity).RunOnUiThread(() =>
+									Activity.RunOnUiThread(() =>
 									{
 										if (_pbProgressBar != null)
 										{
@@ -140,7 +139,7 @@ namespace Renvedor.Mobile.AL.Data
 					{
 						if (Activity != null)
 						{
-							((Activity)Activity).RunOnUiThread(() =>
+							Activity.RunOnUiThread(() =>
 							{
 								if ((_pbProgressBar != null) && (_tvUpdate != null) && (_tvError != null))
 								{

@@ -41,7 +41,7 @@ namespace Renvedor.MobileApplicationV3
                     page = new MapPage();
                     break;
                 case MenuItemType.Account:
-                    page = await RenvedorApp.Current.IsAuthenticated(deviceProfile, contentProfile) ? new AccountMenuPage() : (Page)new AccountLoginPage();
+                    page = await RenvedorApp.Current.IsAuthenticated(deviceProfile, contentProfile) ? new AccountMenuPage() : new AccountLoginPage();
                     break;
                 case MenuItemType.MyStuff:
                     var homeTabbedPage = new HomeTabbedPage();
@@ -51,7 +51,7 @@ namespace Renvedor.MobileApplicationV3
                 case MenuItemType.Rewards:
                     var user = await RenvedorApp.Current.GetUser(deviceProfile, contentProfile);
                     pushedPage = user?.CurrentRewardsAccount != null ? new RewardsPage()
-                        : (Page)new RewardsVkrLogin((int)(user == null ? NoRewardsViewModel.RewardsLoginPageType.LoggedOut : NoRewardsViewModel.RewardsLoginPageType.LoggedInNoVKR));
+                        : new RewardsVkrLogin((int)(user == null ? NoRewardsViewModel.RewardsLoginPageType.LoggedOut : NoRewardsViewModel.RewardsLoginPageType.LoggedInNoVKR));
                     page = new HomeTabbedPage();
                     break;
                 case MenuItemType.Stays:

@@ -88,7 +88,7 @@ namespace Renvedor.Mobile.AL.Campground
 
 				if (App.Current.CampgroundFilterID != null) {
 					if (item.ID == App.Current.CampgroundFilterID.Value) {
-						((View)vwCell).Selected = true;
+						vwCell.Selected = true;
 					}
 				}
 

@@ -8,7 +8,7 @@ namespace Renvedor.Mobile.Models.Factories
 		public static Merchants Construct(Renvedor.ObveTiaServices.Merchants sasMerchants)
         {
 			Merchants mMerchants = new Merchants();
-			mMerchants.TotalCount = ObjectExtension.HasPropertyOrField(typeof(Renvedor.ObveTiaServices.Merchants), "TotalCount") ? sasMerchants.TotalCount : (int)0;
+			mMerchants.TotalCount = ObjectExtension.HasPropertyOrField(typeof(Renvedor.ObveTiaServices.Merchants), "TotalCount") ? sasMerchants.TotalCount : 0;
 			mMerchants.ErrorMessage = ObjectExtension.HasPropertyOrField(typeof(Renvedor.ObveTiaServices.Merchants), "ErrorMessage") ? sasMerchants.ErrorMessage : string.Empty;
 
 			List<Merchant> mWithCityList = new List<Merchant>();

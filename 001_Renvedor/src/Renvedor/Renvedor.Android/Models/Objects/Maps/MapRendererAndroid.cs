@@ -350,7 +350,7 @@ namespace Renvedor.MobileApplicationV3.Droid.Models.Objects.Maps
             // fix for viewports crossing the international date line
             if (minimumLongitude < -180)
             {
-                if (pinPosition.Latitude < maximumLatitude && pinPosition.Latitude > minimumLatitude && pinPosition.Longitude > (double)-180 && pinPosition.Longitude < maximumLongitude)
+                if (pinPosition.Latitude < maximumLatitude && pinPosition.Latitude > minimumLatitude && pinPosition.Longitude > -180 && pinPosition.Longitude < maximumLongitude)
                 {
                     visible = true;
                 }

@@ -16,7 +16,6 @@ using Renvedor.Mobile.AL.Factories;
 using Renvedor.Mobile.AL.Helpers;
 using Renvedor.Mobile.AL.Offers;
 using Android.Support.V4.App;
-using Activity = Android.App.Activity;
 
 namespace Renvedor.AndroidApp
 {
@@ -206,7 +205,7 @@ namespace Renvedor.AndroidApp
 				{
 						base.OnResume();
 
-						((Activity)Activity).SetTitle(Resource.String.offers_page_title);
+						Activity.SetTitle(Resource.String.offers_page_title);
 
 						if (_oDialog != null)
 						{
