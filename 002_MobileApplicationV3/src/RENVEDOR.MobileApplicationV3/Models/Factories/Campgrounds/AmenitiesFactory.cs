@@ -147,7 +147,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.ToursShuttle) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.ToursShuttle);
-                amenity.ToursShuttle = 1;
+                amenity.ToursShuttle = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Pavilion) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Pavilion);
@@ -155,27 +155,27 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Firewood) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Firewood);
-                amenity.Firewood = 1;
+                amenity.Firewood = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.LpGas) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.LpGas);
-                amenity.LpGas = 1;
+                amenity.LpGas = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.WirelessInternet) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.WirelessInternet);
-                amenity.WirelessInternet = 1;
+                amenity.WirelessInternet = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.SnackbarFood) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.SnackbarFood);
-                amenity.SnackbarFood = 1;
+                amenity.SnackbarFood = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.HotTubSauna) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.HotTubSauna);
-                amenity.HotTubSauna = 1;
+                amenity.HotTubSauna = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.BicycleRentals) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.BicycleRentals);
-                amenity.BicycleRentals = 1;
+                amenity.BicycleRentals = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.KampingKitchen) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.KampingKitchen);
@@ -183,15 +183,15 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.MiniGolf) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.MiniGolf);
-                amenity.MiniGolf = 1;
+                amenity.MiniGolf = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.CableTv) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.CableTv);
-                amenity.CableTv = 1;
+                amenity.CableTv = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Fishing) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Fishing);
-                amenity.Fishing = 1;
+                amenity.Fishing = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Pool) >=0) {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Pool);
@@ -206,7 +206,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.ToursShuttle) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.ToursShuttle);
-                amenity.ToursShuttle = 1;
+                amenity.ToursShuttle = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Pavilion) >= 0)
             {
@@ -216,32 +216,32 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Firewood) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Firewood);
-                amenity.Firewood = 1;
+                amenity.Firewood = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.LpGas) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.LpGas);
-                amenity.LpGas = 1;
+                amenity.LpGas = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.WirelessInternet) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.WirelessInternet);
-                amenity.WirelessInternet = 1;
+                amenity.WirelessInternet = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.SnackbarFood) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.SnackbarFood);
-                amenity.SnackbarFood = 1;
+                amenity.SnackbarFood = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.HotTubSauna) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.HotTubSauna);
-                amenity.HotTubSauna = 1;
+                amenity.HotTubSauna = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.BicycleRentals) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.BicycleRentals);
-                amenity.BicycleRentals = 1;
+                amenity.BicycleRentals = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.KampingKitchen) >= 0)
             {
@@ -251,17 +251,17 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.MiniGolf) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.MiniGolf);
-                amenity.MiniGolf = 1;
+                amenity.MiniGolf = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.CableTv) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.CableTv);
-                amenity.CableTv = 1;
+                amenity.CableTv = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Fishing) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Fishing);
-                amenity.Fishing = 1;
+                amenity.Fishing = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Pool) >= 0)
             {
@@ -279,7 +279,7 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.ToursShuttle) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.ToursShuttle);
-                amenity.ToursShuttle = 1;
+                amenity.ToursShuttle = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Pavilion) >= 0)
             {
@@ -289,32 +289,32 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Firewood) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Firewood);
-                amenity.Firewood = 1;
+                amenity.Firewood = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.LpGas) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.LpGas);
-                amenity.LpGas = 1;
+                amenity.LpGas = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.WirelessInternet) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.WirelessInternet);
-                amenity.WirelessInternet = 1;
+                amenity.WirelessInternet = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.SnackbarFood) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.SnackbarFood);
-                amenity.SnackbarFood = 1;
+                amenity.SnackbarFood = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.HotTubSauna) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.HotTubSauna);
-                amenity.HotTubSauna = 1;
+                amenity.HotTubSauna = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.BicycleRentals) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.BicycleRentals);
-                amenity.BicycleRentals = 1;
+                amenity.BicycleRentals = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.KampingKitchen) >= 0)
             {
@@ -324,17 +324,17 @@ namespace Renvedor.MobileApplicationV3.Models.Factories.Campgrounds
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.MiniGolf) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.MiniGolf);
-                amenity.MiniGolf = 1;
+                amenity.MiniGolf = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.CableTv) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.CableTv);
-                amenity.CableTv = 1;
+                amenity.CableTv = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Fishing) >= 0)
             {
                 amenityInt = amenityInt - Convert.ToInt32(Campground.AmenityFlags.Fishing);
-                amenity.Fishing = 1;
+                amenity.Fishing = Models.Amenities.AMENITY_YES;
             }
             if (amenityInt - Convert.ToInt32(Campground.AmenityFlags.Pool) >= 0)
             {
