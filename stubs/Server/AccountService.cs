@@ -97,7 +97,7 @@ namespace Renvedor.Server
                 PointsAvailable = (double)xa.Attribute("pointsavailable"), PointsTotal = (double)xa.Attribute("pointsavailable") + (double)xa.Attribute("pointslocked"),
                 loyaltyLifetimeEarnedPoints = (double)xa.Attribute("pointsearned"), PointsExpired = (double)xa.Attribute("pointsexpired"),
                 PointsLocked = (double)xa.Attribute("pointslocked") > 0, PointsUsed = (double)xa.Attribute("pointsused"), loyaltyTermEarnedPoints = (double)xa.Attribute("pointsterm"),
-                Expiration = dtExpires.ToString("MM/yyyy", ServerData.Us), ExpirationDate = dtExpires, IsExpired = dtExpires < ServerData.Today,
+                Expiration = dtExpires.ToString("MM/yyyy", ServerData.Invariant), ExpirationDate = dtExpires, IsExpired = dtExpires < ServerData.Today,
                 PrimaryInformation = ServerData.Holder(xa), Reservations = xa.Elements("reservation").Select(d.Reservation).ToList()
             };
         }

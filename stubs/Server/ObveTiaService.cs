@@ -124,7 +124,7 @@ namespace Renvedor.Server
                 new XElement("OfferText", (string)coupons[0].Attribute("text")), new XElement("ShortDescription", (string)coupons[0].Attribute("short")),
                 new XElement("Address", L("address")), new XElement("City", L("city")), new XElement("State", L("state")), new XElement("PostalCode", L("postalcode")),
                 new XElement("Country", L("country")), new XElement("Latitude", L("lat") == "" ? "0" : L("lat")), new XElement("Longitude", L("lon") == "" ? "0" : L("lon")),
-                new XElement("Distance", dDistance.ToString(ServerData.Us)));
+                new XElement("Distance", dDistance.ToString(ServerData.Invariant)));
         }
 
         static XElement Coupon(ServerData d, XElement x, string sVkr)

@@ -32,10 +32,10 @@ namespace Renvedor.Server
             XElement Stays(string sName, bool bUpcoming) => new XElement(sName, xa.Elements("reservation").Where(r => ServerData.Days(r, "arrive") >= ServerData.Today == bUpcoming)
                 .Select(r => new XElement("ReservationDetail", d.Reservation(r).Select(f => new XElement(f.Key, f.Value)))));
             return new XElement("VkrMember",
-                new XElement("CardNumber", (string)xa.Attribute("number")), new XElement("Expiration", dtExpires.ToString("MM/yyyy", ServerData.Us)),
+                new XElement("CardNumber", (string)xa.Attribute("number")), new XElement("Expiration", dtExpires.ToString("MM/yyyy", ServerData.Invariant)),
                 new XElement("ExpirationDate", dtExpires), new XElement("IsExpired", ServerData.Bool(dtExpires < ServerData.Today)),
                 new XElement("MembershipLevel", (string)xa.Attribute("level")),
-                new XElement("MostRecentStayArrivalDate", stays.Select(r => ServerData.Days(r, "arrive")).Where(t => t < ServerData.Today).OrderBy(t => t).Select(t => t.ToString("MM/dd/yyyy", ServerData.Us)).LastOrDefault() ?? ""),
+                new XElement("MostRecentStayArrivalDate", stays.Select(r => ServerData.Days(r, "arrive")).Where(t => t < ServerData.Today).OrderBy(t => t).Select(t => t.ToString("MM/dd/yyyy", ServerData.Invariant)).LastOrDefault() ?? ""),
                 new XElement("PointsAvailable", (string)xa.Attribute("pointsavailable")), new XElement("PointsEarned", (string)xa.Attribute("pointsearned")),
                 new XElement("PointsExpired", (string)xa.Attribute("pointsexpired")), new XElement("PointsLocked", (string)xa.Attribute("pointslocked")),
                 new XElement("PointsUsed", (string)xa.Attribute("pointsused")), new XElement("Source", (string)xa.Attribute("source")),

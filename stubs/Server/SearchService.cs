@@ -35,14 +35,14 @@ namespace Renvedor.Server
                     new XElement("Latitude", (string)cg.Element("latitude")), new XElement("Longitude", (string)cg.Element("longitude")),
                     new XElement("Address", (string)cg.Element("address")), new XElement("City", (string)cg.Element("city")), new XElement("StateProvince", (string)cg.Element("stateprovince")),
                     new XElement("CampgroundImage", string.IsNullOrEmpty((string)cg.Element("campgroundimage")) ? "" : "/content/campgrounds/" + (string)cg.Element("alias") + "/photos/" + (string)cg.Element("campgroundimage")),
-                    new XElement("Distance", Math.Round(Distance(p ?? lPlaces[0], cg), 1).ToString(ServerData.Us)))));
+                    new XElement("Distance", Math.Round(Distance(p ?? lPlaces[0], cg), 1).ToString(ServerData.Invariant)))));
                 return ServerData.Xml(ServerData.E(Ns, "SearchResult",
                     Campgrounds(null, lAll),
                     new XElement("SearchLocationList", lPlaces.Select(p => new XElement("SearchLocation", Campgrounds(p, p.Campgrounds),
                         new XElement("GoogleGeocodeTypes", new XElement("string", p.Type)), new XElement("KeywordCount", sKeywords.Split(' ', StringSplitOptions.RemoveEmptyEntries).Length),
-                        new XElement("Latitude", p.Latitude.ToString(ServerData.Us)), new XElement("Longitude", p.Longitude.ToString(ServerData.Us)), new XElement("Location", p.Name)))),
+                        new XElement("Latitude", p.Latitude.ToString(ServerData.Invariant)), new XElement("Longitude", p.Longitude.ToString(ServerData.Invariant)), new XElement("Location", p.Name)))),
                     new XElement("SearchResultType", sType),
-                    new XElement("SearchTime", sw.Elapsed.TotalSeconds.ToString(ServerData.Us))));
+                    new XElement("SearchTime", sw.Elapsed.TotalSeconds.ToString(ServerData.Invariant))));
             });
 
             // Forms app (SearchApiBLL): SearchResponse/SearchResult with Campgrounds.xml-style campgrounds and amenity/accommodation flags.
@@ -52,7 +52,7 @@ namespace Renvedor.Server
                 var (sType, lPlaces) = Search(d, sKeywords);
                 return ServerData.Xml(new XElement("SearchResponse", new XElement("SearchResult",
                     new XElement("SearchLocationList", lPlaces.Select(p => new XElement("SearchLocation",
-                        new XElement("Location", p.Name), new XElement("Latitude", p.Latitude.ToString(ServerData.Us)), new XElement("Longitude", p.Longitude.ToString(ServerData.Us)),
+                        new XElement("Location", p.Name), new XElement("Latitude", p.Latitude.ToString(ServerData.Invariant)), new XElement("Longitude", p.Longitude.ToString(ServerData.Invariant)),
                         new XElement("KeywordCount", sKeywords.Split(' ', StringSplitOptions.RemoveEmptyEntries).Length),
                         new XElement("Campgrounds", p.Campgrounds.Select(cg => new XElement("Campground", cg.Elements(),
                             new XElement("Amenities", Flags((string)cg.Element("amenities"), Amenities)),

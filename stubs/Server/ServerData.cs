@@ -16,7 +16,7 @@ namespace Renvedor.Server
     public class ServerData
     {
         public static readonly string[] Verbs = { "GET", "POST" };
-        public static readonly CultureInfo Us = CultureInfo.InvariantCulture;
+        public static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
         public readonly XElement Campgrounds, StateProvinces, Members, Offers, CampgroundData, Partners;
         public readonly XElement RemoteConfig;
@@ -116,7 +116,7 @@ namespace Renvedor.Server
         {
             XElement Stat(string sName, IEnumerable<XElement> reviews) => new XElement(sName + "Count", reviews.Count());
             XElement Avg(string sName, IEnumerable<XElement> reviews) => new XElement(sName,
-                reviews.Any() ? reviews.Average(r => (double)r.Attribute("rating")).ToString("0.##", Us) : "0");
+                reviews.Any() ? reviews.Average(r => (double)r.Attribute("rating")).ToString("0.##", Invariant) : "0");
             return new XElement("campgrounds", CampgroundData.Elements("campground").Select(cg =>
             {
                 var all = cg.Elements("review").ToList();
@@ -196,7 +196,7 @@ namespace Renvedor.Server
         }
 
         public static double? Number(string sValue) =>
-            double.TryParse(sValue?.Replace(',', '.'), NumberStyles.Float, Us, out double d) ? d : (double?)null;
+            double.TryParse(sValue?.Replace(',', '.'), NumberStyles.Float, Invariant, out double d) ? d : (double?)null;
 
         /// <summary>The first element of a SOAP 1.1 body.</summary>
         public static async Task<XElement> SoapBody(HttpContext c)

@@ -13,7 +13,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
 {
     public class NotificationSettingsViewModel : BaseViewModel
     {
-        public ObservableCollection<SubscribedCamproundViewModel> SubscribedCampgrounds;
+        public ObservableCollection<SubscribedCampgroundViewModel> SubscribedCampgrounds;
 
         CampgroundsBLL campgroundsBLL;
         public DeviceProfile deviceProfile;
@@ -25,9 +25,9 @@ namespace Renvedor.MobileApplicationV3.ViewModels
         {
             _firstAppearance = true;
 
-            SubscribedCampgrounds = new ObservableCollection<SubscribedCamproundViewModel>();
+            SubscribedCampgrounds = new ObservableCollection<SubscribedCampgroundViewModel>();
             SubscribedCampgrounds.CollectionChanged += SubscribedCampgrounds_CollectionChanged;
-            DeleteSubscribedCommand = new AsyncCommand<SubscribedCamproundViewModel>(campground => RemoveCampgroundSubscription(campground));
+            DeleteSubscribedCommand = new AsyncCommand<SubscribedCampgroundViewModel>(campground => RemoveCampgroundSubscription(campground));
             ToggledCommand = new AsyncCommand<string>(NotificationsSettingsToggled);
 
             contentProfile = RenvedorApp.Current.GetContentProfile();
@@ -71,7 +71,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             }
         }
 
-        private async Task RemoveCampgroundSubscription(SubscribedCamproundViewModel campground)
+        private async Task RemoveCampgroundSubscription(SubscribedCampgroundViewModel campground)
         {
             bool confirmation = await Application.Current.MainPage.DisplayAlert(AppResources.Campground_Subscribe_Title, AppResources.Campground_Unsubscribe_Message, AppResources.Campground_Action_Unsubscribe, AppResources._cancel);
             if (confirmation)
@@ -141,7 +141,7 @@ namespace Renvedor.MobileApplicationV3.ViewModels
             }
         }
 
-        public IAsyncCommand<SubscribedCamproundViewModel> DeleteSubscribedCommand { get; }
+        public IAsyncCommand<SubscribedCampgroundViewModel> DeleteSubscribedCommand { get; }
         public IAsyncCommand<string> ToggledCommand { get; }
 
         private bool _isFavoritiesHotDealsToggled;

@@ -31,14 +31,14 @@ namespace Renvedor.MobileApplicationV3.Models
         DeviceProfile _deviceProfile;
         ContentProfile _contentProfile;
 
-        public string _xampgroundsUpdatedXmlLocation;
+        public string _campgroundsUpdatedXmlLocation;
 
         public PushNotificationsBLL(DeviceProfile deviceProfile, ContentProfile contentProfile)
         {
             _deviceProfile = deviceProfile;
             _contentProfile = contentProfile;
 
-            _xampgroundsUpdatedXmlLocation = _contentProfile.CampgroundsUpdatedXmlLocation;
+            _campgroundsUpdatedXmlLocation = _contentProfile.CampgroundsUpdatedXmlLocation;
         }
 
         public async Task UnregisterForPushNotifications()
@@ -170,7 +170,7 @@ namespace Renvedor.MobileApplicationV3.Models
             return notificationPrefResponse;
         }
 
-        public async Task<DeleteAllNotificationPreferencesResponse> DeleteAllCamprgoundNotificationPreferencesAsync()
+        public async Task<DeleteAllNotificationPreferencesResponse> DeleteAllCampgroundNotificationPreferencesAsync()
         {
             PushNotificationsApiBLL pushNotifBLL = new PushNotificationsApiBLL(_deviceProfile, errorLogger: null, AppSettings.NotificationServicesBaseUrl);
             var deleteResponse = await pushNotifBLL.DeleteAllNotificationPreferences();

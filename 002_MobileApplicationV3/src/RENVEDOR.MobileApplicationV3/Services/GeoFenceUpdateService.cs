@@ -32,9 +32,9 @@ namespace Renvedor.MobileApplicationV3.Services
 
         public async Task<bool> StartJob()
         {
-            var devicePoile = RenvedorApp.Current.GetDeviceProfile();
+            var deviceProfile = RenvedorApp.Current.GetDeviceProfile();
             var contentProfile = RenvedorApp.Current.GetContentProfile();
-            var dataService = new ContentBLL(devicePoile, contentProfile);
+            var dataService = new ContentBLL(deviceProfile, contentProfile);
 
             var canUpdateData = false;
             if (contentProfile.IsPreferencesAvailable)
@@ -42,7 +42,7 @@ namespace Renvedor.MobileApplicationV3.Services
                 RenvedorApp.Current.Preferences.UpdateContentProfile(contentProfile);
                 if (await RenvedorApp.Current.Preferences.WifiOnlyUpdates())
                 {
-                    if (devicePoile.IsWifiConnected)
+                    if (deviceProfile.IsWifiConnected)
                     {
                         canUpdateData = true;
                     }
@@ -71,12 +71,12 @@ namespace Renvedor.MobileApplicationV3.Services
                 update.Start();
                 try
                 {
-                    var geofencesBLL = new GeofencesBLL(devicePoile, contentProfile);
+                    var geofencesBLL = new GeofencesBLL(deviceProfile, contentProfile);
                     var locationPermissionStatus = await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.LocationAlways>();
 
                     if (locationPermissionStatus == PermissionStatus.Granted)
                     {
-                        await RenvedorApp.Current.AttemptToUpdateLocationAsync(devicePoile, contentProfile, false);
+                        await RenvedorApp.Current.AttemptToUpdateLocationAsync(deviceProfile, contentProfile, false);
 
                         var coords = await RenvedorApp.Current.Preferences.LocationNearbyLatLong();
                         if ((coords != null && coords.Latitude != 0) && (coords != null && coords.Longitude != 0))

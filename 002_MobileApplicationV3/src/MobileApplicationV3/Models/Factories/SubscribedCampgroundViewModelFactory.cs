@@ -4,14 +4,14 @@ namespace Renvedor.MobileApplicationV3.Models.Factories
 {
     public static class SubscribedCampgroundViewModelFactory
     {
-        public static SubscribedCamproundViewModel Construct(Campground campground, int requestPhotoMaxWidth = 640)
+        public static SubscribedCampgroundViewModel Construct(Campground campground, int requestPhotoMaxWidth = 640)
         {
             if (campground == null)
             {
                 return null;
             }
 
-            return new SubscribedCamproundViewModel
+            return new SubscribedCampgroundViewModel
             {
                 CampgroundID = campground.CampgroundID,
                 Name = campground.Name,

@@ -33,7 +33,7 @@ namespace Renvedor.MobileApplicationV3.Views.Preferences
                     VerticalOptions = LayoutOptions.Center,
                     WidthRequest = 100
                 };
-                nameLabel.SetBinding(Label.TextProperty, nameof(SubscribedCamproundViewModel.Name));
+                nameLabel.SetBinding(Label.TextProperty, nameof(SubscribedCampgroundViewModel.Name));
                 grid.Children.Add(nameLabel);
 
                 var deleteButton = new ImageButton

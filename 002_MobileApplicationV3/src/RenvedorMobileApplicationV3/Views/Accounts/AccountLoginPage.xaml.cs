@@ -29,8 +29,8 @@ namespace Renvedor.MobileApplicationV3.Views.Accounts
         protected async override void OnAppearing()
         {
             string pageTitle = "account_" + this.GetType().Name;
-            var loggedInStudentId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);
-            AnalyticsHelper.AddPageLoadEvent(pageTitle, null, loggedInStudentId ?? "");
+            var loggedInUserId = await RenvedorApp.Current.Preferences.LoggedInUserID().ConfigureAwait(false);
+            AnalyticsHelper.AddPageLoadEvent(pageTitle, null, loggedInUserId ?? "");
         }
         #endregion
     }

@@ -1,6 +1,6 @@
 namespace Renvedor.MobileApplicationV3.ViewModels
 {
-    public class SubscribedCamproundViewModel
+    public class SubscribedCampgroundViewModel
     {
         public int ID { get; set; }
         public int CampgroundID { get; set; }

@@ -1289,7 +1289,7 @@ namespace Renvedor.MobileApplicationV3.Models
             PushNotificationsBLL.UnsubscribeFromAll();
 
             // Remove campground notification preferences
-            await _pushNotificationsBLL.DeleteAllCamprgoundNotificationPreferencesAsync();
+            await _pushNotificationsBLL.DeleteAllCampgroundNotificationPreferencesAsync();
 
             await RenvedorApp.Current.Preferences.DeleteAllSubscribedCampgroundsAsync();
             await _pushNotificationsBLL.UpdateAllNotificationPreferencesAsync(PushNotificationsBLL.SubscriptionType.None);

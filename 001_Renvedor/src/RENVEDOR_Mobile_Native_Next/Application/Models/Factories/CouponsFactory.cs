@@ -13,9 +13,9 @@ namespace Renvedor.Mobile.Models.Factories
 
         public static Coupons Construct(ObveTiaServices.Coupons sasCoupons, bool bGetDistance, double? dLatitude, double? dLongitude)
         {
-            Coupons cppns = new Coupons();
-            cppns.TotalCount = sasCoupons.TotalCount;
-            cppns.ErrorMessage = sasCoupons.ErrorMessage;
+            Coupons cCoupons = new Coupons();
+            cCoupons.TotalCount = sasCoupons.TotalCount;
+            cCoupons.ErrorMessage = sasCoupons.ErrorMessage;
 
             List<Coupon> coupons = new List<Coupon>();
 
@@ -27,9 +27,9 @@ namespace Renvedor.Mobile.Models.Factories
                 coupons.Add(coupon);
             }
 
-            cppns.CouponList = coupons;
+            cCoupons.CouponList = coupons;
 
-            return cppns;
+            return cCoupons;
         }
     }
 }

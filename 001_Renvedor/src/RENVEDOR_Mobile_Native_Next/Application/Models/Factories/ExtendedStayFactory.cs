@@ -46,14 +46,14 @@ namespace Renvedor.Mobile.Models.Factories
             if (xeCampgroundExtendedStay.Element("photos") != null && xeCampgroundExtendedStay.Element("photos").HasElements)
             {
 
-                var xeFoodsAvailabilities = from el in xeCampgroundExtendedStay.Element("photos").Elements() select el;
+                var xePhotos = from el in xeCampgroundExtendedStay.Element("photos").Elements() select el;
                 extendedStay.Photos = new System.Collections.Generic.List<Photo>();
-                foreach (var xeExtendedStay in xeFoodsAvailabilities)
+                foreach (var xePhoto in xePhotos)
                 {                    
                     var p = new Photo();
-                    p.Title = xeExtendedStay.Element("title").Value;
-                    p.Url = GetNewImagePath(CampgroundsBLL.GetContentPath(sWebsiteUrl, sCampgroundAlias), xeExtendedStay.Element("image").Value);
-                    p.Description = xeExtendedStay.Element("description").Value;
+                    p.Title = xePhoto.Element("title").Value;
+                    p.Url = GetNewImagePath(CampgroundsBLL.GetContentPath(sWebsiteUrl, sCampgroundAlias), xePhoto.Element("image").Value);
+                    p.Description = xePhoto.Element("description").Value;
                     extendedStay.Photos.Add(p);
                 }
             }

@@ -168,16 +168,16 @@ namespace Renvedor.Mobile.Models
 
                     if (lCampgroundsUpdated != null)
                     {
-                        foreach (int iCamgproundID in lCampgroundsUpdated)
+                        foreach (int iCampgroundID in lCampgroundsUpdated)
                         {
-                            if (lUpComing.Exists(r => !String.IsNullOrEmpty(r.CampgroundID) && (Convert.ToInt32(r.CampgroundID) == iCamgproundID)))
+                            if (lUpComing.Exists(r => !String.IsNullOrEmpty(r.CampgroundID) && (Convert.ToInt32(r.CampgroundID) == iCampgroundID)))
                             {
-                                cUpComing = cbll.GetCampground(iCamgproundID);
+                                cUpComing = cbll.GetCampground(iCampgroundID);
 
                                 if (cUpComing != null && !String.IsNullOrEmpty(cUpComing.Alert) && !pbll.NotificationExists(cUpComing.AlertID))
                                 {
                                     notification = new Notification();
-                                    notification.CampgroundID = iCamgproundID;
+                                    notification.CampgroundID = iCampgroundID;
                                     notification.AlertID = cUpComing.AlertID;
                                     notification.Title = cUpComing.Name + " Emergency Alert";
                                     notification.Message = cUpComing.Alert;

@@ -50,12 +50,12 @@ namespace Renvedor.MobileApplicationV3.Views.Preferences
             AnalyticsHelper.AddPageLoadEvent(eventName, null, userId ?? $"");
         } // OnAppearing()
 
-        async Task<List<SubscribedCamproundViewModel>> GetUserSubscriptions(
+        async Task<List<SubscribedCampgroundViewModel>> GetUserSubscriptions(
             ContentProfile contentProfile, DeviceProfile deviceProfile)
         {
             campgroundsBLL = new CampgroundsBLL(contentProfile);
 
-            List<SubscribedCamproundViewModel> results = new List<SubscribedCamproundViewModel>();
+            List<SubscribedCampgroundViewModel> results = new List<SubscribedCampgroundViewModel>();
 
             PushNotificationsBLL pushNotificationsBLL = new PushNotificationsBLL(deviceProfile, contentProfile);
             Models.Rest.GetNotificationPreferencesResponse responses = await pushNotificationsBLL.GetNotificationPreferencesAsync();
