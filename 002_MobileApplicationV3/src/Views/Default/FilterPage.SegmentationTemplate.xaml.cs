@@ -5,7 +5,7 @@ namespace Renvedor.MobileApplicationV3.Views {
 
     public partial class FilterPage : global::Xamarin.Forms.ContentPage {
 
-		private sealed partial class au {
+		private sealed partial class SegmentationTemplate {
 		  internal object LoadDataTemplate () {
 			var rowGrid = new Grid
 			{

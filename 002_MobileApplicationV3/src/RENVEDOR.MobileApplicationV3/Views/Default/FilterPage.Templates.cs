@@ -2,7 +2,7 @@ namespace Renvedor.MobileApplicationV3.Views
 {
     public partial class FilterPage
     {
-        private sealed partial class au
+        private sealed partial class SegmentationTemplate
         {
             internal object[] parentValues;
         }

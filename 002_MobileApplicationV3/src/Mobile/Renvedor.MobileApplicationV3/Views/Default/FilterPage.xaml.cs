@@ -44,7 +44,7 @@ namespace Renvedor.MobileApplicationV3.Views
             BindableLayout.SetItemsSource(slSavedFilters, _filterPageViewModel.SavedFilters);
             BindableLayout.SetItemTemplate(slSiteTypes, CreateAccommodationTemplate());
             BindableLayout.SetItemTemplate(slAmenities, CreateAmenityFilterTemplate());
-            BindableLayout.SetItemTemplate(slSegmentations, new DataTemplate(new au { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(slSegmentations, new DataTemplate(new SegmentationTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
             BindableLayout.SetItemTemplate(slSavedFilters, new DataTemplate(new SavedFilterTemplate().LoadDataTemplate));
 
             var pageName = "default_" + this.GetType().Name;
