@@ -56,8 +56,8 @@ namespace Renvedor.AndroidApp
                  Thread threadClearNewMessages = new Thread(delegate()
                 {
 
-                    double? dLatitude = App.Current.LocationService.Location.Latitude;
-                    double? dLongitude = App.Current.LocationService.Location.Longitude;
+                    double? dLatitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+                    double? dLongitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
                     ObveTiaBLL oBLL = new ObveTiaBLL(new DeviceProfileFactory());
 
@@ -164,8 +164,8 @@ namespace Renvedor.AndroidApp
             buildingAnimation.Start();
 
 
-            double? dLatitude = App.Current.LocationService.Location.Latitude;
-            double? dLongitude = App.Current.LocationService.Location.Longitude;
+            double? dLatitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+            double? dLongitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
             ObveTiaBLL oObveTiaBLL = new ObveTiaBLL(new DeviceProfileFactory());
             _lAccounts = App.Current.Preferences.GetVkrAccounts();
