@@ -423,12 +423,14 @@ namespace Renvedor.Tests
 		}
 
 		[Fact]
-		public void AnOfferOpensBeforeTheLocationIsKnown()
+		public void AnOfferOpensAndIsRedeemedBeforeTheLocationIsKnown()
 		{
 			using App app = Offers();
 			app.Run("tap All Categories");
 			Assert.Contains("TextView #Coupons_List_Offer_TextView \"20% off any tent\"", app.Run("tap Trailhead Outfitters"));
 			Assert.Contains("TextView #OfferDetailsFragment_tvValidUntil \"Valid Thru 12/31/2039 | ", app.Run("tap 20% off any tent"));
+			app.Run("tap Redeem Now");
+			Assert.Contains("TextView #txtName \"Jane Camper\"", app.Run("tap Redeem"));
 		}
 
 		#endregion
