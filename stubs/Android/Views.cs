@@ -48,6 +48,7 @@ namespace Android.Views
 		public View(Context context) { Context = context; }
 
 		public Context Context { get; }
+		public IViewParent Parent => ParentGroup;
 		public int Id { get; set; } = NoId;
 		public ViewStates Visibility { get; set; }
 		public bool Enabled { get; set; } = true;
@@ -71,7 +72,8 @@ namespace Android.Views
 		public void SetBackgroundColor(Color color) { }
 		public void SetBackgroundResource(int resid) => Background = resid == 0 ? null : Drawable.FromResource(resid);
 		public void SetBackgroundDrawable(Drawable d) => Background = d;
-		public void SetPadding(int left, int top, int right, int bottom) { }
+		public int PaddingLeft { get; private set; } public int PaddingTop { get; private set; } public int PaddingRight { get; private set; } public int PaddingBottom { get; private set; }
+		public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
 		public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
 		public bool RequestFocus() { IsFocused = true; return true; }
 		public bool RequestFocus(FocusSearchDirection direction) => RequestFocus();
@@ -124,7 +126,9 @@ namespace Android.Views
 		public class KeyEventArgs : EventArgs { public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; } public bool Handled { get; set; } public Keycode KeyCode { get; } public KeyEvent Event { get; } }
 	}
 
-	public class ViewGroup : View
+	public interface IViewParent { }
+
+	public class ViewGroup : View, IViewParent
 	{
 		readonly List<View> _lChildren = new List<View>();
 		public ViewGroup(Context context) : base(context) { }

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 8: the Forms app's find a campground, search availability, filters and saved filters, and the map (F14-F17).
+	// The Forms app's find a campground, search availability, filters and saved filters, and the map.
 	[Collection("device")]
 	public class FormsFindTests
 	{
@@ -72,11 +72,13 @@ namespace Renvedor.Tests
 			Assert.Contains("-- toast: Please select your equipment type.", app.Run("tap Apply"));
 
 			app.Run("pick Equipment 3");
+			app.Run("type Entry 32.5");
+			Assert.Contains("-- toast: Please enter your equipment length.", app.Run("tap Apply"));
 			app.Run("type Entry 32");
 			Assert.Contains("== FindRenvedorPage", app.Run("tap Apply"));
 			screen = app.Run("type CustomEntry Colorado Springs\\n");
 			Assert.Contains("SearchAvailabilityCard", screen);
-			// Issue 14: with two results the second card (Aspen Ridge) gets its sites too.
+			// With two results the second card (Aspen Ridge) gets its sites too.
 			Assert.Contains("Button \"RV Sites\"", screen.Substring(screen.IndexOf("Aspen Ridge Renvedor Journey")));
 			screen = app.Run("tap RV Sites");
 			Assert.Contains("== ReservePage", screen);

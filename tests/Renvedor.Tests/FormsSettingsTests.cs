@@ -3,8 +3,8 @@ using Xunit;
 
 namespace Renvedor.Tests
 {
-	// Issue 11: the Forms app's notifications, settings, preferences, content update, feedback, about, the loading overlay,
-	// analytics and the head's notification permission (F54-F57, F59, F61, F62, F64, F65, H1), reached through the side menu.
+	// The Forms app's notifications, settings, preferences, content update, feedback, about, the loading overlay,
+	// analytics and the head's notification permission, reached through the side menu.
 	[Collection("device")]
 	public class FormsSettingsTests
 	{
@@ -54,6 +54,19 @@ namespace Renvedor.Tests
 			Assert.Contains("-- toast: You will no longer receive notifications from Canyon Springs Renvedor Resort", app.Run("tap Unsubscribe"));
 			app.Run("back");
 			Assert.Contains("You are not subscribed to any campgrounds.", app.Run("menu tbiNotificationSettings"));
+		}
+
+		[Fact]
+		public void ShareLocationRefusedInTheWizardIsAskedForAgainFromThePreferences()
+		{
+			using App app = App.Forms();
+			app.Run("tap AgreeButton");
+			app.Run("check Share Location");
+			app.Run("deny");
+			app.Run("tap Continue");
+			app.Run("tap Continue as Guest");
+			app.Run("menu Preferences");
+			Assert.Contains("-- permission: ACCESS_COARSE_LOCATION, ACCESS_FINE_LOCATION", app.Run("check Share location"));
 		}
 
 		[Fact]

@@ -67,7 +67,7 @@ namespace Renvedor.AndroidApp
                                                         { 
                                                             App.Current.AnalyticsTracker.Send(new Android.Gms.Analytics.HitBuilders.EventBuilder()
                                                                                    .SetCategory("Wizard")
-                                                                                   .SetAction("Button Click: Login: " + sAccountNumber.ToUpper())
+                                                                                   .SetAction("Button Click: Login")
                                                                                    .SetLabel("Wizard VKR Screen")
                                                                                    .Build());
                                                         }
@@ -186,6 +186,7 @@ namespace Renvedor.AndroidApp
                                         {
                                             RunOnUiThread(() =>
                                             {
+                                                btnAdd.Enabled = true;
                                                 tvErrorMessage.Text = GetString(Resource.String.wizardVKR_ServerException);
                                                 tvErrorMessage.Visibility = ViewStates.Visible;
                                             });
@@ -195,6 +196,7 @@ namespace Renvedor.AndroidApp
                                     {
                                         RunOnUiThread(() =>
                                         {
+                                            btnAdd.Enabled = true;
                                             tvErrorMessage.Text = GetString(Resource.String.wizardVKR_ServerException);
                                             tvErrorMessage.Visibility = ViewStates.Visible;
                                         });

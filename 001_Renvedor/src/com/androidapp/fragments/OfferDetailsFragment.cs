@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -101,8 +102,8 @@ namespace Renvedor.AndroidApp
                 _vAccount = _lAccounts[0];
             }
 
-            double dLatitude = App.Current.LocationService.Location.Latitude;
-            double dLongitude = App.Current.LocationService.Location.Longitude;
+            double dLatitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+            double dLongitude = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
             string sCardNumber = (_lAccounts != null && _lAccounts.Count > 0 ? _lAccounts[0].CardNumber : null);
 
 
@@ -133,7 +134,7 @@ namespace Renvedor.AndroidApp
             ListView _listNavigationView = _vView.FindViewById<ListView>(Android.Resource.Id.List);
             Android.Widget.Spinner sSpinner = _vView.FindViewById<Android.Widget.Spinner>(Resource.Id.OfferDetailsFragment_SpinnerVkrKard);
 
-            if (_lAccounts.Count > 1)
+            if (_lAccounts != null && _lAccounts.Count > 1)
             {
                 sSpinner.Visibility = ViewStates.Visible;
                 sSpinner.ItemSelected += SVkrAccountSpinner_ItemSelected;
@@ -242,12 +243,12 @@ namespace Renvedor.AndroidApp
 
             if (_tvLocationLabel != null)
             {
-                if (_cCoupon.CouponLocations.Count == 1)
+                if (_cCoupon.CouponLocations != null && _cCoupon.CouponLocations.Count == 1)
                 {
                     _tvLocationLabel.Visibility = ViewStates.Visible;
                     _tvLocationLabel.Text = "Redeemable at the following location:";
                 }
-                else if (_cCoupon.CouponLocations.Count > 1)
+                else if (_cCoupon.CouponLocations != null && _cCoupon.CouponLocations.Count > 1)
                 {
                     _tvLocationLabel.Visibility = ViewStates.Visible;
                     _tvLocationLabel.Text = "Redeemable at these " + _cCoupon.CouponLocations.Count + " locations:";
@@ -261,7 +262,7 @@ namespace Renvedor.AndroidApp
 
            LinearLayout layout_container = _vView.FindViewById<LinearLayout>(Resource.Id.offerdetailsfragment_listnavigation_container);
 
-           if (layout_container != null)
+           if (layout_container != null && _cCoupon.CouponLocations != null)
            {
                foreach (Location lLocation in _cCoupon.CouponLocations)
                {
@@ -320,8 +321,8 @@ namespace Renvedor.AndroidApp
                 _vAccount = _lAccounts[0];
             }
 
-            double dLat = App.Current.LocationService.Location.Latitude;
-            double dLong = App.Current.LocationService.Location.Longitude;
+            double dLat = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+            double dLong = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
 
             Thread threadRefreshMpid = new Thread(() =>
@@ -352,7 +353,7 @@ namespace Renvedor.AndroidApp
                             }
                         }
 
-                        if (_btnRedeemType != null)
+                        if (_btnRedeemType != null && _cCoupon != null)
                         {
                             if ((_cCoupon.NumberOfCoupons - _cCoupon.NumberOfRedemptions) <= 0)
                             {
@@ -394,8 +395,8 @@ namespace Renvedor.AndroidApp
             {
                 Thread threadRedemption = new Thread(() =>
                 {
-                    double dLat = App.Current.LocationService.Location.Latitude;
-                    double dLong = App.Current.LocationService.Location.Longitude;
+                    double dLat = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+                    double dLong = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
                     ObveTiaBLL bll = new ObveTiaBLL(new DeviceProfileFactory());
 
@@ -458,18 +459,24 @@ namespace Renvedor.AndroidApp
                             }
                             else
                             {
-                                this.Activity.RunOnUiThread(() =>
+                                if (this.Activity != null)
                                 {
-                                    Toast.MakeText(Activity, rRedemption.ErrorMessage, ToastLength.Long).Show();
-                                });
+                                    this.Activity.RunOnUiThread(() =>
+                                    {
+                                        Toast.MakeText(Activity, rRedemption.ErrorMessage, ToastLength.Long).Show();
+                                    });
+                                }
                             }
                         }
                         else
                         {
-                            this.Activity.RunOnUiThread(() =>
+                            if (this.Activity != null)
                             {
-                                Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemMobileOffer_Error_Failed), ToastLength.Long).Show();
-                            });
+                                this.Activity.RunOnUiThread(() =>
+                                {
+                                    Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemMobileOffer_Error_Failed), ToastLength.Long).Show();
+                                });
+                            }
                         }
                     }
                     else
@@ -514,8 +521,8 @@ namespace Renvedor.AndroidApp
             {
                 Thread threadRedemption = new Thread(() =>
                 {
-                    double dLat = App.Current.LocationService.Location.Latitude;
-                    double dLong = App.Current.LocationService.Location.Longitude;
+                    double dLat = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Latitude : 0);
+                    double dLong = (App.Current.LocationService.Location != null ? App.Current.LocationService.Location.Longitude : 0);
 
                     ObveTiaBLL bll = new ObveTiaBLL(new DeviceProfileFactory());
 
@@ -558,25 +565,34 @@ namespace Renvedor.AndroidApp
                         {
                             if (rRedemption.Status == true)
                             {
-                                this.Activity.RunOnUiThread(() =>
+                                if (this.Activity != null)
                                 {
-                                    Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemEmailOffer_Success), ToastLength.Long).Show();
-                                });
+                                    this.Activity.RunOnUiThread(() =>
+                                    {
+                                        Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemEmailOffer_Success), ToastLength.Long).Show();
+                                    });
+                                }
                             }
                             else
                             {
-                                this.Activity.RunOnUiThread(() =>
+                                if (this.Activity != null)
                                 {
-                                    Toast.MakeText(Activity, rRedemption.ErrorMessage, ToastLength.Long).Show();
-                                });
+                                    this.Activity.RunOnUiThread(() =>
+                                    {
+                                        Toast.MakeText(Activity, rRedemption.ErrorMessage, ToastLength.Long).Show();
+                                    });
+                                }
                             }
                         }
                         else
                         {
-                            this.Activity.RunOnUiThread(() =>
+                            if (this.Activity != null)
                             {
-                                Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemEmailOffer_Error_Failed), ToastLength.Long).Show();
-                            });
+                                this.Activity.RunOnUiThread(() =>
+                                {
+                                    Toast.MakeText(Activity, Activity.GetString(Resource.String.Offers_OfferDetails_RedeemEmailOffer_Error_Failed), ToastLength.Long).Show();
+                                });
+                            }
                         }
                     }
                     else
@@ -707,8 +723,8 @@ namespace Renvedor.AndroidApp
                 }
                 else
                 {
-                    sLatitude = App.Current.LocationService.Location.Latitude.ToString();
-                    sLongitude = App.Current.LocationService.Location.Longitude.ToString();
+                    sLatitude = App.Current.LocationService.Location.Latitude.ToString(CultureInfo.InvariantCulture);
+                    sLongitude = App.Current.LocationService.Location.Longitude.ToString(CultureInfo.InvariantCulture);
                 }
 
                 if (oViewHolder.btnNavigatge != null)
@@ -720,7 +736,7 @@ namespace Renvedor.AndroidApp
                         {
                             if (sender is Button)
                             {
-                                string sUrl = "http://maps.google.com/maps?saddr=" + sLatitude + "," + sLongitude + "&daddr=" + lLocation.Latitude + "," + lLocation.Longitude;
+                                string sUrl = "http://maps.google.com/maps?saddr=" + sLatitude + "," + sLongitude + "&daddr=" + lLocation.Latitude.ToString(CultureInfo.InvariantCulture) + "," + lLocation.Longitude.ToString(CultureInfo.InvariantCulture);
 
                                 Intent idirectionIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(sUrl));
                                 idirectionIntent.SetClassName("com.google.android.apps.maps", "com.google.android.maps.MapsActivity");
@@ -825,8 +841,8 @@ namespace Renvedor.AndroidApp
 
                 if (oViewHolder.ivNavigationMap != null)
                 {
-                    string sMarkerSettings = "&markers=color:blue%7Clabel:%20%7C" + lLocation.Latitude + "," + lLocation.Longitude;
-                    oViewHolder.ivNavigationMap.SetUrlDrawable("https://maps.googleapis.com/maps/api/staticmap?center=" + lLocation.Latitude + "," + lLocation.Longitude + "&zoom=14&size=300x300" + sMarkerSettings);
+                    string sMarkerSettings = "&markers=color:blue%7Clabel:%20%7C" + lLocation.Latitude.ToString(CultureInfo.InvariantCulture) + "," + lLocation.Longitude.ToString(CultureInfo.InvariantCulture);
+                    oViewHolder.ivNavigationMap.SetUrlDrawable("https://maps.googleapis.com/maps/api/staticmap?center=" + lLocation.Latitude.ToString(CultureInfo.InvariantCulture) + "," + lLocation.Longitude.ToString(CultureInfo.InvariantCulture) + "&zoom=14&size=300x300" + sMarkerSettings);
                 }
 
                 string sSuffix = (dtCurrentDistanceType == DistanceType.Kilometers) ? "kms" : "miles";

@@ -150,6 +150,7 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
             }
             catch (Exception)
             {
+                MainThread.BeginInvokeOnMainThread(async () => await DisplayAlert(AppResources.Campground_Subscribe_Title, "There was an issue when trying to update your notification preferences.", "OK"));
             }
         }
 
@@ -356,6 +357,8 @@ namespace Renvedor.MobileApplicationV3.Views.Campground
 
         void Share_Clicked(object sender, System.EventArgs e)
         {
+            if (_campground == null)
+                return;
             MainThread.BeginInvokeOnMainThread(async () => await Share.RequestAsync(new ShareTextRequest
             {
                 Uri = string.Format("{0}/campgrounds/{1}/", AppSettings.BaseImageUrl, _campground.Alias)

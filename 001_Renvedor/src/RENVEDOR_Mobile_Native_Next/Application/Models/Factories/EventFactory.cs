@@ -19,7 +19,9 @@ namespace Renvedor.Mobile.Models.Factories
             {
                 string sCampgroundAlias = xeCampground.Element("generalinfo").Element("alias").Value.Trim();
                 string sWebsiteUrl = xeCampground.Element("generalinfo").Element("website").Element("url").Value.Trim();
-                @event = Construct(xeCampground.Element("events").Elements("item").Where(e => e.Element("id").Value == sEventID).FirstOrDefault(), sCampgroundAlias, sWebsiteUrl);
+                var xeEvent = xeCampground.Element("events").Elements("item").Where(e => e.Element("id").Value == sEventID).FirstOrDefault();
+                if (xeEvent != null)
+                    @event = Construct(xeEvent, sCampgroundAlias, sWebsiteUrl);
             }
             return @event;
         }
@@ -149,8 +151,8 @@ namespace Renvedor.Mobile.Models.Factories
                 {
                     decimal dLatitude = 0;
                     decimal dLongitude = 0;
-                    System.Decimal.TryParse(xeAddresses.Element("latitude").Value, out dLatitude);
-                    System.Decimal.TryParse(xeAddresses.Element("longitude").Value, out dLongitude);
+                    System.Decimal.TryParse(xeAddresses.Element("latitude").Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dLatitude);
+                    System.Decimal.TryParse(xeAddresses.Element("longitude").Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dLongitude);
 
                     var a = new Address();
                     a.Address1 = xeAddresses.Element("address1").Value;

@@ -102,7 +102,7 @@ namespace Renvedor.Mobile.Models
 
                     foreach (ReservationDetail rdCampground in lUpComing)
                     {
-                        if (lCampgrounds.Exists(r => (Convert.ToInt32(r.CampgroundID) == Convert.ToInt32(rdCampground.CampgroundID))))
+                        if (!String.IsNullOrEmpty(rdCampground.CampgroundID) && lCampgrounds.Exists(r => (Convert.ToInt32(r.CampgroundID) == Convert.ToInt32(rdCampground.CampgroundID))))
                         {
                             cUpComing = cbll.GetCampground(Convert.ToInt32(rdCampground.CampgroundID));
 
@@ -168,16 +168,16 @@ namespace Renvedor.Mobile.Models
 
                     if (lCampgroundsUpdated != null)
                     {
-                        foreach (int iCamgproundID in lCampgroundsUpdated)
+                        foreach (int iCampgroundID in lCampgroundsUpdated)
                         {
-                            if (lUpComing.Exists(r => (Convert.ToInt32(r.CampgroundID) == iCamgproundID)))
+                            if (lUpComing.Exists(r => !String.IsNullOrEmpty(r.CampgroundID) && (Convert.ToInt32(r.CampgroundID) == iCampgroundID)))
                             {
-                                cUpComing = cbll.GetCampground(iCamgproundID);
+                                cUpComing = cbll.GetCampground(iCampgroundID);
 
                                 if (cUpComing != null && !String.IsNullOrEmpty(cUpComing.Alert) && !pbll.NotificationExists(cUpComing.AlertID))
                                 {
                                     notification = new Notification();
-                                    notification.CampgroundID = iCamgproundID;
+                                    notification.CampgroundID = iCampgroundID;
                                     notification.AlertID = cUpComing.AlertID;
                                     notification.Title = cUpComing.Name + " Emergency Alert";
                                     notification.Message = cUpComing.Alert;
@@ -226,6 +226,7 @@ namespace Renvedor.Mobile.Models
                     if (lFavoriteCampgrounds.Find(c => c.CampgroundID == cuUpdate.CampgroundID) != null)
                     {
                         Campground cCampground = cbll.GetCampground(cuUpdate.CampgroundID);
+                        if (cCampground == null) continue;
 
                         if (cuUpdate.EventsUpdated && cCampground.EventCount > 0)
                         {
