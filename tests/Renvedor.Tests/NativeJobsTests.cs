@@ -102,7 +102,12 @@ namespace Renvedor.Tests
 			{
 				Assert.StartsWith("fcm-", c.ExecuteScalar<string>("select PushNotificationID from UserPreference"));
 				Assert.Equal(1, c.ExecuteScalar<int>("select PushNotificationIDSent from UserPreference"));
+				c.Execute("update UserPreference set PushNotificationRegistered = ?", DateTime.Now.AddDays(-8).Ticks);
 			}
+			// A week on, the token is fetched again and is to be sent at the next start.
+			using (App.Native(dataFolder)) { }
+			using (SQLiteConnection c = new SQLiteConnection(Path.Combine(dataFolder, "AppData", "sqlite.db")))
+				Assert.Equal(0, c.ExecuteScalar<int>("select PushNotificationIDSent from UserPreference"));
 		}
 
 		[Fact]

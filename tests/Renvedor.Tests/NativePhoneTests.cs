@@ -86,6 +86,14 @@ namespace Renvedor.Tests
 				Assert.Contains("Button #btn_home_find_camps_list", app.Screen);
 				Assert.DoesNotContain("-- dialog", app.Screen);
 			}
+			// Started from a shortcut before the first run has stored anything.
+			using (App app = App.Native())
+			{
+				app.Run("gps off");
+				string screen = app.Run("start MainActivity");
+				Assert.Contains("-- dialog \"GPS/Location Services Disabled\"", screen);
+				Assert.DoesNotContain("-- error", screen);
+			}
 		}
 
 		[Fact]

@@ -123,6 +123,8 @@ namespace Renvedor.Tests
 			Assert.Contains("TextView #tvAboutVersion", about);
 			Assert.DoesNotContain("ListView #left_drawer", about);
 			app.Run("drawer");
+			Assert.Contains("MapView #mapView", app.Run("tap Campground Map"));
+			app.Run("drawer");
 			Assert.Contains("Button #btn_home_offers", app.Run("tap Home"));
 		}
 	}

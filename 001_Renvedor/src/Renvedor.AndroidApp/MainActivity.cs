@@ -68,6 +68,7 @@ namespace Renvedor.AndroidApp
 		private EventHandler<UpdatingEventArgs> _ueaLocationSerivceUpdateHandler;
 		private EventHandler<UpdatingEventArgs> _ueaContentUpdateServiceUpdateHandler;
 		private EventHandler<UpdatingEventArgs> _ueaContentUpdateServiceStartedHandler;
+		private EventHandler<UserRespondedEventArgs> _ureaUserRespondedHandler;
 
 		protected bool _bSubscribed = false; // A flag for checking if this activity is still subscribed to updates
 
@@ -86,6 +87,12 @@ namespace Renvedor.AndroidApp
 		protected override void OnStop ()
 		{
 			base.OnStop ();
+		}
+
+		protected override void OnDestroy ()
+		{
+			base.OnDestroy ();
+			((InterceptAudit)InterceptAudit.Instance).UserResponded -= _ureaUserRespondedHandler;
 		}
 
 		/// <summary>
@@ -196,7 +203,7 @@ namespace Renvedor.AndroidApp
 			}
 
 			((InterceptAudit)InterceptAudit.Instance).OnPositiveResponseCallback = this;
-			((InterceptAudit)InterceptAudit.Instance).UserResponded += async (sender, e) => {
+			((InterceptAudit)InterceptAudit.Instance).UserResponded += _ureaUserRespondedHandler = async (sender, e) => {
 
 				using(var hcClient = new HttpClient(new ModernHttpClient.NativeMessageHandler())) {
 					var fbService = new FeedbackBLL("YOUR_FEEDBACK_COMPANY", "YOUR_FEEDBACK_API_KEY", "android-app-feedback", hcClient);
@@ -343,6 +350,9 @@ namespace Renvedor.AndroidApp
 
 						_fCampMapFragment = fF2 as CampMapFragment;
 						_fCampListFragment = fF1 as CampListFragment;
+					} else {
+						fF1 = new CampMapFragment();
+						_fCampMapFragment = fF1 as CampMapFragment;
 					}
 				} else if( sSelectedItemTitle == GetString(Resource.String.main_menu_campgrounds_find) ) {
 					fF1 = new CampListFragment();
@@ -529,6 +539,7 @@ namespace Renvedor.AndroidApp
 								if(!String.IsNullOrEmpty(regId)) {
 									uP.PushNotificationRegistered = DateTime.Now;
 									uP.PushNotificationID = regId;
+									uP.PushNotificationIDSent = false;
 									App.Current.Preferences.Update(uP);
 								}
 							} catch(Exception) {
@@ -566,6 +577,11 @@ namespace Renvedor.AndroidApp
 					// Check to see if we've shown this dialog before
 					var aPreference = App.Current.Preferences.GetAppPreferences ();
 					if (aPreference == null || !aPreference.HasDisplayedNoGPS) {
+						if (aPreference == null) {
+							// create the preference entry, as the splash does, to keep the flag below
+							aPreference = new AppPreference ();
+							App.Current.Preferences.Add<AppPreference> (aPreference);
+						}
 
 						// GPS or NETWORK
 						var dpProfile = new DeviceProfileFactory ().Construct ();
