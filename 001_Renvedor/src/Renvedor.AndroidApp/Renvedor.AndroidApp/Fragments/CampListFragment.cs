@@ -1154,13 +1154,12 @@ namespace Renvedor.AndroidApp
 
                                 if (srResults.Campgrounds != null && srResults.Campgrounds.Count > 0)
                                 {
-                                    this._oAdapter.UpdateItems(srResults.Campgrounds, this.DisplayPosition, this.DisplayPositionType);
-                                    this._lCampgrounds = srResults.Campgrounds;
-
                                     if (this.Activity != null)
                                     {
                                         this.Activity.RunOnUiThread(() =>
                                         {
+                                            this._oAdapter.UpdateItems(srResults.Campgrounds, this.DisplayPosition, this.DisplayPositionType);
+                                            this._lCampgrounds = srResults.Campgrounds;
                                             this._oAdapter.NotifyDataSetChanged();
                                         });
                                     }
@@ -1182,15 +1181,14 @@ namespace Renvedor.AndroidApp
                                 }
                                 else
                                 {
-                                    this._lCampgrounds = new List<Campground>();
-
-                                    this._oAdapter.UpdateItems(this._lCampgrounds, this.DisplayPosition, this.DisplayPositionType);
                                     this._slLocation = null;
 
                                     if (this.Activity != null)
                                     {
                                         this.Activity.RunOnUiThread(() =>
                                         {
+                                            this._lCampgrounds = new List<Campground>();
+                                            this._oAdapter.UpdateItems(this._lCampgrounds, this.DisplayPosition, this.DisplayPositionType);
                                             this._oAdapter.NotifyDataSetChanged();
                                         });
                                     }
@@ -1202,16 +1200,14 @@ namespace Renvedor.AndroidApp
                                 {
                                 this.DisplayPositionType = DisplayPositionTypes.NoLocation;
 
-                                this._lCampgrounds = srResults.Campgrounds;
-                                
-
-                                this._oAdapter.UpdateItems(this._lCampgrounds, this.DisplayPosition, this.DisplayPositionType);
                                 this._slLocation = null;
 
                                     if (this.Activity != null)
                                     {
                                         this.Activity.RunOnUiThread(() =>
                                         {
+                                            this._lCampgrounds = srResults.Campgrounds;
+                                            this._oAdapter.UpdateItems(this._lCampgrounds, this.DisplayPosition, this.DisplayPositionType);
                                             this._oAdapter.NotifyDataSetChanged();
                                         });
                                     }
@@ -1229,15 +1225,14 @@ namespace Renvedor.AndroidApp
                             {
                                 this.DisplayPositionType = DisplayPositionTypes.NoLocation;
 
-                                this._lCampgrounds = srResults.Campgrounds;
-
-                                this._oAdapter.UpdateItems(this._lCampgrounds, this.DisplayPosition, this.DisplayPositionType);
                                 this._slLocation = null;
 
                                 if (this.Activity != null)
                                 {
                                     this.Activity.RunOnUiThread(() =>
                                     {
+                                        this._lCampgrounds = srResults.Campgrounds;
+                                        this._oAdapter.UpdateItems(this._lCampgrounds, this.DisplayPosition, this.DisplayPositionType);
                                         this._oAdapter.NotifyDataSetChanged();
                                     });
                                 }
@@ -1250,15 +1245,14 @@ namespace Renvedor.AndroidApp
                             }
                             else
                             {
-                                this._lCampgrounds = new List<Campground>();
-
-                                this._oAdapter.UpdateItems(this._lCampgrounds, this.DisplayPosition, this.DisplayPositionType);
                                 this._slLocation = null;
 
                                 if (this.Activity != null)
                                 {
                                     this.Activity.RunOnUiThread(() =>
                                     {
+                                        this._lCampgrounds = new List<Campground>();
+                                        this._oAdapter.UpdateItems(this._lCampgrounds, this.DisplayPosition, this.DisplayPositionType);
                                         this._oAdapter.NotifyDataSetChanged();
                                     });
                                 }

@@ -93,7 +93,6 @@ namespace Renvedor.AndroidApp
 
 	                                        if (lList != null)
 	                                        {
-	                                            _oAdapter.UpdateItems(lList);
 												_lList = lList;
 
 												//Update the global object tracker for the analytics name.
@@ -102,6 +101,7 @@ namespace Renvedor.AndroidApp
 												if(Activity != null)
 												{
 													Activity.RunOnUiThread(delegate { 
+														_oAdapter.UpdateItems(lList);
 														_oAdapter.NotifyDataSetChanged();
 													});
 													//Hide the 'error' and the loading bars
