@@ -49,8 +49,8 @@ namespace Renvedor.Mobile.AL.Rewards
             if (vMyView == null)
             {
                 vMyView = _liInflater.Inflate(Resource.Layout.VkrCard, vgParent, false);
-                _ivImageView = vMyView.FindViewById<ImageView>(Resource.Id.myimage);
             }
+            _ivImageView = vMyView.FindViewById<ImageView>(Resource.Id.myimage);
 
             if (_ivImageView != null)
             {
