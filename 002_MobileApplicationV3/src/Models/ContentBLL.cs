@@ -114,7 +114,13 @@ namespace Renvedor.MobileApplicationV3.Models
 
                         if (contentresponse?.Success == true)
                         {
-                            fileUpdatedCount++;
+                            ContentUpdaterFactory contentUpdateFactory = new ContentUpdaterFactory(_deviceProfile, _contentProfile);
+                            ContentUpdateResults updateResults = await contentUpdateFactory.SaveCampgroundData(contentresponse.Data);
+
+                            if (updateResults.ContentUpdated)
+                            {
+                                fileUpdatedCount++;
+                            }
                         }
                     }
                     catch (Exception e )

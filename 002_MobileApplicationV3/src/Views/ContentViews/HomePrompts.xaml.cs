@@ -364,6 +364,10 @@ namespace Renvedor.MobileApplicationV3.Views.ContentViews
                         heightRequest = heightRequest + 163;
                     }
                 }
+                else if (p.Id == PromptType.AppReview)
+                {
+                    heightRequest = heightRequest + 163;
+                }
                 else
                 {
                     return;
