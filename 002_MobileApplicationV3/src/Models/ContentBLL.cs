@@ -99,6 +99,7 @@ namespace Renvedor.MobileApplicationV3.Models
             CampgroundsBLL campgroundsBLL = new CampgroundsBLL(_contentProfile);
             List<Campground> campgrounds = await campgroundsBLL.GetCampgroundsAsync(false).ConfigureAwait(false);
             ContentApiBLL client = new ContentApiBLL(_deviceProfile, null, AppSettings.ContentServicesBaseUrl);
+            ContentUpdaterFactory contentUpdateFactory = new ContentUpdaterFactory(_deviceProfile, _contentProfile);
 
             foreach (var campground in campgrounds)
             {
@@ -114,7 +115,6 @@ namespace Renvedor.MobileApplicationV3.Models
 
                         if (contentresponse?.Success == true)
                         {
-                            ContentUpdaterFactory contentUpdateFactory = new ContentUpdaterFactory(_deviceProfile, _contentProfile);
                             ContentUpdateResults updateResults = await contentUpdateFactory.SaveCampgroundData(contentresponse.Data);
 
                             if (updateResults.ContentUpdated)
